@@ -1,0 +1,248 @@
+using ZaldeTro.Dranerel;
+using ZaldeTro.Dranerel.Base;
+using ZaldeTro.Dranerel.Base.CustomerModule;
+using ZaldeTro.Dranerel.Base.SupplierModule;
+using ZaldeTro.Dranerel.InventoryTransactions;
+using ZaldeTro.Dranerel.dto.Inventory;
+using ZaldeTro.Dranerel.Pharmacy;
+using ZaldeTro.Dranerel.Service;
+using MelveRo.DataAccess;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using MelveRo.Reports;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace MelveRo.Controls
+{
+    /// <summary>
+    /// Cart screen for purchase orders. The shared cart holds a PurchaseOrder in aet, and the
+    /// supplier is copied onto it from the embedded SupplierView right before each save or submit.
+    /// </summary>
+    public class OrderControl : CartControl
+    {
+        public SupplierView SupplierView { get; set; }
+        public OrderControl(SupplierView supplierView, PurchaseOrder purchaseOrder) : base(purchaseOrder)
+        {
+            SupplierView = supplierView;
+            TableLayoutPanel1.Controls.Add(SupplierView, 0, 0);
+            SubmitButton.Click += Save_Transaction;
+            ClearButton.Click += ClearButton_Click;
+            SaveButton.Click += SaveButton_Click;
+        }
+
+        private async void SaveButton_Click(object sender, EventArgs e)
+        {
+            // Save keeps the order open for more editing. A first save stores a deep copy as
+            // TransactionCopy and turns on EditMode, so the next save alters the stored order
+            // instead of adding a second one.
+            InventoryTransaction transaction = aet;
+            if (transaction is not PurchaseOrder order)
+                return;
+            order.Supplier = SupplierView.Supplier;
+            // This branch tests the order's ID, while Save_Transaction tests EditMode. An order
+            // that already has an ID is altered against TransactionCopy even when EditMode is off.
+            if (((BusinessObject)order).ID > 0 && TransactionCopy != null)
+            {
+                var result = await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy, order);
+                if (!result.Status)
+                {
+                    MessageBox.Show(result.Response, "Orvane Says:");
+                }
+            }
+            else
+            {
+                try
+                {
+                    // This adds the live order object rather than a copy, because the screen keeps
+                    // editing this same order after saving.
+                    var result = await ActivitySession.CurrentSession.AddTransactionAsync(order);
+                    if (!result.Status)
+                    {
+                        MessageBox.Show(result.Response, "Orvane Says:");
+                        return;
+                    }
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(ex.Message);
+                    return;
+                }
+                // The copy is taken only after a successful add. It is the before-state passed to
+                // the next AlterTransactionAsync call.
+                TransactionCopy = (InventoryTransaction)order.DeepCopy();
+                EditMode = true;
+            }
+        }
+
+        private void ClearButton_Click(object sender, EventArgs e)
+        {
+            Reset();
+        }
+
+        private async void Save_Transaction(object sender, EventArgs e)
+        {
+            if (aet is not PurchaseOrder order)
+                return;
+            order.Supplier = SupplierView.Supplier;
+            if (EditMode && TransactionCopy != null)
+            {
+                var result = await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy, order);
+                if (!result.Status)
+                {
+                    MessageBox.Show(result.Response, "Orvane Says:");
+                    return;
+                }
+            }
+            else
+            {
+                try
+                {
+                    // Submit adds a deep copy, because Reset replaces aet straight afterwards and
+                    // the cart will start over.
+                    var result = await ActivitySession.CurrentSession.AddTransactionAsync((PurchaseOrder)order.DeepCopy());
+                    if (!result.Status)
+                    {
+                        MessageBox.Show(result.Response, "Orvane Says:");
+                        return;
+                    }
+                }
+                catch (Exception ex)
+                {
+                    // An exception is shown here without returning, so Reset and
+                    // NotifyTransactionSaved still run and the cart is cleared.
+                    MessageBox.Show(ex.Message, "Orvane Says:");
+                }
+            }
+            Reset();
+            NotifyTransactionSaved();
+        }
+
+        /// <summary>
+        /// Reset starts a fresh order for the reset supplier selection, the host user and the
+        /// session location, and clears the item panel and totals. The handlers are re-attached
+        /// because aet is a new object, and the old order's handlers would not fire for it.
+        /// </summary>
+        private void Reset()
+        {
+            SupplierView.Reset_Selection();
+            aet = new PurchaseOrder(SupplierView.Supplier, ActivitySession.CurrentSession.HostUser.ID, ActivitySession.CurrentSession.Location);
+            Panel1.Controls.Clear();
+            SubmitButton.Text = 0.ToString("N2");
+            ItemsCountButton.Text = 0.ToString();
+            EditMode = false;
+            ((BusinessObject)aet).PropertyChanged += Transaction_PropertyChanged;
+            aet.CartItems.CollectionChanged += CartItems_CollectionChanged;
+        }
+
+        /// <summary>
+        /// Refresh order matters. LoadDataAsync reads InventoryCache, so the inventory repository
+        /// is refreshed first to keep stale items out of the item list.
+        /// </summary>
+        public override async Task RefreshData()
+        {
+            await SupplierView.ReloadData();
+            var inventoryRepository = App.Get<ZaldeTro.Dranerel.DataAccess.Abstractions.Inventory.CachedInventoryRepository>();
+            await inventoryRepository.RefreshAsync(App.Settings.CompanyId);
+            await LoadDataAsync();
+            await LoadSuggestions();
+        }
+
+        protected override void AddItemView(CartItem ct)
+        {
+            PurchaseItemView purchaseItemView = new PurchaseItemView(ct)
+            {
+                Width = Panel1.Width - 3
+            };
+            Panel1.Controls.Add(purchaseItemView);
+        }
+
+        public override async Task LoadDataAsync()
+        {
+            CartControl.Items.Clear();
+            CartControl.Items.AddRange(App.Get<ZaldeTro.Dranerel.DataAccess.Abstractions.Inventory.InventoryCache>().ActiveInventory.Cast<ISaleable>());
+            CartControl.Items.AddRange(App.Get<ZaldeTro.Dranerel.DataAccess.Abstractions.Inventory.CachedServiceRepository>().All.Cast<ISaleable>());
+            await PopulateViewsAsync();
+        }
+
+        /// <summary>
+        /// This brings the item tiles in line with CartControl.Items by comparing counts only.
+        /// Equal counts rebind every tile by ID. More items add tiles for the new ones. Fewer items
+        /// drop tiles whose item is gone. Every rebind uses First(), which throws if a tile's ID no
+        /// longer exists in Items.
+        /// </summary>
+        protected override Task PopulateViewsAsync()
+        {
+            if (allItemControls.Count == CartControl.Items.Count)
+            {
+                foreach (var itemView in allItemControls)
+                {
+                    var item = CartControl.Items.Where(x => x.ID.Equals(itemView.Item.ID)).First();
+                    itemView.SetItem(item);
+                    itemView.SetActualQuantity(item.QuantityOnHand);
+                }
+            }
+            else if (CartControl.Items.Count > allItemControls.Count)
+            {
+                var allItemsWithControls = allItemControls.Select(x => x.Item).ToList();
+                // New items are found by reference Contains, while existing tiles are rebound by
+                // ID. A reloaded object with an existing ID will also get a new tile.
+                var itemsToAdd = CartControl.Items.Where(x => !allItemsWithControls.Contains(x));
+                foreach (var itemView in allItemControls)
+                {
+                    var item = CartControl.Items.Where(x => x.ID.Equals(itemView.Item.ID)).First();
+                    itemView.SetItem(item);
+                    itemView.SetActualQuantity(item.QuantityOnHand);
+                }
+                foreach (var ct in itemsToAdd)
+                {
+                    SmallItemView smallItemView = new SmallItemView(ct, true);
+                    smallItemView.AddToCart += delegate
+                    {
+                        // The pending quantity edit is committed and the binding written back
+                        // first, so AddCartItem receives the quantity the user typed rather than
+                        // the old one.
+                        QuantityNumericUpDown.CommitEdit();
+                        if (base.DataBindings.Count > 0)
+                        {
+                            base.DataBindings[0]?.WriteValue();
+                        }
+                        AddCartItem(ct, Quantity);
+                    };
+                    smallItemView.KeyDown += RaiseShortcuts;
+                    allItemControls.Add(smallItemView);
+                }
+            }
+            else
+            {
+                var itemsToRemove = allItemControls.Where(x => !CartControl.Items.Contains(x.Item)).ToList();
+                foreach (var item in itemsToRemove)
+                {
+                    allItemControls.Remove(item);
+                }
+                foreach (var itemView in allItemControls)
+                {
+                    var item = CartControl.Items.Where(x => x.ID.Equals(itemView.Item.ID)).First();
+                    itemView.SetItem(item);
+                    itemView.SetActualQuantity(item.QuantityOnHand);
+                }
+            }
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// This keeps the cart in step with the panel. Removing a tile from the panel removes the
+        /// matching CartItem from the order. The cast assumes Panel1 holds only PurchaseItemView
+        /// controls.
+        /// </summary>
+        public override void Panel1_ControlRemoved(object sender, ControlEventArgs e)
+        {
+            PurchaseItemView purchaseItemView = (PurchaseItemView)(e.Control);
+            CartItem cartItem = aet.CartItems.Cast<CartItem>().Where(z => z.Equals(purchaseItemView.CartItem)).FirstOrDefault();
+            if (cartItem != null)
+                aet.CartItems.Remove(cartItem);
+        }
+    }
+}
