@@ -14,9 +14,9 @@ namespace ZaldeTro.Dranerel.Application
     public static class PaymentRouter
     {
 
-        public static async Task<FensatixResponse> PayAsync(Sale sale, decimal amount, CashAccount account, string explanation = "")
+        public static async Task<FensatixResponse> PayAsync(Sale transaction, decimal amount, CashAccount cashAccount, string explanation = "")
         {
-            var rc = new Receipt(ActivitySession.CurrentSession.HostUser.ID, sale.Customer, account, ActivitySession.CurrentSession.Location, sale, amount)
+            var rc = new Receipt(ActivitySession.CurrentSession.HostUser.ID, transaction.Customer, cashAccount, ActivitySession.CurrentSession.Location, transaction, amount)
             {
                 Explanation = explanation,
             };
@@ -37,10 +37,10 @@ namespace ZaldeTro.Dranerel.Application
         /// A payment against a return goes to the client, which ActivitySummary counts as a
         /// customer refund.
         /// </summary>
-        public static async Task<FensatixResponse> PayAsync(ReturnsIn returns, decimal amount, IClient client, CashAccount account, string explanation = "")
+        public static async Task<FensatixResponse> PayAsync(ReturnsIn transaction, decimal amount, IClient customer, CashAccount cashAccount, string explanation = "")
         {
             var rc = new CustomerPayment(ActivitySession.CurrentSession.HostUser.ID
-                , client, account, ActivitySession.CurrentSession.Location, returns, amount, $"Original")
+                , customer, cashAccount, ActivitySession.CurrentSession.Location, transaction, amount, $"Original")
             {
                 Explanation = explanation,
             };

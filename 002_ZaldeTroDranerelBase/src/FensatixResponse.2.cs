@@ -1,6 +1,6 @@
 namespace ZaldeTro.Dranerel.Base
 {
-    public class FensatixResponse<T>
+    public partial class FensatixResponse<T>
     {
         /// <summary>
         /// The shared defaults are the non-generic FensatixResponse, so they carry no Data and expose
@@ -27,6 +27,16 @@ namespace ZaldeTro.Dranerel.Base
         {
             succeeded = new FensatixResponse(true, "Success");
             failed = new FensatixResponse(false, "Failed");
+        }
+
+        public FensatixResponse()
+        {
+        }
+
+        public FensatixResponse(bool isSuccessful, string message)
+        {
+            IsSuccessful = isSuccessful;
+            Message = message;
         }
 
         /// <summary>

@@ -2,7 +2,6 @@ using ZaldeTro.Dranerel.Base;
 using ZaldeTro.Dranerel.Inventory;
 using ZaldeTro.Dranerel.InventoryTransactions;
 using ZaldeTro.Dranerel.dto.Base;
-using ZaldeTro.Dranerel.dto.Inventory;
 using ZaldeTro.Dranerel.DataAccess.Abstractions.Transactions.Inventory;
 using ZaldeTro.Dranerel.DataAccess.Abstractions.Transactions.Monetary;
 using ZaldeTro.Dranerel.MonetaryTransactions;
@@ -387,8 +386,8 @@ public class CashHandlingSession : ActivitySession {
                                                                     monetaryTransaction.TotalAmount, monetaryTransaction.Created));
         switch (monetaryTransaction) {
           case Receipt receipt: {
-            if(receipt.Account.AccountType == CashAccountType.Cash) totalCashReceipts += receipt.TotalAmount;
-            else if(receipt.Account.AccountType == CashAccountType.Bank) totalBankReceipts += receipt.TotalAmount; 
+            if(receipt.Account.AccountType == CashAccountType.CashAtHand) totalCashReceipts += receipt.TotalAmount;
+            else if(receipt.Account.AccountType == CashAccountType.CashAtBank) totalBankReceipts += receipt.TotalAmount; 
             // A receipt that has left its sale no longer pending settles that sale, so the sale
             // drops off the pending list and the queue. The same rule applies below to refunds
             // against returns and to supplier payments against purchases.
@@ -403,8 +402,8 @@ public class CashHandlingSession : ActivitySession {
           break;
           case CustomerPayment customerPayment: {   
             // Customer payments are counted as refunds, split by the paying account's type.
-            if(customerPayment.Account.AccountType == CashAccountType.Cash) cashRefunds += customerPayment.TotalAmount;
-            else if(customerPayment.Account.AccountType == CashAccountType.Bank) bankRefunds += customerPayment.TotalAmount;
+            if(customerPayment.Account.AccountType == CashAccountType.CashAtHand) cashRefunds += customerPayment.TotalAmount;
+            else if(customerPayment.Account.AccountType == CashAccountType.CashAtBank) bankRefunds += customerPayment.TotalAmount;
             if(customerPayment.AssociatedReturnsIn is not null && !customerPayment.AssociatedReturnsIn.IsPending){
               var returnsIn = PendingTransactions.Where(x => x.TypeName == nameof(ReturnsIn) && x.ID == customerPayment.AssociatedReturnsIn.ID).FirstOrDefault();
               if(returnsIn is not null) {
@@ -417,8 +416,8 @@ public class CashHandlingSession : ActivitySession {
           case SupplierPayment supplierPayment: {   
             // Supplier payments go into the cash or bank purchase totals, not into totalPurchases,
             // which tracks the invoiced purchase value.
-            if(supplierPayment.Account.AccountType == CashAccountType.Cash) cashPurchases += supplierPayment.TotalAmount;
-            else if(supplierPayment.Account.AccountType == CashAccountType.Bank) bankPurchases+= supplierPayment.TotalAmount;
+            if(supplierPayment.Account.AccountType == CashAccountType.CashAtHand) cashPurchases += supplierPayment.TotalAmount;
+            else if(supplierPayment.Account.AccountType == CashAccountType.CashAtBank) bankPurchases+= supplierPayment.TotalAmount;
             if(supplierPayment.Purchase is not null && !supplierPayment.Purchase.IsPending){
               var purchase = PendingTransactions.Where(x => x.TypeName == nameof(Purchase) && x.ID == supplierPayment.Purchase.ID).FirstOrDefault();
               if(purchase is not null) {
@@ -429,17 +428,17 @@ public class CashHandlingSession : ActivitySession {
           }
           break;
           case ExpensePayment expensePayment: {   
-            if(expensePayment.Account.AccountType == CashAccountType.Cash)  cashExpenses += expensePayment.TotalAmount;
-            else if(expensePayment.Account.AccountType == CashAccountType.Bank)  bankExpenses += expensePayment.TotalAmount;
+            if(expensePayment.Account.AccountType == CashAccountType.CashAtHand)  cashExpenses += expensePayment.TotalAmount;
+            else if(expensePayment.Account.AccountType == CashAccountType.CashAtBank)  bankExpenses += expensePayment.TotalAmount;
           }
           break;
           case CashTransfer cashTransfer: { 
             // The source account is credited and the destination debited. Example: moving 100 from
             // cash to bank gives cash +100 and bank -100. A cash-to-cash transfer nets to zero.
-            if(cashTransfer.Account.AccountType == CashAccountType.Cash) totalCashTransfers += cashTransfer.TotalAmount; 
-            else if (cashTransfer.Account.AccountType == CashAccountType.Bank) totalBankTransfers += cashTransfer.TotalAmount; 
-            if(cashTransfer.ToAccount.AccountType == CashAccountType.Cash) totalCashTransfers -= cashTransfer.TotalAmount; 
-            else if (cashTransfer.ToAccount.AccountType == CashAccountType.Bank) totalBankTransfers -= cashTransfer.TotalAmount; 
+            if(cashTransfer.Account.AccountType == CashAccountType.CashAtHand) totalCashTransfers += cashTransfer.TotalAmount; 
+            else if (cashTransfer.Account.AccountType == CashAccountType.CashAtBank) totalBankTransfers += cashTransfer.TotalAmount; 
+            if(cashTransfer.ToAccount.AccountType == CashAccountType.CashAtHand) totalCashTransfers -= cashTransfer.TotalAmount; 
+            else if (cashTransfer.ToAccount.AccountType == CashAccountType.CashAtBank) totalBankTransfers -= cashTransfer.TotalAmount; 
           }
           break;
         }
@@ -480,9 +479,9 @@ public class CashHandlingSession : ActivitySession {
           return result;
         }
         case Purchase purchase: {
-          // A purchase is set to pending before mapping so that the stored record carries the
+          // A purchase is set to credit before mapping so that the stored record carries the
           // credit status.
-          purchase.Status = InvoiceStatus.Pending;
+          purchase.Status = InvoiceStatus.Credit;
           PurchaseDto? dto = mappers.Purchase.ToDto(purchase);
           if (dto is null) return MappingFailure;
           FensatixResponse result = await purchaseRepository.MarkAsCreditAsync(dto, ActivitySession.CurrentSession.ID);
@@ -516,8 +515,8 @@ public class CashHandlingSession : ActivitySession {
       FensatixResponse feedback = await receiptRepository.SaveAsync(receiptDto, HostUser.CompanyId);
       if(feedback.Status) {
         receipt.ID = receiptDto.ID; 
-        if(receipt.Account.AccountType == CashAccountType.Cash) totalCashReceipts += receipt.TotalAmount;
-        else if(receipt.Account.AccountType == CashAccountType.Bank) totalBankReceipts += receipt.TotalAmount; 
+        if(receipt.Account.AccountType == CashAccountType.CashAtHand) totalCashReceipts += receipt.TotalAmount;
+        else if(receipt.Account.AccountType == CashAccountType.CashAtBank) totalBankReceipts += receipt.TotalAmount; 
         SaleDto? saleDto = mappers.Sale.ToDto(sale);
         if (saleDto is null) return MappingFailure;
         FensatixResponse feedback2 = await saleRepository.MarkAsCreditAsync(saleDto, ActivitySession.CurrentSession.ID);
@@ -525,8 +524,8 @@ public class CashHandlingSession : ActivitySession {
         // of the cash or bank totals. Together these leave neither half recorded.
         if(!feedback2.Status) {
           await receiptRepository.DeleteAsync(receipt.ID); 
-          if(receipt.Account.AccountType == CashAccountType.Cash) totalCashReceipts -= receipt.TotalAmount;
-          else if(receipt.Account.AccountType == CashAccountType.Bank) totalBankReceipts -= receipt.TotalAmount; 
+          if(receipt.Account.AccountType == CashAccountType.CashAtHand) totalCashReceipts -= receipt.TotalAmount;
+          else if(receipt.Account.AccountType == CashAccountType.CashAtBank) totalBankReceipts -= receipt.TotalAmount; 
         }
         else {
           // Only the unpaid balance counts as credit. Example: a total of 500 with a 200 receipt
@@ -604,8 +603,8 @@ public class CashHandlingSession : ActivitySession {
           TransactionHistory.Remove(txRepresentation);
           switch (monetaryTransaction) {
             case Receipt receipt: {
-              if(receipt.Account.AccountType == CashAccountType.Cash) totalCashReceipts -= receipt.TotalAmount;
-              else if(receipt.Account.AccountType == CashAccountType.Bank) totalBankReceipts -= receipt.TotalAmount; 
+              if(receipt.Account.AccountType == CashAccountType.CashAtHand) totalCashReceipts -= receipt.TotalAmount;
+              else if(receipt.Account.AccountType == CashAccountType.CashAtBank) totalBankReceipts -= receipt.TotalAmount; 
               // Deleting a receipt that had settled its sale puts the sale back on the pending
               // list and the queue. The entry is looked up in the history because it had been
               // removed from the pending list.
@@ -619,8 +618,8 @@ public class CashHandlingSession : ActivitySession {
             }
             break;
             case CustomerPayment customerPayment: {   
-              if(customerPayment.Account.AccountType == CashAccountType.Cash) cashRefunds -= customerPayment.TotalAmount;
-              else if(customerPayment.Account.AccountType == CashAccountType.Bank) bankRefunds -= customerPayment.TotalAmount;
+              if(customerPayment.Account.AccountType == CashAccountType.CashAtHand) cashRefunds -= customerPayment.TotalAmount;
+              else if(customerPayment.Account.AccountType == CashAccountType.CashAtBank) bankRefunds -= customerPayment.TotalAmount;
               if(customerPayment.AssociatedReturnsIn is not null && !customerPayment.AssociatedReturnsIn.IsPending){
                 var returnsIn = TransactionHistory.Where(x => x.TypeName == nameof(ReturnsIn) && x.ID == customerPayment.AssociatedReturnsIn.ID).FirstOrDefault();
                 if(returnsIn is not null) {
@@ -631,8 +630,8 @@ public class CashHandlingSession : ActivitySession {
             }
             break;
             case SupplierPayment supplierPayment: {   
-              if(supplierPayment.Account.AccountType == CashAccountType.Cash) cashPurchases -= supplierPayment.TotalAmount;
-              else if(supplierPayment.Account.AccountType == CashAccountType.Bank) bankPurchases -= supplierPayment.TotalAmount;
+              if(supplierPayment.Account.AccountType == CashAccountType.CashAtHand) cashPurchases -= supplierPayment.TotalAmount;
+              else if(supplierPayment.Account.AccountType == CashAccountType.CashAtBank) bankPurchases -= supplierPayment.TotalAmount;
               if(supplierPayment.Purchase is not null && !supplierPayment.Purchase.IsPending){
                 var purchase = TransactionHistory.Where(x => x.TypeName == nameof(Purchase) && x.ID == supplierPayment.Purchase.ID).FirstOrDefault();
                 if(purchase is not null) {
@@ -643,17 +642,17 @@ public class CashHandlingSession : ActivitySession {
             }
             break;
             case ExpensePayment expensePayment: {   
-              if(expensePayment.Account.AccountType == CashAccountType.Cash)  cashExpenses -= expensePayment.TotalAmount;
-              else if(expensePayment.Account.AccountType == CashAccountType.Bank)  bankExpenses -= expensePayment.TotalAmount;
+              if(expensePayment.Account.AccountType == CashAccountType.CashAtHand)  cashExpenses -= expensePayment.TotalAmount;
+              else if(expensePayment.Account.AccountType == CashAccountType.CashAtBank)  bankExpenses -= expensePayment.TotalAmount;
             }
             break;
             case CashTransfer cashTransfer: { 
               // Reverses the transfer bookkeeping: the source is debited and the destination
               // credited, the opposite of how it was added.
-              if(cashTransfer.Account.AccountType == CashAccountType.Cash) totalCashTransfers -= cashTransfer.TotalAmount; 
-              else if (cashTransfer.Account.AccountType == CashAccountType.Bank) totalBankTransfers -= cashTransfer.TotalAmount; 
-              if(cashTransfer.ToAccount.AccountType == CashAccountType.Cash) totalCashTransfers += cashTransfer.TotalAmount; 
-              else if (cashTransfer.ToAccount.AccountType == CashAccountType.Bank) totalBankTransfers += cashTransfer.TotalAmount; 
+              if(cashTransfer.Account.AccountType == CashAccountType.CashAtHand) totalCashTransfers -= cashTransfer.TotalAmount; 
+              else if (cashTransfer.Account.AccountType == CashAccountType.CashAtBank) totalBankTransfers -= cashTransfer.TotalAmount; 
+              if(cashTransfer.ToAccount.AccountType == CashAccountType.CashAtHand) totalCashTransfers += cashTransfer.TotalAmount; 
+              else if (cashTransfer.ToAccount.AccountType == CashAccountType.CashAtBank) totalBankTransfers += cashTransfer.TotalAmount; 
             }
             break;
           }

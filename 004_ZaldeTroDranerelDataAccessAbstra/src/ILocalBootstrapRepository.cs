@@ -29,6 +29,14 @@ namespace ZaldeTro.Dranerel.DataAccess.Abstractions
 		/// <summary>Data exists for a different company id than the configured branch.</summary>
 		WrongCompany = 3,
 		/// <summary>Database exists but schema is behind (missing required columns).</summary>
-		SchemaMissing = 4
+		SchemaMissing = 4,
+		/// <summary>The status could not be read (no row, or a database error).</summary>
+		Failed = 5,
+		/// <summary>A row exists but no status was read from it.</summary>
+		Unknown = 6,
+		/// <summary>Bootstrap has never run: the same as Empty.</summary>
+		NotStarted = Empty,
+		/// <summary>Bootstrap has completed: the same as Ready.</summary>
+		Normal = Ready
 	}
 }

@@ -5,7 +5,7 @@ using Base;
 /// <summary>
 /// OpeningBalance is read-only through this interface.
 /// </summary>
-public interface IProduct : IBusinessObject,IInactivate,IVatable
+public interface IProduct : IBusinessObject,IInactivate,IVatable,INamedBusinessObject
 {
 	decimal OrderLevel { get; set; }
 	decimal OptimumQuantity { get; set; }

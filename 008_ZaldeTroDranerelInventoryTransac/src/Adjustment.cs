@@ -29,7 +29,7 @@ namespace ZaldeTro.Dranerel.InventoryTransactions
             set { SetProperty (value, ref account, nameof (ExpenseAccount)); }
         }
 
-        public override NamedBusinessObject Party
+        public override INamedBusinessObject Party
         {
             get { return account; }
         }

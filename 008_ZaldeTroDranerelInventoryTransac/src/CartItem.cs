@@ -204,7 +204,7 @@ namespace ZaldeTro.Dranerel.InventoryTransactions
         public decimal VatAmount { get { return ((IVatable) Item).GetVatAmount (unitPrice) * quantity; } }
         public decimal VatInclusiveTotal { get { return LineTotal + VatAmount; } }
 
-        public CartItem (ISaleable item, decimal qty = 1, DiscountType discountType = DiscountType.Amount, decimal discountAmount = 0)
+        public CartItem (ISaleable item, decimal quantity = 1, DiscountType discountType = DiscountType.Amount, decimal discountAmount = 0)
         {
             this.item = item;
             discounttype = discountType;
@@ -215,7 +215,7 @@ namespace ZaldeTro.Dranerel.InventoryTransactions
             unitCost = item.UnitCost;
             // Quantity goes through the property, but nothing is subscribed yet, so no event is
             // observed.
-            this.Quantity = qty;
+            this.Quantity = quantity;
 
             this.PropertyChanged += CartItem_PropertyChanged;
         }

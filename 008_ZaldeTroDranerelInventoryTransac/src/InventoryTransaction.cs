@@ -73,6 +73,13 @@ namespace ZaldeTro.Dranerel.InventoryTransactions
         }
 
         /// <summary>
+        /// Who deleted the transaction and when; set on the binned copies (ZaldeTro.Dranerel.Bin).
+        /// </summary>
+        public string DeletedByName { get; set; }
+        public int DeletedByID { get; set; }
+        public DateTime DeletedOn { get; set; }
+
+        /// <summary>
         /// Adds the transaction discount to each line's TotalDiscount.
         /// </summary>
         public decimal CumulativeDiscountAllowed { get { return discount + cartitems.Sum (x => x.TotalDiscount); } }

@@ -44,15 +44,14 @@ namespace ZaldeTro.Dranerel.InventoryTransactions
 
         public decimal Balance
         {
-            // Balance is what is still owed after payments. Example: TotalAmount 500, discount 20,
-            // paid 300 gives AmountCharged 480 and Balance 180.
+            // Balance is what is still owed after payments. Example: TotalAmount 480 (after a
+            // discount of 20) and 300 paid give Balance 180.
             get { return AmountCharged - amountPaid; }
         }
         /// <summary>
-        /// Discount is subtracted here as well as inside TotalAmount, so a change to it reduces
-        /// AmountCharged twice.
+        /// TotalAmount already has the discount taken off.
         /// </summary>
-        public decimal AmountCharged { get { return TotalAmount - discount; } }
+        public decimal AmountCharged { get { return TotalAmount; } }
 
         public override string TransactionStatus
         {

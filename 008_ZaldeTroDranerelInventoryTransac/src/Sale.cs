@@ -107,11 +107,11 @@ namespace ZaldeTro.Dranerel.InventoryTransactions
         /// </summary>
         public bool CopaymentEnabled { get; set; } = true;
 
-        public Sale(IClient client, int createdBy, IBusinessLocation location)
+        public Sale(IClient customer, int user, IBusinessLocation location)
         {
             typeInfo = new TransactionTypeInfo("Sales Invoice", "Sale","INV");
-            customer = client;
-            associatedUser = createdBy;
+            this.customer = customer;
+            associatedUser = user;
             this.location = location;
             sessionID = ActivitySession.CurrentSession.ID;
             TransactionDate = DateTime.Now;

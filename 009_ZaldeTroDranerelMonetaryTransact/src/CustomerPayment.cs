@@ -59,9 +59,9 @@ namespace ZaldeTro.Dranerel.MonetaryTransactions
                         // the return reflects only this payment's latest amount, e.g. changing 30
                         // to 50 leaves AmountPaid at 50.
                         AssociatedReturnsIn.AmountPaid = value;
-                        // The status is set to Refunded only on an exact match with the return
+                        // The status is set to Completed only on an exact match with the return
                         // total; an overpayment or a later reduction leaves the status unchanged.
-                        if (value == AssociatedReturnsIn.TotalAmount) AssociatedReturnsIn.Status = RefundStatus.Refunded;
+                        if (value == AssociatedReturnsIn.TotalAmount) AssociatedReturnsIn.Status = RefundStatus.Completed;
                     }
                     NotifyPropertyChanged("TotalAmount");
                 }

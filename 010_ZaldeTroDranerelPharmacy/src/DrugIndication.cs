@@ -40,7 +40,7 @@ namespace ZaldeTro.Dranerel.Pharmacy
         /// error.
         /// </summary>
         public static DrugIndication? FromString(string indicationSeparatedBySemicolon) {
-            var predicates = indicationSeparatedBySemicolon.Split(";", StringSplitOptions.TrimEntries);
+            var predicates = indicationSeparatedBySemicolon.SplitEntries(";", StringSplitOptions.TrimEntries);
             if(predicates.Length == 1)
             {
                 return new(indicationSeparatedBySemicolon, null);

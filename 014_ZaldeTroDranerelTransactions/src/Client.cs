@@ -2,7 +2,7 @@ using ZaldeTro.Dranerel.Base;
 
 namespace ZaldeTro.Dranerel.Transactions
 {
-    public interface IClient : IPerson, IInactivate
+    public interface IClient : IPerson, IInactivate, IBusinessObject, INamedBusinessObject
     {
         #region Properties
 

@@ -2,7 +2,7 @@ using ZaldeTro.Dranerel.Base;
 
 namespace ZaldeTro.Dranerel.Transactions
 {
-    public interface ISupplier : IPerson,IInactivate
+    public interface ISupplier : IPerson,IInactivate, IBusinessObject, INamedBusinessObject
     {
         /// <summary>
         /// Opening Balance for Supplier

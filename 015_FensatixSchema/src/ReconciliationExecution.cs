@@ -9,7 +9,7 @@ public sealed record MigrationBaselineAudit(
     DateTimeOffset FinishedAtUtc,
     bool Succeeded,
     IReadOnlyList<string> Migrations,
-    string Error);
+    string Error = null);
 
 /// <summary>
 /// Snapshot of one reconciliation run, stamped by update time; two fingerprints allow comparing

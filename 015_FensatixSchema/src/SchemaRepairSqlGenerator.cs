@@ -62,7 +62,7 @@ public sealed class SchemaRepairSqlGenerator
         CancellationToken cancellationToken)
     {
         // A preserved object yields only a comment. It becomes a step but changes nothing.
-        if (action.Operation == SchemaRepairOperation.PreserveAdditiveObject)
+        if (action.Operation == SchemaRepairOperation.Preserve)
         {
             return $"-- PRESERVE: {action.Description}";
         }

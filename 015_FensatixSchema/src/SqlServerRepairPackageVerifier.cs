@@ -75,8 +75,8 @@ public sealed partial class SqlServerRepairPackageVerifier
         await command.ExecuteNonQueryAsync(cancellationToken);
     }
 
-    [GeneratedRegex(
+    private static partial Regex GoBatchSeparator() => new(
         @"^\s*GO\s*$",
-        RegexOptions.Multiline | RegexOptions.IgnoreCase)]
+        RegexOptions.Multiline | RegexOptions.IgnoreCase);
     private static partial Regex GoBatchSeparator();
 }

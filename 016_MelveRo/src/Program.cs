@@ -2,6 +2,7 @@ using ZaldeTro.Dranerel.Application;
 using ZaldeTro.Dranerel.Base;
 using System.Reflection;
 using MelveRo.NonUI_Classes;
+using Microsoft.Extensions.Configuration;
 
 namespace MelveRo
 {

@@ -1,4 +1,5 @@
 using ZaldeTro.Dranerel.dto;
+using ZaldeTro.Dranerel.dto.Transactions.Inventory;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

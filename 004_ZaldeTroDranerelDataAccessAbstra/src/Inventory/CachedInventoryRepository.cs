@@ -73,25 +73,25 @@ public class CachedInventoryRepository : IInventoryRepository
 
     /// <summary>
     /// The order of checks decides overlapping ranges. Example with OrderLevel 10 and
-    /// EmergencyOrderLevel 4: balance 6 gives OrderLevelReached, 3 gives EmergencyLevelReached, 0
-    /// or less gives OutOfStock, and 10 or more gives OK.
+    /// EmergencyOrderLevel 4: balance 6 gives IsAtOrder, 3 gives IsAtEmergencyOrder, 0
+    /// or less gives IsFinished, and 10 or more gives IsOptimal.
     /// </summary>
     public ProductAvailability GetAvailabilityAtLocation(IProduct product, int locationId)
     {
         var balance = GetCurrentBalanceAtLocation(product, locationId);
         if (balance < product.OrderLevel && balance >= product.EmergencyOrderLevel)
         {
-            return ProductAvailability.OrderLevelReached;
+            return ProductAvailability.IsAtOrder;
         }
         else if (balance < product.EmergencyOrderLevel && balance > 0)
         {
-            return ProductAvailability.EmergencyLevelReached;
+            return ProductAvailability.IsAtEmergencyOrder;
         }
         else if (balance <= 0)
         {
-            return ProductAvailability.OutOfStock;
+            return ProductAvailability.IsFinished;
         }
-        return ProductAvailability.OK;
+        return ProductAvailability.IsOptimal;
     }
 
     /// <summary>

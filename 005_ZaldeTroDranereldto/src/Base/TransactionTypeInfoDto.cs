@@ -17,11 +17,11 @@ namespace ZaldeTro.Dranerel.dto.Base
         /// The arguments go in the order name, short name, prefix, which is not the order the
         /// properties are declared in.
         /// </summary>
-        public TransactionTypeInfoDto(string fullyQualifiedName, string shortName, string prefix)
+        public TransactionTypeInfoDto(string name, string description, string typeCode)
         {
-            FullyQualifiedName = fullyQualifiedName;
-            ShortName = shortName;
-            Prefix = prefix;
+            FullyQualifiedName = name;
+            ShortName = description;
+            Prefix = typeCode;
         }
 
     }

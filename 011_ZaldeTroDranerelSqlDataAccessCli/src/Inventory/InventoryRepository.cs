@@ -47,7 +47,7 @@ public sealed class InventoryRepository : IInventoryRepository, IRepository<Inve
     /// </summary>
     public async Task<FensatixResponse> SaveReplayAsync(InventoryDTO inventory, int companyId, SqlConnection connection, SqlTransaction transaction)
     {
-        await _store.InsertAsync(inventory, companyId, replay: true, connection, transaction);
+        await _store.InsertAsync(inventory, companyId, preserveReplayState: true, connection, transaction);
         return new FensatixResponse(true, "Success");
     }
 
@@ -55,7 +55,7 @@ public sealed class InventoryRepository : IInventoryRepository, IRepository<Inve
         => UpdateOwnedAsync(inventory, replay: false);
 
     public async Task<FensatixResponse> UpdateReplayAsync(InventoryDTO inventory, SqlConnection connection, SqlTransaction transaction)
-        => (await _store.UpdateAsync(inventory, replay: true, connection, transaction)).HasValue
+        => (await _store.UpdateAsync(inventory, preserveReplayState: true, connection, transaction)).HasValue
             ? new FensatixResponse(true, "Success")
             : new FensatixResponse(false, "Inventory row was not updated.");
 

@@ -48,7 +48,7 @@ public sealed class ServiceRepository : IServiceRepository
     {
         // Always passes replay: true and records no outbox entry; the caller owns the connection
         // and transaction.
-        await _store.InsertAsync(service, companyId, replay: true, connection, transaction);
+        await _store.InsertAsync(service, companyId, preserveReplayState: true, connection, transaction);
         return new FensatixResponse(true, "Success");
     }
 

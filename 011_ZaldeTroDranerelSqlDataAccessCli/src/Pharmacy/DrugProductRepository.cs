@@ -74,7 +74,7 @@ namespace ZaldeTro.Dranerel.SqlDataAccess.Client.Pharmacy
                         entityType: "drugproduct",
                         localEntityId: drug.ID,
                         sessionId: null,
-                        entity: drug,
+                        payload: drug,
                         connection: connection,
                         transaction: transaction);
 
@@ -125,7 +125,7 @@ namespace ZaldeTro.Dranerel.SqlDataAccess.Client.Pharmacy
                             entityType: "drugproduct",
                             localEntityId: drugProductId,
                             sessionId: null,
-                            entity: deletedDrugProduct,
+                            payload: deletedDrugProduct,
                             connection: connection,
                             transaction: transaction);
                     }
@@ -182,7 +182,7 @@ namespace ZaldeTro.Dranerel.SqlDataAccess.Client.Pharmacy
                         entityType: "drugproduct",
                         localEntityId: drug.ID,
                         sessionId: null,
-                        entity: drug,
+                        payload: drug,
                         connection: connection,
                         transaction: transaction);
                 }

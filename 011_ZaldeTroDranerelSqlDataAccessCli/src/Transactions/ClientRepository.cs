@@ -101,7 +101,7 @@ public sealed class ClientRepository : IClientRepository
                     await OutboxSync.EnqueueDeleteAsync<ClientDTO>(
                         "client",
                         clientId,
-                        originDeviceId: null,
+                        sessionId: null,
                         deletedClient,
                         connection,
                         transaction);
@@ -220,7 +220,7 @@ public sealed class ClientRepository : IClientRepository
                 await OutboxSync.EnqueueCreateAsync(
                     "client",
                     client.ID,
-                    originDeviceId: null,
+                    sessionId: null,
                     client,
                     connection,
                     transaction);
@@ -260,7 +260,7 @@ public sealed class ClientRepository : IClientRepository
                     await OutboxSync.EnqueueUpdateAsync(
                         "client",
                         client.ID,
-                        originDeviceId: null,
+                        sessionId: null,
                         client,
                         connection,
                         transaction);

@@ -603,18 +603,17 @@ public sealed class InventorySqlStore
 
     /// <summary>
     /// Ordinals follow the column order of SelectInventorySql, so adding, removing or reordering a
-    /// selected column means renumbering every read here. The constructor's unitPrice takes column
-    /// 5 (markup) while the initializer then sets UnitPrice from column 6, so the initializer value
-    /// is the one left on the object.
+    /// selected column means renumbering every read here. The constructor's defaultMarkup takes column
+    /// 5 (markup) and the initializer sets UnitPrice from column 6.
     /// </summary>
     private static InventoryDTO ReadInventory(SqlDataReader reader) => new(
         productId: reader.GetInt32(15),
         productName: reader.GetString(0),
-        associatedUser: reader.GetInt32(13),
+        createdBy: reader.GetInt32(13),
         locationId: reader.GetInt32(10),
         locationName: reader.GetString(11),
         shelf: reader.GetString(9),
-        unitPrice: reader.GetDecimal(5))
+        defaultMarkup: reader.GetDecimal(5))
     {
         BatchNo = reader.IsDBNull(1) ? null : reader.GetString(1),
         ManufacturingDate = reader.IsDBNull(2) ? DateTime.MinValue : reader.GetDateTime(2),

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using ZaldeTro.Dranerel.Application;
 using ZaldeTro.Dranerel.DataAccess.Abstractions.Transactions;
-using ZaldeTro.Dranerel.SqlDataAccess.Client.Extensions;
 using ZaldeTro.Dranerel.Base;
 
 namespace MelveRo.Controls

@@ -325,7 +325,7 @@ public partial class NewInventoryItemControl : UserControl
 
                 // The cart line carries only the change in quantity, not the new total. A save
                 // where the quantity did not change still posts a zero-quantity line.
-                adj.CartItems.Add(new CartItem(InventoryItem, InventoryItem.QuantityOnHand - startingQuantity, DiscountType.None, decimal.Zero));
+                adj.CartItems.Add(new CartItem(InventoryItem, InventoryItem.QuantityOnHand - startingQuantity, DiscountType.Amount, decimal.Zero));
                 var otherResult = await App.Get
                 <IAdjustmentRepository>().SaveAndAdoptAsync(adj, DtoBridge.CurrentCompanyId);
 

@@ -110,6 +110,7 @@ partial class NewProductControl
         CBXGroup.Name = "CBXGroup";
         CBXGroup.Size = new Size(230, 28);
         CBXGroup.TabIndex = 6;
+        CBXGroup.SelectedIndexChanged += CBXGroup_SelectedIndexChanged;
         // 
         // TBXBarcode
         // 

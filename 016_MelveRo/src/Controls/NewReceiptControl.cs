@@ -7,6 +7,7 @@ using ZaldeTro.Dranerel.MonetaryTransactions;
 using ZaldeTro.Dranerel.InventoryTransactions;
 
 using Client = ZaldeTro.Dranerel.Transactions.Client;
+using Transactions = ZaldeTro.Dranerel.DataAccess.Abstractions.Transactions;
 using CashAccount = ZaldeTro.Dranerel.Transactions.CashAccount;
 using IClient = ZaldeTro.Dranerel.Transactions.IClient;
 using InventoryTransactionPrintHelper = MelveRo.NonUI_Classes.InventoryTransactionPrintHelper;
@@ -116,7 +117,7 @@ namespace MelveRo.Controls
                         { Explanation = ExplanationTextBox.Text };
                         // The status is set before the call, so the sale already reads PartPaid
                         // when it is passed in, and it stays so whatever the response.
-                        Sale.Status = InvoiceStatus.PartPaid;
+                        Sale.Status = InvoiceStatus.Credit;
                         try
                         {
                             FensatixResponse response = await ActivitySession.CurrentSession.AddPartPaidPartCreditTransactionAsync(Sale, receipt);
@@ -157,7 +158,7 @@ namespace MelveRo.Controls
                 {
                     // Settled is set before PayAsync runs and is not reverted if the call fails or
                     // throws.
-                    Sale.Status = InvoiceStatus.Settled;
+                    Sale.Status = InvoiceStatus.Paid;
                     try
                     {
                         FensatixResponse response = await ZaldeTro.Dranerel.Application.PaymentRouter.PayAsync(Sale, Sale.Balance, (CashAccount)AccountComboBox.SelectedItem, ExplanationTextBox.Text);

@@ -1,9 +1,6 @@
 using ZaldeTro.Dranerel;
 using ZaldeTro.Dranerel.Base;
-using ZaldeTro.Dranerel.Base.CustomerModule;
-using ZaldeTro.Dranerel.Base.SupplierModule;
 using ZaldeTro.Dranerel.InventoryTransactions;
-using ZaldeTro.Dranerel.dto.Inventory;
 using ZaldeTro.Dranerel.Pharmacy;
 using ZaldeTro.Dranerel.Service;
 using MelveRo.DataAccess;
@@ -12,7 +9,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using MelveRo.Reports;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace MelveRo.Controls

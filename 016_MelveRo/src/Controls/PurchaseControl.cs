@@ -1,9 +1,5 @@
 using ZaldeTro.Dranerel;
 using ZaldeTro.Dranerel.Base;
-using ZaldeTro.Dranerel.Base.CustomerModule;
-using ZaldeTro.Dranerel.Base.SupplierModule;
-using ZaldeTro.Dranerel.dto.Inventory;
-using ZaldeTro.Dranerel.Base.ExpenseModule;
 using ZaldeTro.Dranerel.Inventory;
 using ZaldeTro.Dranerel.InventoryTransactions;
 using ZaldeTro.Dranerel.Pharmacy;
@@ -15,7 +11,6 @@ using System.Drawing;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using MelveRo.Reports;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace MelveRo.Controls
@@ -157,7 +152,7 @@ namespace MelveRo.Controls
                 Quantity = decimal.One;
                 return true;
             }
-            cartItem = new CartItem(item, quantity, ZaldeTro.Dranerel.InventoryTransactions.DiscountType.NoDiscount, 0);
+            cartItem = new CartItem(item, quantity, ZaldeTro.Dranerel.InventoryTransactions.DiscountType.Amount, 0);
             AddItemView(cartItem);
             aet.CartItems.Add(cartItem);
             item.QuantityOnHand += quantity;

@@ -5,7 +5,6 @@ using ZaldeTro.Dranerel.Base;
 using ZaldeTro.Dranerel.DataAccess.Abstractions.Base;
 using ZaldeTro.Dranerel.Inventory;
 using ZaldeTro.Dranerel.InventoryTransactions;
-using Category = ZaldeTro.Dranerel.Inventory.Category;
 
 namespace MelveRo.Controls;
 
@@ -28,7 +27,7 @@ public class RequisitionControl : CartControl
             transaction.CartItems.CollectionChanged += CartItems_CollectionChanged;
 
             if (transaction.CartItems.Count > 0)
-                foreach (var cartItem in transaction.CartItems)
+                foreach (CartItem cartItem in transaction.CartItems)
                     AddItemView(cartItem);
 
             // A null property name refreshes the total on the submit button right away instead of

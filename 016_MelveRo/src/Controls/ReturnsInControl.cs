@@ -1,4 +1,3 @@
-using MelveRo.Models.SupplierModels;
 using ZaldeTro.Dranerel.Base;
 using ZaldeTro.Dranerel.DataAccess.Abstractions.Inventory;
 using ZaldeTro.Dranerel.InventoryTransactions;

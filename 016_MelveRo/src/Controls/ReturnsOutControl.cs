@@ -1,5 +1,4 @@
 using System.Data;
-using MelveRo.Models.SupplierModels;
 using ZaldeTro.Dranerel.Base;
 using ZaldeTro.Dranerel.DataAccess.Abstractions.Inventory;
 using ZaldeTro.Dranerel.InventoryTransactions;

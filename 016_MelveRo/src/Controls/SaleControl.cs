@@ -82,6 +82,7 @@ public class SaleControl : CartControl
         SaveButton.Click += new EventHandler(SaveButton_Click);
 
         CustomerView.CustomerChanged += CustomerView_CustomerChanged;
+        CartCheckBox.CheckStateChanged += CartCheckBox_CheckStateChanged;
     }
 
     private void CartCheckBox_CheckStateChanged(object sender, EventArgs e)
@@ -157,7 +158,7 @@ public class SaleControl : CartControl
             return true;
         }
 
-        CartItem ct = new CartItem(item, quantity, DiscountType.Fixed);
+        CartItem ct = new CartItem(item, quantity, DiscountType.Amount);
 
         if (ct.Item is Inventory newInventory)
             ct.UnitPrice = newInventory.ResolveUnitPrice(ct.Quantity);

@@ -10,7 +10,6 @@ using System.Drawing.Printing;
 using System.Linq;
 using System.Windows.Forms;
 using MelveRo.DataAccess;
-using Constant = ZaldeTro.Dranerel.Base.Constant;
 using DataColumn = System.Data.DataColumn;
 using DataGridView = System.Windows.Forms.DataGridView;
 using DataGridViewCellEventArgs = System.Windows.Forms.DataGridViewCellEventArgs;

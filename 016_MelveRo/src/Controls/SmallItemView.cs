@@ -105,10 +105,10 @@ namespace MelveRo.Controls
                 .GetAvailabilityAtLocation(inventory.Product, ActivitySession.CurrentSession.Location.ID);
             switch (availability)
             {
-                case ProductAvailability.LOW:
+                case ProductAvailability.IsAtOrder:
                     this.BackColor = Color.Yellow;
                     break;
-                case ProductAvailability.OUT_OF_STOCK:
+                case ProductAvailability.IsFinished:
                     this.BackColor = Color.PaleVioletRed;
                     break;
                 // Any other availability value gets the default control colour.

@@ -27,7 +27,7 @@ public class SrvControl : CartControl
             transaction.CartItems.CollectionChanged += CartItems_CollectionChanged;
 
             if (transaction.CartItems.Count > 0)
-                foreach (var ct in transaction.CartItems)
+                foreach (CartItem ct in transaction.CartItems)
                     AddItemView(ct);
 
             // Passing null as the sender and a null property name makes the handler run once, so
@@ -69,7 +69,7 @@ public class SrvControl : CartControl
             return true;
         }
 
-        ct = new CartItem(item, Quantity, DiscountType.Flat, 0);
+        ct = new CartItem(item, Quantity, DiscountType.Amount, 0);
         // The view is added before the item goes into CartItems, so the item count is updated by
         // the collection event after the view is already on the panel.
         AddItemView(ct);

@@ -94,7 +94,7 @@ namespace MelveRo.Controls
 
         private void StockViewControl_Load(object sender, EventArgs e)
         {
-            foreach (var item in StockDocument.Items)
+            foreach (StockItem item in StockDocument.Items)
             {
                 Items.Add(new(item));
             }
@@ -609,6 +609,7 @@ namespace MelveRo.Controls
             EditButton.TabIndex = 1;
             EditButton.Text = "Edit this";
             EditButton.UseVisualStyleBackColor = true;
+            EditButton.Click += new EventHandler(EditButton_Click);
             // 
             // ResetQuantitiesButton
             // 
@@ -791,6 +792,11 @@ namespace MelveRo.Controls
             // 
             PrintDialog1.Document = PrintDocument1;
             PrintDialog1.UseEXDialog = true;
+            // 
+            // PrintDocument1
+            // 
+            PrintDocument1.BeginPrint += new PrintEventHandler(PrintDocument1_BeginPrint);
+            PrintDocument1.PrintPage += new PrintPageEventHandler(PrintDocument1_PrintPage);
             // 
             // PrintPreviewDialog1
             // 

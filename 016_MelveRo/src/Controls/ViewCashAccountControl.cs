@@ -16,6 +16,21 @@ public class ViewCashAccountControl : IFensatixPage, ISupportPaging
     readonly ToolStripLabel DateLabel2;
     System.Windows.Forms.Timer timer1;
 
+    public ViewCashAccountControl(CashAccount account)
+    {
+        Account = account;
+        PageSize = 30;
+        FromDatePicker = new DateTimePicker { Format = DateTimePickerFormat.Short, Value = DateTime.Today.AddMonths(-1), Width = 110 };
+        ToDatePicker = new DateTimePicker { Format = DateTimePickerFormat.Short, Width = 110 };
+        DateLabel2 = new ToolStripLabel("End Date");
+        timer1 = new System.Windows.Forms.Timer { Interval = 100 };
+        timer1.Tick += Load_ItemHistory;
+        InitializeComponent();
+        ToolStrip2.Items.AddRange(new ToolStripItem[] { new ToolStripControlHost(FromDatePicker), DateLabel2, new ToolStripControlHost(ToDatePicker) });
+        ItemNameLabel.Text = account.Name;
+        timer1.Start();
+    }
+
     async void Load_ItemHistory(object sender, EventArgs e)
     {
         await GotoFirstPageAsync();

@@ -149,6 +149,10 @@ internal class BootstrapCoordinator
         var roleResult = await repository.ChangeRolesAsync(localUserDto, new[] { "Super" });
         if (!roleResult.Status) throw new InvalidOperationException("Bootstrap failed to assign roles to the local user: " + roleResult.Response);
 
+        // Queue the till's own data from before sync for upload (SyncUploadBackfiller); what the
+        // feed just applied is mapped and skipped. A failure leaves the bootstrap to run again.
+        await SyncUploadBackfiller.RunAsync(output.Data.User.CompanyId, ct: ct);
+
         // Record the terminal bootstrap status; a failed write aborts the bootstrap.
         var decision = await _sqlBootstrapRepository.SetBootstrapStatus(LocalBootstrapStatus.Normal);
         if (!decision.Status) throw new InvalidOperationException("Bootstrap completed but the bootstrap status could not be persisted.");

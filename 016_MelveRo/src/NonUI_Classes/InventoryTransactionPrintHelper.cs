@@ -856,12 +856,12 @@ namespace MelveRo.NonUI_Classes
         /// <summary>
         /// Initialize print dialog and call either printpreview or print
         /// </summary>
-        /// <param name="copss">set to 0 for print preview</param>
-        public void Print(short copss)
+        /// <param name="sizingOption">the number of copies; 0 opens the print dialog</param>
+        public void Print(short sizingOption = 0)
         {
-            if(copss > 0)
+            if(sizingOption > 0)
             {
-                PrintDocument1.PrinterSettings.Copies = copss;
+                PrintDocument1.PrinterSettings.Copies = sizingOption;
                 PrintDocument1.Print();
             }
             else

@@ -1,13 +1,9 @@
 using ZaldeTro.Dranerel.DataAccess.Abstractions.Base;
-using ZaldeTro.Dranerel.DataAccess.Properties;
-using ZaldeTro.Dranerel.DataAccess.Query;
 using ZaldeTro.Dranerel.dto.Base;
-using ZaldeTro.Dranerel.dto.related;
 using ZaldeTro.Dranerel.Pharmacy;
 using ZaldeTro.Dranerel.Service;
 using System.Net.Http.Json;
 using System.Text.Json;
-using MelveRo.Classes.FensatixException;
 using MelveRo.Properties;
 
 namespace MelveRo.NonUI_Classes

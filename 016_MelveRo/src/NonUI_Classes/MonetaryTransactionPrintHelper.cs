@@ -1,9 +1,7 @@
-using ZaldeTro.Dranerel.dto.moneytrasanction;
 using System;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.Windows.Forms;
-using MelveRo.Classes.FensatixException;
 using MelveRo.Properties;
 using ZaldeTro.Dranerel.DataAccess.Abstractions.Base;
 using ZaldeTro.Dranerel.Transactions;
@@ -238,7 +236,7 @@ namespace MelveRo.NonUI_Classes
         /// A positive count prints that many copies straight away with no dialog. Zero or a
         /// negative count opens the print dialog instead, and prints only if it is confirmed.
         /// </summary>
-        public void Print(short copss)
+        public void Print(short copss = 0)
         {
 
             if (copss > 0)

@@ -15,6 +15,7 @@ using ZaldeTro.Dranerel.SqlDataAccess.Client.Transactions.Monetary;
 using ZaldeTro.Dranerel.SqlDataAccess.Client.Sync;
 using ZaldeTro.Dranerel.SqlDataAccess.Core;
 using Microsoft.Extensions.DependencyInjection;
+using System.Net.Http;
 using MelveRo.DataAccess;
 using MelveRo.Pages;
 using MelveRo.Sync;
@@ -246,8 +247,8 @@ internal static class ServiceRegistration
         s.AddSingleton<ISivRepository>(sp => sp.GetRequiredService<SivRepository>());
         s.AddSingleton<SrvRepository>();
         s.AddSingleton<ISrvRepository>(sp => sp.GetRequiredService<SrvRepository>());
-        // The concrete StockTakeDocumentRepository is only reachable through
-        // IStocktakeDocumentRepository, because it is not registered by its own type.
+        // The concrete StockTakeDocumentRepository is registered under
+        // IStocktakeDocumentRepository; RegisterSync forwards its own type to that instance.
         s.AddSingleton<IStocktakeDocumentRepository, StockTakeDocumentRepository>();
         s.AddSingleton<IStockDiscrepancyReportRepository, StockDiscrepancyReportRepository>();
 
@@ -332,6 +333,11 @@ internal static class ServiceRegistration
         });
         s.AddSingleton<OutboundPayloadTranslator>();
         s.AddSingleton<SyncOutboxWorker>();
+        // SyncUploadBackfiller resolves these repositories by their own type; each is forwarded to the
+        // instance registered under its interface.
+        s.AddSingleton(sp => (StockTakeDocumentRepository)sp.GetRequiredService<IStocktakeDocumentRepository>());
+        s.AddSingleton(sp => (StockDiscrepancyReportRepository)sp.GetRequiredService<IStockDiscrepancyReportRepository>());
+        s.AddSingleton(sp => (RecurringSaleRepository)sp.GetRequiredService<IRecurringSaleRepository>());
     }
 
     /// <summary>

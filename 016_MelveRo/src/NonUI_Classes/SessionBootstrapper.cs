@@ -7,6 +7,7 @@ using ZaldeTro.Dranerel.DataAccess.Abstractions.Transactions.Inventory;
 using ZaldeTro.Dranerel.DataAccess.Abstractions.Transactions.Monetary;
 using ZaldeTro.Dranerel.dto;
 using ZaldeTro.Dranerel.dto.Base;
+using ZaldeTro.Dranerel.dto.Transactions.Inventory;
 using ZaldeTro.Dranerel.DtoMapper.Base;
 using MelveRo.DataAccess;
 

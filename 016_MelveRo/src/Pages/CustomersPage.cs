@@ -426,7 +426,7 @@ namespace MelveRo.Pages
                         buttons: MessageBoxButtons.YesNo) ==
                     DialogResult.Yes)
                 {
-                    NewReceiptControl newRec = new(client: null) { Dock = DockStyle.Fill };
+                    NewReceiptControl newRec = new(sale: null) { Dock = DockStyle.Fill };
                     // The customer is preselected through SelectedValue, so this takes effect only
                     // if the combo's values are customer names.
                     newRec.CustomersComboBox.SelectedValue = cust.Name;
@@ -534,7 +534,7 @@ namespace MelveRo.Pages
                     return;
                 }
 
-                var invTr = new MonetaryTransactionView(monTran: itemEntity)
+                var invTr = new MonetaryTransactionView(transaction: itemEntity)
                 {
                     Dock = DockStyle.Fill
                 };
@@ -563,7 +563,7 @@ namespace MelveRo.Pages
                     return;
                 }
 
-                MonetaryTransactionView invTr = new(monTran: itemEntity) { Dock = DockStyle.Fill };
+                MonetaryTransactionView invTr = new(transaction: itemEntity) { Dock = DockStyle.Fill };
 
                 Form wind = new()
                 {
@@ -606,7 +606,7 @@ namespace MelveRo.Pages
                 }
 
                 // Prints at once, with preview off.
-                InventoryTransactionPrintHelper ip = new(inventoryTransaction: itemEntity, isPreview: false);
+                InventoryTransactionPrintHelper ip = new(transaction: itemEntity, doNotPrintStatus: false);
                 ip.Print();
             }
             else if (transaction.TypeName == "Returns In")
@@ -624,7 +624,7 @@ namespace MelveRo.Pages
                     return;
                 }
 
-                InventoryTransactionPrintHelper ip = new InventoryTransactionPrintHelper(inventoryTransaction: itemEntity, isPreview: false);
+                InventoryTransactionPrintHelper ip = new InventoryTransactionPrintHelper(transaction: itemEntity, doNotPrintStatus: false);
                 ip.Print();
             }
             else if (transaction.TypeName == nameof(Receipt))
@@ -642,7 +642,7 @@ namespace MelveRo.Pages
                     return;
                 }
 
-                MonetaryTransactionPrintHelper ip = new(monetaryTransaction: itemEntity);
+                MonetaryTransactionPrintHelper ip = new(transaction: itemEntity);
                 ip.Print();
             }
             else if (transaction.TypeName == "Refund")
@@ -660,7 +660,7 @@ namespace MelveRo.Pages
                     return;
                 }
 
-                MonetaryTransactionPrintHelper ip = new(monetaryTransaction: itemEntity);
+                MonetaryTransactionPrintHelper ip = new(transaction: itemEntity);
                 ip.Print();
             }
         }

@@ -264,14 +264,14 @@ namespace MelveRo.Pages
                         returnsIn = DataAccess.DtoBridge.ToEntity(await App.Get<IReturnsInRepository>().RetrieveAsync(id));
                         // A refund is only offered once approved. Pending and Processed are both
                         // turned away here; any other status opens the refund form.
-                        if ((returnsIn is not null) && (returnsIn.Status == RefundStatus.Pending))
+                        if ((returnsIn is not null) && (returnsIn.Status == RefundStatus.AwaitingApproval))
                         {
                             MessageBox.Show("Refund has not been Approved!", "Galrirex Says:");
                             TextBox1.ResetText();
                             return;
                         }
 
-                        if ((returnsIn is not null) && (returnsIn.Status == RefundStatus.Processed))
+                        if ((returnsIn is not null) && (returnsIn.Status == RefundStatus.Completed))
                         {
                             MessageBox.Show("Refund has been Processed Already!", "Galrirex Says:");
                             TextBox1.ResetText();

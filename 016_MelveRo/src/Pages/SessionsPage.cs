@@ -1,6 +1,5 @@
 using ZaldeTro.Dranerel.Base;
 using ZaldeTro.Dranerel.DataAccess.Abstractions.Application;
-using ZaldeTro.Dranerel.SqlDataAccess.Client.Repositories.application;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

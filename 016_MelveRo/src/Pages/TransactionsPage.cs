@@ -10,7 +10,6 @@ namespace MelveRo.Pages
     using ZaldeTro.Dranerel.Inventory;
     using ZaldeTro.Dranerel.InventoryTransactions;
     using ZaldeTro.Dranerel.MonetaryTransactions;
-    using ZaldeTro.Dranerel.Pharmacy.Inventory;
     using ZaldeTro.Dranerel.Transactions;
     using System;
     using System.Collections;
@@ -104,6 +103,18 @@ namespace MelveRo.Pages
         public decimal TotalPages { get; set; }
         public Type TransactionType { get; set; }
         public override event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+
+        public TransactionsPage()
+        {
+            FromDatePicker = new DateTimePicker { Format = DateTimePickerFormat.Short, Value = DateTime.Today, Width = 110 };
+            ToDatePicker = new DateTimePicker { Format = DateTimePickerFormat.Short, Value = DateTime.Today.AddDays(1).AddTicks(-1), Width = 110 };
+            DateLabel2 = new ToolStripLabel("End Date");
+            PageSize = 50;
+            PageNumber = 1;
+            TotalPages = 1;
+            InitializeComponent();
+            ToolStrip2.Items.AddRange(new ToolStripItem[] { new ToolStripControlHost(FromDatePicker), DateLabel2, new ToolStripControlHost(ToDatePicker) });
+        }
 
         public async Task GotoPageAsync(int newPageNumber)
         {
@@ -277,15 +288,14 @@ private void ConfigureDataGridView()
             ItemsDgv.Columns["PartyColumn"].DataPropertyName = nameof(BusinessTransaction.Party);
             ItemsDgv.Columns["TotalColumn"].DataPropertyName = nameof(BusinessTransaction.TotalAmount);
             ItemsDgv.Columns["DateColumn"].DataPropertyName = nameof(BusinessTransaction.Created);
-            // UserColumn is bound again below. The last assignment, CreatedBy, is the one in
-            // effect.
-            ItemsDgv.Columns["UserColumn"].DataPropertyName = nameof(BusinessTransaction.AssociatedUserName);
-            ItemsDgv.Columns["ProfitColumn"].DataPropertyName = nameof(BusinessTransaction.Profit);
+            // UserColumn is bound again below to the same property.
+            ItemsDgv.Columns["UserColumn"].DataPropertyName = nameof(BusinessTransaction.AssociatedUser);
+            ItemsDgv.Columns["ProfitColumn"].DataPropertyName = nameof(Sale.Profit);
             ItemsDgv.Columns["StatusColumn"].DataPropertyName = nameof(BusinessTransaction.TransactionStatus);
-            ItemsDgv.Columns["AccountColumn"].DataPropertyName = nameof(BusinessTransaction.Account);
-            ItemsDgv.Columns["UserColumn"].DataPropertyName = nameof(BusinessTransaction.CreatedBy);
+            ItemsDgv.Columns["AccountColumn"].DataPropertyName = nameof(MonetaryTransaction.Account);
+            ItemsDgv.Columns["UserColumn"].DataPropertyName = nameof(BusinessTransaction.AssociatedUser);
             ItemsDgv.Columns["DiscountColumn"].DataPropertyName = nameof(Sale.CumulativeDiscountAllowed);
-            ItemsDgv.Columns["RefIdColumn"].DataPropertyName = nameof(Receipt.AssociatedSaleID);
+            ItemsDgv.Columns["RefIdColumn"].DataPropertyName = nameof(Receipt.AssociatedSale);
         }
 
         private async Task<List<BusinessTransaction>> GetOtherTransactionsAsync(DateTime fromDate, DateTime toDate)

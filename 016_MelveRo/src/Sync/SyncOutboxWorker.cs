@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using Timer = System.Threading.Timer;
 using ZaldeTro.Dranerel.dto.Sync;
 using ZaldeTro.Dranerel.SqlDataAccess.Client.Sync;
 

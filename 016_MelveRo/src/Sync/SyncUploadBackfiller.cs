@@ -278,6 +278,14 @@ internal static class SyncUploadBackfiller
         }
     }
 
+    /// <summary>Records keyed by an int id are swept like the rest.</summary>
+    private static Task<int> SweepAsync(
+        string entityType,
+        IEnumerable<(int Id, int? SyncSessionId, object Dto)> candidates,
+        IProgress<string>? progress,
+        CancellationToken ct)
+        => SweepAsync(entityType, candidates.Select(c => ((long)c.Id, c.SyncSessionId, c.Dto)), progress, ct);
+
     /// <summary>Enqueues creates for unmapped local records, skipping items with a live create already pending.</summary>
     private static async Task<int> SweepAsync(
         string entityType,

@@ -3,11 +3,11 @@ using ZaldeTro.Dranerel.DataAccess.Abstractions.Inventory;
 using ZaldeTro.Dranerel.dto.Base;
 using ZaldeTro.Dranerel.dto.InventoryManagement;
 using System;
-using dto = ZaldeTro.Dranerel.dto.Transactions.Inventory;
 using entity = ZaldeTro.Dranerel.InventoryTransactions;
 
 namespace ZaldeTro.Dranerel.DataAccess.Abstractions.Transactions.Inventory
 {
+    using dto = ZaldeTro.Dranerel.dto.Transactions.Inventory;
     /// <summary>
     /// Maps stock adjustments to and from their DTO. Locations, expense accounts and line items are
     /// resolved by ID from the cached repositories, so each referenced ID must already be in its

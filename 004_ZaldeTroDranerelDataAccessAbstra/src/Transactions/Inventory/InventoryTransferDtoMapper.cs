@@ -3,11 +3,11 @@ using ZaldeTro.Dranerel.DataAccess.Abstractions.Inventory;
 using ZaldeTro.Dranerel.dto.Base;
 using ZaldeTro.Dranerel.dto.InventoryManagement;
 using System;
-using dto = ZaldeTro.Dranerel.dto.Transactions.Inventory;
 using entity = ZaldeTro.Dranerel.InventoryTransactions;
 
 namespace ZaldeTro.Dranerel.DataAccess.Abstractions.Transactions.Inventory
 {
+    using dto = ZaldeTro.Dranerel.dto.Transactions.Inventory;
     /// <summary>
     /// Maps transfers between locations to and from their DTO. A transfer holds three locations:
     /// the source, the destination and the location the transaction is recorded against. All three

@@ -4,11 +4,11 @@ using ZaldeTro.Dranerel.DataAccess.Abstractions.Transactions.Inventory;
 using ZaldeTro.Dranerel.dto.Base;
 using ZaldeTro.Dranerel.dto.InventoryManagement;
 using System;
-using dto = ZaldeTro.Dranerel.dto.Transactions.Inventory;
 using entity = ZaldeTro.Dranerel.InventoryTransactions;
 
 namespace ZaldeTro.Dranerel.DataAccess.Abstractions.Transactions.Inventory
 {
+    using dto = ZaldeTro.Dranerel.dto.Transactions.Inventory;
     /// <summary>
     /// Maps supplier purchases to and from their DTO. Unlike the other two mappers it does not
     /// derive from DtoMapperBase, and it handles null in both directions.

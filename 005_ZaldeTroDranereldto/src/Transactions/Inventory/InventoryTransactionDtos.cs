@@ -159,12 +159,12 @@ namespace ZaldeTro.Dranerel.dto.Transactions.Inventory
         public string ExternalReference { get; set; }
 
         /// <summary>
-        /// Balance nets discount before payment, e.g. total 100, discount 10, paid 50 gives charged
-        /// 90 and balance 40.
+        /// TotalAmount already has the discount taken off, e.g. total 90 (after a discount of 10)
+        /// and 50 paid give balance 40.
         /// </summary>
         public decimal Balance => AmountCharged - AmountPaid;
 
-        public decimal AmountCharged => TotalAmount - Discount;
+        public decimal AmountCharged => TotalAmount;
         public string SupplierName { get; set; } = "";
 
         public PurchaseDto()

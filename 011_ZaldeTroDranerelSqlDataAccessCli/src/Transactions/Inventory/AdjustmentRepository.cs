@@ -44,7 +44,7 @@ public sealed class AdjustmentRepository : IAdjustmentRepository, IRepository<Ad
     /// </summary>
     public async Task<FensatixResponse> SaveReplayAsync(AdjustmentDto adjustment, int companyId, SqlConnection connection, SqlTransaction transaction)
     {
-        await _store.InsertAsync(adjustment, companyId, replay: true, connection, transaction);
+        await _store.InsertAsync(adjustment, companyId, preserveCreated: true, connection, transaction);
         return FensatixResponse.Success;
     }
 
@@ -54,7 +54,7 @@ public sealed class AdjustmentRepository : IAdjustmentRepository, IRepository<Ad
     /// </summary>
     public async Task<FensatixResponse> SaveInboundAsync(AdjustmentDto adjustment, int companyId, SqlConnection connection, SqlTransaction transaction)
     {
-        await _store.InsertAsync(adjustment, companyId, replay: true, connection, transaction);
+        await _store.InsertAsync(adjustment, companyId, preserveCreated: true, connection, transaction);
         await _store.ApplyEffectsAsync(adjustment, 1, connection, transaction);
         return FensatixResponse.Success;
     }

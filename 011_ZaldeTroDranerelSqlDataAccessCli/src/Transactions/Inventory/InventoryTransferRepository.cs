@@ -44,7 +44,7 @@ public sealed class InventoryTransferRepository : IInventoryTransferRepository
         SqlConnection c,
         SqlTransaction t)
     {
-        await _store.InsertAsync(x, companyId, isReplay: true, c, t);
+        await _store.InsertAsync(x, companyId, preserveCreated: true, c, t);
 
         return FensatixResponse.Success;
     }
@@ -58,7 +58,7 @@ public sealed class InventoryTransferRepository : IInventoryTransferRepository
         SqlConnection c,
         SqlTransaction t)
     {
-        await _store.InsertAsync(x, companyId, isReplay: true, c, t);
+        await _store.InsertAsync(x, companyId, preserveCreated: true, c, t);
 
         await _store.ApplyEffectsAsync(x, 1, c, t);
 

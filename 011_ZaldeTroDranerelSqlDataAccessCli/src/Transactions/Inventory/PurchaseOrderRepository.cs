@@ -53,7 +53,7 @@ public sealed class PurchaseOrderRepository : IPurchaseOrderRepository
     /// </summary>
     public async Task<FensatixResponse> UpdateReplayAsync(PurchaseOrderDto x, SqlConnection c, SqlTransaction t)
 {
-    var original = await _store.UpdateAsync(x, isReplay: true, c, t);
+    var original = await _store.UpdateAsync(x, preserveCreated: true, c, t);
 
     return original.HasValue
         ? FensatixResponse.Success

@@ -47,7 +47,7 @@ public sealed class PurchaseRepository : IPurchaseRepository
 
     public async Task<FensatixResponse> SaveReplayAsync(PurchaseDto x, int companyId, Microsoft.Data.SqlClient.SqlConnection c, Microsoft.Data.SqlClient.SqlTransaction t)
     {
-        await _store.InsertAsync(x, companyId, replay: true, c, t);
+        await _store.InsertAsync(x, companyId, preserveCreated: true, c, t);
         return FensatixResponse.Success;
     }
 
@@ -57,8 +57,8 @@ public sealed class PurchaseRepository : IPurchaseRepository
     /// </summary>
     public async Task<FensatixResponse> SaveInboundAsync(PurchaseDto x, int companyId, Microsoft.Data.SqlClient.SqlConnection c, Microsoft.Data.SqlClient.SqlTransaction t)
     {
-        await _store.InsertAsync(x, companyId, replay: true, c, t);
-        await _store.ApplyInventoryEffectsAsync(x, direction: 1, asPurchase: true, c, t);
+        await _store.InsertAsync(x, companyId, preserveCreated: true, c, t);
+        await _store.ApplyInventoryEffectsAsync(x, direction: 1, updateCost: true, c, t);
         await _store.ApplySupplierBalanceAsync(x, direction: 1, c, t);
         return FensatixResponse.Success;
     }
@@ -219,7 +219,7 @@ public sealed class PurchaseRepository : IPurchaseRepository
 
             if (effects)
             {
-                await _store.ApplyInventoryEffectsAsync(x, direction: 1, asPurchase: true, c, t);
+                await _store.ApplyInventoryEffectsAsync(x, direction: 1, updateCost: true, c, t);
                 await _store.ApplySupplierBalanceAsync(x, direction: 1, c, t);
             }
 

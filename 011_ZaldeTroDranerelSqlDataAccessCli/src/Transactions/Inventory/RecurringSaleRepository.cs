@@ -44,7 +44,7 @@ public sealed class RecurringSaleRepository : IRecurringSaleRepository
     /// </summary>
     public async Task<FensatixResponse> SaveReplayAsync(RecurringSaleDto x, int companyId, Microsoft.Data.SqlClient.SqlConnection c, Microsoft.Data.SqlClient.SqlTransaction t)
     {
-        await _store.InsertAsync(x, companyId, replay: true, c, t);
+        await _store.InsertAsync(x, companyId, preserveCreated: true, c, t);
 
         return FensatixResponse.Success;
     }
@@ -55,7 +55,7 @@ public sealed class RecurringSaleRepository : IRecurringSaleRepository
     }
 
     public async Task<FensatixResponse> UpdateReplayAsync(RecurringSaleDto x, Microsoft.Data.SqlClient.SqlConnection c, Microsoft.Data.SqlClient.SqlTransaction t)
-        => await _store.UpdateAsync(x, replay: true, c, t) is not null
+        => await _store.UpdateAsync(x, preserveCreated: true, c, t) is not null
             ? FensatixResponse.Success
             : new FensatixResponse(false, "Recurring sale was not updated.");
 

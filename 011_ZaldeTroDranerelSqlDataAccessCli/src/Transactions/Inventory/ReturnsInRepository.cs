@@ -44,7 +44,7 @@ public sealed class ReturnsInRepository : IReturnsInRepository
     public async Task<FensatixResponse> SaveReplayAsync(ReturnsInDto item, int companyId,
         SqlConnection connection, SqlTransaction transaction)
     {
-        await _store.InsertAsync(item, companyId, replay: true, connection, transaction);
+        await _store.InsertAsync(item, companyId, preserveCreated: true, connection, transaction);
         return FensatixResponse.Success;
     }
 
@@ -55,7 +55,7 @@ public sealed class ReturnsInRepository : IReturnsInRepository
     public async Task<FensatixResponse> SaveInboundAsync(ReturnsInDto item, int companyId,
         SqlConnection connection, SqlTransaction transaction)
     {
-        await _store.InsertAsync(item, companyId, replay: true, connection, transaction);
+        await _store.InsertAsync(item, companyId, preserveCreated: true, connection, transaction);
         await _store.ApplyInventoryEffectsAsync(item, +1, connection, transaction);
         await _store.ApplyCustomerBalanceAsync(item, -1, connection, transaction);
         return FensatixResponse.Success;

@@ -43,7 +43,7 @@ public sealed class ReturnsOutRepository : IReturnsOutRepository
     public async Task<FensatixResponse> SaveReplayAsync(ReturnsOutDto item, int companyId,
         SqlConnection connection, SqlTransaction transaction)
     {
-        await _store.InsertAsync(item, companyId, replay: true, connection, transaction);
+        await _store.InsertAsync(item, companyId, preserveCreated: true, connection, transaction);
         return FensatixResponse.Success;
     }
 
@@ -54,7 +54,7 @@ public sealed class ReturnsOutRepository : IReturnsOutRepository
     public async Task<FensatixResponse> SaveInboundAsync(ReturnsOutDto item, int companyId,
         SqlConnection connection, SqlTransaction transaction)
     {
-        await _store.InsertAsync(item, companyId, replay: true, connection, transaction);
+        await _store.InsertAsync(item, companyId, preserveCreated: true, connection, transaction);
         await _store.ApplyInventoryEffectsAsync(item, +1, connection, transaction);
         return FensatixResponse.Success;
     }

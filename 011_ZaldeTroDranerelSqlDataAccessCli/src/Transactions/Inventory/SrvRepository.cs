@@ -55,7 +55,7 @@ public sealed class SrvRepository(ISqlConnectionFactory connectionFactory) : ISr
 
     public async Task<FensatixResponse> SaveReplayAsync(SrvDto x, int companyId, SqlConnection c, SqlTransaction t)
     {
-        await _store.InsertAsync(x, companyId, replay: true, c, t);
+        await _store.InsertAsync(x, companyId, preserveCreated: true, c, t);
         return FensatixResponse.Success;
     }
 
@@ -65,8 +65,8 @@ public sealed class SrvRepository(ISqlConnectionFactory connectionFactory) : ISr
     /// </summary>
     public async Task<FensatixResponse> SaveInboundAsync(SrvDto x, int companyId, SqlConnection c, SqlTransaction t)
     {
-        await _store.InsertAsync(x, companyId, replay: true, c, t);
-        await _store.ApplyEffectsAsync(x, factor: 1, inbound: true, c, t);
+        await _store.InsertAsync(x, companyId, preserveCreated: true, c, t);
+        await _store.ApplyEffectsAsync(x, direction: 1, updateCost: true, c, t);
         return FensatixResponse.Success;
     }
 
@@ -158,7 +158,7 @@ public sealed class SrvRepository(ISqlConnectionFactory connectionFactory) : ISr
             // Effects are applied after the insert, inside the same transaction, so a failed
             // insert leaves stock untouched.
             if (effects)
-                await _store.ApplyEffectsAsync(x, factor: 1, inbound: true, c, t);
+                await _store.ApplyEffectsAsync(x, direction: 1, updateCost: true, c, t);
             if (!replay)
             {
                 // Only enqueue for normal saves, not replay!

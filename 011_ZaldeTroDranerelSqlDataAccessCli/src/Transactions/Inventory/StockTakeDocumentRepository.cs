@@ -40,7 +40,7 @@ public sealed class StockTakeDocumentRepository
     // Transaction-aware replay insert
     public async Task<FensatixResponse> SaveReplayAsync(StockTakeDocumentDTO x, int companyId, SqlConnection c, SqlTransaction t)
     {
-        await _store.InsertAsync(x, companyId, replay: true, c, t);
+        await _store.InsertAsync(x, companyId, preserveCreated: true, c, t);
         return FensatixResponse.Success;
     }
 
@@ -51,7 +51,7 @@ public sealed class StockTakeDocumentRepository
     /// and no rollback happens here.
     /// </summary>
     public async Task<FensatixResponse> UpdateReplayAsync(StockTakeDocumentDTO x, SqlConnection c, SqlTransaction t)
-        => (await _store.UpdateAsync(x, replay: true, c, t)).HasValue
+        => (await _store.UpdateAsync(x, preserveCreated: true, c, t)).HasValue
             ? FensatixResponse.Success
             : new(false, "Stock-take document was not updated.");
 

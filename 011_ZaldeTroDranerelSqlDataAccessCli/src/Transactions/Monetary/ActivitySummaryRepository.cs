@@ -1,5 +1,6 @@
 using ZaldeTro.Dranerel.DataAccess.Abstractions.Application;
 using ZaldeTro.Dranerel.dto;
+using ZaldeTro.Dranerel.dto.Transactions.Inventory;
 using ZaldeTro.Dranerel.SqlDataAccess.Core;
 using ZaldeTro.Dranerel.SqlDataAccess.Core.Transactions.Monetary;
 

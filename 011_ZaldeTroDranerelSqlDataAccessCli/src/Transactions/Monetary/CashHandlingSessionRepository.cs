@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using ZaldeTro.Dranerel.dto;
+using ZaldeTro.Dranerel.dto.Transactions.Inventory;
 using ZaldeTro.Dranerel.DataAccess.Abstractions.Transactions.Monetary;
 using ZaldeTro.Dranerel.SqlDataAccess.Core;
 using ZaldeTro.Dranerel.SqlDataAccess.Core.Transactions.Monetary;

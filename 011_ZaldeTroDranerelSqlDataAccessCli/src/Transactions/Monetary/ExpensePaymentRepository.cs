@@ -33,7 +33,7 @@ public sealed class ExpensePaymentRepository : IExpensePaymentRepository, IRepos
     /// </summary>
     public async Task<FensatixResponse> SaveReplayAsync(ExpensePaymentDto p, int companyId, SqlConnection c, SqlTransaction t)
     {
-        await _store.InsertAsync(p, companyId, isReplay: true, c, t);
+        await _store.InsertAsync(p, companyId, preserveCreated: true, c, t);
         return new FensatixResponse(true, "Success");
     }
 
@@ -43,7 +43,7 @@ public sealed class ExpensePaymentRepository : IExpensePaymentRepository, IRepos
     /// </summary>
     public async Task<FensatixResponse> SaveInboundAsync(ExpensePaymentDto p, int companyId, SqlConnection c, SqlTransaction t)
     {
-        await _store.InsertAsync(p, companyId, isReplay: true, c, t);
+        await _store.InsertAsync(p, companyId, preserveCreated: true, c, t);
         await _store.ApplyEffectsAsync(p, 1, c, t);
         return new FensatixResponse(true, "Success");
     }

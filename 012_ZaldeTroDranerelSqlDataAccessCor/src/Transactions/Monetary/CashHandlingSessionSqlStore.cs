@@ -1,4 +1,5 @@
 using ZaldeTro.Dranerel.dto;
+using ZaldeTro.Dranerel.dto.Transactions.Inventory;
 using Microsoft.Data.SqlClient;
 
 namespace ZaldeTro.Dranerel.SqlDataAccess.Core.Transactions.Monetary;

@@ -198,6 +198,6 @@ public partial class MigrationRunner
     /// Multiline makes ^ and $ match at each line, so "GO" inside a longer line or statement is not
     /// a separator.
     /// </summary>
-    [GeneratedRegex(@"^\s*GO\s*$", RegexOptions.Multiline | RegexOptions.IgnoreCase)]
-    private static partial Regex GoBatchSeparator();
+    private static readonly Regex GoBatchSeparatorRegex = new(@"^\s*GO\s*$", RegexOptions.Multiline | RegexOptions.IgnoreCase);
+    private static Regex GoBatchSeparator() => GoBatchSeparatorRegex;
 }

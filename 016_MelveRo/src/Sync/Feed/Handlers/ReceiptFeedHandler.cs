@@ -69,7 +69,7 @@ internal sealed class ReceiptFeedHandler : SyncFeedHandlerBase
 		dto.SessionId = await ResolveActivitySessionIdAsync(_entityMap, dto.SessionId, ct);
 		dto.AssociatedUser = (await ResolveLocalUserassAsync(_entityMap, dto.AssociatedUser, ct)).Value;
 
-		int writeResult = await SaveInboundInCurrentTransactionAsync(_receiptRepository, dto, companyId);
+		var writeResult = await SaveInboundInCurrentTransactionAsync(_receiptRepository, dto, companyId);
 		EnsureReplaySucceeded(writeResult, EntityType, item.RemoteEntityId);
 
 		// The mapping is written only after a successful save that produced a local id, so a
@@ -113,7 +113,7 @@ internal sealed class ReceiptFeedHandler : SyncFeedHandlerBase
 		// The id is set after all references are resolved so the update targets the mapped local
 		// receipt, never an id carried in the payload.
 		dto.ID = localId.Value;
-		int writeResult = await UpdateReplayInCurrentTransactionAsync(_receiptRepository, dto, companyId);
+		var writeResult = await UpdateReplayInCurrentTransactionAsync(_receiptRepository, dto, companyId);
 		EnsureReplaySucceeded(writeResult, EntityType, item.RemoteEntityId);
 	}
 
@@ -126,7 +126,7 @@ internal sealed class ReceiptFeedHandler : SyncFeedHandlerBase
 			return;
 		}
 
-		int writeResult = await DeleteReplayInCurrentTransactionAsync<ReceiptDto>(_receiptRepository, localId.Value, companyId);
+		var writeResult = await DeleteReplayInCurrentTransactionAsync<ReceiptDto>(_receiptRepository, localId.Value, companyId);
 		EnsureReplaySucceeded(writeResult, EntityType, item.RemoteEntityId);
 		// The mapping is removed only after the delete succeeded; if the delete fails the mapping
 		// stays and a later update or delete can still find the receipt.

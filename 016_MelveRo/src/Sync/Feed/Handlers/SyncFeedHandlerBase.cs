@@ -1,10 +1,5 @@
 using ZaldeTro.Dranerel.Base;
 using ZaldeTro.Dranerel.DataAccess.Abstractions;
-using ZaldeTro.Dranerel.dto.BillBuilding;
-using ZaldeTro.Dranerel.dto.Cash;
-using ZaldeTro.Dranerel.dto.Laboratory;
-using ZaldeTro.Dranerel.dto.MasterData;
-using ZaldeTro.Dranerel.dto.Payments.Client;
 using ZaldeTro.Dranerel.dto.Sync;
 using ZaldeTro.Dranerel.SqlDataAccess.Client.Sync;
 using ZaldeTro.Dranerel.SqlDataAccess.Core;

@@ -1,0 +1,6 @@
+namespace ZaldeTro.Dranerel.DataAccess.Abstractions.Inventory
+{
+	public interface IShelfLocationRepository : IRefreshable<string>
+	{
+	}
+}

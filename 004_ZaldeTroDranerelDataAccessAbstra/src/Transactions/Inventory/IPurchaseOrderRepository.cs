@@ -1,0 +1,8 @@
+using ZaldeTro.Dranerel.dto.Transactions.Inventory;
+
+namespace ZaldeTro.Dranerel.DataAccess.Abstractions.Transactions.Inventory
+{
+	public interface IPurchaseOrderRepository : IRepository<PurchaseOrderDto>, IGetMany<PurchaseOrderDto>
+	{
+	}
+}

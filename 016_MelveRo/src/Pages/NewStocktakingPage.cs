@@ -1,0 +1,23 @@
+using MelveRo.Controls;
+using MelveRo.NonUI_Classes;
+using ZaldeTro.Dranerel.Stocktaking;
+
+namespace MelveRo.Pages
+{
+    /// <summary>
+    /// Page for a new stock take: it hosts the counting control for the document it was opened with.
+    /// </summary>
+    public class NewStocktakingPage : IFensatixPage
+    {
+        private readonly StcControl counting;
+
+        public NewStocktakingPage(StockTakeDocument doc)
+        {
+            counting = new StcControl(doc) { Dock = DockStyle.Fill };
+            Controls.Add(counting);
+            Name = "NewStocktakingPage";
+        }
+
+        public override Task LoadDataAsync() => counting.LoadDataAsync();
+    }
+}

@@ -1,0 +1,83 @@
+using System.Drawing;
+using System.Drawing.Printing;
+using MelveRo;
+using MelveRo.NonUI_Classes;
+using Microsoft.Extensions.DependencyInjection;
+using ZaldeTro.Dranerel.Application;
+using ZaldeTro.Dranerel.Base;
+using ZaldeTro.Dranerel.DataAccess.Abstractions.Base;
+using ZaldeTro.Dranerel.InventoryTransactions;
+using ZaldeTro.Dranerel.Transactions;
+using ZXing;
+
+namespace Dranerel.Tests.Printing;
+
+/// <summary>
+/// J29: a printed sale receipt or invoice carries a barcode that a reader decodes back to the code
+/// the program printed ("FENSATIX-installation-prefix-id", the text PaymentPage's scanner box
+/// takes). The pages are printed through the program's print helper onto 400-dpi page images.
+/// </summary>
+[Collection(PrintingCollection.Name)]
+public class PrintedBarcodeTests
+{
+    [Theory]
+    [InlineData(300)] // a receipt roll: the narrow layout
+    [InlineData(827)] // A4: the invoice layout
+    public void SaleBarcodeReadsBackAsTheSaleCode(int paperWidth)
+    {
+        IBusinessLocation till = SignIn();
+        var sale = new Sale(new Client("Kofi", 3), 3, till) { ID = 4521 };
+        var printer = new InventoryTransactionPrintHelper(sale);
+        printer.PrintDocument1.DefaultPageSettings.PaperSize = new PaperSize("Test", paperWidth, 1169);
+
+        string code = ReadBarcode(printer.PrintDocument1);
+
+        Assert.Equal("FENSATIX-A-INV-4521", code);
+    }
+
+    /// <summary>What login leaves for the print helpers: the settings, the session and the cached users.</summary>
+    private static IBusinessLocation SignIn()
+    {
+        var cashier = new ApplicationUser("Ama", "ama@example.test") { ID = 3 };
+        var till = new BusinessLocation("Head Office", cashier, 3, 1);
+        ActivitySession.SetCurrentSession(new ActivitySession(cashier, till));
+        var users = new CachedApplicationUserRepository(null!);
+        users.AllById[cashier.ID] = cashier;
+        App.Initialize(new ServiceCollection().AddSingleton(users).BuildServiceProvider());
+        App.Settings = new FensatixSettings(1) { InstallationID = "A" };
+        return till;
+    }
+
+    /// <summary>Prints the document and decodes the Code 128 barcode on its last page.</summary>
+    private static string ReadBarcode(PrintDocument document)
+    {
+        var pages = new PageImages();
+        document.PrintController = pages;
+        document.Print();
+        var reader = new BarcodeReader { Options = { TryHarder = true, PossibleFormats = new[] { BarcodeFormat.CODE_128 } } };
+        return reader.Decode(pages.Pages.Last())?.Text ?? "(no barcode read)";
+    }
+
+    /// <summary>Prints each page onto a white 400-dpi bitmap in place of a printer.</summary>
+    private sealed class PageImages : PrintController
+    {
+        private const float Scale = 4;
+
+        public List<Bitmap> Pages { get; } = new();
+
+        public override Graphics OnStartPage(PrintDocument document, PrintPageEventArgs e)
+        {
+            var page = new Bitmap((int)(e.PageBounds.Width * Scale), (int)(e.PageBounds.Height * Scale));
+            Pages.Add(page);
+            Graphics graphics = Graphics.FromImage(page);
+            graphics.Clear(Color.White);
+            graphics.ScaleTransform(Scale, Scale);
+            return graphics;
+        }
+
+        public override void OnEndPage(PrintDocument document, PrintPageEventArgs e)
+        {
+            e.Graphics?.Dispose();
+        }
+    }
+}

@@ -1,0 +1,174 @@
+using System.Text.Json;
+using MelveRo;
+using MelveRo.Sync;
+using ZaldeTro.Dranerel.DataAccess.Abstractions;
+using ZaldeTro.Dranerel.dto.Sync;
+using ZaldeTro.Dranerel.dto.Transactions;
+using ZaldeTro.Dranerel.SqlDataAccess.Client.Base;
+using ZaldeTro.Dranerel.SqlDataAccess.Client.Sync;
+using ZaldeTro.Dranerel.SqlDataAccess.Client.Transactions;
+
+namespace Dranerel.Tests.Sync;
+
+/// <summary>Two bootstrapped tills, each on its own database, syncing through one central API stand-in.</summary>
+public sealed class SyncTillsFixture : IAsyncLifetime
+{
+    public SyncServerFixture Server { get; } = new();
+    internal Till A { get; private set; } = null!;
+    /// <summary>Configured with the central office's service token (SyncApi:BearerToken).</summary>
+    internal Till B { get; private set; } = null!;
+
+    public async Task InitializeAsync()
+    {
+        A = await Till.CreateAsync(Server);
+        B = await Till.CreateAsync(Server, SyncServerFixture.ServiceToken);
+        await A.BootstrapAsync();
+        await B.BootstrapAsync();
+        A.StartSync();
+        B.StartSync();
+    }
+
+    public Task DisposeAsync()
+    {
+        A?.Dispose();
+        B?.Dispose();
+        Server.Dispose();
+        return Task.CompletedTask;
+    }
+}
+
+[Collection("Sync")]
+public class SyncTests : IClassFixture<SyncTillsFixture>
+{
+    private readonly SyncTillsFixture _f;
+
+    public SyncTests(SyncTillsFixture fixture) => _f = fixture;
+
+    private static string NewName(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 6);
+
+    /// <summary>Saves a customer on the till as the customers page does, created by the till's admin.</summary>
+    private static async Task<ClientDTO> NewCustomerAsync(Till till, string name)
+    {
+        var admin = await till.LocalIdAsync("applicationuser", "1");
+        var client = new ClientDTO(name, admin!.Value);
+        Assert.True((await till.Get<ClientRepository>().SaveAsync(client, till.CompanyId)).Status);
+        return client;
+    }
+
+    private static Task<string?> CentralIdAsync(Till till, string entityType, long localId) =>
+        Till.EventuallyAsync(
+            async () => (await till.Get<IEntityMappingStore>().GetByLocalAsync(entityType, localId, CancellationToken.None))?.RemoteEntityId,
+            id => !string.IsNullOrEmpty(id));
+
+    private static async Task<string?> ReceivedNameAsync(Till till, string centralId)
+    {
+        var localId = await Till.EventuallyAsync(() => till.LocalIdAsync("client", centralId), id => id != null);
+        return localId is null ? null : (await till.Get<ClientRepository>().RetrieveAsync(localId.Value))?.FirstName;
+    }
+
+    [Fact]
+    public async Task A_fresh_till_bootstraps_from_the_central_api_and_then_logs_in_locally()
+    {
+        using var till = await Till.CreateAsync(_f.Server);
+        var status = till.Get<SqlBootstrapRepository>();
+        Assert.Equal(LocalBootstrapStatus.NotStarted, await status.GetBootstrapStatus());
+
+        await till.BootstrapAsync();
+
+        Assert.Equal(LocalBootstrapStatus.Normal, await status.GetBootstrapStatus());
+        var user = await till.Get<ApplicationUserRepository>().GetUserByUsernameAndPassword(SyncServerFixture.User, SyncServerFixture.Password);
+        Assert.NotNull(user);
+        Assert.Equal(await till.LocalIdAsync("applicationuser", "1"), user.ID);
+        Assert.Null(await till.Get<ApplicationUserRepository>().GetUserByUsernameAndPassword(SyncServerFixture.User, "wrong"));
+    }
+
+    [Fact]
+    public async Task A_customer_created_on_one_till_reaches_the_other_both_ways()
+    {
+        var fromA = await NewCustomerAsync(_f.A, NewName("A-"));
+        var centralA = await CentralIdAsync(_f.A, "client", fromA.ID);
+        Assert.Equal(fromA.FirstName, await ReceivedNameAsync(_f.B, centralA!));
+
+        var fromB = await NewCustomerAsync(_f.B, NewName("B-"));
+        var centralB = await CentralIdAsync(_f.B, "client", fromB.ID);
+        Assert.NotEqual(centralA, centralB);
+        Assert.Equal(fromB.FirstName, await ReceivedNameAsync(_f.A, centralB!));
+        // A's own customer came back in the feed as an echo and was not applied a second time.
+        Assert.Equal(fromA.ID, await _f.A.LocalIdAsync("client", centralA!));
+    }
+
+    [Fact]
+    public async Task A_replayed_push_gets_the_same_central_id()
+    {
+        var item = new SyncOutboxItem
+        {
+            EntityType = "client",
+            Operation = "create",
+            LocalEntityId = 900001,
+            PayloadJson = JsonSerializer.Serialize(new ClientDTO(NewName("R-"), 1)),
+            PayloadVersion = 1,
+            ClientOperationKey = "client:900001:create:v1",
+        };
+        var dispatcher = _f.A.Get<ISyncDispatcher>();
+
+        var first = await dispatcher.DispatchAsync(item, null!, CancellationToken.None);
+        var replay = await dispatcher.DispatchAsync(item, null!, CancellationToken.None);
+
+        Assert.True(first.Success && replay.Success);
+        Assert.Equal(first.RemoteEntityId, replay.RemoteEntityId);
+    }
+
+    [Fact]
+    public async Task A_rejected_token_on_the_feed_leads_to_reauthorisation()
+    {
+        var session = _f.B.Get<RemoteAuthorizationSession>();
+        await session.SetAsync("a-token-the-server-rejects", CancellationToken.None);
+
+        var fromA = await NewCustomerAsync(_f.A, NewName("T-"));
+        var central = await CentralIdAsync(_f.A, "client", fromA.ID);
+
+        Assert.Equal(fromA.FirstName, await ReceivedNameAsync(_f.B, central!));
+        Assert.Equal(SyncServerFixture.ServiceToken, await session.GetTokenAsync(CancellationToken.None));
+    }
+
+    [Fact]
+    public async Task A_feed_event_that_keeps_failing_is_dead_lettered_after_the_retries()
+    {
+        // A customer whose creator the tills have never heard of: B cannot apply it.
+        var item = new SyncOutboxItem
+        {
+            EntityType = "client",
+            Operation = "create",
+            LocalEntityId = 900002,
+            PayloadJson = JsonSerializer.Serialize(new ClientDTO(NewName("D-"), 999999)),
+            PayloadVersion = 1,
+            ClientOperationKey = "client:900002:create:" + Guid.NewGuid().ToString("N"),
+        };
+        var pushed = await _f.A.Get<ISyncDispatcher>().DispatchAsync(item, null!, CancellationToken.None);
+        Assert.True(pushed.Success);
+
+        var status = await Till.EventuallyAsync(
+            () => _f.B.ScalarAsync("SELECT status FROM dbo.sync_feed_inbox WHERE entity_type = 'client' AND remote_entity_id = @id", ("@id", pushed.RemoteEntityId!)),
+            s => s is byte b && b == 4);
+        Assert.Equal((byte)4, status);
+        Assert.Equal(2, await _f.B.ScalarAsync("SELECT attempt_count FROM dbo.sync_feed_inbox WHERE entity_type = 'client' AND remote_entity_id = @id", ("@id", pushed.RemoteEntityId!)));
+        Assert.Null(await _f.B.LocalIdAsync("client", pushed.RemoteEntityId!));
+    }
+
+    [Fact]
+    public async Task The_upload_backfill_sends_data_that_existed_before_sync()
+    {
+        // Saved without an outbox entry, as data from before sync was.
+        var admin = await _f.A.LocalIdAsync("applicationuser", "1");
+        var old = new ClientDTO(NewName("O-"), admin!.Value);
+        Assert.True((await _f.A.Get<ClientRepository>().SaveReplayAsync(old, _f.A.CompanyId)).Status);
+
+        App.Initialize(_f.A.Services);
+        var summary = await SyncUploadBackfiller.RunAsync(_f.A.CompanyId, new[] { "client" });
+
+        Assert.True(summary["client"] >= 1);
+        var central = await CentralIdAsync(_f.A, "client", old.ID);
+        Assert.Equal(old.FirstName, await ReceivedNameAsync(_f.B, central!));
+        Assert.Equal(0, (await SyncUploadBackfiller.RunAsync(_f.A.CompanyId, new[] { "client" }))["client"]);
+    }
+}
