@@ -14,7 +14,7 @@ public static class Catalog
         new NpgsqlConnectionStringBuilder(s.Postgres)
         {
             Database = PgDatabase(sqlServerDatabase), SearchPath = "dbo,public", IncludeErrorDetail = true,
-            CommandTimeout = 0, Enlist = false,
+            CommandTimeout = 0, Enlist = false, Pooling = false,
         }.ConnectionString;
 
     /// <summary>Run once at start: template1 (and so every database created later) and every existing database get the setup.</summary>
@@ -28,12 +28,8 @@ public static class Catalog
             await using (var r = await cmd.ExecuteReaderAsync())
                 while (await r.ReadAsync()) dbs.Add(r.GetString(0));
             await SetupAsync(admin);
-            if (!dbs.Contains("master"))
-            {
-                await using var c = new NpgsqlCommand("create database master", admin);
-                await c.ExecuteNonQueryAsync();
-            }
         }
+        if (!dbs.Contains("master")) await CreateDatabaseAsync(s, "master");
         foreach (var db in dbs.Where(d => d != "postgres"))
         {
             await using var c = new NpgsqlConnection(AdminConnectionString(s, db));
@@ -45,17 +41,30 @@ public static class Catalog
     public static string AdminConnectionString(Settings s, string pgDatabase) =>
         new NpgsqlConnectionStringBuilder(s.Postgres) { Database = pgDatabase, Pooling = false, Enlist = false }.ConnectionString;
 
+    static readonly SemaphoreSlim CreateLock = new(1, 1);
+
+    /// <summary>Copies template1, so the connection that asks is on "postgres" and one copy runs at a time.</summary>
     public static async Task CreateDatabaseAsync(Settings s, string sqlServerName)
     {
-        await using var admin = new NpgsqlConnection(AdminConnectionString(s, "template1"));
-        await admin.OpenAsync();
-        await using var cmd = new NpgsqlCommand($"create database \"{PgDatabase(sqlServerName).Replace("\"", "\"\"")}\" template template1", admin);
-        await cmd.ExecuteNonQueryAsync();
+        await CreateLock.WaitAsync();
+        try
+        {
+            await using var admin = new NpgsqlConnection(AdminConnectionString(s, "postgres"));
+            await admin.OpenAsync();
+            await using var cmd = new NpgsqlCommand($"create database \"{PgDatabase(sqlServerName).Replace("\"", "\"\"")}\" template template1", admin);
+            await cmd.ExecuteNonQueryAsync();
+        }
+        finally { CreateLock.Release(); }
     }
 
+    static readonly string SetupVersion = Convert.ToHexString(System.Security.Cryptography.SHA256.HashData(System.Text.Encoding.UTF8.GetBytes(SetupSql)))[..16];
+
+    /// <summary>Runs the setup unless this database already has this version of it.</summary>
     static async Task SetupAsync(NpgsqlConnection c)
     {
-        await using var cmd = new NpgsqlCommand(SetupSql, c);
+        await using (var check = new NpgsqlCommand("select coalesce(obj_description(to_regprocedure('public.tsql_name(text)'), 'pg_proc'), '')", c))
+            if ((string?)await check.ExecuteScalarAsync() == SetupVersion) return;
+        await using var cmd = new NpgsqlCommand(SetupSql + $"\ncomment on function public.tsql_name(text) is '{SetupVersion}';", c);
         await cmd.ExecuteNonQueryAsync();
     }
 
@@ -91,6 +100,16 @@ public static class Catalog
           end loop;
         end $$;
 
+        -- SQL Server's datetime: 1/300 second steps
+        create or replace function public.tsql_datetime(t timestamp) returns timestamp language sql immutable as
+          $f$ select date_trunc('second', t) + make_interval(secs => round(extract(microseconds from t - date_trunc('second', t)) * 0.0003) / 300.0) $f$;
+        create or replace function public.tsql_try_cast(v text, source text, t anyelement, target text) returns anyelement language plpgsql stable as
+          $f$ begin
+            if v is null then return null; end if;
+            execute format('select %L::%s::%s', v, source, target) into t;
+            return t;
+          exception when others then return null;
+          end $f$;
         create or replace function public.tsql_name(n text) returns text language sql immutable as
           $f$ select lower(replace(replace(replace(n, '[', ''), ']', ''), '"', '')) $f$;
         create or replace function public.tsql_object_id(n text, t text default null) returns int language sql stable as

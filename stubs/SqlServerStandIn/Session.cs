@@ -93,7 +93,7 @@ public sealed class Session : IDisposable
         _rowCount = 0;
         _caught = null;
         var (script, parseError) = ParseCache.GetOrAdd(sql, Parse);
-        if (parseError != null) { _tds.Error(102, 1, 15, parseError); return; }
+        if (parseError != null) { Log(102, parseError, sql); _tds.Error(102, 1, 15, parseError); return; }
         if (ParseCache.Count > 5000) ParseCache.Clear();
         try
         {
@@ -105,9 +105,16 @@ public sealed class Session : IDisposable
                 }
         }
         catch (ReturnSignal) { }
-        catch (SqlError e) { _tds.Error(e.Number, e.State, e.Severity, e.Message); }
-        catch (TranslationException e) { _tds.Error(50000, 1, 16, "SQL Server stand-in: " + e.Message); }
-        catch (NpgsqlException e) when (e is not PostgresException) { _tds.Error(50000, 1, 16, "SQL Server stand-in: " + e.Message); }
+        catch (SqlError e) { Log(e.Number, e.Message, sql); _tds.Error(e.Number, e.State, e.Severity, e.Message); }
+        catch (TranslationException e) { Log(50000, e.Message, sql); _tds.Error(50000, 1, 16, "SQL Server stand-in: " + e.Message); }
+        catch (NpgsqlException e) when (e is not PostgresException) { Log(50000, e.Message, sql); _tds.Error(50000, 1, 16, "SQL Server stand-in: " + e.Message); }
+    }
+
+    /// <summary>Errors go to the log (stderr) with the start of the batch, for whoever looks into a failure.</summary>
+    static void Log(int number, string message, string sql)
+    {
+        var one = string.Join(" ", sql.Split((char[]?)null, StringSplitOptions.RemoveEmptyEntries));
+        Console.Error.WriteLine($"{DateTime.Now:HH:mm:ss} error {number}: {message} :: {(one.Length > 300 ? one[..300] : one)}");
     }
 
     static (TSqlScript?, string?) Parse(string sql)
@@ -394,9 +401,11 @@ public sealed class Session : IDisposable
             using var r = cmd.ExecuteReader();
             var cols = new List<TdsColumn>();
             var rows = new List<object?[]>();
+            List<(int col, uint table, short attnum)> smallints = new();
             if (r.FieldCount > 0)
             {
                 System.Collections.ObjectModel.ReadOnlyCollection<Npgsql.Schema.NpgsqlDbColumn>? schema = null;
+                smallints = new List<(int col, uint table, short attnum)>();
                 for (int i = 0; i < r.FieldCount; i++)
                 {
                     var name = r.GetName(i);
@@ -404,7 +413,7 @@ public sealed class Session : IDisposable
                     if (type == "smallint")
                     {
                         schema ??= r.GetColumnSchema();
-                        if (schema[i].TableOID != 0 && DeclaredType(schema[i].TableOID, schema[i].ColumnAttributeNumber ?? 0) == "tinyint") type = "tinyint";
+                        if (schema[i].TableOID != 0) smallints.Add((i, schema[i].TableOID, schema[i].ColumnAttributeNumber ?? 0));
                     }
                     var col = new TdsColumn { Name = name == "?column?" ? "" : _aliases != null && _aliases.TryGetValue(name, out var orig) ? orig : name, Type = MapType(type) };
                     if (Regex.Match(type, @"^numeric\((\d+), ?(\d+)\)") is { Success: true } nm) col.Scale = byte.Parse(nm.Groups[2].Value);
@@ -429,6 +438,9 @@ public sealed class Session : IDisposable
                 }
             }
             r.Close();
+            // smallint columns that are declared tinyint (a domain) answer as tinyint, so GetByte works
+            foreach (var (col, table, attnum) in smallints)
+                if (DeclaredType(table, attnum) == "tinyint") cols[col].Type = TdsType.TinyInt;
             return (cols, rows, r.RecordsAffected);
         }
         catch (PostgresException ex)
@@ -439,13 +451,11 @@ public sealed class Session : IDisposable
 
     readonly Dictionary<(uint, short), string> _declaredTypes = new();
 
-    /// <summary>The declared type of a table column (domains such as tinyint included), read with a connection of its own.</summary>
+    /// <summary>The declared type of a table column (domains such as tinyint included).</summary>
     string DeclaredType(uint table, short attnum)
     {
         if (_declaredTypes.TryGetValue((table, attnum), out var t)) return t;
-        using var c = new NpgsqlConnection(_pg.ConnectionString);
-        c.Open();
-        using var cmd = new NpgsqlCommand("select format_type(atttypid, null) from pg_attribute where attrelid = @t and attnum = @a", c);
+        using var cmd = new NpgsqlCommand("select format_type(atttypid, null) from pg_attribute where attrelid = @t and attnum = @a", _pg, _tx);
         cmd.Parameters.AddWithValue("t", NpgsqlTypes.NpgsqlDbType.Oid, table);
         cmd.Parameters.AddWithValue("a", attnum);
         return _declaredTypes[(table, attnum)] = cmd.ExecuteScalar() as string ?? "";

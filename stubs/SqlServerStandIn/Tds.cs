@@ -446,6 +446,7 @@ public sealed class TdsConnection : ITdsSink
     {
         public int Pos = pos;
         public int U8() => b[Pos++];
+        int Skip(int n, Func<int> then) { Pos += n; return then(); }
         public int U16() { var v = BinaryPrimitives.ReadUInt16LittleEndian(b.AsSpan(Pos)); Pos += 2; return v; }
         public int I32() { var v = BinaryPrimitives.ReadInt32LittleEndian(b.AsSpan(Pos)); Pos += 4; return v; }
         public byte[] Take(int n) { var r = b.AsSpan(Pos, n).ToArray(); Pos += n; return r; }
@@ -478,7 +479,7 @@ public sealed class TdsConnection : ITdsSink
                 case 0x6D: { U8(); int n = U8(); return new TdsValue { SqlType = "float", Value = n switch { 0 => null, 4 => (double)BitConverter.ToSingle(Take(4)), _ => BitConverter.ToDouble(Take(8)) } }; }
                 case 0x6E: case 0x3C: case 0x7A:
                 {
-                    int n = t == 0x6E ? (U8() is var _ ? U8() : 0) : (t == 0x3C ? 8 : 4);
+                    int n = t == 0x3C ? 8 : t == 0x7A ? 4 : Skip(1, U8); // MONEYN: max length, then length
                     if (n == 0) return new TdsValue { SqlType = "money" };
                     long raw = n == 4 ? I32() : ((long)I32() << 32) | (uint)I32();
                     return new TdsValue { SqlType = "money", Value = raw / 10000m };

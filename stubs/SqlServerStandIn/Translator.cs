@@ -44,7 +44,7 @@ public sealed class Translator : TSqlFragmentVisitor
     public string Statement(TSqlStatement s)
     {
         s.Accept(this);
-        foreach (var a in _late) a();
+        for (int i = _late.Count - 1; i >= 0; i--) _late[i](); // inner rewrites first
         var text = Render(s.FirstTokenIndex, s.LastTokenIndex).Trim();
         while (text.EndsWith(';')) text = text[..^1].TrimEnd();
         return text;
@@ -53,7 +53,7 @@ public sealed class Translator : TSqlFragmentVisitor
     public string Expression(TSqlFragment e)
     {
         e.Accept(this);
-        foreach (var a in _late) a();
+        for (int i = _late.Count - 1; i >= 0; i--) _late[i](); // inner rewrites first
         return Render(e.FirstTokenIndex, e.LastTokenIndex).Trim();
     }
 
@@ -144,6 +144,9 @@ public sealed class Translator : TSqlFragmentVisitor
 
     public override void Visit(SelectScalarExpression node)
     {
+        // a plain column is named as the query writes it
+        if (node.ColumnName == null && node.Expression is ColumnReferenceExpression { MultiPartIdentifier.Identifiers: { Count: > 0 } ids })
+            Aliases.TryAdd(ids[^1].Value.ToLowerInvariant(), ids[^1].Value);
         if (node.ColumnName == null) return;
         var alias = node.ColumnName.Identifier?.Value ?? node.ColumnName.ValueExpression switch
         {
@@ -340,10 +343,13 @@ public sealed class Translator : TSqlFragmentVisitor
         switch (name)
         {
             case "isnull": Set(n, "coalesce"); break;
-            case "getdate": case "sysdatetime": Replace(node, "localtimestamp"); break;
-            case "getutcdate": case "sysutcdatetime": Replace(node, "(now() at time zone 'utc')"); break;
+            // evaluated once per statement, as SQL Server does; GETDATE/GETUTCDATE keep datetime's 1/300 s steps
+            case "getdate": Replace(node, "public.tsql_datetime(statement_timestamp()::timestamp)"); break;
+            case "getutcdate": Replace(node, "public.tsql_datetime(statement_timestamp() at time zone 'utc')"); break;
+            case "sysdatetime": Replace(node, "statement_timestamp()::timestamp"); break;
+            case "sysutcdatetime": Replace(node, "(statement_timestamp() at time zone 'utc')"); break;
             case "newid": Set(n, "gen_random_uuid"); break;
-            case "len": Set(n, "length"); break;
+            case "len": Set(n, "length"); Set(open, "(rtrim("); Set(close, "))"); break; // trailing spaces do not count
             case "count_big": Set(n, "count"); break;
             case "count": Post(node.LastTokenIndex, "::int"); break;
             case "sum": Set(n, "tsql_sum"); break;
@@ -428,7 +434,7 @@ public sealed class Translator : TSqlFragmentVisitor
 
     public override void Visit(ParameterlessCall node)
     {
-        if (node.ParameterlessCallType == ParameterlessCallType.CurrentTimestamp) Replace(node, "localtimestamp");
+        if (node.ParameterlessCallType == ParameterlessCallType.CurrentTimestamp) Replace(node, "public.tsql_datetime(statement_timestamp()::timestamp)");
     }
 
     public override void Visit(IIfCall node)
@@ -451,9 +457,19 @@ public sealed class Translator : TSqlFragmentVisitor
         Post(node.Parameter.LastTokenIndex, " as " + type);
     }
 
-    public override void Visit(TryConvertCall node)
+    // TRY_CONVERT(type, x) / TRY_CAST(x AS type): NULL where the value does not fit the type
+    public override void Visit(TryConvertCall node) => TryCast(node, node.DataType, node.Parameter);
+    public override void Visit(TryCastCall node) => TryCast(node, node.DataType, node.Parameter);
+
+    void TryCast(TSqlFragment node, DataTypeReference type, TSqlFragment value)
     {
-        throw new TranslationException("TRY_CONVERT is not supported by the stand-in.");
+        var pg = PgType(type);
+        _protected.Add(type.FirstTokenIndex);
+        _late.Add(() =>
+        {
+            var v = Render(value.FirstTokenIndex, value.LastTokenIndex).Trim();
+            Replace(node, $"public.tsql_try_cast(({v})::text, pg_typeof({v})::text, NULL::{pg}, '{pg}')");
+        });
     }
 
     public override void ExplicitVisit(SqlDataTypeReference node) { if (!_protected.Contains(node.FirstTokenIndex)) Replace(node, PgType(node)); }

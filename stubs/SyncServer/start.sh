@@ -13,7 +13,8 @@ url="${SYNC_SERVER_URL:-http://127.0.0.1:5080}"
 data="${1:-${SYNC_SERVER_DATA:-$here/run/central.json}}"
 mkdir -p "$here/run"
 
-answers() { [ "$(curl -s -o /dev/null -w '%{http_code}' "$url/api/sync/feed" || true)" != "000" ]; }
+hostport="${url#*://}"; hostport="${hostport%%/*}"
+answers() { (exec 3<>"/dev/tcp/${hostport%%:*}/${hostport##*:}") 2>/dev/null; }
 if answers; then echo "SyncServer already answers at $url"; exit 0; fi
 
 if [ ! -f "$data" ]; then

@@ -1,4 +1,3 @@
-#if MELVERO_BUILDS
 using CmamDashboard.Data;
 using Microsoft.Data.SqlClient;
 using ZaldeTro.Dranerel.DataAccess.Abstractions;
@@ -62,4 +61,3 @@ public class MigrationTests
         Assert.Equal(["9999_from_a_newer_build.sql"], SchemaCompatibilityGate.FindMigrationsAheadOfBuild(cs));
     }
 }
-#endif

@@ -83,6 +83,25 @@ public class SyncTests : IClassFixture<SyncTillsFixture>
     }
 
     [Fact]
+    public async Task A_user_with_several_locations_chooses_one_before_the_bootstrap_writes_anything()
+    {
+        using var till = await Till.CreateAsync(_f.Server);
+
+        var choice = await till.BootstrapAsync(SyncServerFixture.Clerk);
+
+        Assert.True(choice.Data.RequiresLocationSelection);
+        Assert.Equal(new[] { 1, 2 }, choice.Data.AllowedLocations.Select(l => l.ID));
+        Assert.Equal(LocalBootstrapStatus.NotStarted, await till.Get<SqlBootstrapRepository>().GetBootstrapStatus());
+
+        await till.BootstrapAsync(SyncServerFixture.Clerk, 2);
+
+        Assert.Equal(LocalBootstrapStatus.Normal, await till.Get<SqlBootstrapRepository>().GetBootstrapStatus());
+        var clerk = await till.LocalIdAsync("applicationuser", "2");
+        var branch = await till.LocalIdAsync("businesslocation", "2");
+        Assert.Equal(branch, await till.ScalarAsync("SELECT locationid FROM userlocations WHERE userid = @id", ("@id", clerk!.Value)));
+    }
+
+    [Fact]
     public async Task A_customer_created_on_one_till_reaches_the_other_both_ways()
     {
         var fromA = await NewCustomerAsync(_f.A, NewName("A-"));

@@ -8,6 +8,8 @@ using MelveRo.Sync;
 using MelveRo.Sync.Feed;
 using Microsoft.Data.SqlClient;
 using Microsoft.Extensions.DependencyInjection;
+using ZaldeTro.Dranerel.Base;
+using ZaldeTro.Dranerel.dto;
 using ZaldeTro.Dranerel.SqlDataAccess.Client.Sync;
 
 namespace Dranerel.Tests.Sync;
@@ -21,6 +23,8 @@ public sealed class SyncServerFixture : IDisposable
     public const string User = "admin";
     public const string Password = "Admin#2026";
     public const string ServiceToken = "sync-tests-service-token";
+    /// <summary>A second user, who works at both locations.</summary>
+    public const string Clerk = "clerk";
 
     private readonly string _dataFile;
 
@@ -40,9 +44,12 @@ public sealed class SyncServerFixture : IDisposable
             { "companyId": 1,
               "company": { "CompanyName": "Central Office" },
               "settings": { "CompanyName": "Central Office" },
-              "locations": [ { "ID": 1, "Name": "Main Store", "IsStore": true, "ContainsInventory": true, "AdministratorId": 1, "AssociatedUser": 1 } ],
+              "locations": [ { "ID": 1, "Name": "Main Store", "IsStore": true, "ContainsInventory": true, "AdministratorId": 1, "AssociatedUser": 1 },
+                             { "ID": 2, "Name": "Branch", "AdministratorId": 1, "AssociatedUser": 1 } ],
               "users": [ { "ID": 1, "FirstName": "Central", "OtherNames": "Admin", "Email": "{{User}}",
-                           "PasswordHash": "{{ZaldeTro.Dranerel.Base.Security.GetHashString(Password)}}", "LocationIDs": [1] } ],
+                           "PasswordHash": "{{ZaldeTro.Dranerel.Base.Security.GetHashString(Password)}}", "LocationIDs": [1] },
+                         { "ID": 2, "FirstName": "Till", "OtherNames": "Clerk", "Email": "{{Clerk}}",
+                           "PasswordHash": "{{ZaldeTro.Dranerel.Base.Security.GetHashString(Password)}}", "LocationIDs": [1, 2] } ],
               "bearerTokens": [ "{{ServiceToken}}" ] }
             """);
 
@@ -116,12 +123,14 @@ internal sealed class Till : IDisposable
     public T Get<T>() where T : notnull => Services.GetRequiredService<T>();
 
     /// <summary>The first login's bootstrap, as LoginForm runs it.</summary>
-    public async Task BootstrapAsync()
+    public async Task<FensatixResponse<BootstrapLoginResponse>> BootstrapAsync(
+        string user = SyncServerFixture.User, int? remoteLocationId = null)
     {
         App.Initialize(Services);
         var result = await Get<BootstrapCoordinator>().BootstrapAsync(
-            SyncServerFixture.User, SyncServerFixture.Password, null, SyncFeedWorker.SourceSystem, CancellationToken.None);
-        CompanyId = result.Data.User!.CompanyId;
+            user, SyncServerFixture.Password, remoteLocationId, SyncFeedWorker.SourceSystem, CancellationToken.None);
+        CompanyId = result.Data.User?.CompanyId ?? CompanyId;
+        return result;
     }
 
     /// <summary>The workers as Program starts them after the login.</summary>

@@ -61,86 +61,86 @@ command.CommandText =
                 inner join person b on a.userass = b.id
                 where a.id = @acctid
 
-                // union all  
-// 
-                // select b.created, 'Receipt', concat(c.firstname, ' ', c.othernames), 
-				// b.explanation, concat(d.firstname, ' ', d.othernames), 
-				// acctname, amount
-                // from cashacct a
-                // inner join receipt b on a.id = b.acctid
-                // inner join person c on a.userass = c.id
-				// inner join person d on b.custid = d.id
-                // where a.id = @acctid
-// 
-                // union all  
-// 
-                // select b.created, 'Customer Payment', concat(c.firstname, ' ', c.othernames), 
-				// b.explanation, concat(d.firstname, ' ', d.othernames), 
-				// acctname, -amount
-                // from cashacct a
-                // inner join payment b on a.id = b.acctid
-                // inner join person c on a.userass = c.id
-				// inner join person d on b.custid = d.id
-                // where a.id = @acctid and b.custid is not null
-// 
-                // union all
-// 
-                // select b.created, 'Supplier Payment', concat(c.firstname, ' ', c.othernames), 
-				// b.explanation, concat(d.suppname, ' ', d.othernames), 
-				// acctname, -amount
-                // from cashacct a
-                // inner join payment b on a.id = b.acctid
-                // inner join person c on a.userass = c.id
-				// inner join supplier d on b.suppid = d.id
-                // where a.id = @acctid and b.suppid is not null
-// 
-                // union all
-// 
-				// select b.created, 'Expense Payment', concat(c.firstname, ' ', c.othernames), 
-				// b.explanation, d.expname, 
-				// acctname, -amount
-                // from cashacct a
-                // inner join payment b on a.id = b.acctid
-                // inner join person c on a.userass = c.id
-				// inner join expenseitems d on b.expenseid = d.id
-                // where a.id = @acctid and b.suppid is not null
-// 
-                // union all
-// 
-                // select b.created, 'Transfer In', concat(c.firstname, ' ', c.othernames), 
-				// b.explanation, d.acctname, 
-				// a.acctname, amount
-                // from cashacct a
-                // inner join interaccounttransfer b on a.id = b.toaccount
-                // inner join person c on a.userass = c.id
-				// inner join cashacct d on b.fromaccount = d.id
-                // where b.toaccount = @acctid
-// 
-                // union all
-// 
-                // select b.created, 'Transfer Out', concat(c.firstname, ' ', c.othernames), 
-				// b.explanation, d.acctname, 
-				// a.acctname, -amount
-                // from cashacct a
-                // inner join interaccounttransfer b on a.id = b.fromaccount
-                // inner join person c on a.userass = c.id
-				// inner join cashacct d on b.toaccount = d.id
-                // where b.fromaccount = @acctid
-            // ),
-// 
-            // ordered_transactions as 
-            // (select 
-                // row_number() over(order by [Date]) as sno,
-                // *,
-                // sum(Amount) over(order by [Date] rows between unbounded preceding and current row) as [Running Balance]
-            // from AllTransactions
-            // order by sno desc
-            // offset @offset rows fetch next @pagesize rows only)
-// 
-                // select 
-                // *
-            // from ordered_transactions where Date between @fromdate and @todate
-            // order by sno desc;";
+                union all  
+
+                select b.created, 'Receipt', concat(c.firstname, ' ', c.othernames), 
+				b.explanation, concat(d.firstname, ' ', d.othernames), 
+				acctname, amount
+                from cashacct a
+                inner join receipt b on a.id = b.acctid
+                inner join person c on a.userass = c.id
+				inner join person d on b.custid = d.id
+                where a.id = @acctid
+
+                union all  
+
+                select b.created, 'Customer Payment', concat(c.firstname, ' ', c.othernames), 
+				b.explanation, concat(d.firstname, ' ', d.othernames), 
+				acctname, -amount
+                from cashacct a
+                inner join payment b on a.id = b.acctid
+                inner join person c on a.userass = c.id
+				inner join person d on b.custid = d.id
+                where a.id = @acctid and b.custid is not null
+
+                union all
+
+                select b.created, 'Supplier Payment', concat(c.firstname, ' ', c.othernames), 
+				b.explanation, concat(d.suppname, ' ', d.othernames), 
+				acctname, -amount
+                from cashacct a
+                inner join payment b on a.id = b.acctid
+                inner join person c on a.userass = c.id
+				inner join supplier d on b.suppid = d.id
+                where a.id = @acctid and b.suppid is not null
+
+                union all
+
+				select b.created, 'Expense Payment', concat(c.firstname, ' ', c.othernames), 
+				b.explanation, d.expname, 
+				acctname, -amount
+                from cashacct a
+                inner join payment b on a.id = b.acctid
+                inner join person c on a.userass = c.id
+				inner join expenseitems d on b.expenseid = d.id
+                where a.id = @acctid and b.suppid is not null
+
+                union all
+
+                select b.created, 'Transfer In', concat(c.firstname, ' ', c.othernames), 
+				b.explanation, d.acctname, 
+				a.acctname, amount
+                from cashacct a
+                inner join interaccounttransfer b on a.id = b.toaccount
+                inner join person c on a.userass = c.id
+				inner join cashacct d on b.fromaccount = d.id
+                where b.toaccount = @acctid
+
+                union all
+
+                select b.created, 'Transfer Out', concat(c.firstname, ' ', c.othernames), 
+				b.explanation, d.acctname, 
+				a.acctname, -amount
+                from cashacct a
+                inner join interaccounttransfer b on a.id = b.fromaccount
+                inner join person c on a.userass = c.id
+				inner join cashacct d on b.toaccount = d.id
+                where b.fromaccount = @acctid
+            ),
+
+            ordered_transactions as 
+            (select 
+                row_number() over(order by [Date]) as sno,
+                *,
+                sum(Amount) over(order by [Date] rows between unbounded preceding and current row) as [Running Balance]
+            from AllTransactions
+            order by sno desc
+            offset @offset rows fetch next @pagesize rows only)
+
+                select 
+                *
+            from ordered_transactions where Date between @fromdate and @todate
+            order by sno desc;";
             // The reader stays open until the table has loaded, and both are disposed together
             // with the connection when the method exits.
             await using SqlDataReader reader = await command.ExecuteReaderAsync();
