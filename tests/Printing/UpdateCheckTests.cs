@@ -63,6 +63,7 @@ public class UpdateCheckTests
         SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
         Trace.Listeners.Add(log);
         var owner = new Form { Text = "login", ShowInTaskbar = false };
+        var alreadyOpen = Application.OpenForms.Cast<Form>().ToList();
         try
         {
             owner.Show();
@@ -74,9 +75,14 @@ public class UpdateCheckTests
                 Application.DoEvents();
                 Thread.Sleep(10);
             }
-            Application.DoEvents();
+            // The window may follow the log line: give it a moment to open.
+            for (var settle = Stopwatch.StartNew(); settle.Elapsed < TimeSpan.FromSeconds(1);)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
 
-            var windows = Application.OpenForms.Cast<Form>().Where(f => f != owner).ToList();
+            var windows = Application.OpenForms.Cast<Form>().Where(f => f != owner && !alreadyOpen.Contains(f)).ToList();
             var texts = windows.Select(AllText).ToList();
             windows.ForEach(w => w.Close());
             return (log.Events.ToList(), texts);
