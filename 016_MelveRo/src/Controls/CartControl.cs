@@ -70,6 +70,9 @@ namespace MelveRo.Controls
             QuantityNumericUpDown.DataBindings.Add("Value", this, nameof(Quantity), true, DataSourceUpdateMode.OnPropertyChanged);
             SubmitAsPaidCheckBox.Checked = !App.Settings.EnablePaymentByCashier;
             CartCheckBox.Visible = App.Settings.EnableWholesale;
+            // The first row is as tall as the party view that the derived cart puts in it.
+            TableLayoutPanel1.ControlAdded += (sender, e) =>
+                TableLayoutPanel1.RowStyles[0].Height = Math.Max(70, e.Control.Height + e.Control.Margin.Vertical);
             Load += async (sender, e) =>
             {
                 await LoadDataAsync();
@@ -158,7 +161,7 @@ namespace MelveRo.Controls
 
         /// <summary>
         /// Shows the tiles that match the search text, best first, or the most used items when it
-        /// is empty.
+        /// is empty. Tiles keep the item they were made with, so they are matched by type and ID.
         /// </summary>
         protected async Task LoadSuggestions()
         {
@@ -170,7 +173,7 @@ namespace MelveRo.Controls
             ItemsFlowLayoutPanel.Controls.Clear();
             foreach (var item in shown)
             {
-                if (allItemControls.FirstOrDefault(x => x.Item == item) is { } view)
+                if (allItemControls.FirstOrDefault(x => x.Item.GetType() == item.GetType() && x.Item.ID == item.ID) is { } view)
                     ItemsFlowLayoutPanel.Controls.Add(view);
             }
             ItemsFlowLayoutPanel.ResumeLayout();
