@@ -273,7 +273,10 @@ public class CashHandlingSession : ActivitySession {
       case Receipt receipt: {
         ReceiptDto? dto = mappers.Receipt.ToDto(receipt);
         if (dto is null) return MappingFailure;
-        FensatixResponse feedback = await receiptRepository.SaveAsync(dto, HostUser.CompanyId);
+        // A receipt against an invoice also stores the invoice's new paid total and status.
+        FensatixResponse feedback = receipt.AssociatedSale is { } sale
+          ? await receiptRepository.SaveAsync(dto, sale.AmountPaid, (int)sale.Status, HostUser.CompanyId)
+          : await receiptRepository.SaveAsync(dto, HostUser.CompanyId);
         if (feedback.Status) receipt.ID = dto.ID;
         return feedback;
       }
@@ -405,7 +408,7 @@ public class CashHandlingSession : ActivitySession {
             if(customerPayment.Account.AccountType == CashAccountType.CashAtHand) cashRefunds += customerPayment.TotalAmount;
             else if(customerPayment.Account.AccountType == CashAccountType.CashAtBank) bankRefunds += customerPayment.TotalAmount;
             if(customerPayment.AssociatedReturnsIn is not null && !customerPayment.AssociatedReturnsIn.IsPending){
-              var returnsIn = PendingTransactions.Where(x => x.TypeName == nameof(ReturnsIn) && x.ID == customerPayment.AssociatedReturnsIn.ID).FirstOrDefault();
+              var returnsIn = PendingTransactions.Where(x => x.TypeName == "Returns In" && x.ID == customerPayment.AssociatedReturnsIn.ID).FirstOrDefault();
               if(returnsIn is not null) {
                 PendingTransactions.Remove(returnsIn);
                 Queue.Remove(returnsIn);
@@ -621,7 +624,7 @@ public class CashHandlingSession : ActivitySession {
               if(customerPayment.Account.AccountType == CashAccountType.CashAtHand) cashRefunds -= customerPayment.TotalAmount;
               else if(customerPayment.Account.AccountType == CashAccountType.CashAtBank) bankRefunds -= customerPayment.TotalAmount;
               if(customerPayment.AssociatedReturnsIn is not null && !customerPayment.AssociatedReturnsIn.IsPending){
-                var returnsIn = TransactionHistory.Where(x => x.TypeName == nameof(ReturnsIn) && x.ID == customerPayment.AssociatedReturnsIn.ID).FirstOrDefault();
+                var returnsIn = TransactionHistory.Where(x => x.TypeName == "Returns In" && x.ID == customerPayment.AssociatedReturnsIn.ID).FirstOrDefault();
                 if(returnsIn is not null) {
                   PendingTransactions.Add(returnsIn);
                   Queue.Add(returnsIn);

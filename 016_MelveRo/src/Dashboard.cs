@@ -77,7 +77,9 @@ namespace MelveRo
 
             try
             {
-                await page.LoadDataAsync();
+                // A cart reloads its party list (suppliers, expenses, locations) and the caches
+                // before its tiles, so each visit shows what was added since.
+                await (page is CartControl cart ? cart.RefreshData() : page.LoadDataAsync());
             }
             catch (Exception ex)
             {

@@ -57,4 +57,20 @@ public class DashboardTests(Shop shop)
             c => Assert.IsType<SessionCloseControl>(c),
             c => Assert.IsType<NewProductControl>(c));
     }
+
+    /// <summary>The stock-taking page asks for every document, from DateTime.MinValue to MaxValue.</summary>
+    [Fact]
+    public async Task The_stock_taking_page_loads_documents_of_the_whole_date_range()
+    {
+        var count = await UiThread.RunAsync(async () =>
+        {
+            var page = new StockTakingPage();
+            await page.LoadDataAsync();
+            return page.Items.Count;
+        });
+
+        var stored = await shop.ScalarAsync("select count(*) from stocktakedocument where company_id=@company",
+            ("@company", App.Settings.CompanyId));
+        Assert.Equal(Convert.ToInt32(stored), count);
+    }
 }

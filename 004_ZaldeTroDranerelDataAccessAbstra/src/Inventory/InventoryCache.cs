@@ -42,6 +42,11 @@ namespace ZaldeTro.Dranerel.DataAccess.Abstractions.Inventory
         public InventoryCache(CachedInventoryRepository cachedInventoryRepository)
         {
             this.cachedInventoryRepository = cachedInventoryRepository;
+            // A refresh of the repository's list (not a change inside an item) makes the figures stale.
+            cachedInventoryRepository.All.ListChanged += (_, e) =>
+            {
+                if (e.ListChangedType != System.ComponentModel.ListChangedType.ItemChanged) MarkDirty();
+            };
             
             // Mark all dirty once at creation
             this.isDirty = true;

@@ -23,3 +23,7 @@ INSERT INTO person (firstname, othernames, isinactive, userass) VALUES ('Walk-in
 INSERT INTO customer (person_id, company_id, openingbalance, currentbalance, isdefault) VALUES (2, 1, 0, 0, 1);
 INSERT INTO supplier (company_id, suppname, othernames, isinactive, userass, openingbalance, currentbalance, isdefault) VALUES (1, 'General Supplier', '', 0, 1, 0, 0, 1);
 INSERT INTO expenseitems (company_id, expname, acctnumber, isinactive, openingbalance, currentbalance, expenseDesc, userass, isdefault) VALUES (1, 'General Expenses', '', 0, 0, 0, '', 1, 1);
+
+-- The till's cash account (accttype 0 = CashAtHand): every payment screen opens on
+-- CachedCashAccountRepository.Default, the first account, so one exists from the start.
+INSERT INTO cashacct (company_id, acctname, acctdesc, acctnum, accttype, openingbalance, currentbalance, userass) VALUES (1, 'Cash', '', '', 0, 0, 0, 1);

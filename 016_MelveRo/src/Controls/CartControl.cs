@@ -2,6 +2,7 @@ using System.Collections.Specialized;
 using System.ComponentModel;
 using MelveRo.NonUI_Classes;
 using ZaldeTro.Dranerel.Base;
+using ZaldeTro.Dranerel.DataAccess.Abstractions.Base;
 using ZaldeTro.Dranerel.DataAccess.Abstractions.Inventory;
 using ZaldeTro.Dranerel.InventoryTransactions;
 
@@ -70,6 +71,17 @@ namespace MelveRo.Controls
             QuantityNumericUpDown.DataBindings.Add("Value", this, nameof(Quantity), true, DataSourceUpdateMode.OnPropertyChanged);
             SubmitAsPaidCheckBox.Checked = !App.Settings.EnablePaymentByCashier;
             CartCheckBox.Visible = App.Settings.EnableWholesale;
+            // Mono's ComboBox does not follow changes of the list it is bound to, so a location
+            // picker in the party cell (Requisition, SIV, SRV) is bound again when they refresh.
+            var locations = App.Get<CachedBusinessLocationRepository>().All;
+            locations.ListChanged += (_, _) =>
+            {
+                foreach (var box in TableLayoutPanel1.Controls.OfType<ComboBox>().Where(x => x.DataSource == locations))
+                {
+                    box.DataSource = null;
+                    box.DataSource = locations;
+                }
+            };
             // The first row is as tall as the party view that the derived cart puts in it.
             TableLayoutPanel1.ControlAdded += (sender, e) =>
                 TableLayoutPanel1.RowStyles[0].Height = Math.Max(70, e.Control.Height + e.Control.Margin.Vertical);
@@ -143,9 +155,13 @@ namespace MelveRo.Controls
         {
             if (e.Control is CartItemView view)
             {
+                // Only a line still in the cart gives its stock back; the lines of a submitted
+                // transaction, cleared after Reset replaced it, keep their stock taken.
                 if (aet.CartItems.Cast<CartItem>().FirstOrDefault(x => x.Equals(view.CartItem)) is { } cartItem)
+                {
                     aet.CartItems.Remove(cartItem);
-                view.CartItem.Item.QuantityOnHand += view.CartItem.Quantity;
+                    view.CartItem.Item.QuantityOnHand += view.CartItem.Quantity;
+                }
             }
         }
 

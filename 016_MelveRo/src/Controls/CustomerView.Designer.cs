@@ -129,7 +129,7 @@ namespace MelveRo.Controls
             // CustomerView
             // 
             AutoScaleDimensions = new System.Drawing.SizeF(8F, 20F);
-            AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
             Controls.Add(tableLayoutPanel1);
             Controls.Add(LastVisitLabel);
             Margin = new System.Windows.Forms.Padding(3, 4, 3, 4);

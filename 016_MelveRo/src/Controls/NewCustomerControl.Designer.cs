@@ -161,6 +161,7 @@ namespace MelveRo.Controls
             this.NUDCreditLimit.TabIndex = 15;
             this.NUDCreditLimit.DecimalPlaces = 2;
             this.NUDCreditLimit.Maximum = new decimal(new int[] { 1000000000, 0, 0, 0 });
+            this.NUDCreditLimit.Minimum = -1; // a new Client's CreditLimit is -1
             // 
             // NUDOpeningBalanceLabel
             // 

@@ -39,7 +39,7 @@ namespace MelveRo.Controls
             if (AddingItems)
             {
                 var counted = Document.Items.Select(x => x.InventoryItem.ID).ToHashSet();
-                foreach (var inventory in App.Get<CachedInventoryRepository>().All.Where(x => !counted.Contains(x.ID)))
+                foreach (var inventory in App.Get<CachedInventoryRepository>().All.Where(x => !counted.Contains(x.ID) && x.Location.ID == ActivitySession.CurrentSession.Location.ID))
                     shownItems.Add(new StockItem(inventory, 0, ActivitySession.CurrentSession.HostUser));
             }
             else

@@ -46,8 +46,9 @@ public partial class StockTakingPage : IFensatixPage
     {
         var doc = new StockTakeDocument();
 
-        // Every cached inventory item starts with a count of 0 under the current host user.
-        foreach (var x in App.Get<CachedInventoryRepository>().All)
+        // Every cached inventory item at the session's location (the cache holds a row per
+        // location) starts with a count of 0 under the current host user.
+        foreach (var x in App.Get<CachedInventoryRepository>().All.Where(x => x.Location.ID == ActivitySession.CurrentSession.Location.ID))
             doc.Items.Add(new StockItem(x, 0, ActivitySession.CurrentSession.HostUser));
 
         // Only one NewStocktakingPage is kept in Pages; when one already exists it is reused and

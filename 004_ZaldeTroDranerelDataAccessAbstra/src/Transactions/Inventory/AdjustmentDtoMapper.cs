@@ -32,6 +32,7 @@ namespace ZaldeTro.Dranerel.DataAccess.Abstractions.Transactions.Inventory
         {
             var result = new dto.AdjustmentDto
             {
+                ID = entity.ID,
                 AssociatedUser = entity.AssociatedUser,
                 LocationId = entity.Location.ID,
                 LocationName = entity.Location.Name,

@@ -30,6 +30,7 @@ namespace ZaldeTro.Dranerel.DataAccess.Abstractions.Transactions.Inventory
         {
             var result = new dto.InventoryTransferDto
             {
+                ID = entity.ID,
                 FromLocationId = entity.FromLocation.ID,
                 ToLocationId = entity.ToLocation.ID,
                 

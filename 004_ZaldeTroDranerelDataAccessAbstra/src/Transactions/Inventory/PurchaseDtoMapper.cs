@@ -38,6 +38,7 @@ namespace ZaldeTro.Dranerel.DataAccess.Abstractions.Transactions.Inventory
 
             var result = new dto.PurchaseDto
             {
+                ID = entity.ID,
                 SupplierId = entity.Supplier.ID,
                 SupplierName = entity.Supplier.Name,
 

@@ -39,6 +39,7 @@ namespace ZaldeTro.Dranerel.DataAccess.Abstractions.Transactions.Inventory
             
             PurchaseOrderDto dto = new PurchaseOrderDto
             {
+                ID = entity.ID,
                 SupplierId = entity.Supplier.ID,
                 
                 AssociatedUser = entity.AssociatedUser,

@@ -33,6 +33,7 @@ namespace ZaldeTro.Dranerel.DataAccess.Abstractions.Transactions.Inventory
             // Unlike a purchase order, a requisition carries no due date, so none is written here.
             RequisitionDto dto = new RequisitionDto
             {
+                ID = requisition.ID,
                 Destination = requisition.Destination,
                 
                 AssociatedUser = requisition.AssociatedUser,

@@ -37,6 +37,7 @@ public class ReturnsOutDtoMapper: DtoMapperBase
         Dranerel.Transactions.Supplier supplier = (Dranerel.Transactions.Supplier)entity.Supplier;
         var returnsOutDto = new ReturnsOutDto
         {
+            ID = entity.ID,
             SupplierId = entity.Supplier.ID,
             AssociatedUser = entity.AssociatedUser,
             LocationId = entity.Location.ID,

@@ -35,6 +35,7 @@ namespace ZaldeTro.Dranerel.DataAccess.Abstractions.Transactions.Inventory
         {
             SivDto sivDto = new()
             {
+                ID = siv.ID,
                 DestinationID = siv.Destination.ID,
                 AssociatedUser = siv.AssociatedUser,
                 LocationId = siv.Location.ID,

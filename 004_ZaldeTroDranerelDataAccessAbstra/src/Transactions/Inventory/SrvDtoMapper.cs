@@ -33,6 +33,7 @@ namespace ZaldeTro.Dranerel.DataAccess.Abstractions.Transactions.Inventory
         {
             SrvDto srvDto = new()
             {
+                ID = srv.ID,
                 Source = srv.Source,
                 AssociatedUser = srv.AssociatedUser,
                 LocationId = srv.Location.ID,

@@ -30,6 +30,7 @@ public sealed class AdjustmentSqlStore
         if (!await reader.ReadAsync()) throw new InvalidOperationException("The adjustment insert returned no identity.");
         adjustment.ID = reader.GetInt32(0);
         adjustment.Created = reader.GetDateTime(1);
+        await reader.CloseAsync();
         await ReplaceLinesAsync(adjustment, connection, transaction);
     }
 

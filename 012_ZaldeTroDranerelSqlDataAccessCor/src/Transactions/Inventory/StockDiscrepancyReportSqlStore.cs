@@ -45,6 +45,7 @@ public sealed class StockDiscrepancyReportSqlStore
         // then written under that identity.
         x.ID = r.GetInt32(0);
         x.ReportDate = r.GetDateTime(1);
+        await r.CloseAsync();
 
         await ReplaceLinesAsync(x.ID, x.ReportItems, c, t);
     }

@@ -233,11 +233,11 @@ public sealed class StockTakeDocumentSqlStore
         q.Parameters.AddWithValue("@company", companyId);
         if (start.HasValue)
         {
-            q.Parameters.AddWithValue("@start", start.Value);
+            q.Parameters.Add("@start", System.Data.SqlDbType.DateTime2).Value = start.Value;
         }
         if (end.HasValue)
         {
-            q.Parameters.AddWithValue("@end", end.Value);
+            q.Parameters.Add("@end", System.Data.SqlDbType.DateTime2).Value = end.Value;
         }
         // The date filter is applied only when both bounds are given; with one or neither, all of
         // the company's documents are returned. It filters on created, not stockdate.

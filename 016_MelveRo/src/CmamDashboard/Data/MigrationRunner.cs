@@ -114,6 +114,9 @@ public partial class MigrationRunner
                 // bracket-quoted and any "]" is doubled, e.g. "a]b" becomes "[a]]b]".
                 var cmd = new SqlCommand($"CREATE DATABASE [{databaseName.Replace("]", "]]")}]", master);
                 await cmd.ExecuteNonQueryAsync();
+                // The pool keeps the failed login of an earlier open (the schema gate's) and would
+                // report the new database as missing; start it afresh.
+                SqlConnection.ClearPool(_factory.Create());
             }
         }
         catch (Exception)

@@ -1,0 +1,105 @@
+using MelveRo;
+using MelveRo.Controls;
+using MelveRo.DataAccess;
+using MelveRo.Pages;
+using ZaldeTro.Dranerel.Base;
+using ZaldeTro.Dranerel.dto.Base;
+using ZaldeTro.Dranerel.DataAccess.Abstractions.Base;
+using ZaldeTro.Dranerel.SqlDataAccess.Client.Base;
+
+namespace Dranerel.Tests.Jobs;
+
+/// <summary>J5 users and security, J6 settings.</summary>
+[Collection("Shop")]
+public class AccessTests(Shop shop)
+{
+    private async Task<ApplicationUser> NewUserAsync(string password)
+    {
+        var email = KStock.Unique("user").Replace(" ", "") + "@shop.test";
+        var user = new ApplicationUser("Abena", email, "Clerk", shop.Session.HostUser.ID);
+        var saved = await shop.Get<IApplicationUserRepository>().SaveAndAdoptAsync(user, password, new List<int> { shop.Session.Location.ID }, DtoBridge.CurrentCompanyId);
+        Assert.True(saved.Status, saved.Response);
+        return user;
+    }
+
+    [Fact]
+    public async Task J5_a_new_user_gets_roles_and_locations_shows_on_the_page_and_changes_their_password()
+    {
+        var users = shop.Get<IApplicationUserRepository>();
+        var user = await NewUserAsync("First#1");
+        Assert.True((await users.ChangeRolesAsync(user.ToDto(), new[] { "Admin" })).Status);
+        var branch = shop.Get<CachedBusinessLocationRepository>().All.Single(x => x.Name == "Branch");
+        Assert.True((await users.UpdateAsync(user.ToDto(), new List<int> { shop.Session.Location.ID, branch.ID })).Status);
+
+        await shop.Get<CachedApplicationUserRepository>().RefreshAsync(DtoBridge.CurrentCompanyId);
+        await UiThread.RunAsync(async () =>
+        {
+            var page = new UsersAndSecurityPage();
+            await page.ReloadDataAsync();
+            Assert.Contains(page.DGVUsers.Rows.Cast<DataGridViewRow>(), r => ((ApplicationUser)r.DataBoundItem).ID == user.ID);
+            Assert.Equal(user.ID, new UserRolesControl(shop.Get<CachedApplicationUserRepository>().AllById[user.ID]).User.ID);
+        });
+
+        var loggedIn = ApplicationUserDtoMapperFromDto(await users.GetUserByUsernameAndPassword(user.Email, "First#1", null));
+        Assert.True(loggedIn.IsInRole("Admin"));
+        Assert.Equal(new[] { shop.Session.Location.ID, branch.ID }.OrderBy(x => x), loggedIn.LocationIDs.OrderBy(x => x));
+
+        // ChangePasswordControl's call
+        Assert.True((await users.ChangePassCodeAsync(loggedIn.ToDto(), "First#1", "Second#2")).Status);
+        Assert.Null(await users.GetUserByUsernameAndPassword(user.Email, "First#1", null));
+        Assert.NotNull(await users.GetUserByUsernameAndPassword(user.Email, "Second#2", null));
+    }
+
+    private static ApplicationUser ApplicationUserDtoMapperFromDto(ApplicationUserDTO dto) => ZaldeTro.Dranerel.DtoMapper.ApplicationUserDtoMapper.FromDto(dto);
+
+    [Fact]
+    public async Task A_password_change_with_the_wrong_old_password_is_refused()
+    {
+        var users = shop.Get<IApplicationUserRepository>();
+        var user = await NewUserAsync("Keep#1");
+        Assert.False((await users.ChangePassCodeAsync(user.ToDto(), "wrong", "Other#2")).Status);
+        Assert.NotNull(await users.GetUserByUsernameAndPassword(user.Email, "Keep#1", null));
+    }
+
+    [Fact]
+    public async Task J6_settings_changed_on_the_page_are_saved_and_read_back_at_the_next_login()
+    {
+        var repository = shop.Get<FensatixSettingsRepository>();
+        var before = DtoBridge.ToDto(App.Settings);
+        var companies = shop.Get<CompanyInfoRepository>();
+        var company = await companies.GetCompanyInfo(DtoBridge.CurrentCompanyId);
+        var companyName = company.CompanyName;
+        try
+        {
+            await UiThread.RunAsync(async () =>
+            {
+                var page = new SettingsPage();
+                using var form = new Form();
+                form.Controls.Add(page);
+                form.Show();
+                await page.ReloadDataAsync();
+                page.EnableDiscountCheckBox.Checked = !App.Settings.EnableDiscount;
+                page.EnableDiscountCheckBox.DataBindings["Checked"].WriteValue();
+                App.Settings.MaxAllowableShortage = 25m;
+            });
+            var wanted = !before.EnableDiscount;
+            Assert.Equal(wanted, App.Settings.EnableDiscount);
+            Assert.True((await repository.SaveAsync(DtoBridge.ToDto(App.Settings), DtoBridge.CurrentCompanyId)).Status);
+            // the company profile is kept apart from the feature settings, and read back with them
+            company.CompanyName = "Kente Pharmacy";
+            Assert.True((await companies.UpdateCompanyInfo(company, DtoBridge.CurrentCompanyId)).Status);
+
+            var loaded = DtoBridge.ToEntity(await repository.LoadSettings(DtoBridge.CurrentCompanyId));
+            Assert.Equal(wanted, loaded.EnableDiscount);
+            Assert.Equal("Kente Pharmacy", loaded.CompanyName);
+            Assert.Equal(25m, loaded.MaxAllowableShortage);
+        }
+        finally
+        {
+            await repository.SaveAsync(before, DtoBridge.CurrentCompanyId);
+            company.CompanyName = companyName;
+            await companies.UpdateCompanyInfo(company, DtoBridge.CurrentCompanyId);
+            App.Settings = DtoBridge.ToEntity(before);
+        }
+    }
+}

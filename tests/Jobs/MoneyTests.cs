@@ -1,0 +1,204 @@
+using MelveRo;
+using MelveRo.Controls;
+using MelveRo.DataAccess;
+using MelveRo.NonUI_Classes;
+using MelveRo.Pages;
+using ZaldeTro.Dranerel.Application;
+using ZaldeTro.Dranerel.Base;
+using ZaldeTro.Dranerel.DataAccess.Abstractions.Base;
+using ZaldeTro.Dranerel.DataAccess.Abstractions.Inventory;
+using ZaldeTro.Dranerel.DataAccess.Abstractions.Transactions;
+using ZaldeTro.Dranerel.DataAccess.Abstractions.Transactions.Inventory;
+using ZaldeTro.Dranerel.InventoryTransactions;
+using ZaldeTro.Dranerel.MonetaryTransactions;
+using ZaldeTro.Dranerel.Transactions;
+
+namespace Dranerel.Tests.Jobs;
+
+/// <summary>
+/// J8 the payment page, J10 expenses, J11 cash transfers, J12 cash accounts, J13 cashier sessions:
+/// the calls the dialogs make behind their buttons (each button ends in a message box).
+/// </summary>
+[Collection("Shop")]
+public class MoneyTests(Shop shop)
+{
+    private static string Unique(string name) => name + " " + Guid.NewGuid().ToString("N").Substring(0, 6);
+
+    private Task<decimal> BalanceAsync(int accountId) => shop.ScalarAsync("select currentbalance from cashacct where id = @id", ("@id", accountId)).ContinueWith(x => Convert.ToDecimal(x.Result));
+
+    /// <summary>An unpaid invoice of one line, as the sale cart submits it for the cashier.</summary>
+    private async Task<Sale> InvoiceAsync(decimal quantity, decimal price)
+    {
+        var batch = await SellingTests.StockAsync(Unique("J8 Item"), 10, price);
+        var inventory = App.Get<CachedInventoryRepository>();
+        await inventory.RefreshAsync(DtoBridge.CurrentCompanyId);
+        var sale = new Sale(App.Get<CachedClientRepository>().Default, shop.Session.HostUser.ID, shop.Session.Location);
+        sale.CartItems.Add(new CartItem(inventory.AllById[batch], quantity));
+        Assert.True((await shop.Session.AddTransactionAsync(sale)).Status);
+        return sale;
+    }
+
+    [Fact]
+    public async Task A_scanned_invoice_is_paid_in_full_into_the_default_cash_account()
+    {
+        var invoice = await InvoiceAsync(2, 6);
+        var till = App.Get<CachedCashAccountRepository>().Default;
+        var before = await BalanceAsync(till.ID);
+
+        // PaymentPage reads "FENSATIX-<inst>-INV-<id>" and loads the sale; NewReceiptControl with an empty amount pays its balance.
+        string code = "FENSATIX-1-INV-" + invoice.ID;
+        var sale = DtoBridge.ToEntity(await App.Get<ISaleRepository>().RetrieveAsync(int.Parse(code.Split('-')[3])));
+        Assert.True(sale.IsPending);
+        var account = await UiThread.Run(() =>
+        {
+            var form = new Form();
+            var receipt = new NewReceiptControl(sale);
+            form.Controls.Add(receipt);
+            form.Show();
+            var selected = (CashAccount)receipt.AccountComboBox.SelectedItem;
+            form.Close();
+            return selected;
+        });
+        Assert.Equal(till.ID, account.ID);
+        sale.Status = InvoiceStatus.Paid;
+        var paid = await PaymentRouter.PayAsync(sale, sale.Balance, account, "");
+
+        Assert.True(paid.Status, paid.Response);
+        Assert.Equal(12m, Convert.ToDecimal(await shop.ScalarAsync("select sum(amount) from receipt where salesid = @id", ("@id", invoice.ID))));
+        Assert.Equal(before + 12m, await BalanceAsync(till.ID));
+        Assert.False(DtoBridge.ToEntity(await App.Get<ISaleRepository>().RetrieveAsync(invoice.ID)).IsPending);
+        Assert.DoesNotContain(shop.Session.PendingTransactions, x => x.TypeName == "Sale" && x.ID == invoice.ID);
+        // The settled invoice takes no second receipt.
+        Assert.False((await PaymentRouter.PayAsync(sale, 12, account, "")).Status);
+        Assert.Equal(before + 12m, await BalanceAsync(till.ID));
+    }
+
+    [Fact]
+    public async Task A_part_payment_leaves_the_rest_of_the_invoice_on_credit()
+    {
+        var sale = await InvoiceAsync(5, 4);
+        var receipt = new Receipt(shop.Session.HostUser.ID, sale.Customer, App.Get<CachedCashAccountRepository>().Default, shop.Session.Location, sale, 8);
+        sale.Status = InvoiceStatus.Credit; // NewReceiptControl's "Credit" box with an amount
+        var credits = shop.Session.TotalCredits;
+
+        var result = await shop.Session.AddPartPaidPartCreditTransactionAsync(sale, receipt);
+
+        Assert.True(result.Status, result.Response);
+        Assert.Equal(1, Convert.ToInt32(await shop.ScalarAsync("select invoicestatus from sales where id = @id", ("@id", sale.ID))));
+        Assert.Equal(8m, Convert.ToDecimal(await shop.ScalarAsync("select amountpaid from sales where id = @id", ("@id", sale.ID))));
+        Assert.Equal(credits + 12m, shop.Session.TotalCredits);
+    }
+
+    [Fact]
+    public async Task The_billing_page_opens_a_queued_bill_in_its_view()
+    {
+        var sale = await InvoiceAsync(1, 3);
+        var item = shop.Session.TransactionHistory.First(x => x.TypeName == "Sale" && x.ID == sale.ID);
+
+        var shown = await UiThread.RunAsync(async () =>
+        {
+            await App.Get<BillingPage>().ViewTransactionAsync(item);
+            var form = Application.OpenForms.Cast<Form>().Last();
+            var view = form.Controls.OfType<InventoryTransactionView>().SingleOrDefault();
+            form.Close();
+            return view != null;
+        });
+
+        Assert.True(shown);
+    }
+
+    [Fact]
+    public async Task A_supplier_is_paid_out_of_a_cash_account()
+    {
+        var till = App.Get<CachedCashAccountRepository>().Default;
+        var supplier = App.Get<CachedSupplierRepository>().Default;
+        var before = await BalanceAsync(till.ID);
+        // NewSupplierPaymentControl without a purchase: a payment on account.
+        var payment = new SupplierPayment(shop.Session.HostUser.ID, supplier, till, shop.Session.Location, null, 25, "Original");
+
+        var result = await shop.Session.AddTransactionAsync(payment);
+
+        Assert.True(result.Status, result.Response);
+        Assert.Equal(25m, Convert.ToDecimal(await shop.ScalarAsync("select amount from payment where id = @id and suppid = @s", ("@id", payment.ID), ("@s", supplier.ID))));
+        Assert.Equal(before - 25m, await BalanceAsync(till.ID));
+    }
+
+    [Fact]
+    public async Task An_expense_is_paid_and_counted_in_the_session()
+    {
+        var till = App.Get<CachedCashAccountRepository>().Default;
+        var expenses = shop.Session.CashExpenses;
+        var (expense, account) = await UiThread.Run(() =>
+        {
+            var form = new Form();
+            var control = new NewExpenseControl();
+            form.Controls.Add(control);
+            form.Show();
+            var picked = ((Expense)control.ExpenseComboBox.SelectedItem, (CashAccount)control.AccountComboBox.SelectedItem);
+            form.Close();
+            return picked;
+        });
+
+        var result = await PaymentRouter.PayAsync(40, expense, account, "Fuel");
+
+        Assert.True(result.Status, result.Response);
+        Assert.Equal(40m, Convert.ToDecimal(await shop.ScalarAsync("select top 1 amount from payment where expenseid = @e order by id desc", ("@e", expense.ID))));
+        Assert.Equal(expenses + 40m, shop.Session.CashExpenses);
+        Assert.Equal(till.ID, account.ID);
+    }
+
+    [Fact]
+    public async Task A_new_cash_account_takes_a_transfer_and_shows_it_in_its_paged_history()
+    {
+        var accounts = App.Get<CachedCashAccountRepository>();
+        var till = accounts.Default;
+        // NewAccountControl's save, then AccountingPage's reload.
+        var bank = new CashAccount(Unique("J12 Bank"), shop.Session.HostUser.ID) { AccountType = CashAccountType.CashAtBank, OpeningBalance = 100 };
+        Assert.True((await accounts.SaveAndAdoptAsync(bank, DtoBridge.CurrentCompanyId)).Status);
+        await accounts.RefreshAsync(DtoBridge.CurrentCompanyId);
+        bank = accounts.AllById[bank.ID];
+        var tillBefore = await BalanceAsync(till.ID);
+
+        // NewCashTransferControl's save: a lodgement of 30 from the till into the bank.
+        var transfer = new CashTransfer(shop.Session.HostUser.ID, accounts.AllById[till.ID], bank, shop.Session.Location, 30) { Explanation = "Lodgement" };
+        var result = await shop.Session.AddTransactionAsync(transfer);
+        Assert.True(result.Status, result.Response);
+        Assert.Equal(tillBefore - 30m, await BalanceAsync(till.ID));
+        Assert.Equal(30m, await BalanceAsync(bank.ID)); // the opening balance stays out of currentbalance (CashAccountSqlStore)
+
+        var (rows, pages, second) = await UiThread.RunAsync(async () =>
+        {
+            var view = new ViewCashAccountControl(bank) { PageSize = 1 };
+            await view.GotoFirstPageAsync();
+            var first = ((System.Data.DataTable)view.itmdgv.DataSource).Rows.Cast<System.Data.DataRow>().Select(r => (string)r["Transaction"]).ToList();
+            await view.GotoPageAsync(2);
+            var next = ((System.Data.DataTable)view.itmdgv.DataSource).Rows.Cast<System.Data.DataRow>().Select(r => (string)r["Transaction"]).ToList();
+            return (first, view.TotalPages, next);
+        });
+
+        Assert.Equal(new[] { "Transfer In" }, rows);
+        Assert.Equal(2m, pages);
+        Assert.Equal(new[] { "Opening Balance" }, second);
+    }
+
+    [Fact]
+    public async Task The_sessions_page_lists_the_open_session_with_its_transactions()
+    {
+        var sales = shop.Session.TotalSales;
+        var sale = await InvoiceAsync(1, 9);
+        Assert.Equal(sales + 9m, shop.Session.TotalSales);
+
+        var listed = await UiThread.RunAsync(async () =>
+        {
+            var page = new SessionsPage();
+            await page.ReloadDataAsync();
+            return ((ActivitySession[])page.DGVOpenSessions.DataSource).Single(x => x.ID == shop.Session.ID);
+        });
+        // SessionsPage's "View": the session's transactions restored from the database.
+        await SessionBootstrapper.RestoreAllTransactionsAsync(listed);
+
+        Assert.Contains(listed.TransactionHistory, x => x.TypeName == "Sale" && x.ID == sale.ID && x.TotalAmount == 9m);
+        Assert.Contains(listed.PendingTransactions, x => x.TypeName == "Sale" && x.ID == sale.ID);
+        await UiThread.Run(() => { new SessionCloseControl(listed).Dispose(); return true; });
+    }
+}

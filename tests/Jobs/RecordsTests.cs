@@ -1,0 +1,99 @@
+using MelveRo;
+using MelveRo.Controls;
+using MelveRo.Pages;
+using ZaldeTro.Dranerel.Base;
+using ZaldeTro.Dranerel.DataAccess.Abstractions.Base;
+using ZaldeTro.Dranerel.dto.MyBin;
+using ZaldeTro.Dranerel.InventoryTransactions;
+using ZaldeTro.Dranerel.MonetaryTransactions;
+using ZaldeTro.Dranerel.SqlDataAccess.Client.Transactions.Inventory;
+using ZaldeTro.Dranerel.Transactions;
+
+namespace Dranerel.Tests.Jobs;
+
+/// <summary>J27 the transactions page, J28 the recycle bin.</summary>
+[Collection("Shop")]
+public class RecordsTests(Shop shop)
+{
+    private static Task<List<BusinessTransaction>> ListAsync(TransactionsPage page) => UiThread.RunAsync(async () =>
+    {
+        await page.ReloadDataAsync();
+        return ((IEnumerable<BusinessTransaction>)page.ItemsDgv.DataSource).ToList();
+    });
+
+    [Fact]
+    public async Task J27_J28_a_sale_is_listed_viewed_deleted_into_the_bin_restored_and_deleted_for_good()
+    {
+        var sale = await KStock.PendingSaleAsync(await KStock.CustomerAsync(KStock.Unique("Esi")));
+        var page = await UiThread.Run(() => new TransactionsPage { TransactionType = typeof(Sale) });
+
+        var listed = Assert.Single(await ListAsync(page), t => t.ID == sale.ID);
+        await UiThread.Run(() =>
+        {
+            Assert.Equal(sale.TotalAmount.ToString("N2"), new InventoryTransactionView((InventoryTransaction)listed).AmountLabel.Text);
+            return true;
+        });
+
+        // the page's Delete goes through the session
+        Assert.True((await shop.Session.RemoveTransactionAsync(listed)).Status);
+        Assert.DoesNotContain(await ListAsync(page), t => t.ID == sale.ID);
+
+        var bin = await UiThread.RunAsync(async () =>
+        {
+            var binPage = new RecycleBinPage();
+            await binPage.ReloadDataAsync();
+            return binPage.Items.ToList();
+        });
+        var deleted = Assert.Single(bin.OfType<DeletedSaleDto>(), d => d.ID == sale.ID);
+
+        var repo = shop.Get<DeletedInventoryBinRepository>();
+        Assert.True((await repo.RestoreSaleAsync(deleted.ID)).Status);
+        Assert.Contains(await ListAsync(page), t => t.ID == sale.ID);
+        Assert.DoesNotContain(await repo.GetSalesAsync(), d => d.ID == sale.ID);
+
+        Assert.True((await shop.Session.RemoveTransactionAsync(listed)).Status);
+        Assert.True((await repo.PermanentlyDeleteSaleAsync((await repo.GetSalesAsync()).Single(d => d.ID == sale.ID))).Status);
+        Assert.DoesNotContain(await repo.GetSalesAsync(), d => d.ID == sale.ID);
+        Assert.DoesNotContain(await ListAsync(page), t => t.ID == sale.ID);
+    }
+
+    [Fact]
+    public async Task Sales_are_paged_by_the_page_size()
+    {
+        var customer = await KStock.CustomerAsync(KStock.Unique("Yaw"));
+        await KStock.PendingSaleAsync(customer);
+        await KStock.PendingSaleAsync(customer);
+        await UiThread.RunAsync(async () =>
+        {
+            var page = new TransactionsPage { TransactionType = typeof(Sale), PageSize = 1 };
+            await page.ReloadDataAsync();
+            var count = int.Parse(page.CountLabel.Text);
+            Assert.True(count >= 2);
+            Assert.Equal(count, page.TotalPages);
+            Assert.Single((IEnumerable<BusinessTransaction>)page.ItemsDgv.DataSource);
+            await page.GotoPageAsync(2);
+            Assert.Equal(2, page.PageNumber);
+            Assert.Single((IEnumerable<BusinessTransaction>)page.ItemsDgv.DataSource);
+        });
+    }
+
+    [Theory]
+    [InlineData(typeof(Receipt))]
+    [InlineData(typeof(ReturnsIn))]
+    [InlineData(typeof(Purchase))]
+    [InlineData(typeof(ReturnsOut))]
+    [InlineData(typeof(Adjustment))]
+    [InlineData(typeof(PurchaseOrder))]
+    [InlineData(typeof(InventoryTransfer))]
+    [InlineData(typeof(CustomerPayment))]
+    [InlineData(typeof(ExpensePayment))]
+    [InlineData(typeof(SupplierPayment))]
+    [InlineData(typeof(CashTransfer))]
+    public async Task Every_transaction_type_the_menu_opens_lists_its_period(Type type)
+    {
+        var page = await UiThread.Run(() => new TransactionsPage { TransactionType = type });
+        var rows = await ListAsync(page);
+        Assert.All(rows, t => Assert.IsType(type, t));
+        Assert.Equal(rows.Count.ToString(), page.CountLabel.Text);
+    }
+}
