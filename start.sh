@@ -24,6 +24,18 @@ for standin in SqlServerStandIn SyncServer; do
     fi
 done
 
+# A second till on this machine: `bash start.sh --till NAME` gives it a machine folder of its own (its device
+# id and a site override naming its own database), mounted over the shared one for this run only.
+if [ "${1:-}" = "--till" ] && [ -n "${2:-}" ]; then
+    TILL_DIR="/tmp/dranerel-tills/$2"
+    mkdir -p "$TILL_DIR"
+    [ -f "$TILL_DIR/appsettings.json" ] || echo "{ \"LocalConnectionString\": { \"Database\": \"Dranerel_$2\" } }" > "$TILL_DIR/appsettings.json"
+    MACHINE_DIR="/usr/share/Dranerel Offline"
+    mkdir -p "$MACHINE_DIR"
+    shift 2
+    exec unshare -m bash -c 'mount --bind "$1" "$2" && shift 2 && exec bash "$@"' _ "$TILL_DIR" "$MACHINE_DIR" "$ROOT/start.sh" "$@"
+fi
+
 cd "$OUT"
 export MONO_IOMAP=all
 if [ -z "${DISPLAY:-}" ]; then

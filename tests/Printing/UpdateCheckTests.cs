@@ -49,7 +49,11 @@ public class UpdateCheckTests
     /// login form shown, then ScheduleCheck) and pumps the form's messages until the updater has
     /// answered. Returns the kinds of the updater's log lines and the text of each window it opened.
     /// </summary>
-    private static (List<TraceEventType> Events, List<string> Windows) RunCheck(string manifest)
+    // The program's windows live on one UI thread (tests/Jobs/UiThread.cs); the update window joins them there.
+    private static (List<TraceEventType> Events, List<string> Windows) RunCheck(string manifest) =>
+        Dranerel.Tests.Jobs.UiThread.Run(() => CheckOnUiThread(manifest)).GetAwaiter().GetResult();
+
+    private static (List<TraceEventType> Events, List<string> Windows) CheckOnUiThread(string manifest)
     {
         // A "remind me later" left by an earlier run would hold back the newer version.
         if (File.Exists(AppPaths.UpdateStateFile)) File.Delete(AppPaths.UpdateStateFile);
