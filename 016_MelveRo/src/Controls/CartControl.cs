@@ -82,12 +82,6 @@ namespace MelveRo.Controls
                     box.DataSource = locations;
                 }
             };
-            // The first row is as tall as the party view that the derived cart puts in it.
-            TableLayoutPanel1.ControlAdded += (sender, e) =>
-            {
-                TableLayoutPanel1.RowStyles[0] = new RowStyle(SizeType.Absolute, Math.Max(70, e.Control.Height + e.Control.Margin.Vertical));
-                TableLayoutPanel1.PerformLayout();
-            };
             Load += async (sender, e) =>
             {
                 await LoadDataAsync();
