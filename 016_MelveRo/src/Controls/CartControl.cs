@@ -127,7 +127,7 @@ namespace MelveRo.Controls
         protected virtual Task<bool> AddCartItem(ISaleable item, decimal quantity)
         {
             lastItemAdded = item;
-            CartItem? existing = aet.CartItems.Cast<CartItem>().FirstOrDefault(x => x.Item.GetType() == item.GetType() && x.Item.ID == item.ID);
+            CartItem? existing = aet.CartItems.Cast<CartItem>().FirstOrDefault(x => x.Item.Equals(item));
             if (existing != null)
             {
                 existing.Quantity += quantity;
@@ -174,7 +174,7 @@ namespace MelveRo.Controls
 
         /// <summary>
         /// Shows the tiles that match the search text, best first, or the most used items when it
-        /// is empty. Tiles keep the item they were made with, so they are matched by type and ID.
+        /// is empty. Tiles keep the item they were made with, so they are matched by Equals (type and ID).
         /// </summary>
         protected async Task LoadSuggestions()
         {
@@ -186,7 +186,7 @@ namespace MelveRo.Controls
             ItemsFlowLayoutPanel.Controls.Clear();
             foreach (var item in shown)
             {
-                if (allItemControls.FirstOrDefault(x => x.Item.GetType() == item.GetType() && x.Item.ID == item.ID) is { } view)
+                if (allItemControls.FirstOrDefault(x => x.Item.Equals(item)) is { } view)
                     ItemsFlowLayoutPanel.Controls.Add(view);
             }
             ItemsFlowLayoutPanel.ResumeLayout();
