@@ -77,9 +77,9 @@ public sealed class AdjustmentSqlStore
             command.Parameters.AddWithValue("@item", line.Item.ID);
             command.Parameters.AddWithValue("@location", adjustment.LocationId);
             // The direction is expected to be 1 to apply a write-off or -1 to reverse it. For
-            // example, quantity 3 with direction -1 adds -3 to both the location balance and the
-            // quantity on hand.
-            command.Parameters.AddWithValue("@quantity", line.Quantity * direction);
+            // example, quantity 3 with direction 1 adds -3 to both the location balance and the
+            // quantity on hand, and direction -1 gives the 3 back.
+            command.Parameters.AddWithValue("@quantity", -line.Quantity * direction);
             command.CommandText = @"update inventory_balance_by_location set currentbalance=currentbalance+@quantity where inventoryid=@item and locationid=@location;
                 update activeinventory set quantity_on_hand=quantity_on_hand+@quantity,lastused=getdate() where id=@item";
             await command.ExecuteNonQueryAsync();
@@ -88,9 +88,9 @@ public sealed class AdjustmentSqlStore
         await using var expenseCommand = connection.CreateCommand();
         expenseCommand.Transaction = transaction;
         expenseCommand.Parameters.AddWithValue("@expense", adjustment.ExpenseAccountId);
-        expenseCommand.Parameters.AddWithValue("@amount", adjustment.TotalAmount * direction);
-        // The amount is subtracted, so it moves the other way from stock. With a total of 50,
-        // direction 1 lowers the expense balance by 50 and direction -1 raises it by 50.
+        expenseCommand.Parameters.AddWithValue("@amount", -adjustment.TotalAmount * direction);
+        // The amount is charged to the expense account. With a total of 50, direction 1 raises
+        // the expense balance by 50 and direction -1 lowers it by 50.
         expenseCommand.CommandText = "update expenseitems set currentbalance=currentbalance-@amount where id=@expense";
         await expenseCommand.ExecuteNonQueryAsync();
     }
