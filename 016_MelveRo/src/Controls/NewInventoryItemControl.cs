@@ -43,8 +43,8 @@ public partial class NewInventoryItemControl : UserControl
         CBXShelf.SelectedText = "Unshelved";
         CBXUnitofSale.DataSource = App.Get<InventoryCache>().Units;
         // Captured before the quantity box is bound, so it holds the quantity the item had when
-        // this control opened. On update, the stock adjustment records the difference from it:
-        // starting at 10 and saving 7 posts a line of -3.
+        // this control opened, and moved on after each save. On update, the stock adjustment
+        // writes off the difference from it: starting at 10 and saving 7 posts a line of 3.
         startingQuantity = inventory.QuantityOnHand;
 
         _inventory = inventory;
@@ -298,6 +298,7 @@ public partial class NewInventoryItemControl : UserControl
                     // repository has to write the generated key into it. Once ID is non-zero, the
                     // next Save takes the update path.
                     InventoryItem.ID = ((SaleableDTO)inventoryDto).ID;
+                    startingQuantity = InventoryItem.QuantityOnHand;
                     MessageBox.Show("Success!", "Galrirex Says: ");
                 }
                 else
@@ -323,13 +324,13 @@ public partial class NewInventoryItemControl : UserControl
                     ((IBusinessObject)ActivitySession.CurrentSession.HostUser).ID,
                     ActivitySession.CurrentSession.Location) { };
 
-                // The cart line carries only the change in quantity, not the new total. A save
+                // The cart line carries only the quantity written off, not the new total. A save
                 // where the quantity did not change still posts a zero-quantity line.
-                adj.CartItems.Add(new CartItem(InventoryItem, InventoryItem.QuantityOnHand - startingQuantity, DiscountType.Amount, decimal.Zero));
+                adj.CartItems.Add(new CartItem(InventoryItem, startingQuantity - InventoryItem.QuantityOnHand, DiscountType.Amount, decimal.Zero));
                 var otherResult = await App.Get
                 <IAdjustmentRepository>().SaveAndAdoptAsync(adj, DtoBridge.CurrentCompanyId);
 
-                if (otherResult.Status) MessageBox.Show("Success!", "Galrirex Says: ");
+                if (otherResult.Status) { startingQuantity = InventoryItem.QuantityOnHand; MessageBox.Show("Success!", "Galrirex Says: "); }
                 else MessageBox.Show(otherResult.Response, "Galrirex Says: ");
             }
             else
