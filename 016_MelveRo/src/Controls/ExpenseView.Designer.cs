@@ -10,7 +10,7 @@ namespace MelveRo.Controls
         internal System.Windows.Forms.ToolStripMenuItem ViewMenuItem;
         internal System.Windows.Forms.ToolStripMenuItem ReprintMenuItem1;
         internal System.Windows.Forms.ComboBox ItemsComboBox;
-        private System.Windows.Forms.TextBox ExplanationTextBox;
+        internal System.Windows.Forms.TextBox ExplanationTextBox;
         private System.Windows.Forms.Label label1;
 
         protected override void Dispose(bool disposing)

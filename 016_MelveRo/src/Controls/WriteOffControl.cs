@@ -29,6 +29,7 @@ public class WriteOffControl : CartControl
         if (aet is not Adjustment writeOff)
             return;
         writeOff.ExpenseAccount = ExpenseView.Expense;
+        writeOff.Explanation = ExpenseView.ExplanationTextBox.Text;
         // Altering needs the pre-edit snapshot, so a saved ID without TransactionCopy falls
         // through and adds instead.
         if (writeOff.ID > 0 && TransactionCopy != null)
@@ -78,6 +79,7 @@ public class WriteOffControl : CartControl
         if (aet is Adjustment writeOff)
         {
             writeOff.ExpenseAccount = ExpenseView.Expense;
+            writeOff.Explanation = ExpenseView.ExplanationTextBox.Text;
             if (EditMode && TransactionCopy != null)
             {
                 var wresult = await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy, writeOff);
@@ -287,7 +289,7 @@ public class WriteOffControl : CartControl
 
                     // The result is not awaited, so add errors surface only through the message
                     // boxes.
-                    AddCartItem(ct, Quantity);
+                    AddCartItem(smallItemView.Item, Quantity);
                 };
 
                 smallItemView.KeyDown += RaiseShortcuts;
