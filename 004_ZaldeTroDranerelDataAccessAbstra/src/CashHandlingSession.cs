@@ -297,7 +297,10 @@ public class CashHandlingSession : ActivitySession {
       case SupplierPayment supplierPayment: {
         SupplierPaymentDto ?y = mappers.SupplierPayment.ToDto(supplierPayment);
         if (y is null) return MappingFailure;
-        FensatixResponse feedback = await supplierPaymentRepository.SaveAsync(y, HostUser.CompanyId);
+        // A payment against a purchase also stores the purchase's new paid total and status.
+        FensatixResponse feedback = supplierPayment.Purchase is { } purchase
+          ? await supplierPaymentRepository.SaveAsync(y, purchase.AmountPaid, (int)purchase.Status, HostUser.CompanyId)
+          : await supplierPaymentRepository.SaveAsync(y, HostUser.CompanyId);
         if (feedback.Status) supplierPayment.ID = y.ID;
         return feedback;
       }
