@@ -9,8 +9,8 @@ using ZaldeTro.Dranerel.Inventory;
 namespace ZaldeTro.Dranerel.DataAccess.Abstractions.Inventory;
 
 /// <summary>
-/// Caches inventory rows, linking each to a cached product and business location. Both of those
-/// caches must be refreshed before this one.
+/// Caches inventory rows, linking each to a cached product and business location. The location
+/// cache must be refreshed before this one; the product cache is refreshed with it.
 /// </summary>
 public class CachedInventoryRepository : IInventoryRepository
 {
@@ -167,6 +167,7 @@ public class CachedInventoryRepository : IInventoryRepository
 
     public async Task<IEnumerable<InventoryDTO>> RefreshAsync(int companyId)
     {
+        await cachedProductRepository.RefreshAsync(companyId);
         var dtoList = await inner.RefreshAsync(companyId);
         if (dtoList != null)
             ProcessDtos(dtoList);
