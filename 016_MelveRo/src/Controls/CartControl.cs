@@ -111,13 +111,17 @@ namespace MelveRo.Controls
                 smallItemView.AddToCart += async delegate
                 {
                     QuantityNumericUpDown.CommitEdit();
-                    await AddCartItem(item, Quantity);
+                    await AddCartItem(smallItemView.Item, Quantity);
                 };
                 smallItemView.KeyDown += RaiseShortcuts;
                 allItemControls.Add(smallItemView);
             }
             foreach (var itemView in allItemControls)
+            {
+                // A kept tile takes the refreshed item, so it shows and checks its new quantity.
+                itemView.SetItem(Items.First(x => x.Equals(itemView.Item)));
                 itemView.SetActualQuantity(itemView.Item.QuantityOnHand);
+            }
             return Task.CompletedTask;
         }
 
@@ -174,7 +178,7 @@ namespace MelveRo.Controls
 
         /// <summary>
         /// Shows the tiles that match the search text, best first, or the most used items when it
-        /// is empty. Tiles keep the item they were made with, so they are matched by Equals (type and ID).
+        /// is empty. Tiles are matched to the items by Equals (type and ID).
         /// </summary>
         protected async Task LoadSuggestions()
         {

@@ -246,7 +246,7 @@ namespace MelveRo.Controls
                         if (QuantityNumericUpDown.DataBindings.Count > 0)
                             QuantityNumericUpDown.DataBindings[0]?.WriteValue();
 
-                        AddCartItem(item, Quantity);
+                        AddCartItem(itemView.Item, Quantity);
                     };
                     itemView.KeyDown += RaiseShortcuts;
                     allItemControls.Add(itemView);

@@ -205,7 +205,7 @@ namespace MelveRo.Controls
                         {
                             base.DataBindings[0]?.WriteValue();
                         }
-                        AddCartItem(ct, Quantity);
+                        AddCartItem(smallItemView.Item, Quantity);
                     };
                     smallItemView.KeyDown += RaiseShortcuts;
                     allItemControls.Add(smallItemView);

@@ -255,7 +255,7 @@ public partial class ReturnsOutControl : CartControl
 					}
 
 					// The add is not awaited; a refusal shows its own message box.
-					AddCartItem(ct, Quantity);
+					AddCartItem(itemView.Item, Quantity);
 				};
 				itemView.KeyDown += RaiseShortcuts;
 				allItemControls.Add(itemView);

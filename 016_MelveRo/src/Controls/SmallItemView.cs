@@ -37,21 +37,23 @@ namespace MelveRo.Controls
         /// </summary>
         public void SetActualQuantity(decimal actualQuantity) => this.actualQuantity = actualQuantity;
 
+        /// <summary>
+        /// The tile takes the refreshed item, and its quantity label is bound to it.
+        /// </summary>
         public void SetItem(ISaleable item)
         {
+            this.item = item;
             ItemNameLabel.Text = item.Name;
             if (isCostBased)
             {
                 PriceLabel.Text = item.UnitCost.ToString("N2") + "/" +  item.UnitOfSale;
-                // Only the price that is shown is copied onto the tile's existing item. The name
-                // is shown but not copied, and the tile keeps its original item reference.
-                this.Item.UnitCost = item.UnitCost;
             }
             else
             {
                 PriceLabel.Text = item.UnitPrice.ToString("N2") + "/" + item.UnitOfSale;
-                this.Item.UnitPrice = item.UnitPrice;
             }
+            QuantityRemainingLabel.DataBindings.Clear();
+            QuantityRemainingLabel.DataBindings.Add("Text",Item,"QuantityOnHand",true,DataSourceUpdateMode.OnPropertyChanged,null,"N2");
 
             if (item is Inventory inv)
             {
