@@ -26,7 +26,7 @@ internal static class StockScreens
 
     /// <summary>
     /// NewProductControl's save of a new product (DtoBridge), then NewInventoryItemControl's save of
-    /// a new batch at the session's location, then the caches refreshed as the carts refresh them.
+    /// a new batch at the session's location, then the inventory refreshed as the carts refresh it.
     /// </summary>
     public static Task<Inventory> NewBatchAsync(string name, decimal quantity, decimal cost = 4, decimal price = 6) => UiThread.RunAsync(async () =>
     {
@@ -48,7 +48,6 @@ internal static class StockScreens
         var stored = await App.Get<CachedInventoryRepository>().SaveAsync(dto, DtoBridge.CurrentCompanyId);
         Assert.True(stored.Status, stored.Response);
         batch.ID = dto.ID;
-        await products.RefreshAsync(DtoBridge.CurrentCompanyId);
         await App.Get<CachedInventoryRepository>().RefreshAsync(DtoBridge.CurrentCompanyId);
         return App.Get<CachedInventoryRepository>().AllById[batch.ID];
     });
@@ -174,17 +173,24 @@ public class StockTests(Shop shop)
     public async Task A_write_off_takes_the_stock_off_against_an_expense_account()
     {
         var batch = await StockScreens.NewBatchAsync(StockScreens.Unique("Gauze"), 10);
+        var expense = shop.Get<CachedExpenseRepository>().Default.ID;
+        var expenseBefore = Convert.ToDecimal(await shop.ScalarAsync("select currentbalance from expenseitems where id=@e", ("@e", expense)));
         await UiThread.RunAsync(async () =>
         {
             var expenseView = new ExpenseView();
             var cart = await StockScreens.OpenAsync(new WriteOffControl(expenseView, new Adjustment(expenseView.Expense, shop.Session.HostUser.ID, shop.Session.Location)));
             await StockScreens.PickAsync(cart, batch, 3);
+            StockScreens.Find<TextBox>(cart, "ExplanationTextBox").Text = "Soiled";
             await StockScreens.SubmitAsync(cart);
         });
 
+        Assert.Equal(7m, await BalanceAsync(batch.ID));
+        Assert.Equal(expenseBefore + 12m, Convert.ToDecimal(await shop.ScalarAsync("select currentbalance from expenseitems where id=@e", ("@e", expense))));
+        Assert.Equal("Soiled", await shop.ScalarAsync("select top 1 w.explanation from writeoff w inner join writeoffline l on l.txid=w.id where l.itmid=@i", ("@i", batch.ID)));
+
         // The header and its line are stored together (the insert used to keep its reader open).
         Assert.Equal(3m, Convert.ToDecimal(await shop.ScalarAsync("select top 1 qty from writeoffline where itmid=@i", ("@i", batch.ID))));
-        Assert.Equal(shop.Get<CachedExpenseRepository>().Default.ID, Convert.ToInt32(await shop.ScalarAsync("select top 1 w.expenseid from writeoff w inner join writeoffline l on l.txid=w.id where l.itmid=@i", ("@i", batch.ID))));
+        Assert.Equal(expense, Convert.ToInt32(await shop.ScalarAsync("select top 1 w.expenseid from writeoff w inner join writeoffline l on l.txid=w.id where l.itmid=@i", ("@i", batch.ID))));
     }
 
     [Fact]
@@ -204,12 +210,14 @@ public class StockTests(Shop shop)
         var purchaseId = Convert.ToInt32(await shop.ScalarAsync("select top 1 txid from purchaseline where itmid=@i", ("@i", batch.ID)));
         var supplierBefore = Convert.ToDecimal(await shop.ScalarAsync("select currentbalance from supplier where id=@s", ("@s", supplier.ID)));
 
-        // The payment NewSupplierPaymentControl makes for part of the purchase.
+        // The payment NewSupplierPaymentControl makes for the purchase's balance.
         var purchase = (await shop.Get<IPurchaseRepository>().RetrieveAsync(purchaseId)).ToEntity();
-        var paid = await UiThread.RunAsync(() => PaymentRouter.PayAsync(purchase, 12m, supplier, shop.Get<CachedCashAccountRepository>().Default));
+        var paid = await UiThread.RunAsync(() => PaymentRouter.PayAsync(purchase, purchase.Balance, supplier, shop.Get<CachedCashAccountRepository>().Default));
 
         Assert.True(paid.Status, paid.Response);
-        Assert.Equal(12m, Convert.ToDecimal(await shop.ScalarAsync("select sum(amount) from payment where purchid=@p", ("@p", purchaseId))));
+        Assert.Equal(20m, Convert.ToDecimal(await shop.ScalarAsync("select sum(amount) from payment where purchid=@p", ("@p", purchaseId))));
+        Assert.Equal(20m, Convert.ToDecimal(await shop.ScalarAsync("select amountpaid from purchase where id=@p", ("@p", purchaseId))));
+        Assert.Equal((int)InvoiceStatus.Paid, Convert.ToInt32(await shop.ScalarAsync("select invoicestatus from purchase where id=@p", ("@p", purchaseId))));
         Assert.NotEqual(supplierBefore, Convert.ToDecimal(await shop.ScalarAsync("select currentbalance from supplier where id=@s", ("@s", supplier.ID))));
     }
 
@@ -252,6 +260,44 @@ public class StockTests(Shop shop)
         // Submitting alters the saved purchase: its first 5 are taken back and the 7 applied.
         Assert.Equal(8m, await BalanceAsync(batch.ID));
         Assert.Equal(1, Convert.ToInt32(await shop.ScalarAsync("select count(*) from purchaseline where itmid=@i", ("@i", batch.ID))));
+    }
+
+    [Fact]
+    public async Task Two_quantity_edits_of_a_new_batch_in_one_window_land_as_typed()
+    {
+        var product = (Product)(await StockScreens.NewBatchAsync(StockScreens.Unique("Cannula"), 1)).Product;
+        var id = await UiThread.RunAsync(async () =>
+        {
+            // The window NewProductControl's Add Inventory opens for a new batch.
+            var window = new NewInventoryItemControl(product, new Inventory(product, shop.Session.HostUser.ID, shop.Session.Location, "Unshelved") { UnitCost = 4, UnitPrice = 6 });
+            new Form { Width = 400, Height = 600 }.Controls.Add(window);
+            window.FindForm()!.Show();
+            foreach (var typed in new[] { 30m, 26m, 20m })
+            {
+                StockScreens.Find<NumericUpDown>(window, "NUDQuantity").Value = typed;
+                window.ValidateChildren(); // as leaving the box for the Save button does
+                Assert.Contains("Success!", await StockScreens.ClickForMessageAsync(StockScreens.Find<Button>(window, "BTNSave")));
+            }
+            window.FindForm()!.Close();
+            return window.InventoryItem.ID;
+        });
+        Assert.Equal(20m, await BalanceAsync(id));
+    }
+
+    [Fact]
+    public async Task A_product_saved_in_the_session_is_sold_at_the_next_refresh()
+    {
+        App.Settings.SalesPrintOption = "Do not Print";
+        var batch = await StockScreens.NewBatchAsync(StockScreens.Unique("Crutch"), 6);
+        await UiThread.RunAsync(async () =>
+        {
+            var customerView = new CustomerView();
+            var cart = await StockScreens.OpenAsync(new SaleControl(customerView, new Sale(customerView.Customer, shop.Session.HostUser.ID, shop.Session.Location)));
+            StockScreens.Find<CheckBox>(cart, "SubmitAsPaidCheckBox").Checked = false;
+            await StockScreens.PickAsync(cart, batch, 2);
+            await StockScreens.SubmitAsync(cart);
+        });
+        Assert.Equal(4m, await BalanceAsync(batch.ID));
     }
 
     [Fact]
