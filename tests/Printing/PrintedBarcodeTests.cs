@@ -16,6 +16,7 @@ namespace Dranerel.Tests.Printing;
 /// J29: a printed sale receipt or invoice carries a barcode that a reader decodes back to the code
 /// the program printed ("FENSATIX-installation-prefix-id", the text PaymentPage's scanner box
 /// takes). The pages are printed through the program's print helper onto 400-dpi page images.
+/// Its item lines print too, read back from what the PDF printer wrote.
 /// </summary>
 [Collection(PrintingCollection.Name)]
 public class PrintedBarcodeTests
@@ -33,6 +34,33 @@ public class PrintedBarcodeTests
         string code = ReadBarcode(printer.PrintDocument1);
 
         Assert.Equal("FENSATIX-A-INV-4521", code);
+    }
+
+    [Fact]
+    public void A_printed_receipt_holds_its_item_lines()
+    {
+        IBusinessLocation till = SignIn();
+        var sale = new Sale(new Client("Kofi", 3), 3, till) { ID = 4522, Note = $"Receipt {DateTime.Now.Ticks}" };
+        var product = new ZaldeTro.Dranerel.Inventory.Product("Quinine tablets", 3, "General") { ID = 7 };
+        sale.CartItems.Add(new CartItem(new ZaldeTro.Dranerel.Inventory.Inventory(product, 3, till, "Shelf A") { ID = 8, UnitPrice = 2.5m }, 4));
+
+        new InventoryTransactionPrintHelper(sale).PrintDocument1.Print();
+
+        Assert.Contains("Quinine tablets", PrintedText(sale.Note));
+    }
+
+    /// <summary>The text of the PDF that the CUPS PDF printer (tests/run.sh) wrote for the print holding the note.</summary>
+    private static string PrintedText(string note)
+    {
+        var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
+        for (int i = 0; i < 300; i++, Thread.Sleep(200))
+            foreach (var pdf in Directory.Exists(folder) ? Directory.GetFiles(folder, "*.pdf").Where(f => File.GetLastWriteTime(f) > DateTime.Now.AddMinutes(-2)) : [])
+            {
+                var pdftotext = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("pdftotext", $"\"{pdf}\" -") { RedirectStandardOutput = true, UseShellExecute = false })!;
+                var text = pdftotext.StandardOutput.ReadToEnd();
+                if (text.Contains(note)) return text;
+            }
+        return "(no print found)";
     }
 
     /// <summary>What login leaves for the print helpers: the settings, the session and the cached users.</summary>

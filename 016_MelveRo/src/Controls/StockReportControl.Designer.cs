@@ -77,7 +77,7 @@ namespace MelveRo.Controls
             var titleFont = new System.Drawing.Font("Microsoft YaHei", 12, System.Drawing.FontStyle.Bold);
             var detailFont = new System.Drawing.Font("Microsoft YaHei", 8, System.Drawing.FontStyle.Bold);
             int pageWidth = paperWidth - margins.Left - margins.Right;
-            var sf = new System.Drawing.StringFormat(System.Drawing.StringFormatFlags.LineLimit)
+            var sf = new System.Drawing.StringFormat(System.Drawing.StringFormatFlags.LineLimit | System.Drawing.StringFormatFlags.NoClip)
             {
                 LineAlignment = System.Drawing.StringAlignment.Center,
                 Trimming = System.Drawing.StringTrimming.EllipsisCharacter

@@ -128,11 +128,11 @@ namespace MelveRo.NonUI_Classes
                 Alignment = StringAlignment.Center,
                 LineAlignment = StringAlignment.Near,
                 Trimming = StringTrimming.None,
-                FormatFlags = StringFormatFlags.NoWrap
+                FormatFlags = StringFormatFlags.NoWrap | StringFormatFlags.NoClip
             };
             int reference = margins.Top;
 
-            StringFormat format2 = new()
+            StringFormat format2 = new(StringFormatFlags.NoClip)
             {
                 Alignment = StringAlignment.Near,
                 LineAlignment = StringAlignment.Center,
@@ -601,7 +601,7 @@ namespace MelveRo.NonUI_Classes
                 int usablewidth = pageWidth - margins.Left - margins.Right;
                 // NoWrap with an ellipsis keeps every cell on one line, so each row is a fixed 20
                 // units tall and long names are cut short.
-                StringFormat boundingFormat = new(StringFormatFlags.NoWrap)
+                StringFormat boundingFormat = new(StringFormatFlags.NoWrap | StringFormatFlags.NoClip)
                 {
                     LineAlignment = StringAlignment.Center,
                     Trimming = StringTrimming.EllipsisCharacter

@@ -85,7 +85,7 @@ public class PrintInventoryModel
         // Usable width inside the margins. On wide paper the name column takes whatever the fixed
         // columns leave: seq 40, unit 70, expiry 60, qty 60, cost 60 and price 80 add up to 370.
         int PageWidth = ps - margins.Left - margins.Right;
-        var format = new StringFormat(StringFormatFlags.LineLimit);
+        var format = new StringFormat(StringFormatFlags.LineLimit | StringFormatFlags.NoClip);
         format.LineAlignment = StringAlignment.Center;
         format.Trimming = StringTrimming.EllipsisCharacter;
 
