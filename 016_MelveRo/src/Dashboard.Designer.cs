@@ -44,7 +44,6 @@ namespace MelveRo
             ReturnsInMenuItem = new ToolStripMenuItem();
             toolStripSeparator2 = new ToolStripSeparator();
             PaymentMenuItem = new ToolStripMenuItem();
-            BillingMenuItem = new ToolStripMenuItem();
             toolStripSeparator3 = new ToolStripSeparator();
             CustomersMenuItem = new ToolStripMenuItem();
             CopayersMenuItem = new ToolStripMenuItem();
@@ -130,7 +129,7 @@ namespace MelveRo
             //
             // SalesMenu
             //
-            SalesMenu.DropDownItems.AddRange(new ToolStripItem[] { SaleMenuItem, ReturnsInMenuItem, toolStripSeparator2, PaymentMenuItem, BillingMenuItem, toolStripSeparator3, CustomersMenuItem, CopayersMenuItem });
+            SalesMenu.DropDownItems.AddRange(new ToolStripItem[] { SaleMenuItem, ReturnsInMenuItem, toolStripSeparator2, PaymentMenuItem, toolStripSeparator3, CustomersMenuItem, CopayersMenuItem });
             SalesMenu.Image = Properties.Resources.Sales;
             SalesMenu.Name = "SalesMenu";
             SalesMenu.Size = new Size(90, 20);
@@ -158,13 +157,6 @@ namespace MelveRo
             PaymentMenuItem.Size = new Size(220, 22);
             PaymentMenuItem.Text = "&Payment";
             PaymentMenuItem.Click += PaymentMenuItem_Click;
-            //
-            // BillingMenuItem
-            //
-            BillingMenuItem.Name = "BillingMenuItem";
-            BillingMenuItem.Size = new Size(220, 22);
-            BillingMenuItem.Text = "&Billing";
-            BillingMenuItem.Click += BillingMenuItem_Click;
             //
             // CustomersMenuItem
             //
@@ -511,7 +503,6 @@ namespace MelveRo
         private ToolStripMenuItem SaleMenuItem;
         private ToolStripMenuItem ReturnsInMenuItem;
         private ToolStripMenuItem PaymentMenuItem;
-        private ToolStripMenuItem BillingMenuItem;
         private ToolStripMenuItem CustomersMenuItem;
         private ToolStripMenuItem CopayersMenuItem;
         private ToolStripMenuItem StockMenu;

@@ -139,9 +139,6 @@ namespace MelveRo
         private async void PaymentMenuItem_Click(object? sender, EventArgs e)
             => await OpenPageAsync(() => new PaymentPage());
 
-        private async void BillingMenuItem_Click(object? sender, EventArgs e)
-            => await OpenPageAsync(() => App.Get<BillingPage>());
-
         private async void RecycleBinMenuItem_Click(object? sender, EventArgs e)
             => await OpenPageAsync(() => new RecycleBinPage());
 
