@@ -214,10 +214,10 @@ public class StockTests(Shop shop)
     }
 
     [Fact]
-    public async Task A_shelf_lists_its_batches_and_its_stock_list_prints()
+    public async Task A_shelf_lists_its_batches_with_their_totals_and_its_stock_list_prints()
     {
         var batch = await StockScreens.NewBatchAsync(StockScreens.Unique("Iodine"), 3);
-        var listed = await UiThread.RunAsync(async () =>
+        var (listed, atCost, atSale, markup) = await UiThread.RunAsync(async () =>
         {
             var page = new InventoryShelvesPage(App.Get<CachedShelfLocationRepository>());
             await MyApplicationContext.Dashboard!.NavigateToPageAsync(page);
@@ -226,10 +226,13 @@ public class StockTests(Shop shop)
             var rows = (IEnumerable<Inventory>)StockScreens.Find<DataGridView>(page, "itmdgv").DataSource;
             // The stock list of the shelf, printed to the default printer.
             new PrintInventoryModel(rows, "Inventory on Shelf: Shelf A", false).Print(1);
-            return rows.ToList();
+            return (rows.ToList(), page.Label4.Text, page.Label5.Text, page.Label6.Text);
         });
         Assert.Contains(listed, x => x.ID == batch.ID);
         Assert.All(listed, x => Assert.Equal("Shelf A", x.Shelf));
+        // The shelf's totals: value at cost, at sale and the markup on cost, over the batches listed.
+        decimal cost = listed.Sum(x => x.QuantityOnHand * x.UnitCost), sale = listed.Sum(x => x.QuantityOnHand * x.UnitPrice);
+        Assert.Equal((cost.ToString("N2"), sale.ToString("N2"), ((sale - cost) / cost * 100).ToString("N2")), (atCost, atSale, markup));
     }
 
     [Fact]

@@ -53,6 +53,10 @@ public partial class InventoryShelvesPage : IFensatixPage, ISupportPaging
                 inventory.Add(i);
 
             allItems = new BindableCollection<Inventory>(inventory);
+            decimal cost = inventory.Sum(x => x.TotalValueAtCost), sale = inventory.Sum(x => x.TotalValueAtSale);
+            Label4.Text = cost.ToString("N2");
+            Label5.Text = sale.ToString("N2");
+            Label6.Text = (cost > 0 ? (sale - cost) / cost * 100 : 0).ToString("N2");
             PageSize = 30;
             PageNumber = 1;
             sumOfItems = 0;
