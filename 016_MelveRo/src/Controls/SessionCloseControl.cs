@@ -672,7 +672,7 @@ public class SessionCloseControl: UserControl
     // SessionCloseControl
     //
     AutoScaleDimensions = new SizeF(7F, 15F);
-    AutoScaleMode = AutoScaleMode.Font;
+    AutoScaleMode = AutoScaleMode.None;
     BackColor = Color.SteelBlue;
     Controls.Add(TotalWalletChargesCheckBox);
     Controls.Add(button4);
