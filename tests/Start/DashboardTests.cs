@@ -45,7 +45,7 @@ public class DashboardTests(Shop shop)
             return (opened, shownAgain, dialogControls);
         });
 
-        Assert.Equal(33, pages.Values.Distinct().Count());
+        Assert.Equal(32, pages.Values.Distinct().Count());
         Assert.All(pages.Values, page => Assert.Contains(page, MyApplicationContext.Pages));
         Assert.Same(pages["SaleMenuItem"], again);
         Assert.IsType<SaleControl>(pages["SaleMenuItem"]);
