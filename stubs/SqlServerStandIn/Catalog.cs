@@ -193,7 +193,13 @@ public static class Catalog
           from (
             select current_database()::citext as table_catalog, n.nspname::citext as table_schema, c.relname::citext as table_name,
                    a.attname::citext as column_name, a.attnum::int as ordinal_position,
-                   ('(' || pg_get_expr(d.adbin, d.adrelid) || ')')::citext as column_default,
+                   -- a default as SQL Server gives it: ('text'), ((0)), (getdate()), for the defaults the schema uses
+                   ('(' || (case when g.e ~ '^''.*''::(citext|text)$' then regexp_replace(g.e, '::(citext|text)$', '')
+                                 when g.e ~ '^[0-9.]+$' then '(' || g.e || ')'
+                                 when g.e ~ 'tsql_datetime\(\(statement_timestamp\(\)\)::timestamp without time zone\)$' then 'getdate()'
+                                 when g.e ~ 'tsql_datetime\(\(statement_timestamp\(\) AT TIME ZONE ''utc''::text\)\)$' then 'getutcdate()'
+                                 when g.e = '(statement_timestamp() AT TIME ZONE ''utc''::text)' then 'sysutcdatetime()'
+                                 when g.e = 'gen_random_uuid()' then 'newid()' else g.e end) || ')')::citext as column_default,
                    (case when a.attnotnull then 'NO' else 'YES' end)::citext as is_nullable,
                    col_description(c.oid, a.attnum) as decl,
                    coalesce(substring(col_description(c.oid, a.attnum) from '^([a-z0-9_]+)'),
@@ -206,6 +212,7 @@ public static class Catalog
                    information_schema._pg_numeric_scale(a.atttypid, a.atttypmod) as num_scale
             from pg_attribute a join pg_class c on c.oid = a.attrelid join pg_namespace n on n.oid = c.relnamespace
             left join pg_attrdef d on d.adrelid = a.attrelid and d.adnum = a.attnum
+            cross join lateral (select pg_get_expr(d.adbin, d.adrelid) as e) g
             where a.attnum > 0 and not a.attisdropped and c.relkind in ('r', 'p', 'v')
               and n.nspname not in ('pg_catalog', 'information_schema', 'sys', 'tsql_information_schema', 'public', 'pg_toast')
           ) x;

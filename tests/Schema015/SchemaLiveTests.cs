@@ -87,6 +87,25 @@ public class SchemaLiveTests
     }
 
     [Fact]
+    public async Task Repair_a_dropped_column_that_has_a_default()
+    {
+        var cs = new SqlConnectionStringBuilder(LiveDatabase.Server) { InitialCatalog = "schema015_" + Guid.NewGuid().ToString("N").Substring(0, 10) }.ConnectionString;
+        var runner = new MigrationRunner(new SqlConnectionFactory(cs));
+        await runner.RunAsync();
+        var snapshot = await runner.InspectSchemaAsync(Dbo);
+        await using var connection = new SqlConnection(cs);
+        await connection.OpenAsync();
+        await new SqlCommand("ALTER TABLE dbo.print_options DROP COLUMN pickup;", connection).ExecuteNonQueryAsync();
+
+        var comparison = new SchemaComparer().Compare(snapshot, await InspectAsync(connection));
+        var plan = new SchemaRepairPlanner().Create(snapshot, comparison, await new SchemaDataValidator().ValidateAsync(connection, comparison), SchemaComparisonPolicy.None);
+        var audit = await new SchemaRepairExecutor().ExecuteAsync(connection, await new SchemaRepairSqlGenerator().GenerateAsync(snapshot, plan, Path.GetTempPath()));
+
+        Assert.True(audit.Succeeded, audit.Steps.LastOrDefault(x => !x.Succeeded)?.Error);
+        Assert.Empty((await runner.CompareSchemaAsync(snapshot, Dbo)).Differences);
+    }
+
+    [Fact]
     public async Task Validate_existing_data_for_a_risky_change()
     {
         await using var connection = await LiveDatabase.CreateAsync(DriftedDdl + "\nINSERT INTO dbo.item (name, price) VALUES (N'" + new string('x', 60) + "', 1);");
