@@ -4,7 +4,7 @@
 #   stubs/SyncServer/start.sh [data-file]
 #   SYNC_SERVER_URL   (default http://127.0.0.1:5080)   where it listens
 #   SYNC_SERVER_DATA  (default stubs/SyncServer/run/central.json) the central office's company,
-#                     locations and users; written with one user when missing:
+#                     locations and users; written when missing with locations Main Store and Branch and one user at both:
 #                     user name SYNC_ADMIN_USER (default admin), password SYNC_ADMIN_PASSWORD (default Admin#2026).
 #                     What it accepted later is kept in <data>.state.json; its log is <data>.log, its pid <data>.pid.
 set -euo pipefail
@@ -27,10 +27,11 @@ if [ ! -f "$data" ]; then
   "company": { "CompanyName": "Central Office", "CompanyAddress": "1 Main Road", "CompanyPhone": "+10000000000", "ReceiptFooter": "Thank you" },
   "settings": { "CompanyName": "Central Office", "CompanyAddress": "1 Main Road", "CompanyPhone": "+10000000000" },
   "locations": [
-    { "ID": 1, "Name": "Main Store", "IsStore": true, "ContainsInventory": true, "AdministratorId": 1, "AssociatedUser": 1 }
+    { "ID": 1, "Name": "Main Store", "IsStore": true, "ContainsInventory": true, "AdministratorId": 1, "AssociatedUser": 1 },
+    { "ID": 2, "Name": "Branch", "IsStore": true, "ContainsInventory": true, "AdministratorId": 1, "AssociatedUser": 1 }
   ],
   "users": [
-    { "ID": 1, "FirstName": "Central", "OtherNames": "Admin", "Email": "$user", "PasswordHash": "$hash", "LocationIDs": [1], "Role": ["Super"] }
+    { "ID": 1, "FirstName": "Central", "OtherNames": "Admin", "Email": "$user", "PasswordHash": "$hash", "LocationIDs": [1, 2], "Role": ["Super"] }
   ],
   "bearerTokens": []
 }

@@ -7,13 +7,14 @@ namespace Dranerel.Tests.Jobs;
 
 /// <summary>
 /// A till that a user has logged in to, the way the program does it: its own database migrated by
-/// MigrationRunner, bootstrapped from the central API's stand-in, then LoginForm's normal login,
-/// which opens the activity session and shows the Dashboard. A process can set the thread
-/// principal only once, so every job test shares this one login (collection "Shop").
+/// MigrationRunner, bootstrapped at the first location of the central API's stand-in (on the data file
+/// its first start writes), then LoginForm's normal login, which opens the activity session and shows
+/// the Dashboard. A process can set the thread principal only once, so every job test shares this one
+/// login (collection "Shop").
 /// </summary>
 public sealed class Shop : IAsyncLifetime
 {
-    private readonly SyncServerFixture server = new();
+    private readonly SyncServerFixture server = new(firstStart: true);
 
     internal Till Till { get; private set; } = null!;
 
@@ -22,7 +23,7 @@ public sealed class Shop : IAsyncLifetime
     public async Task InitializeAsync()
     {
         Till = await Till.CreateAsync(server);
-        await Till.BootstrapAsync();
+        await Till.BootstrapAsync(remoteLocationId: 1);
         // Program.Main's context, without its start-up (the till's services stand in for what it reads).
         var context = (MyApplicationContext)FormatterServices.GetUninitializedObject(typeof(MyApplicationContext));
         context.openForms = new List<Form>();

@@ -20,19 +20,8 @@ public class StockDocumentsTests(Shop shop)
     private Task<object?> LineQuantityAsync(string table, int itemId) =>
         shop.ScalarAsync($"select top 1 qty from {table} where itmid=@i", ("@i", itemId));
 
-    /// <summary>A second location that holds stock, stored through the location repository.</summary>
-    private static Task<BusinessLocation> SecondLocationAsync() => UiThread.RunAsync(async () =>
-    {
-        var locations = App.Get<CachedBusinessLocationRepository>();
-        var session = ActivitySession.CurrentSession;
-        var existing = locations.All.FirstOrDefault(x => x.Name == "Back Store");
-        if (existing != null) return existing;
-        var store = new BusinessLocation("Back Store", (ApplicationUser)session.HostUser, session.HostUser.ID, 0) { ContainsInventory = true, IsStore = true };
-        var saved = await locations.SaveAsync(store.ToDto(), DtoBridge.CurrentCompanyId);
-        Assert.True(saved.Status, saved.Response);
-        await locations.RefreshAsync(DtoBridge.CurrentCompanyId);
-        return locations.All.Single(x => x.Name == "Back Store");
-    });
+    /// <summary>The central office's second location, which holds stock.</summary>
+    private BusinessLocation Branch => shop.Get<CachedBusinessLocationRepository>().All.Single(x => x.Name == "Branch");
 
     /// <summary>The cart's location picker (the lines have combo boxes of their own).</summary>
     private static ComboBox LocationBox(CartControl cart) =>
@@ -71,7 +60,6 @@ public class StockDocumentsTests(Shop shop)
     [Fact]
     public async Task A_transfer_moves_stock_to_another_location()
     {
-        var backStore = await SecondLocationAsync();
         var batch = await StockScreens.NewBatchAsync(StockScreens.Unique("Gloves"), 10);
         await UiThread.RunAsync(async () =>
         {
@@ -79,39 +67,38 @@ public class StockDocumentsTests(Shop shop)
             var cart = await StockScreens.OpenAsync(new InventoryTransferControl(locationsControl,
                 new InventoryTransfer(locationsControl.SourceLocation, locationsControl.DestinationLocation, UserId, shop.Session.Location)));
             StockScreens.Find<ComboBox>(cart, "fromLocationComboBox").SelectedItem = (BusinessLocation)shop.Session.Location;
-            StockScreens.Find<ComboBox>(cart, "toLocationcomboBox").SelectedItem = backStore;
+            StockScreens.Find<ComboBox>(cart, "toLocationcomboBox").SelectedItem = Branch;
             await StockScreens.PickAsync(cart, batch, 6);
             await StockScreens.SubmitAsync(cart);
         });
         Assert.Equal(4m, await BalanceAsync(batch.ID, shop.Session.Location.ID));
-        Assert.Equal(6m, await BalanceAsync(batch.ID, backStore.ID));
+        Assert.Equal(6m, await BalanceAsync(batch.ID, Branch.ID));
     }
 
     [Fact]
     public async Task Requisition_SIV_and_SRV_documents_are_stored_and_vouchers_move_stock()
     {
         App.Settings.SalesPrintOption = "Do not Print";
-        var backStore = await SecondLocationAsync();
         var batch = await StockScreens.NewBatchAsync(StockScreens.Unique("Mask"), 10);
         await UiThread.RunAsync(async () =>
         {
             var requisition = await StockScreens.OpenAsync(new RequisitionControl(new Requisition(string.Empty, UserId, shop.Session.Location)));
-            LocationBox(requisition).SelectedItem = backStore;
+            LocationBox(requisition).SelectedItem = Branch;
             await StockScreens.PickAsync(requisition, batch, 3);
             await StockScreens.SubmitAsync(requisition);
 
             var siv = await StockScreens.OpenAsync(new SivControl(new SIV(null, UserId, shop.Session.Location)));
-            LocationBox(siv).SelectedItem = backStore;
+            LocationBox(siv).SelectedItem = Branch;
             await StockScreens.PickAsync(siv, batch, 2);
             await StockScreens.SubmitAsync(siv);
 
             var srv = await StockScreens.OpenAsync(new SrvControl(new SRV(string.Empty, UserId, shop.Session.Location)));
-            LocationBox(srv).SelectedItem = backStore;
+            LocationBox(srv).SelectedItem = Branch;
             await StockScreens.PickAsync(srv, batch, 5);
             await StockScreens.SubmitAsync(srv);
         });
         Assert.Equal(3m, Convert.ToDecimal(await LineQuantityAsync("requisitionline", batch.ID)));
-        Assert.Equal("Back Store", await shop.ScalarAsync("select top 1 r.destinationid from requisition r inner join requisitionline l on l.txid=r.id where l.itmid=@i", ("@i", batch.ID)));
+        Assert.Equal("Branch", await shop.ScalarAsync("select top 1 r.destinationid from requisition r inner join requisitionline l on l.txid=r.id where l.itmid=@i", ("@i", batch.ID)));
         Assert.Equal(2m, Convert.ToDecimal(await LineQuantityAsync("sivline", batch.ID)));
         Assert.Equal(5m, Convert.ToDecimal(await LineQuantityAsync("srvline", batch.ID)));
         // 10, less 2 issued, plus 5 received.

@@ -16,7 +16,8 @@ namespace Dranerel.Tests.Sync;
 
 /// <summary>
 /// The central API's stand-in (stubs/SyncServer), started by its start script on a free port with a
-/// data file of its own: one company, one location, the user admin and a service token.
+/// data file of its own: one company, two locations, the users admin and clerk and a service token;
+/// or, with firstStart, on the data file the start script writes at its first start.
 /// </summary>
 public sealed class SyncServerFixture : IDisposable
 {
@@ -30,7 +31,7 @@ public sealed class SyncServerFixture : IDisposable
 
     public string Url { get; }
 
-    public SyncServerFixture()
+    public SyncServerFixture(bool firstStart = false)
     {
         var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
@@ -40,7 +41,7 @@ public sealed class SyncServerFixture : IDisposable
         var dir = Path.Combine(Path.GetTempPath(), "synctests-" + Guid.NewGuid().ToString("N").Substring(0, 8));
         Directory.CreateDirectory(dir);
         _dataFile = Path.Combine(dir, "central.json");
-        File.WriteAllText(_dataFile, $$"""
+        if (!firstStart) File.WriteAllText(_dataFile, $$"""
             { "companyId": 1,
               "company": { "CompanyName": "Central Office" },
               "settings": { "CompanyName": "Central Office" },
