@@ -10,6 +10,7 @@ using ZaldeTro.Dranerel.Inventory;
 using ZaldeTro.Dranerel.InventoryTransactions;
 using ZaldeTro.Dranerel.Application;
 using ZaldeTro.Dranerel.DataAccess.Abstractions.Transactions.Inventory;
+using ZaldeTro.Dranerel.SqlDataAccess.Client.Inventory;
 
 namespace Dranerel.Tests.Jobs;
 
@@ -28,7 +29,7 @@ internal static class StockScreens
     /// NewProductControl's save of a new product (DtoBridge), then NewInventoryItemControl's save of
     /// a new batch at the session's location, then the caches refreshed as the carts refresh them.
     /// </summary>
-    public static Task<Inventory> NewBatchAsync(string name, decimal quantity, decimal cost = 4, decimal price = 6) => UiThread.RunAsync(async () =>
+    public static Task<Inventory> NewBatchAsync(string name, decimal quantity, decimal cost = 4, decimal price = 6, DateTime? expires = null) => UiThread.RunAsync(async () =>
     {
         var session = ActivitySession.CurrentSession;
         var product = new Product(name, session.HostUser.ID, "General") { OrderLevel = 2, EmergencyOrderLevel = 1 };
@@ -38,7 +39,7 @@ internal static class StockScreens
         var batch = new Inventory(product, session.HostUser.ID, session.Location, "Unshelved")
         {
             BatchNo = "B-" + name.GetHashCode().ToString("X"),
-            ExpiryDate = DateTime.Today.AddYears(2),
+            ExpiryDate = expires ?? DateTime.Today.AddYears(2),
             UnitCost = cost,
             UnitPrice = price,
             QuantityOnHand = quantity,
@@ -132,7 +133,7 @@ internal static class StockScreens
     }
 }
 
-/// <summary>J15, J16, J19, J23: products and batches; purchases and supplier payment; write-offs; shelves.</summary>
+/// <summary>J15, J16, J19, J23: products and batches; purchases and supplier payment; write-offs; shelves, expiry.</summary>
 [Collection("Shop")]
 public class StockTests(Shop shop)
 {
@@ -277,5 +278,24 @@ public class StockTests(Shop shop)
         {
             App.Settings.AllowNegativeInventory = allowNegative;
         }
+    }
+
+    [Fact]
+    public async Task The_expiry_report_counts_batches_by_expiry_and_lists_the_expiring_ones_a_page_at_a_time()
+    {
+        var report = shop.Get<ExpiryInventoryRepository>();
+        var before = await report.GetSummaryAsync(Location);
+        await StockScreens.NewBatchAsync(StockScreens.Unique("Expired"), 1, expires: DateTime.Today.AddDays(-1));
+        var soon = await StockScreens.NewBatchAsync(StockScreens.Unique("Soon"), 1, expires: DateTime.Today.AddDays(10));
+        await StockScreens.NewBatchAsync(StockScreens.Unique("Later"), 1, expires: DateTime.Today.AddDays(45));
+        await StockScreens.NewBatchAsync(StockScreens.Unique("Healthy"), 1, expires: DateTime.Today.AddYears(1));
+
+        var after = await report.GetSummaryAsync(Location);
+        Assert.Equal((1, 1, 1, 1), (after.ExpiredItems - before.ExpiredItems, after.ExpiringInOneMonthItems - before.ExpiringInOneMonthItems,
+            after.ExpiringInThreeMonthsItems - before.ExpiringInThreeMonthsItems, after.HealthyItems - before.HealthyItems));
+        // The other job tests' batches expire in two years: these three are the whole list, soonest first.
+        var page = await report.GetExpiringItemsAsync(Location, 2, 1);
+        Assert.Equal(3, page.TotalItems);
+        Assert.Equal(soon.ID, Assert.Single(page.Items).ID);
     }
 }
