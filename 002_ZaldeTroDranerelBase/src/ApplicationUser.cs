@@ -56,7 +56,7 @@ public class ApplicationUser : Person, IApplicationUser, IPrincipal, IEquatable<
 
     public List<BusinessLocation> GetLocations()
     {
-        return new List<BusinessLocation>();
+        return locationIDs.Select(x => new BusinessLocation { ID = x }).ToList();
     }
 
     public bool Equals(IApplicationUser other) => other != null && ID == other.ID;

@@ -193,6 +193,7 @@ public class LoginForm : Form, INotifyPropertyChanged
 
                 // The default thread principal can be set only once per process. A second call
                 // throws, and the catch below shows that exception's message.
+                user.SetIdentity(new ZaldeTro.Dranerel.Base.Identity(user.Name, "Custom", true));
                 AppDomain.CurrentDomain.SetThreadPrincipal(user);
                 textProgress.Report("caching basic info...");
                 await (App.Get<CachedApplicationUserRepository>()

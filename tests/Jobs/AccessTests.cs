@@ -31,7 +31,6 @@ public class AccessTests(Shop shop)
         var branch = shop.Get<CachedBusinessLocationRepository>().All.Single(x => x.Name == "Branch");
         Assert.True((await users.UpdateAsync(user.ToDto(), new List<int> { shop.Session.Location.ID, branch.ID })).Status);
 
-        await shop.Get<CachedApplicationUserRepository>().RefreshAsync(DtoBridge.CurrentCompanyId);
         await UiThread.RunAsync(async () =>
         {
             var page = new UsersAndSecurityPage();
@@ -48,6 +47,62 @@ public class AccessTests(Shop shop)
         Assert.True((await users.ChangePassCodeAsync(loggedIn.ToDto(), "First#1", "Second#2")).Status);
         Assert.Null(await users.GetUserByUsernameAndPassword(user.Email, "First#1", null));
         Assert.NotNull(await users.GetUserByUsernameAndPassword(user.Email, "Second#2", null));
+    }
+
+    /// <summary>Clicks Save, answers OK to its "Sure?" and returns the text of the window it shows next.</summary>
+    private static async Task<string> SaveAsync(Button save)
+    {
+        var before = Application.OpenForms.Cast<Form>().ToList();
+        save.BeginInvoke(new Action(save.PerformClick));
+        await StockScreens.MessageAsync(before, DialogResult.OK);
+        return await StockScreens.MessageAsync(Application.OpenForms.Cast<Form>().ToList());
+    }
+
+    [Fact]
+    public async Task J5_the_new_user_form_saves_after_a_refused_name()
+    {
+        var email = KStock.Unique("form").Replace(" ", "") + "@shop.test";
+        await UiThread.RunAsync(async () =>
+        {
+            var control = new NewApplicationUserControl(null);
+            var host = new Form();
+            host.Controls.Add(control);
+            host.Show();
+            control.TXTEmail.Text = email;
+            control.TXTPassword.Text = control.TXTConfirmPassword.Text = "Form#1";
+            Assert.Contains("Invalid name!", await SaveAsync(control.BTNSave));
+            control.TXTFirstname.Text = "Kojo";
+            Assert.Contains("Set User Roles", await SaveAsync(control.BTNSave));
+            // the users page and the roles box list it at once
+            Assert.Contains(App.Get<CachedApplicationUserRepository>().All, x => x.Email == email);
+        });
+        Assert.Equal("Kojo", (await shop.Get<IApplicationUserRepository>().GetUserByUsernameAndPassword(email, "Form#1", null))?.FirstName);
+    }
+
+    [Fact]
+    public async Task J5_a_user_opens_for_editing_with_their_locations_ticked()
+    {
+        var user = await NewUserAsync("Edit#1");
+        var users = shop.Get<CachedApplicationUserRepository>();
+        await users.RefreshAsync(DtoBridge.CurrentCompanyId);
+        var ticked = await UiThread.Run(() => StockScreens.Find<CheckedListBox>(new NewApplicationUserControl(users.AllById[user.ID].ShallowCopy()), "LocationsCheckedListBox")
+            .CheckedItems.Cast<BusinessLocation>().Select(x => x.ID).ToList());
+        Assert.Equal(new[] { shop.Session.Location.ID }, ticked);
+    }
+
+    [Fact]
+    public async Task J6_the_settings_are_locked_for_the_logged_in_user_without_an_admin_role()
+    {
+        var clerk = ((ApplicationUser)shop.Session.HostUser).ShallowCopy();
+        clerk.SetUserRoles(new[] { "Sales", "Cashier" });
+        var locked = await UiThread.Run(() =>
+        {
+            var previous = Thread.CurrentPrincipal;
+            Thread.CurrentPrincipal = clerk;
+            try { return !new SettingsPage().EnableDiscountCheckBox.Enabled; }
+            finally { Thread.CurrentPrincipal = previous; }
+        });
+        Assert.True(locked);
     }
 
     private static ApplicationUser ApplicationUserDtoMapperFromDto(ApplicationUserDTO dto) => ZaldeTro.Dranerel.DtoMapper.ApplicationUserDtoMapper.FromDto(dto);

@@ -105,18 +105,24 @@ internal static class StockScreens
     {
         var before = Application.OpenForms.Cast<Form>().ToList();
         button.BeginInvoke(new Action(button.PerformClick));
-        for (int i = 0; i < 300 && Application.OpenForms.Count == before.Count; i++)
+        return await MessageAsync(before);
+    }
+
+    /// <summary>Waits for a window not open before and returns its text; it is closed, or given the answer.</summary>
+    public static async Task<string> MessageAsync(List<Form> before, DialogResult answer = DialogResult.None)
+    {
+        for (int i = 0; i < 300 && !Application.OpenForms.Cast<Form>().Except(before).Any(); i++)
             await Task.Delay(50);
-        return CloseMessageBoxes(before);
+        return CloseMessageBoxes(before, answer);
     }
 
     /// <summary>A message box the cart showed instead (its modal loop still runs this code): its text, then closed.</summary>
-    private static string CloseMessageBoxes(List<Form>? keep = null)
+    private static string CloseMessageBoxes(List<Form>? keep = null, DialogResult answer = DialogResult.None)
     {
         var boxes = Application.OpenForms.Cast<Form>().Where(f => f != MyApplicationContext.Dashboard && keep?.Contains(f) != true).ToList();
         // Mono's message box draws its text itself and keeps it in msgbox_text.
         var text = string.Join(" | ", boxes.Select(f => f.Text + ": " + f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(f)));
-        boxes.ForEach(f => f.Close());
+        boxes.ForEach(f => { if (answer == DialogResult.None) f.Close(); else f.DialogResult = answer; });
         return text;
     }
 

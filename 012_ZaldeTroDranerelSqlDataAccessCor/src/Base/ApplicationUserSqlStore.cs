@@ -239,8 +239,6 @@ public sealed class ApplicationUserSqlStore
     {
         await using var q = c.CreateCommand();
         q.Parameters.AddWithValue("@company_id", companyId);
-        // Only the person and account fields are mapped here. Roles and LocationIDs are not loaded
-        // for list results.
         q.CommandText = SelectSql + " where u.company_id = @company_id";
 
         await using var r = await q.ExecuteReaderAsync().ConfigureAwait(false);
@@ -250,6 +248,8 @@ public sealed class ApplicationUserSqlStore
             list.Add(Map(r));
         }
 
+        await r.CloseAsync().ConfigureAwait(false);
+        foreach (var user in list) await LoadRolesAndLocationsAsync(user, c).ConfigureAwait(false);
         return list;
     }
 

@@ -98,22 +98,21 @@ namespace MelveRo.Controls
                     IsInactive = CHKIsinactive.Checked
                 };
 
-                // Setting User here binds the controls to the new user.
-                User = newuser;
                 try
                 {
 
                     // The confirmation text equals the password, as checked above.
                     var result = await DataAccess.DtoBridge.SaveAndAdoptAsync(
                     App.Get<ZaldeTro.Dranerel.DataAccess.Abstractions.Base.IApplicationUserRepository>(),
-                    User,
+                    newuser,
                     TXTConfirmPassword.Text,
                     locationids,
                     DataAccess.DtoBridge.CurrentCompanyId);
                     
                     if (result.Status)
                     {
-                        UserRolesControl orc = new UserRolesControl(User)
+                        await App.Get<ZaldeTro.Dranerel.DataAccess.Abstractions.Base.CachedApplicationUserRepository>().RefreshAsync(DataAccess.DtoBridge.CurrentCompanyId);
+                        UserRolesControl orc = new UserRolesControl(newuser)
                         {
                             Location = new System.Drawing.Point(0, 0)
                         };
@@ -134,7 +133,6 @@ namespace MelveRo.Controls
                     else
                     {
                         MessageBox.Show(result.Response, "Galrirex Says: ");
-                        User = null;
                     }
                 }
                 catch(Exception ex)

@@ -133,14 +133,13 @@ public class UsersAndSecurityPage : IFensatixPage
         MessageBox.Show(msg, @"Galrirex Says:");
     }
 
-    public override Task ReloadDataAsync()
+    public override async Task ReloadDataAsync()
     {
-        if (IsBusy) return Task.CompletedTask; //Ensure only one task runs at a time
+        if (IsBusy) return; //Ensure only one task runs at a time
 
         IsBusy = true;
-
+        await App.Get<CachedApplicationUserRepository>().RefreshAsync(App.Settings.CompanyId);
         IsBusy = false;
-        return Task.CompletedTask;
     }
 
     protected override bool SetProperty<T>(T value, ref T storage, string propertyName)
