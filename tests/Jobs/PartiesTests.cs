@@ -104,14 +104,7 @@ public class PartiesTests(Shop shop)
             form.Controls.Add(page);
             form.Show();
             await page.ReloadDataAsync();
-            var row = page.CustomersDGV.Rows.Cast<DataGridViewRow>().Single(r => ((Client)r.DataBoundItem).ID == customer.ID);
-            page.CustomersDGV.CurrentCell = row.Cells[0];
-            row.Selected = true;
-            // the From picker is set two days back on reload; the button's handler is private
-            typeof(CustomersPage).GetMethod("LoadHistoryButton_Click", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!
-                .Invoke(page, new object[] { page, EventArgs.Empty });
-            for (var i = 0; i < 100 && page.TransactionDGV.DataSource == null; i++) await Task.Delay(100);
-            var history = Assert.IsAssignableFrom<IEnumerable<TransactionHistoryItem>>(page.TransactionDGV.DataSource);
+            var history = await LoadHistoryAsync(page, customer);
             var item = Assert.Single(history, h => h.ID == sale.ID && h.TypeName == nameof(Sale));
 
             // View and Edit load it as the transaction menu does
@@ -126,6 +119,72 @@ public class PartiesTests(Shop shop)
             };
             Assert.Equal(2m, Assert.Single(cart.Transaction.CartItems).Quantity);
             form.Close();
+        });
+    }
+
+    /// <summary>A click on one of the page's private handlers.</summary>
+    private static void Click(CustomersPage page, string handler) =>
+        typeof(CustomersPage).GetMethod(handler, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!.Invoke(page, new object[] { page, EventArgs.Empty });
+
+    /// <summary>Selects the customer and clicks Load History (the From picker is set two days back on reload).</summary>
+    private static async Task<IEnumerable<TransactionHistoryItem>> LoadHistoryAsync(CustomersPage page, Client customer)
+    {
+        var row = page.CustomersDGV.Rows.Cast<DataGridViewRow>().Single(r => ((Client)r.DataBoundItem).ID == customer.ID);
+        page.CustomersDGV.CurrentCell = row.Cells[0];
+        row.Selected = true;
+        Click(page, "LoadHistoryButton_Click");
+        for (var i = 0; i < 100 && page.TransactionDGV.DataSource == null; i++) await Task.Delay(100);
+        return Assert.IsAssignableFrom<IEnumerable<TransactionHistoryItem>>(page.TransactionDGV.DataSource);
+    }
+
+    [Fact]
+    public async Task J24_J14_a_sale_in_a_customers_history_is_made_recurring()
+    {
+        var customer = await KStock.CustomerAsync(KStock.Unique("Efua"));
+        var sale = await KStock.PendingSaleAsync(customer);
+        var message = await UiThread.RunAsync(async () =>
+        {
+            var page = new CustomersPage();
+            using var form = new Form();
+            form.Controls.Add(page);
+            form.Show();
+            await page.ReloadDataAsync();
+            await LoadHistoryAsync(page, customer);
+            var row = page.TransactionDGV.Rows.Cast<DataGridViewRow>().Single(r => r.DataBoundItem is TransactionHistoryItem { TypeName: nameof(Sale) } h && h.ID == sale.ID);
+            page.TransactionDGV.CurrentCell = row.Cells[0];
+            row.Selected = true;
+            var before = Application.OpenForms.Cast<Form>().ToList();
+            page.BeginInvoke(new Action(() => Click(page, "makeRecurringToolStripMenuItem_Click")));
+            return await StockScreens.MessageAsync(before);
+        });
+        Assert.Contains("Success!", message);
+        Assert.Contains(await App.Get<IRecurringSaleRepository>().GetActiveAsync(DtoBridge.CurrentCompanyId), x => x.SaleId == sale.ID);
+    }
+
+    [Fact]
+    public async Task J24_a_customer_added_shows_at_once_and_a_later_sale_is_in_the_history_by_type_and_search()
+    {
+        var name = KStock.Unique("Abena");
+        await UiThread.RunAsync(async () =>
+        {
+            var page = new CustomersPage();
+            using var form = new Form();
+            form.Controls.Add(page);
+            form.Show();
+            await page.ReloadDataAsync();
+            var add = new NewCustomerControl(null);
+            new Form { Controls = { add } }.Show();
+            add.TXTFirstName.Text = name;
+            Assert.Contains("Success!", await StockScreens.ClickForMessageAsync(add.BTNSave));
+            var customer = page.CustomersDGV.Rows.Cast<DataGridViewRow>().Select(r => (Client)r.DataBoundItem).Single(x => x.FirstName == name);
+
+            var sale = await KStock.PendingSaleAsync(customer);
+            await page.ReloadDataAsync();
+            await LoadHistoryAsync(page, customer);
+            page.InvoiceRadioButton.Checked = true;
+            Assert.Contains((IEnumerable<TransactionHistoryItem>)page.TransactionDGV.DataSource, h => h.ID == sale.ID);
+            StockScreens.Find<TextBox>(page, "textBox4").Text = "sale: " + sale.ID;
+            Assert.Single((IEnumerable<TransactionHistoryItem>)page.TransactionDGV.DataSource, h => h.ID == sale.ID);
         });
     }
 

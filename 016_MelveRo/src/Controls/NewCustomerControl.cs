@@ -76,6 +76,7 @@ namespace MelveRo.Controls
                 }
                 if (ClientCopy != null)
                     CopyTo(ClientCopy);
+                await repository.RefreshAsync(DtoBridge.CurrentCompanyId);
                 MessageBox.Show("Success!", "Helper Says: ");
                 ParentForm?.Close();
             }

@@ -32,7 +32,7 @@ namespace MelveRo.Pages
         #region private backing fields
 
         MelveRo.Controls.CustomerView customerView;
-        private List<BusinessTransaction> transactions;
+        private IReadOnlyList<TransactionHistoryItem> transactions;
         
 
         #endregion
@@ -47,7 +47,7 @@ namespace MelveRo.Pages
             // instead of one column per public property.
             CustomersDGV.AutoGenerateColumns = false;
             this.TransactionDGV.AutoGenerateColumns = false;
-            transactions = new List<BusinessTransaction>();
+            transactions = new List<TransactionHistoryItem>();
 
             
 
@@ -122,6 +122,7 @@ namespace MelveRo.Pages
 
                 //Date control defaults
                 FromDateTimePicker.Value = DateTime.Now - TimeSpan.FromDays(2);
+                ToDateTimePicker.Value = DateTime.Now;
                
             }
 
@@ -170,7 +171,7 @@ namespace MelveRo.Pages
 
 
 
-                TransactionDGV.DataSource = await dt
+                TransactionDGV.DataSource = transactions = await dt
                     .ConfigureAwait(continueOnCapturedContext: true);
 
                 // A positive balance shows red and a negative one green. At exactly zero the
@@ -388,6 +389,7 @@ namespace MelveRo.Pages
                         >()
                     .DeleteAsync(id: client.ID)
                     .ConfigureAwait(continueOnCapturedContext: true);
+                await ReloadDataAsync().ConfigureAwait(continueOnCapturedContext: true);
 
                 if (response.Status)
                 {
@@ -952,7 +954,7 @@ namespace MelveRo.Pages
                     .GetCustomerTransactionHistoryAsync(cst.ID, 1, 25, FromDateTimePicker.Value, ToDateTimePicker.Value);
 
                 // Uses the range set in the date pickers and fetches the first page of 25 rows.
-                TransactionDGV.DataSource = 
+                TransactionDGV.DataSource = transactions =
                     await history.ConfigureAwait(continueOnCapturedContext: true);
 
                 if (cst.CurrentBalance > decimal.Zero)
@@ -979,9 +981,9 @@ namespace MelveRo.Pages
             }
             else
             {
-                // Only a row bound to a Sale qualifies; anything else reports "Action does not
+                // Only a sale's history row qualifies; anything else reports "Action does not
                 // apply!".
-                if (TransactionDGV.SelectedRows[index: 0].DataBoundItem is Sale sale)
+                if (TransactionDGV.SelectedRows[index: 0].DataBoundItem is TransactionHistoryItem { TypeName: nameof(Sale) } sale)
                 {
                     // The record is stored as active and attributed to the current session's host
                     // user.
@@ -1028,7 +1030,7 @@ namespace MelveRo.Pages
 
                 // Loads the first 25 rows between the From and To picker values, not the fixed
                 // two-day window.
-                TransactionDGV.DataSource =
+                TransactionDGV.DataSource = transactions =
                     await history.ConfigureAwait(continueOnCapturedContext: true);
 
                 if (cst.CurrentBalance > decimal.Zero)
