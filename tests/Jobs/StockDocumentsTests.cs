@@ -136,6 +136,27 @@ public class StockDocumentsTests(Shop shop)
     }
 
     [Fact]
+    public async Task Stock_taking_lists_on_a_second_visit_and_New_starts_a_fresh_count()
+    {
+        await UiThread.RunAsync(async () =>
+        {
+            var page = new StockTakingPage();
+            await page.ReloadDataAsync();
+            await page.ReloadDataAsync();
+            Assert.False(page.IsBusy);
+            StcControl NewCount()
+            {
+                page.Controls.OfType<ToolStrip>().SelectMany(x => x.Items.Cast<ToolStripItem>()).Single(x => x.Name == "NewStockDocToolStripButton").PerformClick();
+                return StockScreens.All(MyApplicationContext.Dashboard!).OfType<StcControl>().Single();
+            }
+            await MyApplicationContext.Dashboard!.NavigateToPageAsync(page);
+            var first = NewCount();
+            await MyApplicationContext.Dashboard.NavigateToPageAsync(page);
+            Assert.NotSame(first.Document, NewCount().Document);
+        });
+    }
+
+    [Fact]
     public async Task A_stock_count_is_saved_and_its_discrepancy_report_stored()
     {
         var batch = await StockScreens.NewBatchAsync(StockScreens.Unique("Plaster"), 10, cost: 2, price: 3);

@@ -51,17 +51,15 @@ public partial class StockTakingPage : IFensatixPage
         foreach (var x in App.Get<CachedInventoryRepository>().All.Where(x => x.Location.ID == ActivitySession.CurrentSession.Location.ID))
             doc.Items.Add(new StockItem(x, 0, ActivitySession.CurrentSession.HostUser));
 
-        // Only one NewStocktakingPage is kept in Pages; when one already exists it is reused and
-        // the document built above is not passed to it.
+        // Only one NewStocktakingPage is kept in Pages; the last one is replaced by a page for
+        // the document built above.
         var page = MyApplicationContext.Pages
             .Where(x => x.GetType() == typeof(NewStocktakingPage))
             .FirstOrDefault(defaultValue: null);
 
-        if (page is null)
-        {
-            page = new NewStocktakingPage(doc);
-            MyApplicationContext.Pages.Add(page);
-        }
+        MyApplicationContext.Pages.Remove(page);
+        page = new NewStocktakingPage(doc);
+        MyApplicationContext.Pages.Add(page);
 
         await MyApplicationContext.Dashboard.NavigateToPageAsync(page);
     }
@@ -190,6 +188,7 @@ public partial class StockTakingPage : IFensatixPage
         // one runs to completion.
         if (IsBusy) return;
         IsBusy = true;
+        progressBar1.Value = 0;
         // An open edit or add-items control is refreshed along with the lists.
         if (NewStockControl is not null) await NewStockControl.LoadDataAsync();
         // The five steps add 30+30+5+30+4 = 99, and ProgressBar.Value throws past Maximum (100 by
