@@ -42,6 +42,8 @@ public class RecordsTests(Shop shop)
         {
             var binPage = new RecycleBinPage();
             await binPage.ReloadDataAsync();
+            // a second visit lists it once
+            await binPage.ReloadDataAsync();
             return binPage.Items.ToList();
         });
         var deleted = Assert.Single(bin.OfType<DeletedSaleDto>(), d => d.ID == sale.ID);

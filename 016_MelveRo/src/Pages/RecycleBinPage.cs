@@ -121,12 +121,13 @@ namespace MelveRo.Pages
             }
         }
         /// <summary>
-        /// Items are appended without clearing the list first. Grid order follows the fetch order:
+        /// The list is cleared and refilled. Grid order follows the fetch order:
         /// sales, purchases, returns in, returns out, write-offs, transfers, then purchase orders.
         /// </summary>
         private async Task<bool> RestoreTransactionsAsync()
         {
             var bin = App.Get<DeletedInventoryBinRepository>();
+            Items.Clear();
             var sales = await bin.GetSalesAsync();
             foreach (var sale in sales)
             {
