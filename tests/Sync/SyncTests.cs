@@ -2,11 +2,16 @@ using System.Text.Json;
 using MelveRo;
 using MelveRo.Sync;
 using ZaldeTro.Dranerel.DataAccess.Abstractions;
+using ZaldeTro.Dranerel.dto.Base;
+using ZaldeTro.Dranerel.dto.InventoryManagement;
 using ZaldeTro.Dranerel.dto.Sync;
 using ZaldeTro.Dranerel.dto.Transactions;
+using ZaldeTro.Dranerel.dto.Transactions.Inventory;
 using ZaldeTro.Dranerel.SqlDataAccess.Client.Base;
+using ZaldeTro.Dranerel.SqlDataAccess.Client.Inventory;
 using ZaldeTro.Dranerel.SqlDataAccess.Client.Sync;
 using ZaldeTro.Dranerel.SqlDataAccess.Client.Transactions;
+using ZaldeTro.Dranerel.SqlDataAccess.Client.Transactions.Inventory;
 
 namespace Dranerel.Tests.Sync;
 
@@ -190,4 +195,14 @@ public class SyncTests : IClassFixture<SyncTillsFixture>
         Assert.Equal(old.FirstName, await ReceivedNameAsync(_f.B, central!));
         Assert.Equal(0, (await SyncUploadBackfiller.RunAsync(_f.A.CompanyId, new[] { "client" }))["client"]);
     }
+
+    [Fact]
+    public async Task A_tills_admin_logs_in_again_after_the_other_till_bootstrapped()
+    {
+        // Both bootstraps gave the admin the Super role; A has applied B's change (and its own echo).
+        await Till.EventuallyAsync(() => _f.A.ScalarAsync("SELECT count(*) FROM dbo.sync_feed_inbox WHERE entity_type = 'applicationuser' AND operation = 'update' AND status = 3"),
+            n => Convert.ToInt32(n) >= 2);
+        Assert.NotNull(await _f.A.Get<ApplicationUserRepository>().GetUserByUsernameAndPassword(SyncServerFixture.User, SyncServerFixture.Password));
+    }
+
 }

@@ -131,16 +131,14 @@ internal class BootstrapCoordinator
         // Promote the embedded principal only after its server-mapped records exist.
         int userLocalId = await _entityMap.GetLocalIdAsync("applicationuser", output.Data.User.ID.ToString(), ct)
                           ?? throw new InvalidOperationException($"Bootstrap feed did not map remote user {output.Data.User.ID}; cannot promote the security principal.");
-        // The lookup result is not checked; if the cache lacks the user, the name falls back to
-        // the server's FirstName below.
-        App.Get<CachedApplicationUserRepository>().AllById.TryGetValue(userLocalId, out var localUser);
 
         var locationLocalId = await _entityMap.GetLocalIdAsync("businesslocation", output.Data.SelectedRemoteLocationId?.ToString() ?? string.Empty, ct)
                               ?? throw new InvalidOperationException($"Bootstrap feed did not map remote business location {output.Data.SelectedRemoteLocationId}.");
         var authorizationLocationIds = new List<int> { locationLocalId };
 
         var repository = App.Get<ApplicationUserRepository>();
-        var localUserDto = new ApplicationUserDTO { ID = userLocalId, FirstName = localUser?.Name ?? output.Data.User.FirstName };
+        // The whole user, as the feed stored it: the role change below is queued with it for the other tills.
+        var localUserDto = await repository.RetrieveAsync(userLocalId);
         // The passcode used for the server login also becomes the local principal's passcode.
         var principalResult = await repository.MakeSecurityPrincipal(localUserDto, passcode, authorizationLocationIds);
         if (!principalResult.Status) throw new InvalidOperationException("Bootstrap failed to promote the local security principal: " + principalResult.Response);
