@@ -205,4 +205,26 @@ public class SyncTests : IClassFixture<SyncTillsFixture>
         Assert.NotNull(await _f.A.Get<ApplicationUserRepository>().GetUserByUsernameAndPassword(SyncServerFixture.User, SyncServerFixture.Password));
     }
 
+    /// <summary>A product and its batch at the till's location, saved as the stock pages save them.</summary>
+    private static async Task<InventoryDTO> NewBatchAsync(Till till)
+    {
+        var admin = (await till.LocalIdAsync("applicationuser", "1"))!.Value;
+        var product = new ProductDTO(NewName("P-"), admin, "General");
+        Assert.True((await till.Get<ProductRepository>().SaveAsync(product, till.CompanyId)).Status);
+        var batch = new InventoryDTO(product.ID, product.Name, admin, (await till.LocalIdAsync("businesslocation", "1"))!.Value, "", "Shelf A")
+        { BatchNo = "B1", ManufacturingDate = DateTime.Today, ExpiryDate = DateTime.Today.AddYears(2), UnitPrice = 6, QuantityOnHand = 5 };
+        Assert.True((await till.Get<InventoryRepository>().SaveAsync(batch, till.CompanyId)).Status);
+        return batch;
+    }
+
+    [Fact]
+    public async Task A_batch_made_on_one_till_reaches_the_other()
+    {
+        App.Initialize(_f.B.Services); // B's feed refreshes its caches through App
+        var batch = await NewBatchAsync(_f.A);
+
+        var central = await CentralIdAsync(_f.A, "inventory", batch.ID);
+        Assert.NotNull(await Till.EventuallyAsync(() => _f.B.LocalIdAsync("inventory", central!), id => id != null));
+    }
+
 }

@@ -45,7 +45,7 @@ public sealed class InventorySqlStore
                     (company_id, product, batch_no, manufacturingDate, exp_date, unit_cost, markup,
                      unit_price, wholesale_price, quantity_on_hand, openingbalance, unitOfSale, shelfname,
                      business_location, userass, isinactive, usagecount, lastused, created)
-                output inserted.id, inserted.created
+                output inserted.id, inserted.created, inserted.lastused
                 values
                     (@company_id, @product, @batch, @manufactured, @expiry, @cost, @markup,
                      @price, @wholesale, @quantity, @opening_balance, @unit_of_sale, @shelf,
@@ -61,7 +61,7 @@ public sealed class InventorySqlStore
                     (company_id, product, batch_no, manufacturingDate, exp_date, unit_cost, markup,
                      unit_price, wholesale_price, quantity_on_hand, openingbalance, unitOfSale, shelfname,
                      business_location, userass, isinactive, usagecount)
-                output inserted.id, inserted.created
+                output inserted.id, inserted.created, inserted.lastused
                 values
                     (@company_id, @product, @batch, @manufactured, @expiry, @cost, @markup,
                      @price, @wholesale, @quantity, @quantity, @unit_of_sale, @shelf,
@@ -71,12 +71,13 @@ public sealed class InventorySqlStore
 
         {
             await using var reader = await command.ExecuteReaderAsync();
-            // The output clause returns the database-assigned id and created value in the same
-            // statement as the insert, so both are available before the balance row needs the id.
+            // The output clause returns the database-assigned id, created and lastused values in the
+            // same statement as the insert, so all are available before the balance row needs the id.
             if (!await reader.ReadAsync()) throw new InvalidOperationException(
                 "The inventory insert did not return an ID and creation timestamp.");
             inventory.ID = reader.GetInt32(0);
             inventory.Created = reader.GetDateTime(1);
+            inventory.LastUsed = reader.GetDateTime(2);
         }
         // Reuses the same command, so the earlier parameters, including @quantity and @location,
         // are still bound for the balance insert.
