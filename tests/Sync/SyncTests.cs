@@ -227,4 +227,15 @@ public class SyncTests : IClassFixture<SyncTillsFixture>
         Assert.NotNull(await Till.EventuallyAsync(() => _f.B.LocalIdAsync("inventory", central!), id => id != null));
     }
 
+    [Fact]
+    public async Task A_walk_in_sale_is_pushed()
+    {
+        var walkIn = await _f.A.Get<ClientRepository>().GetDefaultClientAsync(_f.A.CompanyId);
+        var sale = new SaleDto(walkIn!.ID, walkIn.FirstName, (await _f.A.LocalIdAsync("applicationuser", "1"))!.Value,
+            (await _f.A.LocalIdAsync("businesslocation", "1"))!.Value, 0) { DueDate = DateTime.Today, TotalAmount = 6 };
+        sale.CartItems.Add(new CartItemDTO { Item = await NewBatchAsync(_f.A), Quantity = 1, UnitPrice = 6, LineTotal = 6 });
+        Assert.True((await _f.A.Get<SaleRepository>().SaveAsync(sale, _f.A.CompanyId)).Status);
+
+        Assert.NotNull(await CentralIdAsync(_f.A, "sale", sale.ID));
+    }
 }

@@ -147,6 +147,17 @@ internal class BootstrapCoordinator
         var roleResult = await repository.ChangeRolesAsync(localUserDto, new[] { "Super" });
         if (!roleResult.Status) throw new InvalidOperationException("Bootstrap failed to assign roles to the local user: " + roleResult.Response);
 
+        // The built-in rows (0004_seed.sql) were made by person 1, who is no user and never mapped:
+        // they become the bootstrap user's, so they and what refers to them can be pushed.
+        await using (var connection = _connectionFactory.Create())
+        {
+            await connection.OpenAsync(ct);
+            await using var command = new SqlCommand("update person set userass=@user where userass=1; update supplier set userass=@user where userass=1; "
+                + "update expenseitems set userass=@user where userass=1; update cashacct set userass=@user where userass=1", connection);
+            command.Parameters.AddWithValue("@user", userLocalId);
+            await command.ExecuteNonQueryAsync(ct);
+        }
+
         // Queue the till's own data from before sync for upload (SyncUploadBackfiller); what the
         // feed just applied is mapped and skipped. A failure leaves the bootstrap to run again.
         await SyncUploadBackfiller.RunAsync(output.Data.User.CompanyId, ct: ct);
