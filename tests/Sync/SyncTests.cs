@@ -2,11 +2,16 @@ using System.Text.Json;
 using MelveRo;
 using MelveRo.Sync;
 using ZaldeTro.Dranerel.DataAccess.Abstractions;
+using ZaldeTro.Dranerel.dto.Base;
+using ZaldeTro.Dranerel.dto.InventoryManagement;
 using ZaldeTro.Dranerel.dto.Sync;
 using ZaldeTro.Dranerel.dto.Transactions;
+using ZaldeTro.Dranerel.dto.Transactions.Inventory;
 using ZaldeTro.Dranerel.SqlDataAccess.Client.Base;
+using ZaldeTro.Dranerel.SqlDataAccess.Client.Inventory;
 using ZaldeTro.Dranerel.SqlDataAccess.Client.Sync;
 using ZaldeTro.Dranerel.SqlDataAccess.Client.Transactions;
+using ZaldeTro.Dranerel.SqlDataAccess.Client.Transactions.Inventory;
 
 namespace Dranerel.Tests.Sync;
 
@@ -189,5 +194,48 @@ public class SyncTests : IClassFixture<SyncTillsFixture>
         var central = await CentralIdAsync(_f.A, "client", old.ID);
         Assert.Equal(old.FirstName, await ReceivedNameAsync(_f.B, central!));
         Assert.Equal(0, (await SyncUploadBackfiller.RunAsync(_f.A.CompanyId, new[] { "client" }))["client"]);
+    }
+
+    [Fact]
+    public async Task A_tills_admin_logs_in_again_after_the_other_till_bootstrapped()
+    {
+        // Both bootstraps gave the admin the Super role; A has applied B's change (and its own echo).
+        await Till.EventuallyAsync(() => _f.A.ScalarAsync("SELECT count(*) FROM dbo.sync_feed_inbox WHERE entity_type = 'applicationuser' AND operation = 'update' AND status = 3"),
+            n => Convert.ToInt32(n) >= 2);
+        Assert.NotNull(await _f.A.Get<ApplicationUserRepository>().GetUserByUsernameAndPassword(SyncServerFixture.User, SyncServerFixture.Password));
+    }
+
+    /// <summary>A product and its batch at the till's location, saved as the stock pages save them.</summary>
+    private static async Task<InventoryDTO> NewBatchAsync(Till till)
+    {
+        var admin = (await till.LocalIdAsync("applicationuser", "1"))!.Value;
+        var product = new ProductDTO(NewName("P-"), admin, "General");
+        Assert.True((await till.Get<ProductRepository>().SaveAsync(product, till.CompanyId)).Status);
+        var batch = new InventoryDTO(product.ID, product.Name, admin, (await till.LocalIdAsync("businesslocation", "1"))!.Value, "", "Shelf A")
+        { BatchNo = "B1", ManufacturingDate = DateTime.Today, ExpiryDate = DateTime.Today.AddYears(2), UnitPrice = 6, QuantityOnHand = 5 };
+        Assert.True((await till.Get<InventoryRepository>().SaveAsync(batch, till.CompanyId)).Status);
+        return batch;
+    }
+
+    [Fact]
+    public async Task A_batch_made_on_one_till_reaches_the_other()
+    {
+        App.Initialize(_f.B.Services); // B's feed refreshes its caches through App
+        var batch = await NewBatchAsync(_f.A);
+
+        var central = await CentralIdAsync(_f.A, "inventory", batch.ID);
+        Assert.NotNull(await Till.EventuallyAsync(() => _f.B.LocalIdAsync("inventory", central!), id => id != null));
+    }
+
+    [Fact]
+    public async Task A_walk_in_sale_is_pushed()
+    {
+        var walkIn = await _f.A.Get<ClientRepository>().GetDefaultClientAsync(_f.A.CompanyId);
+        var sale = new SaleDto(walkIn!.ID, walkIn.FirstName, (await _f.A.LocalIdAsync("applicationuser", "1"))!.Value,
+            (await _f.A.LocalIdAsync("businesslocation", "1"))!.Value, 0) { DueDate = DateTime.Today, TotalAmount = 6 };
+        sale.CartItems.Add(new CartItemDTO { Item = await NewBatchAsync(_f.A), Quantity = 1, UnitPrice = 6, LineTotal = 6 });
+        Assert.True((await _f.A.Get<SaleRepository>().SaveAsync(sale, _f.A.CompanyId)).Status);
+
+        Assert.NotNull(await CentralIdAsync(_f.A, "sale", sale.ID));
     }
 }
