@@ -164,7 +164,7 @@ public class MoneyTests(Shop shop)
         var result = await shop.Session.AddTransactionAsync(transfer);
         Assert.True(result.Status, result.Response);
         Assert.Equal(tillBefore - 30m, await BalanceAsync(till.ID));
-        Assert.Equal(30m, await BalanceAsync(bank.ID)); // the opening balance stays out of currentbalance (CashAccountSqlStore)
+        Assert.Equal(130m, await BalanceAsync(bank.ID)); // the opening balance of 100, then the transfer in
 
         var (rows, pages, second) = await UiThread.RunAsync(async () =>
         {

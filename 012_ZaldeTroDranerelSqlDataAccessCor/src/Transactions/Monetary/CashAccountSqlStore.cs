@@ -36,7 +36,7 @@ public sealed class CashAccountSqlStore
             command.Parameters.AddWithValue("@current_balance", account.CurrentBalance);
             command.Parameters.AddWithValue("@created", account.Created);
             // The replay insert writes currentbalance and created from the DTO so imported records
-            // keep their original values; the other path leaves both columns to the table.
+            // keep their original values; the other path starts currentbalance at the opening balance.
             command.CommandText = @"
                 insert into cashacct
                     (company_id, acctname, acctdesc, acctnum, accttype, openingbalance,
@@ -48,8 +48,8 @@ public sealed class CashAccountSqlStore
         }
         else
         {
-            // currentbalance and created are not written here, so their starting values come from
-            // the table, not from OpeningBalance.
+            // created is not written here, so it comes from the table; currentbalance is set to the
+            // opening balance once the row exists (below).
             command.CommandText = @"
                 insert into cashacct
                     (company_id, acctname, acctdesc, acctnum, accttype, openingbalance, userass, isinactive)
@@ -65,6 +65,14 @@ public sealed class CashAccountSqlStore
             throw new InvalidOperationException("The cash account insert did not return an ID and creation timestamp.");
         account.ID = reader.GetInt32(0);
         account.Created = reader.GetDateTime(1);
+        if (preserveReplayState) return;
+
+        // A new account's balance starts at its opening balance.
+        await reader.CloseAsync();
+        command.Parameters.AddWithValue("@id", account.ID);
+        command.CommandText = "update cashacct set currentbalance = openingbalance where id = @id";
+        await command.ExecuteNonQueryAsync();
+        account.CurrentBalance = account.OpeningBalance;
     }
 
     public async Task<int?> UpdateAsync(
