@@ -4,6 +4,7 @@ using MelveRo.DataAccess;
 using MelveRo.NonUI_Classes;
 using MelveRo.Pages;
 using ZaldeTro.Dranerel.Application;
+using ZaldeTro.Dranerel.SqlDataAccess.Client.Base;
 using ZaldeTro.Dranerel.Base;
 using ZaldeTro.Dranerel.DataAccess.Abstractions.Base;
 using ZaldeTro.Dranerel.DataAccess.Abstractions.Inventory;
@@ -71,6 +72,96 @@ public class MoneyTests(Shop shop)
         // The settled invoice takes no second receipt.
         Assert.False((await PaymentRouter.PayAsync(sale, 12, account, "")).Status);
         Assert.Equal(before + 12m, await BalanceAsync(till.ID));
+    }
+
+    /// <summary>The Payment page as the Dashboard shows it, reloaded (its window is closed by the caller).</summary>
+    private static async Task<PaymentPage> PaymentPageAsync()
+    {
+        var page = new PaymentPage { Dock = DockStyle.Fill };
+        var form = new Form { Width = 1000, Height = 800 };
+        form.Controls.Add(page);
+        form.Show();
+        await page.ReloadDataAsync();
+        return page;
+    }
+
+    [Fact]
+    public async Task A_printed_invoice_code_typed_into_the_payment_page_opens_its_receipt()
+    {
+        var sale = await InvoiceAsync(1, 5);
+        // the till's installation id is kept, and the code is the one the print helpers print
+        Assert.Equal(App.Settings.InstallationID, (await shop.Get<FensatixSettingsRepository>().LoadSettings(DtoBridge.CurrentCompanyId)).InstallationID);
+        var shown = await UiThread.RunAsync(async () =>
+        {
+            var page = await PaymentPageAsync();
+            page.TextBox1.Text = $"FENSATIX-{App.Settings.InstallationID}-INV-{sale.ID}";
+            var window = await StockScreens.ClickForMessageAsync(page.Button3);
+            page.ParentForm!.Close();
+            return window;
+        });
+        Assert.StartsWith("New Receipt", shown);
+    }
+
+    [Fact]
+    public async Task Each_reprint_on_the_payment_page_prints_the_row_selected_in_its_own_grid()
+    {
+        var queued = await InvoiceAsync(1, 5);
+        var listed = await InvoiceAsync(1, 4);
+        var printed = await UiThread.RunAsync(async () =>
+        {
+            var page = await PaymentPageAsync();
+            Select(page.QueueDGV, queued.ID);
+            Select(StockScreens.Find<DataGridView>(page, "HistoryDGV"), listed.ID);
+            var ids = (await ReprintedAsync(page.ReprintMenuItem1), await ReprintedAsync(page.toolStripMenuItem3));
+            page.ParentForm!.Close();
+            return ids;
+        });
+        Assert.Equal((queued.ID, listed.ID), printed);
+    }
+
+    private static void Select(DataGridView grid, int saleId)
+    {
+        grid.ClearSelection();
+        grid.Rows.Cast<DataGridViewRow>().First(r => r.DataBoundItem is MinimalBusinessTransaction { TypeName: "Sale" } t && t.ID == saleId).Selected = true;
+    }
+
+    /// <summary>Clicks a Reprint and returns the ID of the sale its print dialog prints (0: none opened); the dialog is cancelled.</summary>
+    private static async Task<int> ReprintedAsync(ToolStripItem reprint)
+    {
+        var before = Application.OpenForms.Cast<Form>().ToList();
+        SynchronizationContext.Current!.Post(_ => reprint.PerformClick(), null);
+        Form? dialog = null;
+        for (int i = 0; i < 200 && dialog == null; i++)
+        {
+            await Task.Delay(50);
+            dialog = Application.OpenForms.Cast<Form>().Except(before).FirstOrDefault();
+        }
+        if (dialog == null) return 0;
+        // Mono's dialog window keeps its PrintDialog as "owner"; the document's PrintPage handler is the print helper.
+        var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+        var document = ((PrintDialog)dialog.GetType().GetField("owner", flags)!.GetValue(dialog)!).Document;
+        var print = (Delegate)typeof(System.Drawing.Printing.PrintDocument).GetField("PrintPage", flags)!.GetValue(document)!;
+        dialog.Close();
+        return ((InventoryTransactionPrintHelper)print.Target!).Transaction.ID;
+    }
+
+    [Fact]
+    public async Task The_payment_pages_summary_shows_the_sessions_cash_receipts()
+    {
+        var sale = await InvoiceAsync(1, 7);
+        sale.Status = InvoiceStatus.Paid;
+        Assert.True((await PaymentRouter.PayAsync(sale, 7, App.Get<CachedCashAccountRepository>().Default, "")).Status);
+        var receipts = Convert.ToDecimal(await shop.ScalarAsync("select sum(r.amount) from receipt r join cashacct a on a.id = r.acctid where r.sessionid = @s and a.accttype = 0", ("@s", shop.Session.ID)));
+
+        var shown = await UiThread.RunAsync(async () =>
+        {
+            var page = await PaymentPageAsync();
+            var text = page.CashReceiptsLabel.Text;
+            page.ParentForm!.Close();
+            return text;
+        });
+
+        Assert.Equal(receipts.ToString("N2"), shown);
     }
 
     [Fact]

@@ -217,7 +217,14 @@ public sealed class FensatixSettingsRepository(ISqlConnectionFactory connectionF
     {
         await using var c = _connectionFactory.Create();
         await c.OpenAsync();  
-        return await _store.LoadAsync(companyId, c);
+        var settings = await _store.LoadAsync(companyId, c);
+        // The till keeps the installation id stored on its company row, given once and without '-',
+        // since printed codes ("FENSATIX-installation-prefix-id") are read back split on '-'.
+        await using var q = new SqlCommand("update company set installation_id = @installation_id where id = @company_id and installation_id is null; select installation_id from company where id = @company_id", c);
+        q.Parameters.AddWithValue("@installation_id", Guid.NewGuid().ToString("N"));
+        q.Parameters.AddWithValue("@company_id", companyId);
+        if (settings is not null) settings.InstallationID = (string)await q.ExecuteScalarAsync();
+        return settings;
     }
 
 

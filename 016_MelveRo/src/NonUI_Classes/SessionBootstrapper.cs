@@ -9,6 +9,8 @@ using ZaldeTro.Dranerel.dto;
 using ZaldeTro.Dranerel.dto.Base;
 using ZaldeTro.Dranerel.dto.Transactions.Inventory;
 using ZaldeTro.Dranerel.DtoMapper.Base;
+using ZaldeTro.Dranerel.InventoryTransactions;
+using ZaldeTro.Dranerel.Transactions;
 using MelveRo.DataAccess;
 
 namespace MelveRo.NonUI_Classes
@@ -76,8 +78,8 @@ namespace MelveRo.NonUI_Classes
             return session;
         }
 
-        /// <summary>Restores the session's transactions (limit 500): every one goes into
-        /// TransactionHistory, and those with an outstanding balance also into
+        /// <summary>Restores the session's transactions (limit 500) and its totals: every one goes
+        /// into TransactionHistory, and those with an outstanding balance also into
         /// PendingTransactions.</summary>
         internal static async Task RestoreAllTransactionsAsync(ActivitySession session)
         {
@@ -87,34 +89,26 @@ namespace MelveRo.NonUI_Classes
                 await App.Get<ICashHandlingSessionRepository>()
                     .RestoreAllTransactionsAsync(session.ID, 1, 500);
 
-            // Only TransactionHistory is cleared here. PendingTransactions is appended to, so
-            // calling this twice duplicates pending entries.
-            session.TransactionHistory.Clear();
+            // The history, the pending list and the totals are rebuilt from what is stored.
+            session.ResetTransactions();
 
             foreach (MinimalBusinessTransactionDto transaction in transactions)
+                Feed(session, transaction);
+        }
+
+        /// <summary>Adds a stored transaction to a session or summary with its account type and
+        /// balance: a sale on credit through AddCreditSale, anything else through AddTransaction,
+        /// pending while a balance is outstanding (it still needs collecting).</summary>
+        internal static void Feed(IActivityCollection target, MinimalBusinessTransactionDto transaction)
+        {
+            var tx = new MinimalBusinessTransaction(transaction.ID, transaction.TypeName, transaction.PartyName, transaction.TotalAmount, transaction.Created)
             {
-
-                session.TransactionHistory.Add(new MinimalBusinessTransaction(
-                        transaction.ID,
-                        transaction.TypeName,
-                        transaction.PartyName,
-                        transaction.TotalAmount,
-                        transaction.Created));
-
-                // A positive balance means the transaction still needs collecting
-                // -> it is a pending transaction.
-                if (transaction.Balance > 0m)
-                {
-                    // A separate instance is created, so the history entry and the pending entry
-                    // are distinct objects with the same values.
-                    session.PendingTransactions.Add(new MinimalBusinessTransaction(
-                        transaction.ID,
-                        transaction.TypeName,
-                        transaction.PartyName,
-                        transaction.TotalAmount,
-                        transaction.Created));
-                }
-            }
+                Balance = transaction.Balance,
+                Pending = transaction.Balance > 0m,
+                AccountType = transaction.AccountType == (int)CashAccountType.CashAtHand ? "Cash" : transaction.AccountType == (int)CashAccountType.CashAtBank ? "Bank" : "N/A"
+            };
+            if (transaction.TypeName == "Sale" && transaction.Status == (int)InvoiceStatus.Credit) target.AddCreditSale(tx);
+            else target.AddTransaction(tx);
         }
 
         /// <summary>Replaces the current session's Queue with the cashier queue from

@@ -31,7 +31,7 @@ namespace MelveRo.Pages
         /// </summary>
         MinimalBusinessTransactionExtension minimalBusinessTransactionExtension = App.Get<MinimalBusinessTransactionExtension>();
         BillingPage billingPage = App.Get<BillingPage>();
-        ActivitySummary summary;
+        IActivityCollection summary;
         private IButtonControl? previousAcceptButton;
 
         public override event PropertyChangedEventHandler? PropertyChanged;
@@ -51,14 +51,14 @@ namespace MelveRo.Pages
             ActivitySession.CurrentSession.TransactionAdded += CurrentSession_TransactionAdded;
             SummaryBasisToolStripComboBox.SelectedIndex = 0;
 
-            // A summary is built here so Update_UI always has one, even before the first reload.
-            // It covers midnight to now over the session history.
-            summary = new ActivitySummary(DateTime.Today, DateTime.Now, ActivitySession.CurrentSession.TransactionHistory);
+            // The session is the summary until a reload picks another basis, so Update_UI always
+            // has one, and its totals follow each transaction added.
+            summary = ActivitySession.CurrentSession;
         }
 
         /// <summary>
         /// This redraws the labels from the summary that already exists. The summary itself is
-        /// rebuilt only in the constructor and in ReloadDataAsync.
+        /// chosen only in the constructor and in ReloadDataAsync.
         /// </summary>
         private void CurrentSession_TransactionAdded(object? sender, BusinessTransaction e)
         {
@@ -93,19 +93,18 @@ namespace MelveRo.Pages
                 {
                     await SessionBootstrapper.RestoreAllTransactionsAsync(ActivitySession.CurrentSession);
 
-                    summary = new ActivitySummary(DateTime.Today, DateTime.Now, ActivitySession.CurrentSession.TransactionHistory);
+                    summary = ActivitySession.CurrentSession;
                 }
 
                 else if (SummaryBasisToolStripComboBox.SelectedIndex == 1)
                 {
                     // The "Day" basis asks the repository for everything from midnight to now, not
-                    // only this session's transactions, and copies each row into a
-                    // MinimalBusinessTransaction for the summary.
+                    // only this session's transactions, and feeds each row into the summary.
                     var trans = await App.Get<ActivitySummaryRepository>().GetTransactionsAsync(DataAccess.DtoBridge.CurrentCompanyId, DateTime.Today, DateTime.Now);
 
-                    var transList = new List<MinimalBusinessTransaction>();
-                    foreach (var t in trans.Select(t => new MinimalBusinessTransaction(t.ID, t.TypeName, t.PartyName, t.TotalAmount, t.Created))) transList.Add(t);
-                    summary = new ActivitySummary(DateTime.Today, DateTime.Now, [..transList]);
+                    var day = new ActivitySummary(DateTime.Today, DateTime.Now);
+                    foreach (var t in trans) SessionBootstrapper.Feed(day, t);
+                    summary = day;
                 }
                 Update_UI();
             }
@@ -193,7 +192,7 @@ namespace MelveRo.Pages
                 {
                     Dock = DockStyle.Fill
                 };
-                Form betaForm2 = new Form();
+                using Form betaForm2 = new Form();
                 betaForm2.Height = c.Height + 25;
                 betaForm2.Width = c.Width;
                 betaForm2.Text = "New Receipt";
@@ -242,7 +241,7 @@ namespace MelveRo.Pages
                         betaForm.Text = "New Receipt";
                         betaForm.StartPosition = FormStartPosition.CenterScreen;
                         betaForm.TopMost = true;
-                        Form form2 = betaForm;
+                        using Form form2 = betaForm;
                         // The receipt control removes itself when it finishes, and this closes its
                         // host form. ShowDialog blocks until then, so the box is cleared only
                         // after the receipt form has closed.
@@ -366,7 +365,7 @@ namespace MelveRo.Pages
                 {
                     Dock = DockStyle.Fill
                 };
-                var betaForm2 = new Form();
+                using var betaForm2 = new Form();
                 betaForm2.Height = c.Height + 25;
                 betaForm2.Width = c.Width;
                 betaForm2.Text = "New Receipt";
@@ -433,7 +432,7 @@ namespace MelveRo.Pages
             {
                 Dock = DockStyle.Fill
             };
-            var form = new Form();
+            using var form = new Form();
             form.Height = c.Height + 25;
             form.Width = c.Width;
             form.Text = "New Expense";
@@ -449,7 +448,7 @@ namespace MelveRo.Pages
             {
                 Dock = DockStyle.Fill
             };
-            var form = new Form();
+            using var form = new Form();
             form.Height = c.Height + 25;
             form.Width = c.Width;
             form.Text = "New Cash Transfer";
@@ -471,9 +470,15 @@ namespace MelveRo.Pages
             await billingPage.ViewTransactionAsync(item);
         }
 
-        private async void ToolStripMenuItem3_Click(object? sender, EventArgs e)
+        private async void ReprintMenuItem1_Click(object? sender, EventArgs e)
         {
             if (!(QueueDGV.SelectedRows[0].DataBoundItem is MinimalBusinessTransaction item)) return;
+            await billingPage.ReprintTransactionAsync(item);
+        }
+
+        private async void ToolStripMenuItem3_Click(object? sender, EventArgs e)
+        {
+            if (!(HistoryDGV.SelectedRows[0].DataBoundItem is MinimalBusinessTransaction item)) return;
             await billingPage.ReprintTransactionAsync(item);
         }
 
@@ -1117,6 +1122,7 @@ namespace MelveRo.Pages
             ReprintMenuItem1.Name = "ReprintMenuItem1";
             ReprintMenuItem1.Size = new Size(185, 24);
             ReprintMenuItem1.Text = "Reprint";
+            ReprintMenuItem1.Click += ReprintMenuItem1_Click;
             // 
             // MarkPaidMenuItem1
             // 
