@@ -118,7 +118,7 @@ namespace MelveRo.Controls
             {
                 Location = new System.Drawing.Point(0, 0)
             };
-            var payForm = new Form()
+            using var payForm = new Form()
             {
                 Height = control.Height + 25,
                 Width = control.Width,

@@ -335,7 +335,7 @@ public class SaleControl : CartControl
             Location = new System.Drawing.Point(0, 0)
         };
 
-        Form SaleForm = new Form()
+        using Form SaleForm = new Form()
         {
             Height = receiptControl.Height + 25,
             Width = receiptControl.Width,

@@ -430,7 +430,7 @@ namespace MelveRo.Pages
                     // The customer is preselected through SelectedValue, so this takes effect only
                     // if the combo's values are customer names.
                     newRec.CustomersComboBox.SelectedValue = cust.Name;
-                    Form frm = new()
+                    using Form frm = new()
                     {
                         Height = newRec.Height + 25,
                         Width = newRec.Width,
