@@ -108,12 +108,12 @@ public class SessionsPage : IFensatixPage
 	}
 
 	/// <summary>
-	/// Takes the grid's selected row only while the grid has focus; otherwise it falls back to
-	/// whichever session was set before.
+	/// Takes the grid's selected row; without one it falls back to whichever session was set
+	/// before.
 	/// </summary>
 	private async void ViewMenuItem_Click(object sender, EventArgs e)
 	{
-		if (ActiveControl == DGVOpenSessions && DGVOpenSessions.SelectedRows.Count > 0)
+		if (DGVOpenSessions.SelectedRows.Count > 0)
 		{
 			Session = (ActivitySession)DGVOpenSessions.SelectedRows[0].DataBoundItem;
 		}
