@@ -36,6 +36,11 @@ if [ "${1:-}" = "--till" ] && [ -n "${2:-}" ]; then
     exec unshare -m bash -c 'mount --bind "$1" "$2" && shift 2 && exec bash "$@"' _ "$TILL_DIR" "$MACHINE_DIR" "$ROOT/start.sh" "$@"
 fi
 
+# Amounts are drawn in "Impact", which these machines lack: fonts-liberation and the alias in fonts.conf
+# give it a face with digits.
+[ -f /usr/share/fonts/truetype/liberation/LiberationSansNarrow-Bold.ttf ] || { apt-get update && apt-get install -y fonts-liberation; } || echo "fonts-liberation is not installed; amounts show as pictographs" >&2
+export FONTCONFIG_FILE="$ROOT/016_MelveRo/fonts.conf"
+
 cd "$OUT"
 export MONO_IOMAP=all
 if [ -z "${DISPLAY:-}" ]; then
