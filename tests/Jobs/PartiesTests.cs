@@ -183,7 +183,9 @@ public class PartiesTests(Shop shop)
             await LoadHistoryAsync(page, customer);
             page.InvoiceRadioButton.Checked = true;
             Assert.Contains((IEnumerable<TransactionHistoryItem>)page.TransactionDGV.DataSource, h => h.ID == sale.ID);
-            StockScreens.Find<TextBox>(page, "textBox4").Text = "sale: " + sale.ID;
+            var search = StockScreens.Find<TextBox>(page, "textBox4");
+            Assert.True(search.Visible);
+            search.Text = "sale: " + sale.ID;
             Assert.Single((IEnumerable<TransactionHistoryItem>)page.TransactionDGV.DataSource, h => h.ID == sale.ID);
         });
     }

@@ -576,7 +576,6 @@ namespace MelveRo.Pages
             this.textBox4.PlaceholderText = "Search Transactions";
             this.textBox4.Size = new System.Drawing.Size(151, 27);
             this.textBox4.TabIndex = 74;
-            this.textBox4.Visible = false;
             this.textBox4.TextChanged += new System.EventHandler(this.TextBox4_TextChanged);
             // 
             // FromDateTimePicker
