@@ -31,6 +31,9 @@ namespace MelveRo
             ExpensePaymentsTransactionsMenuItem.Tag = typeof(ExpensePayment);
             SupplierPaymentsTransactionsMenuItem.Tag = typeof(SupplierPayment);
             CashTransfersTransactionsMenuItem.Tag = typeof(CashTransfer);
+            // The pages kept for reuse go with it: left to Mono's finalizer at exit or restart, a
+            // page's tool strip combo box is disposed there after its font and the program aborts.
+            Disposed += (_, _) => { MyApplicationContext.Pages.ForEach(x => x.Dispose()); MyApplicationContext.Pages.Clear(); };
         }
 
         public Task NavigateToPageAsync(IFensatixPage page)
