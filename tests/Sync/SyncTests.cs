@@ -6,12 +6,14 @@ using ZaldeTro.Dranerel.dto.Base;
 using ZaldeTro.Dranerel.dto.InventoryManagement;
 using ZaldeTro.Dranerel.dto.Sync;
 using ZaldeTro.Dranerel.dto.Transactions;
+using ZaldeTro.Dranerel.dto.Transactions.Monetary;
 using ZaldeTro.Dranerel.dto.Transactions.Inventory;
 using ZaldeTro.Dranerel.SqlDataAccess.Client.Base;
 using ZaldeTro.Dranerel.SqlDataAccess.Client.Inventory;
 using ZaldeTro.Dranerel.SqlDataAccess.Client.Sync;
 using ZaldeTro.Dranerel.SqlDataAccess.Client.Transactions;
 using ZaldeTro.Dranerel.SqlDataAccess.Client.Transactions.Inventory;
+using ZaldeTro.Dranerel.SqlDataAccess.Client.Transactions.Monetary;
 
 namespace Dranerel.Tests.Sync;
 
@@ -227,15 +229,41 @@ public class SyncTests : IClassFixture<SyncTillsFixture>
         Assert.NotNull(await Till.EventuallyAsync(() => _f.B.LocalIdAsync("inventory", central!), id => id != null));
     }
 
+    /// <summary>A Walk-in sale of one batch for 6, saved as the sale cart saves it.</summary>
+    private static async Task<SaleDto> NewWalkInSaleAsync(Till till, int sessionId = 0)
+    {
+        var walkIn = await till.Get<ClientRepository>().GetDefaultClientAsync(till.CompanyId);
+        var sale = new SaleDto(walkIn!.ID, walkIn.FirstName, (await till.LocalIdAsync("applicationuser", "1"))!.Value,
+            (await till.LocalIdAsync("businesslocation", "1"))!.Value, sessionId) { DueDate = DateTime.Today, TotalAmount = 6, VatInclusiveTotal = 6 };
+        sale.CartItems.Add(new CartItemDTO { Item = await NewBatchAsync(till), Quantity = 1, UnitPrice = 6, LineTotal = 6 });
+        Assert.True((await till.Get<SaleRepository>().SaveAsync(sale, till.CompanyId)).Status);
+        return sale;
+    }
+
     [Fact]
     public async Task A_walk_in_sale_is_pushed()
     {
-        var walkIn = await _f.A.Get<ClientRepository>().GetDefaultClientAsync(_f.A.CompanyId);
-        var sale = new SaleDto(walkIn!.ID, walkIn.FirstName, (await _f.A.LocalIdAsync("applicationuser", "1"))!.Value,
-            (await _f.A.LocalIdAsync("businesslocation", "1"))!.Value, 0) { DueDate = DateTime.Today, TotalAmount = 6 };
-        sale.CartItems.Add(new CartItemDTO { Item = await NewBatchAsync(_f.A), Quantity = 1, UnitPrice = 6, LineTotal = 6 });
-        Assert.True((await _f.A.Get<SaleRepository>().SaveAsync(sale, _f.A.CompanyId)).Status);
+        var sale = await NewWalkInSaleAsync(_f.A);
 
         Assert.NotNull(await CentralIdAsync(_f.A, "sale", sale.ID));
+    }
+
+    [Fact]
+    public async Task A_sale_paid_on_one_till_is_paid_on_the_other()
+    {
+        App.Initialize(_f.B.Services);
+        var user = await _f.A.Get<ApplicationUserRepository>().RetrieveAsync((await _f.A.LocalIdAsync("applicationuser", "1"))!.Value);
+        var location = await _f.A.Get<BusinessLocationRepository>().RetrieveAsync((await _f.A.LocalIdAsync("businesslocation", "1"))!.Value);
+        var session = await _f.A.Get<ActivitySessionRepository>().GetCurrentSessionAsync(user, location!, _f.A.CompanyId);
+        var sale = await NewWalkInSaleAsync(_f.A, session.ID);
+        // Paid in full into the cash account, as the session saves a receipt against an invoice.
+        var receipt = new ReceiptDto(user.ID, sale.CustomerId, 1, location!.ID, session.ID, sale.ID, 6);
+        Assert.True((await _f.A.Get<ReceiptRepository>().SaveAsync(receipt, 6, 2, _f.A.CompanyId)).Status);
+
+        var central = await CentralIdAsync(_f.A, "sale", sale.ID);
+        var centralReceipt = await CentralIdAsync(_f.A, "receipt", receipt.ID);
+        Assert.NotNull(await Till.EventuallyAsync(() => _f.B.LocalIdAsync("receipt", centralReceipt!), id => id != null));
+        var onB = await _f.B.Get<SaleRepository>().RetrieveAsync((await _f.B.LocalIdAsync("sale", central!))!.Value);
+        Assert.Equal((6m, 2), (onB!.AmountPaid, onB.Status));
     }
 }

@@ -245,15 +245,21 @@ public sealed class ReceiptSqlStore
         command.CommandText = "update cashacct set currentbalance = isnull(currentbalance,0) + @amount where id = @acctid";
         await command.ExecuteNonQueryAsync();
 
-        // The invoice is written only when both its new paid total and status are supplied; the
-        // caller works these values out and they are stored as given rather than added to the
-        // current values.
+        // When the caller supplies the invoice's new paid total and status they are stored as
+        // given; without them (a receipt from another till) the amount is added to the paid total
+        // and the invoice is Paid once nothing is owed, as the Receipt itself does.
         if (receipt.AssociatedSaleId != 0 && invoiceAmountPaid.HasValue && invoiceStatus.HasValue)
         {
             command.Parameters.AddWithValue("@invoiceAmountPaid", invoiceAmountPaid.Value);
             command.Parameters.AddWithValue("@invoiceStatus", invoiceStatus.Value);
             command.Parameters.AddWithValue("@salesid", receipt.AssociatedSaleId);
             command.CommandText = "update sales set amountpaid = @invoiceAmountPaid, invoicestatus = @invoiceStatus where id = @salesid";
+            await command.ExecuteNonQueryAsync();
+        }
+        else if (receipt.AssociatedSaleId != 0)
+        {
+            command.Parameters.AddWithValue("@salesid", receipt.AssociatedSaleId);
+            command.CommandText = "update sales set amountpaid = amountpaid + @amount, invoicestatus = case when total = amountpaid + @amount then 2 else invoicestatus end where id = @salesid";
             await command.ExecuteNonQueryAsync();
         }
     }
