@@ -23,7 +23,7 @@ public sealed class SupplierPaymentRepository : ISupplierPaymentRepository, IRep
         _store = new SupplierPaymentSqlStore();
     }
 
-    /// <summary>Saves a supplier payment without reducing any invoice balance.</summary>
+    /// <summary>Saves a supplier payment; a purchase it names has the amount added to its amount paid.</summary>
     public Task<FensatixResponse> SaveAsync(SupplierPaymentDto payment, int companyId)
     {
         return SaveAsync(payment, companyId, null, null);
@@ -128,8 +128,8 @@ public sealed class SupplierPaymentRepository : ISupplierPaymentRepository, IRep
             // so either all three are committed or none is; a failed step rolls back everything
             // already written.
             await _store.InsertAsync(payment, companyId, preserveCreated: false, connection, transaction);
-            // Null amount and status (the plain overload) mean no invoice is selected, so only the
-            // payment row is written.
+            // Null amount and status (the plain overload) leave the purchase, if the payment names
+            // one, to the store, which adds the amount to its amount paid.
             await _store.ApplyPaymentEffectsAsync(payment, invoiceAmountPaid, invoiceStatus, connection, transaction);
             // Queued inside the same transaction so another site never receives a change that was
             // rolled back here, and a committed payment always has its outbox entry.

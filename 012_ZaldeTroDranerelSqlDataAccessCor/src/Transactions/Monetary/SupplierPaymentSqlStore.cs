@@ -197,9 +197,9 @@ public sealed class SupplierPaymentSqlStore
 
     /// <summary>
     /// This mirrors DeleteWithReversalAsync: the supplier and cash account balances both go down by
-    /// the amount. The purchase invoice is updated only when a purchase id and both precomputed
-    /// invoice values are given; the amount paid and status are written as passed in, not computed
-    /// here.
+    /// the amount. With a purchase id and both precomputed invoice values, the amount paid and
+    /// status are written as passed in; without them (a payment from another till) the amount is
+    /// added to the amount paid and the purchase is Paid once nothing is owed.
     /// </summary>
     public async Task ApplyPaymentEffectsAsync(
         SupplierPaymentDto payment,
@@ -222,6 +222,12 @@ public sealed class SupplierPaymentSqlStore
             command.Parameters.AddWithValue("@invoiceStatus", invoiceStatus.Value);
             command.Parameters.AddWithValue("@purchid", payment.PurchaseId);
             command.CommandText = "update purchase set amountpaid = @invoiceAmountPaid, invoicestatus = @invoiceStatus where id = @purchid";
+            await command.ExecuteNonQueryAsync();
+        }
+        else if (payment.PurchaseId != 0)
+        {
+            command.Parameters.AddWithValue("@purchid", payment.PurchaseId);
+            command.CommandText = "update purchase set amountpaid = amountpaid + @amount, invoicestatus = case when total = amountpaid + @amount then 2 else invoicestatus end where id = @purchid";
             await command.ExecuteNonQueryAsync();
         }
 
