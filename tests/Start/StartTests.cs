@@ -13,8 +13,10 @@ public class StartTests : IDisposable
     private readonly string? savedOverride =
         File.Exists(AppPaths.MachineOverrideFile) ? File.ReadAllText(AppPaths.MachineOverrideFile) : null;
 
-    private static object ReadConfig() =>
-        typeof(MyApplicationContext).GetMethod("ReadConfig", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, null)!;
+    // On the UI thread, as Program.Main reads it: MyApplicationContext's first use makes its LoginForm,
+    // and a form made on a test thread would take the UI thread's place for later tests.
+    private static object ReadConfig() => Dranerel.Tests.Jobs.UiThread.Run(() =>
+        typeof(MyApplicationContext).GetMethod("ReadConfig", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, null)!).GetAwaiter().GetResult();
 
     private static void WriteOverride(string json)
     {
