@@ -99,11 +99,8 @@ public class PartiesTests(Shop shop)
 
         await UiThread.RunAsync(async () =>
         {
-            var page = new CustomersPage();
             using var form = new Form();
-            form.Controls.Add(page);
-            form.Show();
-            await page.ReloadDataAsync();
+            var page = await ShowPageAsync(form);
             var history = await LoadHistoryAsync(page, customer);
             var item = Assert.Single(history, h => h.ID == sale.ID && h.TypeName == nameof(Sale));
 
@@ -120,6 +117,16 @@ public class PartiesTests(Shop shop)
             Assert.Equal(2m, Assert.Single(cart.Transaction.CartItems).Quantity);
             form.Close();
         });
+    }
+
+    /// <summary>The Customers page shown in a window and loaded.</summary>
+    private static async Task<CustomersPage> ShowPageAsync(Form form)
+    {
+        var page = new CustomersPage();
+        form.Controls.Add(page);
+        form.Show();
+        await page.ReloadDataAsync();
+        return page;
     }
 
     /// <summary>A click on one of the page's private handlers.</summary>
@@ -144,11 +151,8 @@ public class PartiesTests(Shop shop)
         var sale = await KStock.PendingSaleAsync(customer);
         var message = await UiThread.RunAsync(async () =>
         {
-            var page = new CustomersPage();
             using var form = new Form();
-            form.Controls.Add(page);
-            form.Show();
-            await page.ReloadDataAsync();
+            var page = await ShowPageAsync(form);
             await LoadHistoryAsync(page, customer);
             var row = page.TransactionDGV.Rows.Cast<DataGridViewRow>().Single(r => r.DataBoundItem is TransactionHistoryItem { TypeName: nameof(Sale) } h && h.ID == sale.ID);
             page.TransactionDGV.CurrentCell = row.Cells[0];
@@ -167,11 +171,8 @@ public class PartiesTests(Shop shop)
         var name = KStock.Unique("Abena");
         await UiThread.RunAsync(async () =>
         {
-            var page = new CustomersPage();
             using var form = new Form();
-            form.Controls.Add(page);
-            form.Show();
-            await page.ReloadDataAsync();
+            var page = await ShowPageAsync(form);
             var add = new NewCustomerControl(null);
             new Form { Controls = { add } }.Show();
             add.TXTFirstName.Text = name;
