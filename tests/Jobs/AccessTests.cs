@@ -91,6 +91,28 @@ public class AccessTests(Shop shop)
     }
 
     [Fact]
+    public async Task J5_an_edited_user_shows_on_the_users_page_at_once()
+    {
+        var user = await NewUserAsync("Edit#2");
+        await UiThread.RunAsync(async () =>
+        {
+            var page = new UsersAndSecurityPage();
+            using var host = new Form();
+            host.Controls.Add(page);
+            host.Show();
+            await page.ReloadDataAsync();
+            page.DGVUsers.ClearSelection();
+            page.DGVUsers.Rows.Cast<DataGridViewRow>().Single(r => ((ApplicationUser)r.DataBoundItem).ID == user.ID).Selected = true;
+            page.EditMenuItem.PerformClick();
+            var control = Application.OpenForms.Cast<Form>().Last().Controls.OfType<NewApplicationUserControl>().Single();
+            control.TXTFirstname.Text = "Yaw";
+            control.TXTFirstname.DataBindings["Text"].WriteValue();
+            Assert.Contains("Success", await SaveAsync(control.BTNSave));
+            Assert.Equal("Yaw Clerk", page.DGVUsers.Rows.Cast<DataGridViewRow>().Single(r => ((ApplicationUser)r.DataBoundItem).ID == user.ID).Cells[0].Value);
+        });
+    }
+
+    [Fact]
     public async Task J6_the_settings_are_locked_for_the_logged_in_user_without_an_admin_role()
     {
         var clerk = ((ApplicationUser)shop.Session.HostUser).ShallowCopy();

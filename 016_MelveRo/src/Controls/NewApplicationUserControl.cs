@@ -147,6 +147,7 @@ namespace MelveRo.Controls
                     var result = await App.Get<ZaldeTro.Dranerel.DataAccess.Abstractions.Base.IApplicationUserRepository>().UpdateAsync(DataAccess.DtoBridge.ToDto(User), locationids);
                     if (result.Status)
                     {
+                        await App.Get<ZaldeTro.Dranerel.DataAccess.Abstractions.Base.CachedApplicationUserRepository>().RefreshAsync(DataAccess.DtoBridge.CurrentCompanyId);
                         MessageBox.Show("Success!", "Galrirex Says: ");
                         this.ParentForm.Close();
                     }
