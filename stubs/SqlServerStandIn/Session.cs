@@ -333,7 +333,10 @@ public sealed class Session : IDisposable
         cmd.Parameters.AddWithValue("n", QuoteName(table));
         if (cmd.ExecuteScalar() is not string col) return;
         var q = QuoteName(table);
-        Exec($"select setval(pg_get_serial_sequence('{q.Replace("'", "''")}', '{col.Trim('"')}'), coalesce(max({col}), 0) + 1, false) from {q}");
+        var seq = $"pg_get_serial_sequence('{q.Replace("'", "''")}', '{col.Trim('"')}')";
+        // As SQL Server: an explicit insert above the next value raises it, and nothing lowers it (nextval reads
+        // the next value, and setval's false gives it out again).
+        Exec($"select setval({seq}, greatest(coalesce(max({col}), 0) + 1, nextval({seq})), false) from {q}");
     }
 
     // ---------------- evaluation ----------------

@@ -60,6 +60,21 @@ public class RecordsTests(Shop shop)
     }
 
     [Fact]
+    public async Task J28_a_sale_after_a_restore_does_not_take_the_id_of_a_sale_deleted_for_good()
+    {
+        var customer = await KStock.CustomerAsync(KStock.Unique("Kwesi"));
+        var restored = await KStock.PendingSaleAsync(customer);
+        var purged = await KStock.PendingSaleAsync(customer);
+        var repo = shop.Get<DeletedInventoryBinRepository>();
+        Assert.True((await shop.Session.RemoveTransactionAsync(purged)).Status);
+        Assert.True((await repo.PermanentlyDeleteSaleAsync((await repo.GetSalesAsync()).Single(d => d.ID == purged.ID))).Status);
+        Assert.True((await shop.Session.RemoveTransactionAsync(restored)).Status);
+        Assert.True((await repo.RestoreSaleAsync(restored.ID)).Status);
+
+        Assert.True((await KStock.PendingSaleAsync(customer)).ID > purged.ID);
+    }
+
+    [Fact]
     public async Task Sales_are_paged_by_the_page_size()
     {
         var customer = await KStock.CustomerAsync(KStock.Unique("Yaw"));
