@@ -37,8 +37,13 @@ public class BarCodeGenerator
         int modules = writer.Encode(_settings.Data).Width;
         options.Width = modules * 3;
         options.Height = options.Width / 5;
-        // Text a fifth of the height, so that it stays legible when the image is drawn small.
-        using var font = new Font(FontFamily.GenericSansSerif, options.Height / 5f, GraphicsUnit.Pixel);
+        // Text a fifth of the height, so that it stays legible when the image is drawn small, and
+        // narrower where the data is long, so that the whole of it fits under the bars.
+        var size = options.Height / 5f;
+        using (var probe = Graphics.FromImage(new Bitmap(1, 1)))
+        using (var wide = new Font(FontFamily.GenericSansSerif, size, GraphicsUnit.Pixel))
+            size = Math.Min(size, size * (modules - 2 * options.Margin) * 3 / probe.MeasureString(_settings.Data, wide).Width);
+        using var font = new Font(FontFamily.GenericSansSerif, size, GraphicsUnit.Pixel);
         writer.Renderer = new ZXing.Rendering.BitmapRenderer { TextFont = font };
         return writer.Write(_settings.Data);
     }

@@ -37,6 +37,26 @@ public class PrintedBarcodeTests
     }
 
     [Fact]
+    public void A_receipts_long_code_prints_whole_under_its_bars()
+    {
+        IBusinessLocation till = SignIn();
+        App.Settings.InstallationID = "3f2b9c1e-7a4d-4e8f-9b2a-5c6d7e8f9a0b";
+        var printer = new InventoryTransactionPrintHelper(new Sale(new Client("Kofi", 3), 3, till) { ID = 4523 });
+        printer.PrintDocument1.DefaultPageSettings.PaperSize = new PaperSize("Test", 300, 1169);
+        var pages = new PageImages();
+        printer.PrintDocument1.PrintController = pages;
+        printer.PrintDocument1.Print();
+        var page = pages.Pages.Last();
+        var ink = Enumerable.Range(0, page.Height).Select(row => Enumerable.Range(0, page.Width).Where(x => page.GetPixel(x, row).GetBrightness() < 0.5f).ToList()).ToList();
+        // the bars' last row repeats the twenty above it; the line of text is under it
+        int bars = Enumerable.Range(20, page.Height - 20).Last(row => ink[row].Count > 0 && ink[row].SequenceEqual(ink[row - 20]));
+        int left = ink[bars].Min(), right = ink[bars].Max();
+        var text = ink.Skip(bars + 1).Take(40).SelectMany(row => row).ToList();
+        Assert.NotEmpty(text);
+        Assert.True(text.Min() >= left && text.Max() <= right, $"text {text.Min()}-{text.Max()}, bars {left}-{right}");
+    }
+
+    [Fact]
     public void A_printed_receipt_holds_its_item_lines()
     {
         IBusinessLocation till = SignIn();
