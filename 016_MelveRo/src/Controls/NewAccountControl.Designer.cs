@@ -153,7 +153,7 @@ namespace MelveRo.Controls
             // NewAccountControl
             // 
             AutoScaleDimensions = new System.Drawing.SizeF(7F, 15F);
-            AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
             BackColor = System.Drawing.Color.FromArgb(0, 64, 64);
             Controls.Add(label5);
             Controls.Add(TXTAccountNumber);

@@ -121,7 +121,7 @@ namespace MelveRo.Controls
             // UserRolesControl
             // 
             AutoScaleDimensions = new System.Drawing.SizeF(7F, 15F);
-            AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
             Controls.Add(BTNCancel);
             Controls.Add(BTNSave);
             Controls.Add(LBXRoles);
