@@ -69,6 +69,15 @@ sealed class Central
         "cashtransfer", "receipt", "customerpayment", "supplierpayment", "expensepayment",
     };
 
+    /// <summary>
+    /// The rows every till seeds for itself (016_MelveRo/Data/Migrations/0004_seed.sql), by type and
+    /// name: the company has one of each, which each till's copy maps to.
+    /// </summary>
+    static readonly Dictionary<string, string> BuiltInRows = new()
+    {
+        ["client"] = "Walk-in Customer", ["supplier"] = "General Supplier", ["expense"] = "General Expenses", ["cashaccount"] = "Cash",
+    };
+
     readonly object _gate = new();
     readonly JsonObject _data;
     readonly string _statePath;
@@ -280,12 +289,18 @@ sealed class Central
 
             var known = _state.Known.TryGetValue(entityType, out var k) ? k : _state.Known[entityType] = KnownFromData(entityType);
             string id;
-            if (operation == "create")
+            // A till's own copy of a built-in row: the one central row of its kind, and no feed item.
+            string? builtIn = operation == "create" && BuiltInRows.TryGetValue(entityType, out var name)
+                && Str(Node(body, "payload") as JsonObject ?? new JsonObject(), "Name") == name ? entityType : null;
+            if (builtIn is not null && _state.BuiltIn.TryGetValue(builtIn, out var shared))
+                id = shared;
+            else if (operation == "create")
             {
                 long next = (_state.Counters.TryGetValue(entityType, out var c) ? c : known.Select(long.Parse).DefaultIfEmpty(0).Max()) + 1;
                 _state.Counters[entityType] = next;
                 id = next.ToString();
                 known.Add(id);
+                if (builtIn is not null) _state.BuiltIn[builtIn] = id;
             }
             else
             {
@@ -299,7 +314,7 @@ sealed class Central
             if (operation != "delete") SetId(payload, int.Parse(id));
             if (entityType == "applicationuser" && operation != "delete") RememberUser(body, payload);
 
-            if (FeedTypes.Contains(entityType))
+            if (FeedTypes.Contains(entityType) && builtIn is null)
             {
                 _state.Feed.Add(new FeedEvent
                 {
@@ -438,6 +453,8 @@ sealed class State
     public string Secret { get; set; } = "";
     public Dictionary<string, long> Counters { get; set; } = new();
     public Dictionary<string, HashSet<string>> Known { get; set; } = new();
+    /// <summary>The central id of each built-in row, by entity type.</summary>
+    public Dictionary<string, string> BuiltIn { get; set; } = new();
     /// <summary>First answer per sourceClientId + "\n" + clientOperationKey.</summary>
     public Dictionary<string, string> Pushes { get; set; } = new();
     public List<string> PushedUsers { get; set; } = new();

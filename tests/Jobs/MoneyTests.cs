@@ -43,7 +43,13 @@ public class MoneyTests(Shop shop)
     public async Task A_scanned_invoice_is_paid_in_full_into_the_default_cash_account()
     {
         var invoice = await InvoiceAsync(2, 6);
-        var till = App.Get<CachedCashAccountRepository>().Default;
+        // Another account listed first: the store's list has no order, and a balance update moves Cash last.
+        var accounts = App.Get<CachedCashAccountRepository>();
+        Assert.True((await accounts.SaveAndAdoptAsync(new CashAccount(Unique("J8 Bank"), shop.Session.HostUser.ID), DtoBridge.CurrentCompanyId)).Status);
+        await shop.ScalarAsync("update cashacct set currentbalance = currentbalance where acctname = 'Cash'");
+        await accounts.RefreshAsync(DtoBridge.CurrentCompanyId);
+        var till = accounts.Default;
+        Assert.Equal((App.Settings.DefaultCashAccount, "Cash"), (till.ID, till.Name));
         var before = await BalanceAsync(till.ID);
 
         // PaymentPage reads "FENSATIX-<inst>-INV-<id>" and loads the sale; NewReceiptControl with an empty amount pays its balance.

@@ -292,6 +292,8 @@ public class StockTests(Shop shop)
             return window.InventoryItem.ID;
         });
         Assert.Equal(20m, await BalanceAsync(id));
+        // Each edit is queued with the batch's stored lastused, which the other tills' replay writes.
+        Assert.Equal(0, Convert.ToInt32(await shop.ScalarAsync("select count(*) from sync_outbox where entity_type = 'inventory' and local_entity_id = @i and payload_json like '%\"LastUsed\":\"0001%'", ("@i", id))));
     }
 
     [Fact]

@@ -2,6 +2,7 @@ using System.Text.Json;
 using MelveRo;
 using MelveRo.Sync;
 using ZaldeTro.Dranerel.DataAccess.Abstractions;
+using ZaldeTro.Dranerel.DataAccess.Abstractions.Inventory;
 using ZaldeTro.Dranerel.dto.Base;
 using ZaldeTro.Dranerel.dto.InventoryManagement;
 using ZaldeTro.Dranerel.dto.Sync;
@@ -9,6 +10,7 @@ using ZaldeTro.Dranerel.dto.Transactions;
 using ZaldeTro.Dranerel.dto.Transactions.Monetary;
 using ZaldeTro.Dranerel.dto.Transactions.Inventory;
 using ZaldeTro.Dranerel.SqlDataAccess.Client.Base;
+using ZaldeTro.Dranerel.SqlDataAccess.Core.Base;
 using ZaldeTro.Dranerel.SqlDataAccess.Client.Inventory;
 using ZaldeTro.Dranerel.SqlDataAccess.Client.Sync;
 using ZaldeTro.Dranerel.SqlDataAccess.Client.Transactions;
@@ -240,6 +242,14 @@ public class SyncTests : IClassFixture<SyncTillsFixture>
         return sale;
     }
 
+    /// <summary>The till admin's open session at the first location, as the login opens it.</summary>
+    private static async Task<ActivitySessionDTO> SessionAsync(Till till)
+    {
+        var user = await till.Get<ApplicationUserRepository>().RetrieveAsync((await till.LocalIdAsync("applicationuser", "1"))!.Value);
+        var location = await till.Get<BusinessLocationRepository>().RetrieveAsync((await till.LocalIdAsync("businesslocation", "1"))!.Value);
+        return await till.Get<ActivitySessionRepository>().GetCurrentSessionAsync(user, location!, till.CompanyId);
+    }
+
     [Fact]
     public async Task A_walk_in_sale_is_pushed()
     {
@@ -252,12 +262,10 @@ public class SyncTests : IClassFixture<SyncTillsFixture>
     public async Task A_sale_paid_on_one_till_is_paid_on_the_other()
     {
         App.Initialize(_f.B.Services);
-        var user = await _f.A.Get<ApplicationUserRepository>().RetrieveAsync((await _f.A.LocalIdAsync("applicationuser", "1"))!.Value);
-        var location = await _f.A.Get<BusinessLocationRepository>().RetrieveAsync((await _f.A.LocalIdAsync("businesslocation", "1"))!.Value);
-        var session = await _f.A.Get<ActivitySessionRepository>().GetCurrentSessionAsync(user, location!, _f.A.CompanyId);
+        var session = await SessionAsync(_f.A);
         var sale = await NewWalkInSaleAsync(_f.A, session.ID);
         // Paid in full into the cash account, as the session saves a receipt against an invoice.
-        var receipt = new ReceiptDto(user.ID, sale.CustomerId, 1, location!.ID, session.ID, sale.ID, 6);
+        var receipt = new ReceiptDto(session.HostUserId, sale.CustomerId, 1, session.LocationId, session.ID, sale.ID, 6);
         Assert.True((await _f.A.Get<ReceiptRepository>().SaveAsync(receipt, 6, 2, _f.A.CompanyId)).Status);
 
         var central = await CentralIdAsync(_f.A, "sale", sale.ID);
@@ -265,5 +273,48 @@ public class SyncTests : IClassFixture<SyncTillsFixture>
         Assert.NotNull(await Till.EventuallyAsync(() => _f.B.LocalIdAsync("receipt", centralReceipt!), id => id != null));
         var onB = await _f.B.Get<SaleRepository>().RetrieveAsync((await _f.B.LocalIdAsync("sale", central!))!.Value);
         Assert.Equal((6m, 2), (onB!.AmountPaid, onB.Status));
+    }
+
+    [Fact]
+    public async Task The_tills_share_one_set_of_built_in_rows()
+    {
+        // A customer from each till reaching the other: each feed has passed the other's seeded rows.
+        foreach (var (from, to) in new[] { (_f.A, _f.B), (_f.B, _f.A) })
+        {
+            var marker = await NewCustomerAsync(from, NewName("M-"));
+            Assert.Equal(marker.FirstName, await ReceivedNameAsync(to, (await CentralIdAsync(from, "client", marker.ID))!));
+        }
+        foreach (var till in new[] { _f.A, _f.B })
+        {
+            Assert.Equal(1, Convert.ToInt32(await till.ScalarAsync("SELECT count(*) FROM person WHERE firstname = 'Walk-in'")));
+            Assert.Equal(1, Convert.ToInt32(await till.ScalarAsync("SELECT count(*) FROM cashacct WHERE acctname = 'Cash'")));
+        }
+        var walkInA = await _f.A.Get<ClientRepository>().GetDefaultClientAsync(_f.A.CompanyId);
+        var walkInB = await _f.B.Get<ClientRepository>().GetDefaultClientAsync(_f.B.CompanyId);
+        Assert.Equal(await CentralIdAsync(_f.A, "client", walkInA!.ID), await CentralIdAsync(_f.B, "client", walkInB!.ID));
+    }
+
+    [Fact]
+    public async Task A_user_with_other_names_only_saved_on_one_till_reaches_the_other()
+    {
+        var user = new ApplicationUserDTO { OtherNames = NewName("Okafor-"), Email = NewName("okafor-"), AssociatedUser = (await _f.A.LocalIdAsync("applicationuser", "1"))!.Value };
+        var request = new ApplicationUserSaveRequest { ApplicationUser = user, Passcode = "Okafor#1", LocationIds = [(await _f.A.LocalIdAsync("businesslocation", "1"))!.Value] };
+        Assert.True((await _f.A.Get<ApplicationUserRepository>().SaveAsync(request, _f.A.CompanyId)).Status);
+
+        var central = await CentralIdAsync(_f.A, "applicationuser", user.ID);
+        Assert.NotNull(await Till.EventuallyAsync(() => _f.B.LocalIdAsync("applicationuser", central!), id => id != null));
+    }
+
+    [Fact]
+    public async Task A_sale_from_one_till_lowers_the_cached_stock_on_the_other()
+    {
+        App.Initialize(_f.B.Services); // B's feed refreshes its caches through App
+        var sale = await NewWalkInSaleAsync(_f.A, (await SessionAsync(_f.A)).ID);
+
+        var central = await CentralIdAsync(_f.A, "sale", sale.ID);
+        await Till.EventuallyAsync(() => _f.B.LocalIdAsync("sale", central!), id => id != null);
+        var batch = await _f.B.LocalIdAsync("inventory", (await CentralIdAsync(_f.A, "inventory", ((InventoryDTO)sale.CartItems[0].Item).ID))!);
+        var cached = await Till.EventuallyAsync(() => Task.FromResult(_f.B.Get<CachedInventoryRepository>().AllById.TryGetValue(batch ?? 0, out var b) ? b.QuantityOnHand : -1), q => q == 4);
+        Assert.Equal(4m, cached);
     }
 }

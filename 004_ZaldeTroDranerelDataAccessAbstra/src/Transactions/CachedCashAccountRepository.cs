@@ -14,10 +14,10 @@ namespace ZaldeTro.Dranerel.DataAccess.Abstractions.Transactions
     {
         private readonly ICashAccountRepository inner;
         /// <summary>
-        /// Never assigned in this class, so it stays zero unless other code in the assembly sets
-        /// it; with no account of that ID, Default falls back to the first listed account.
+        /// The settings' default cash account, set by the program's session start (MelveRo); with
+        /// no account of that ID, Default falls back to the first listed account.
         /// </summary>
-        internal int defaultCashAccountID;
+        public int defaultCashAccountID;
         private readonly BindingList<CashAccount> all = new();
         private readonly Dictionary<int, CashAccount> allById = new();
 

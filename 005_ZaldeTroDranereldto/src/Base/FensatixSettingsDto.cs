@@ -44,7 +44,7 @@ namespace ZaldeTro.Dranerel.dto.Base
     public bool ShowOSTrackerPanel { get; set; }
     public bool ShowExpiryHotlist { get; set; }
     public int DefaultCustomer { get; set; }
-    public int DefaultCashAccount { get; set; }
+    public int DefaultCashAccount { get; set; } = 1;
 
 
 

@@ -52,7 +52,7 @@ namespace ZaldeTro.Dranerel.SqlDataAccess.Client.Base
         public async Task<FensatixResponse> SaveReplayAsync(ApplicationUserDTO user, int companyId,
             Microsoft.Data.SqlClient.SqlConnection connection, SqlTransaction transaction)
         {
-            if (string.IsNullOrWhiteSpace(user.FirstName))
+            if (string.IsNullOrWhiteSpace(user.Name))
             {
                 return new FensatixResponse(false, "Invalid name!");
             }

@@ -25,5 +25,5 @@ INSERT INTO supplier (company_id, suppname, othernames, isinactive, userass, ope
 INSERT INTO expenseitems (company_id, expname, acctnumber, isinactive, openingbalance, currentbalance, expenseDesc, userass, isdefault) VALUES (1, 'General Expenses', '', 0, 0, 0, '', 1, 1);
 
 -- The till's cash account (accttype 0 = CashAtHand): every payment screen opens on
--- CachedCashAccountRepository.Default, the first account, so one exists from the start.
+-- CachedCashAccountRepository.Default, the settings' default cash account (id 1, this row).
 INSERT INTO cashacct (company_id, acctname, acctdesc, acctnum, accttype, openingbalance, currentbalance, userass) VALUES (1, 'Cash', '', '', 0, 0, 0, 1);

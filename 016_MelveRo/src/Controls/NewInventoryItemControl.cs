@@ -296,8 +296,9 @@ public partial class NewInventoryItemControl : UserControl
                 {
                     // The new ID is read back from the same DTO passed to SaveAsync, so the
                     // repository has to write the generated key into it. Once ID is non-zero, the
-                    // next Save takes the update path.
+                    // next Save takes the update path, queued with the stored lastused.
                     InventoryItem.ID = ((SaleableDTO)inventoryDto).ID;
+                    InventoryItem.LastUsed = inventoryDto.LastUsed;
                     startingQuantity = InventoryItem.QuantityOnHand;
                     MessageBox.Show("Success!", "Galrirex Says: ");
                 }

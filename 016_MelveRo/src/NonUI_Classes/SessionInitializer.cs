@@ -31,6 +31,7 @@ namespace MelveRo.NonUI_Classes
             await App.Get<CachedClientRepository>().RefreshAsync(companyId);
             await App.Get<CachedSupplierRepository>().RefreshAsync(companyId);
             await App.Get<CachedExpenseRepository>().RefreshAsync(companyId);
+            App.Get<CachedCashAccountRepository>().defaultCashAccountID = App.Settings.DefaultCashAccount;
             await App.Get<CachedCashAccountRepository>().RefreshAsync(companyId);
         }
     }

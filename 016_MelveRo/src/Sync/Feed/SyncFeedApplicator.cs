@@ -46,7 +46,7 @@ internal sealed class SyncFeedApplicator
 
     /// <summary>
     /// Reloads the cache that holds the given entity type, so later items and the screens see the
-    /// applied rows. Transaction types have no cache.
+    /// applied rows. Transaction types have no cache; those that move stock reload the inventory.
     /// </summary>
     public static async Task RefreshCacheAsync(string feature, int companyId)
     {
@@ -64,6 +64,8 @@ internal sealed class SyncFeedApplicator
             case "service": await App.Get<CachedServiceRepository>().RefreshAsync(companyId); break;
             case "drug": await App.Get<CachedDrugRepository>().RefreshAsync(companyId); break;
             case "drugproduct": await App.Get<CachedDrugProductRepository>().RefreshAsync(companyId); break;
+            case "sale": case "purchase": case "returnsin": case "returnsout": case "adjustment":
+            case "inventorytransfer": case "siv": case "srv":
             case "inventory": await App.Get<CachedInventoryRepository>().RefreshAsync(companyId); break;
         }
     }
