@@ -1,4 +1,11 @@
+using System.Text.Json;
 using MelveRo;
+using MelveRo.Sync;
+using Dranerel.Tests.Sync;
+using ZaldeTro.Dranerel.dto.Sync;
+using ZaldeTro.Dranerel.dto.Transactions;
+using ZaldeTro.Dranerel.SqlDataAccess.Client.Sync;
+using ZaldeTro.Dranerel.SqlDataAccess.Client.Transactions;
 using MelveRo.Controls;
 using MelveRo.DataAccess;
 using ZaldeTro.Dranerel.DataAccess.Abstractions.Transactions.Inventory;
@@ -154,5 +161,35 @@ public class SellingTests(Shop shop)
         Assert.True(stored.ID > sale.ID);
         Assert.Equal(2m, Convert.ToDecimal(await shop.ScalarAsync("select qty from salesline where txid = @id", ("@id", stored.ID))));
         Assert.Equal(6m, Convert.ToDecimal(await shop.ScalarAsync("select currentbalance from inventory_balance_by_location where inventoryid = @id", ("@id", batch))));
+    }
+
+    [Fact]
+    public async Task The_feed_changes_the_lists_the_screens_show_on_the_screens_thread()
+    {
+        // Under Mono, a bound list changed from the feed worker's thread left a cart's submit never coming back.
+        var customer = await KStock.CustomerAsync(KStock.Unique("Esi"));
+        var screens = await UiThread.Run(() => Thread.CurrentThread);
+        var changedOn = new System.Collections.Concurrent.ConcurrentBag<Thread>();
+        System.ComponentModel.ListChangedEventHandler seen = (_, _) => changedOn.Add(Thread.CurrentThread);
+        shop.Get<CachedClientRepository>().All.ListChanged += seen;
+
+        // Another till renames the customer; this till's feed applies it and refreshes its customer list.
+        var renamed = await shop.Get<ClientRepository>().RetrieveAsync(customer.ID);
+        renamed.FirstName += " Jr";
+        renamed.AssociatedUser = 1; // the central office's admin
+        var central = await Till.EventuallyAsync(async () => (await shop.Get<IEntityMappingStore>().GetByLocalAsync("client", customer.ID, CancellationToken.None))?.RemoteEntityId, id => id != null);
+        var http = new System.Net.Http.HttpClient(new RemoteAuthorizationHandler(shop.Get<RemoteAuthorizationSession>())) { BaseAddress = new Uri(shop.Till.Config.BaseUrl) };
+        var otherTill = new ApiSyncDispatcher(http, new Dictionary<string, string> { ["client"] = "/api/sync/push" }, "another-till");
+        var pushed = await otherTill.DispatchAsync(new SyncOutboxItem
+        {
+            EntityType = "client", Operation = "update", LocalEntityId = customer.ID, PayloadVersion = 1,
+            PayloadJson = JsonSerializer.Serialize(renamed), ClientOperationKey = "client:update:" + Guid.NewGuid().ToString("N"),
+        }, central, CancellationToken.None);
+        Assert.True(pushed.Success, pushed.Error);
+        await Till.EventuallyAsync(() => Task.FromResult(shop.Get<CachedClientRepository>().AllById[customer.ID].FirstName), name => name == renamed.FirstName);
+        shop.Get<CachedClientRepository>().All.ListChanged -= seen;
+
+        Assert.NotEmpty(changedOn);
+        Assert.All(changedOn, thread => Assert.Same(screens, thread));
     }
 }

@@ -41,6 +41,7 @@ internal sealed class SyncFeedWorker : IDisposable
     private readonly HashSet<string> _retryingEvents = new(StringComparer.OrdinalIgnoreCase);
     private readonly HashSet<string> _deadLetterEvents = new(StringComparer.OrdinalIgnoreCase);
     private System.Threading.Timer? _timer;
+    private SynchronizationContext? _screens;
     private int _running;
     private int _companyId;
     private int _appliedCount;
@@ -73,6 +74,7 @@ internal sealed class SyncFeedWorker : IDisposable
         // kept; after Dispose the timer is null and Start works again.
         if (_timer is not null) return;
         _companyId = companyId;
+        _screens = SynchronizationContext.Current as WindowsFormsSynchronizationContext;
         PublishStatus();
         _timer = new System.Threading.Timer(
             OnTick, null,
@@ -175,7 +177,7 @@ internal sealed class SyncFeedWorker : IDisposable
                 }
 
                 if (!string.IsNullOrEmpty(feature))
-                    await SyncFeedApplicator.RefreshCacheAsync(feature, _companyId);
+                    await RefreshCacheAsync(feature);
                 // Tracks the last committed queue id so that a later return in this pass leaves
                 // the local variable matching what was saved in SQL.
                 cursor = item.QueueId;
@@ -359,6 +361,23 @@ WHERE entity_type = @entity_type AND remote_entity_id = @remote_entity_id;";
             throw new InvalidOperationException(
                 $"Cannot mark create for {item.EntityType} remoteId={item.RemoteEntityId} as applied because no local mapping was created.");
         }
+    }
+
+    /// <summary>
+    /// The caches are the lists the screens are bound to, so they are refreshed on the screens'
+    /// thread (the one that called Start) where there is one: under Mono, a bound list changed from
+    /// this worker's thread leaves the screens' awaits, such as a cart's save, never resuming.
+    /// </summary>
+    private Task RefreshCacheAsync(string feature)
+    {
+        if (_screens is null) return SyncFeedApplicator.RefreshCacheAsync(feature, _companyId);
+        var refreshed = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+        _screens.Post(async _ =>
+        {
+            try { await SyncFeedApplicator.RefreshCacheAsync(feature, _companyId); refreshed.SetResult(true); }
+            catch (Exception ex) { refreshed.SetException(ex); }
+        }, null);
+        return refreshed.Task;
     }
 
     private void PublishStatus()
