@@ -61,7 +61,8 @@ public class StockDocumentsTests(Shop shop)
     public async Task A_transfer_moves_stock_to_another_location()
     {
         var batch = await StockScreens.NewBatchAsync(StockScreens.Unique("Gloves"), 10);
-        await UiThread.RunAsync(async () =>
+        // Read on the UI thread: after the save the cart reloads the cached locations there.
+        var branch = await UiThread.RunAsync(async () =>
         {
             var locationsControl = new LocationsControl();
             var cart = await StockScreens.OpenAsync(new InventoryTransferControl(locationsControl,
@@ -70,9 +71,10 @@ public class StockDocumentsTests(Shop shop)
             StockScreens.Find<ComboBox>(cart, "toLocationcomboBox").SelectedItem = Branch;
             await StockScreens.PickAsync(cart, batch, 6);
             await StockScreens.SubmitAsync(cart);
+            return Branch.ID;
         });
         Assert.Equal(4m, await BalanceAsync(batch.ID, shop.Session.Location.ID));
-        Assert.Equal(6m, await BalanceAsync(batch.ID, Branch.ID));
+        Assert.Equal(6m, await BalanceAsync(batch.ID, branch));
     }
 
     [Fact]

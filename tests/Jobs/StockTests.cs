@@ -336,6 +336,35 @@ public class StockTests(Shop shop)
     }
 
     [Fact]
+    public async Task After_a_write_off_its_cart_shows_and_checks_the_stock_left()
+    {
+        var batch = await StockScreens.NewBatchAsync(StockScreens.Unique("Bandage"), 49);
+        var allowNegative = App.Settings.AllowNegativeInventory;
+        App.Settings.AllowNegativeInventory = false;
+        try
+        {
+            var (shown, message) = await UiThread.RunAsync(async () =>
+            {
+                var expenseView = new ExpenseView();
+                var cart = await StockScreens.OpenAsync(new WriteOffControl(expenseView, new Adjustment(expenseView.Expense, shop.Session.HostUser.ID, shop.Session.Location)));
+                await StockScreens.PickAsync(cart, batch, 45);
+                await StockScreens.SubmitAsync(cart);
+                // On the same visit: the tile, once the cart has reloaded, and a second write-off of 10.
+                var tile = await StockScreens.TileAsync(cart, batch, 10);
+                for (int i = 0; i < 100 && tile.QuantityRemainingLabel.Text != 4m.ToString("N2"); i++)
+                    await Task.Delay(50);
+                return (tile.QuantityRemainingLabel.Text, await StockScreens.ClickForMessageAsync(tile));
+            });
+            Assert.Equal(4m.ToString("N2"), shown);
+            Assert.Contains("Cannot write off more than you have!", message);
+        }
+        finally
+        {
+            App.Settings.AllowNegativeInventory = allowNegative;
+        }
+    }
+
+    [Fact]
     public async Task The_expiry_report_counts_batches_by_expiry_and_lists_the_expiring_ones_a_page_at_a_time()
     {
         var report = shop.Get<ExpiryInventoryRepository>();

@@ -87,6 +87,9 @@ namespace MelveRo.Controls
                 await LoadDataAsync();
                 await LoadSuggestions();
             };
+            // A save changes the stock: the cart reloads it as the Dashboard does when the page
+            // opens, so its tiles and its stock checks show what is left.
+            TransactionSaved += async (_, _) => await RefreshData();
         }
 
         public virtual Task RefreshData() => LoadDataAsync();
