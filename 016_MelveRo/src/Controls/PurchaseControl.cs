@@ -290,6 +290,7 @@ namespace MelveRo.Controls
             var inventoryRepository = App.Get<ZaldeTro.Dranerel.DataAccess.Abstractions.Inventory.CachedInventoryRepository>();
             await inventoryRepository.RefreshAsync(App.Settings.CompanyId);
             await LoadDataAsync();
+            await LoadSuggestions();
         }
 
         protected override void AddItemView(CartItem ct)

@@ -489,6 +489,7 @@ public class SaleControl : CartControl
         await App.Get<ZaldeTro.Dranerel.DataAccess.Abstractions.Inventory.CachedServiceRepository>()
             .RefreshAsync(App.Settings.CompanyId);
         await LoadDataAsync();
+        await LoadSuggestions();
     }
 
     public async Task LoadFreshData()
