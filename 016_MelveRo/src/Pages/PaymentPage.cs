@@ -33,6 +33,7 @@ namespace MelveRo.Pages
         BillingPage billingPage = App.Get<BillingPage>();
         IActivityCollection summary;
         private IButtonControl? previousAcceptButton;
+        private Form? acceptButtonForm;
 
         public override event PropertyChangedEventHandler? PropertyChanged;
 
@@ -43,6 +44,8 @@ namespace MelveRo.Pages
         {
             InitializeComponent();
             VisibleChanged += PaymentPage_VisibleChanged;
+            // Mono keeps a page taken off the Dashboard Visible, so leaving it is seen here.
+            ParentChanged += PaymentPage_VisibleChanged;
             Disposed += PaymentPage_Disposed;
             HistoryDGV.AutoGenerateColumns = false;
             QueueDGV.AutoGenerateColumns = false;
@@ -639,7 +642,7 @@ namespace MelveRo.Pages
 
         private void PaymentPage_VisibleChanged(object? sender, EventArgs e)
         {
-            if (Visible)
+            if (Visible && Parent != null)
             {
                 SetAcceptButtonIfActive();
             }
@@ -670,23 +673,26 @@ namespace MelveRo.Pages
             {
                 previousAcceptButton = ParentForm.AcceptButton;
                 ParentForm.AcceptButton = Button3;
+                acceptButtonForm = ParentForm;
             }
         }
 
         /// <summary>
         /// The saved button is put back only while Button3 is still the accept button, so one set
-        /// later by another page is left alone.
+        /// later by another page is left alone. It goes back on the form Button3 was set on, which
+        /// a page taken off it no longer has as ParentForm; left there, Enter in the next page
+        /// would activate the removed Button3.
         /// </summary>
         private void RestoreAcceptButton()
         {
-            if (ParentForm == null)
+            if (acceptButtonForm == null)
             {
                 return;
             }
 
-            if (ParentForm.AcceptButton == Button3)
+            if (acceptButtonForm.AcceptButton == Button3)
             {
-                ParentForm.AcceptButton = previousAcceptButton;
+                acceptButtonForm.AcceptButton = previousAcceptButton;
             }
         }
 
