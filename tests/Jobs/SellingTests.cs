@@ -177,7 +177,7 @@ public class SellingTests(Shop shop)
         var renamed = await shop.Get<ClientRepository>().RetrieveAsync(customer.ID);
         renamed.FirstName += " Jr";
         renamed.AssociatedUser = 1; // the central office's admin
-        var central = await Till.EventuallyAsync(async () => (await shop.Get<IEntityMappingStore>().GetByLocalAsync("client", customer.ID, CancellationToken.None))?.RemoteEntityId, id => id != null);
+        var central = await SyncTests.CentralIdAsync(shop.Till, "client", customer.ID);
         var http = new System.Net.Http.HttpClient(new RemoteAuthorizationHandler(shop.Get<RemoteAuthorizationSession>())) { BaseAddress = new Uri(shop.Till.Config.BaseUrl) };
         var otherTill = new ApiSyncDispatcher(http, new Dictionary<string, string> { ["client"] = "/api/sync/push" }, "another-till");
         var pushed = await otherTill.DispatchAsync(new SyncOutboxItem

@@ -312,24 +312,18 @@ public class StockTests(Shop shop)
         Assert.Equal(4m, await BalanceAsync(batch.ID));
     }
 
-    [Fact]
-    public async Task Writing_off_more_than_is_on_hand_is_refused()
+    /// <summary>The Write Off cart opened from the Dashboard, worked on the UI thread with negative stock not allowed.</summary>
+    private async Task<T> WithWriteOffCartAsync<T>(Func<WriteOffControl, Task<T>> work)
     {
-        var batch = await StockScreens.NewBatchAsync(StockScreens.Unique("Splint"), 2);
         var allowNegative = App.Settings.AllowNegativeInventory;
         App.Settings.AllowNegativeInventory = false;
         try
         {
-            var (message, lines) = await UiThread.RunAsync(async () =>
+            return await UiThread.RunAsync(async () =>
             {
                 var expenseView = new ExpenseView();
-                var cart = await StockScreens.OpenAsync(new WriteOffControl(expenseView, new Adjustment(expenseView.Expense, shop.Session.HostUser.ID, shop.Session.Location)));
-                var text = await StockScreens.ClickForMessageAsync(await StockScreens.TileAsync(cart, batch, 3));
-                return (text, cart.Transaction.CartItems.Count);
+                return await work(await StockScreens.OpenAsync(new WriteOffControl(expenseView, new Adjustment(expenseView.Expense, shop.Session.HostUser.ID, shop.Session.Location))));
             });
-            Assert.Contains("Cannot write off more than you have!", message);
-            Assert.Equal(0, lines);
-            Assert.Equal(2m, batch.QuantityOnHand);
         }
         finally
         {
@@ -338,32 +332,35 @@ public class StockTests(Shop shop)
     }
 
     [Fact]
+    public async Task Writing_off_more_than_is_on_hand_is_refused()
+    {
+        var batch = await StockScreens.NewBatchAsync(StockScreens.Unique("Splint"), 2);
+        var (message, lines) = await WithWriteOffCartAsync(async cart =>
+        {
+            var text = await StockScreens.ClickForMessageAsync(await StockScreens.TileAsync(cart, batch, 3));
+            return (text, cart.Transaction.CartItems.Count);
+        });
+        Assert.Contains("Cannot write off more than you have!", message);
+        Assert.Equal(0, lines);
+        Assert.Equal(2m, batch.QuantityOnHand);
+    }
+
+    [Fact]
     public async Task After_a_write_off_its_cart_shows_and_checks_the_stock_left()
     {
         var batch = await StockScreens.NewBatchAsync(StockScreens.Unique("Bandage"), 49);
-        var allowNegative = App.Settings.AllowNegativeInventory;
-        App.Settings.AllowNegativeInventory = false;
-        try
+        var (shown, message) = await WithWriteOffCartAsync(async cart =>
         {
-            var (shown, message) = await UiThread.RunAsync(async () =>
-            {
-                var expenseView = new ExpenseView();
-                var cart = await StockScreens.OpenAsync(new WriteOffControl(expenseView, new Adjustment(expenseView.Expense, shop.Session.HostUser.ID, shop.Session.Location)));
-                await StockScreens.PickAsync(cart, batch, 45);
-                await StockScreens.SubmitAsync(cart);
-                // On the same visit: the tile, once the cart has reloaded, and a second write-off of 10.
-                var tile = await StockScreens.TileAsync(cart, batch, 10);
-                for (int i = 0; i < 100 && tile.QuantityRemainingLabel.Text != 4m.ToString("N2"); i++)
-                    await Task.Delay(50);
-                return (tile.QuantityRemainingLabel.Text, await StockScreens.ClickForMessageAsync(tile));
-            });
-            Assert.Equal(4m.ToString("N2"), shown);
-            Assert.Contains("Cannot write off more than you have!", message);
-        }
-        finally
-        {
-            App.Settings.AllowNegativeInventory = allowNegative;
-        }
+            await StockScreens.PickAsync(cart, batch, 45);
+            await StockScreens.SubmitAsync(cart);
+            // On the same visit: the tile, once the cart has reloaded, and a second write-off of 10.
+            var tile = await StockScreens.TileAsync(cart, batch, 10);
+            for (int i = 0; i < 100 && tile.QuantityRemainingLabel.Text != 4m.ToString("N2"); i++)
+                await Task.Delay(50);
+            return (tile.QuantityRemainingLabel.Text, await StockScreens.ClickForMessageAsync(tile));
+        });
+        Assert.Equal(4m.ToString("N2"), shown);
+        Assert.Contains("Cannot write off more than you have!", message);
     }
 
     [Fact]

@@ -64,7 +64,7 @@ public class SyncTests : IClassFixture<SyncTillsFixture>
         return client;
     }
 
-    private static Task<string?> CentralIdAsync(Till till, string entityType, long localId) =>
+    internal static Task<string?> CentralIdAsync(Till till, string entityType, long localId) =>
         Till.EventuallyAsync(
             async () => (await till.Get<IEntityMappingStore>().GetByLocalAsync(entityType, localId, CancellationToken.None))?.RemoteEntityId,
             id => !string.IsNullOrEmpty(id));
