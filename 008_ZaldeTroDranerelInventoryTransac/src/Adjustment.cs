@@ -94,5 +94,10 @@ namespace ZaldeTro.Dranerel.InventoryTransactions
             // Recomputed on every collection change, including Remove and Reset.
             this.TotalAmount = CartItems.Select (x => x.TotalCost).Sum () + OtherCharges - Discount;
         }
+
+        public override void CartItem_PropertyChanged (object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            this.TotalAmount = CartItems.Select (x => x.TotalCost).Sum () + OtherCharges - Discount;
+        }
     }
 }

@@ -61,6 +61,18 @@ public class MoneyAndStockTests
     }
 
     [Fact]
+    public void Write_off_stays_at_cost_when_a_line_quantity_changes()
+    {
+        var writeOff = new Adjustment(new Expense("Damages", 1), 1, Make.Location());
+        var line = new CartItem(Make.Stock(Make.Product(1, "Gauze"), 1, unitPrice: 1.5m, unitCost: 0.8m), 5);
+        writeOff.CartItems.Add(line);
+
+        line.Quantity = 12;
+
+        Assert.Equal(9.6m, writeOff.TotalAmount);   // 12 x 0.80, not 12 x 1.50
+    }
+
+    [Fact]
     public void Zero_discount_of_any_type_leaves_the_line_whole()
     {
         var item = Make.Stock(Make.Product(1, "Gauze"), 1, 25m, 10m);

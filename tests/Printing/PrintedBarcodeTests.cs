@@ -1,4 +1,6 @@
 using System.Drawing;
+using System.Globalization;
+using System.Text.RegularExpressions;
 using System.Drawing.Printing;
 using MelveRo;
 using MelveRo.NonUI_Classes;
@@ -69,14 +71,36 @@ public class PrintedBarcodeTests
         Assert.Contains("Quinine tablets", PrintedText(sale.Note));
     }
 
+    [Fact]
+    public void A_printed_invoice_puts_its_text_where_its_code_does_with_all_its_columns_on_the_page()
+    {
+        IBusinessLocation till = SignIn();
+        var sale = new Sale(new Client("Kofi", 3), 3, till) { ID = 4524, Note = $"Invoice{DateTime.Now.Ticks}" };
+        foreach (var (id, name) in new[] { (7, "Quinine"), (9, "Gauze") })
+            sale.CartItems.Add(new CartItem(new ZaldeTro.Dranerel.Inventory.Inventory(new ZaldeTro.Dranerel.Inventory.Product(name, 3, "General") { ID = id }, 3, till, "Shelf A") { ID = id + 1, UnitPrice = 2.5m }, 4));
+        var printer = new InventoryTransactionPrintHelper(sale);
+        printer.PrintDocument1.DefaultPageSettings.PaperSize = new PaperSize("A4", 827, 1169);
+
+        printer.PrintDocument1.Print();
+
+        var words = Regex.Matches(PrintedText(sale.Note, "-bbox"), "<word xMin=\"([0-9.]+)\" yMin=\"[0-9.]+\" xMax=\"([0-9.]+)\"[^>]*>([^<]*)</word>").Cast<Match>()
+            .Select(m => (Left: double.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), Right: double.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture), Text: m.Groups[3].Value)).ToList();
+        // The header's first cell starts 10 hundredths of an inch inside the left margin: 0.72 points each.
+        double sNo = 0.72 * (printer.PrintDocument1.DefaultPageSettings.Margins.Left + 10);
+        Assert.InRange(words.Single(w => w.Text == "S/No").Left, sNo - 1, sNo + 2);
+        Assert.Contains(words, w => w.Text == "Price");
+        Assert.Contains(words, w => w.Text == "Total");
+        Assert.All(words, w => Assert.True(w.Right < 827 * 0.72, $"{w.Text} ends at {w.Right}"));
+    }
+
     /// <summary>The text of the PDF that the CUPS PDF printer (tests/run.sh) wrote for the print holding the note.</summary>
-    private static string PrintedText(string note)
+    private static string PrintedText(string note, string options = "")
     {
         var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
         for (int i = 0; i < 300; i++, Thread.Sleep(200))
             foreach (var pdf in Directory.Exists(folder) ? Directory.GetFiles(folder, "*.pdf").Where(f => File.GetLastWriteTime(f) > DateTime.Now.AddMinutes(-2)) : [])
             {
-                var pdftotext = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("pdftotext", $"\"{pdf}\" -") { RedirectStandardOutput = true, UseShellExecute = false })!;
+                var pdftotext = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("pdftotext", $"{options} \"{pdf}\" -") { RedirectStandardOutput = true, UseShellExecute = false })!;
                 var text = pdftotext.StandardOutput.ReadToEnd();
                 if (text.Contains(note)) return text;
             }

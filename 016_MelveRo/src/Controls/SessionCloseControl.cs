@@ -105,6 +105,7 @@ public class SessionCloseControl: UserControl
   /// </summary>
   private void PrintDocument1_PrintPage(object sender, PrintPageEventArgs e)
   {
+    MelveRo.NonUI_Classes.PrinterPage.UseHundredthsOfAnInch(sender, e);
     Margins margins = new() {Left = 10, Top = 30, Bottom = 30, Right = 10};
 
     int stRowPointY = margins.Top;

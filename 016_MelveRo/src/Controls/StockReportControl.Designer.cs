@@ -53,6 +53,7 @@ namespace MelveRo.Controls
 
         private void PrintDocument1_PrintPage(object sender, System.Drawing.Printing.PrintPageEventArgs e)
         {
+            MelveRo.NonUI_Classes.PrinterPage.UseHundredthsOfAnInch(sender, e);
             var margins = new System.Drawing.Printing.Margins();
             int paperWidth = PrintDocument1.DefaultPageSettings.PaperSize.Width;
 

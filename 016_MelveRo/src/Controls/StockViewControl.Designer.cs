@@ -165,6 +165,7 @@ namespace MelveRo.Controls
 
         private void PrintDocument1_PrintPage(object sender, PrintPageEventArgs e)
         {
+            MelveRo.NonUI_Classes.PrinterPage.UseHundredthsOfAnInch(sender, e);
             Margins margins = new();
             int PaperSize = (int)PrintDocument1.DefaultPageSettings.PaperSize.Width;
             if (PaperSize == 283)

@@ -95,6 +95,7 @@ namespace MelveRo.NonUI_Classes
 
         private void PrintDocument1_PrintPage(object sender, PrintPageEventArgs e)
         {
+            PrinterPage.UseHundredthsOfAnInch(sender, e);
             if (e.Graphics == null) return;
             Graphics graphics = e.Graphics;
             Font printFont = new("arial", 8);

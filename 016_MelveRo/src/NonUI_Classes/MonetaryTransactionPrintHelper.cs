@@ -73,6 +73,7 @@ namespace MelveRo.NonUI_Classes
 
        private void PrintDocument1_PrintPage(object sender, PrintPageEventArgs e)
         {
+            PrinterPage.UseHundredthsOfAnInch(sender, e);
 
             Font normalFont = new Font("arial", 8);
             Font moreBigFont = new Font("Microsoft YaHei", 12, FontStyle.Bold);

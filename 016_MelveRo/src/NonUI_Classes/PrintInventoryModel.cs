@@ -46,6 +46,7 @@ public class PrintInventoryModel
     /// </summary>
     void PrintDocument1_PrintPage(object sender, PrintPageEventArgs e)
     {
+        PrinterPage.UseHundredthsOfAnInch(sender, e);
        
         var _normalFont = new Font("arial", 8);
         var _headerFont = new Font("Microsoft YaHei", 12, FontStyle.Bold);
