@@ -3,6 +3,7 @@ using MelveRo.Controls;
 using MelveRo.Pages;
 using ZaldeTro.Dranerel.Base;
 using ZaldeTro.Dranerel.DataAccess.Abstractions.Base;
+using ZaldeTro.Dranerel.DataAccess.Abstractions.Transactions;
 using ZaldeTro.Dranerel.dto.MyBin;
 using ZaldeTro.Dranerel.InventoryTransactions;
 using ZaldeTro.Dranerel.MonetaryTransactions;
@@ -57,6 +58,44 @@ public class RecordsTests(Shop shop)
         Assert.True((await repo.PermanentlyDeleteSaleAsync((await repo.GetSalesAsync()).Single(d => d.ID == sale.ID))).Status);
         Assert.DoesNotContain(await repo.GetSalesAsync(), d => d.ID == sale.ID);
         Assert.DoesNotContain(await ListAsync(page), t => t.ID == sale.ID);
+    }
+
+    [Fact]
+    public async Task J28_the_bin_shows_each_kind_of_deleted_transaction_with_its_type_party_amount_and_deleter()
+    {
+        var session = shop.Session;
+        var customer = await KStock.CustomerAsync(KStock.Unique("Abena"));
+        var sale = await KStock.PendingSaleAsync(customer);
+        var purchase = new Purchase(shop.Get<CachedSupplierRepository>().Default, session.HostUser.ID, session.Location);
+        var writeOff = new Adjustment(shop.Get<CachedExpenseRepository>().Default, session.HostUser.ID, session.Location);
+        foreach (var tx in new InventoryTransaction[] { purchase, writeOff })
+        {
+            tx.CartItems.Add(new CartItem(await KStock.ItemAsync(), 1));
+            Assert.True((await session.AddTransactionAsync(tx)).Status);
+        }
+        foreach (var tx in new InventoryTransaction[] { sale, purchase, writeOff })
+            Assert.True((await session.RemoveTransactionAsync(tx)).Status);
+
+        var rows = await UiThread.RunAsync(async () =>
+        {
+            var page = new RecycleBinPage();
+            await MyApplicationContext.Dashboard!.NavigateToPageAsync(page);
+            await page.ReloadDataAsync();
+            return StockScreens.Find<DataGridView>(page, "dgvBin").Rows.Cast<DataGridViewRow>()
+                .Select(r => r.Cells.Cast<DataGridViewCell>().Select(c => c.FormattedValue?.ToString() ?? "").ToArray()).ToList();
+        });
+
+        var by = session.HostUser.Name;
+        string[] Row(string type, InventoryTransaction tx) => Assert.Single(rows, r => r[0] == type && r[1] == tx.ID.ToString());
+        Assert.Equal(customer.Name, Row("Sale", sale)[2]);
+        Assert.Equal(purchase.Supplier.Name, Row("Purchase", purchase)[2].TrimEnd());   // the bin joins the supplier's two names with a space
+        Assert.Equal(writeOff.ExpenseAccount.Name, Row("Adjustment", writeOff)[2]);
+        Assert.All(new[] { Row("Sale", sale), Row("Purchase", purchase), Row("Adjustment", writeOff) }, r =>
+        {
+            Assert.NotEmpty(r[3]);
+            Assert.Equal(DateTime.Today, DateTime.Parse(r[4]).Date);
+            Assert.Equal(by, r[5]);
+        });
     }
 
     [Fact]

@@ -3,7 +3,7 @@ using ZaldeTro.Dranerel.dto.Transactions.Inventory;
 namespace ZaldeTro.Dranerel.dto.MyBin;
 
 /// <summary>
-/// A transfer as held in the bin, plus who deleted it and when. Neither constructor sets Party.
+/// A transfer as held in the bin, plus who deleted it and when. The Recycle Bin sets Party.
 /// </summary>
 public class DeletedInventoryTransferDto : InventoryTransferDto
 {
@@ -11,6 +11,7 @@ public class DeletedInventoryTransferDto : InventoryTransferDto
     public int DeletedByID { get; set; }
     public DateTime DeletedOn { get; set; }
     public string Party { get; set; } = string.Empty;
+    public string TypeName => TypeInfo.ShortName;
 
     public DeletedInventoryTransferDto()
     {

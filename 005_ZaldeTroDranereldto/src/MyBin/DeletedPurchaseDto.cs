@@ -3,7 +3,7 @@ using ZaldeTro.Dranerel.dto.Transactions.Inventory;
 namespace ZaldeTro.Dranerel.dto.MyBin;
 
 /// <summary>
-/// A purchase as held in the bin, plus who deleted it and when. Neither constructor sets Party.
+/// A purchase as held in the bin, plus who deleted it and when. The full constructor sets Party to the supplier's name.
 /// </summary>
 public class DeletedPurchaseDto : PurchaseDto
 {
@@ -11,6 +11,7 @@ public class DeletedPurchaseDto : PurchaseDto
     public int DeletedByID { get; set; }
     public DateTime DeletedOn { get; set; }
     public string Party { get; set; } = string.Empty;
+    public string TypeName => TypeInfo.ShortName;
 
     public DeletedPurchaseDto() : base()
     {
@@ -26,5 +27,6 @@ public class DeletedPurchaseDto : PurchaseDto
         DeletedByName = deletedByName;
         DeletedByID = deletedByID;
         DeletedOn = deletedOn;
+        Party = supplierName;
     }
 }

@@ -3,13 +3,14 @@ using ZaldeTro.Dranerel.dto.Transactions.Inventory;
 namespace ZaldeTro.Dranerel.dto.MyBin;
 
 /// <summary>
-/// A purchase order as held in the bin, plus who deleted it and when. Neither constructor sets
+/// A purchase order as held in the bin, plus who deleted it and when. The Recycle Bin sets
 /// Party.
 /// </summary>
 public class DeletedPurchaseOrderDto : PurchaseOrderDto
 {
     public string DeletedByName { get; set; } = string.Empty;
     public string Party { get; set; } = string.Empty;
+    public string TypeName => TypeInfo.ShortName;
     public int DeletedByID { get; set; }
     public DateTime DeletedOn { get; set; }
 

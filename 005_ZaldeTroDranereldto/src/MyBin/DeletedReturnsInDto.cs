@@ -3,8 +3,8 @@ using ZaldeTro.Dranerel.dto.Transactions.Inventory;
 namespace ZaldeTro.Dranerel.dto.MyBin;
 
 /// <summary>
-/// A returns-in document as held in the bin, plus who deleted it and when. Neither constructor sets
-/// Party.
+/// A returns-in document as held in the bin, plus who deleted it and when. The full constructor sets
+/// Party to the customer's name.
 /// </summary>
 public class DeletedReturnsInDto : ReturnsInDto
 {
@@ -12,6 +12,7 @@ public class DeletedReturnsInDto : ReturnsInDto
     public int DeletedByID { get; set; }
     public DateTime DeletedOn { get; set; }
     public string Party { get; set; } = string.Empty;
+    public string TypeName => TypeInfo.ShortName;
 
     public DeletedReturnsInDto() : base()
     {
@@ -27,5 +28,6 @@ public class DeletedReturnsInDto : ReturnsInDto
         DeletedByName = deletedByName;
         DeletedByID = deletedByID;
         DeletedOn = deletedOn;
+        Party = clientName;
     }
 }

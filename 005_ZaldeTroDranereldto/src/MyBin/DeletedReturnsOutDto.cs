@@ -3,7 +3,7 @@ using ZaldeTro.Dranerel.dto.Transactions.Inventory;
 namespace ZaldeTro.Dranerel.dto.MyBin;
 
 /// <summary>
-/// A returns-out document as held in the bin, plus the deleter and time. Neither constructor sets
+/// A returns-out document as held in the bin, plus the deleter and time. The Recycle Bin sets
 /// Party.
 /// </summary>
 public class DeletedReturnsOutDto : ReturnsOutDto
@@ -12,6 +12,7 @@ public class DeletedReturnsOutDto : ReturnsOutDto
     public int DeletedByID { get; set; }
     public DateTime DeletedOn { get; set; }
     public string Party { get; set; } = string.Empty;
+    public string TypeName => TypeInfo.ShortName;
 
     public DeletedReturnsOutDto()
     {

@@ -3,7 +3,7 @@ using ZaldeTro.Dranerel.dto.Transactions.Inventory;
 namespace ZaldeTro.Dranerel.dto.MyBin;
 
 /// <summary>
-/// A sale as held in the bin, plus the deleter and time. Neither constructor sets Party.
+/// A sale as held in the bin, plus the deleter and time. The full constructor sets Party to the customer's name.
 /// </summary>
 public class DeletedSaleDto : SaleDto
 {
@@ -11,6 +11,7 @@ public class DeletedSaleDto : SaleDto
     public int DeletedByID { get; set; }
     public DateTime DeletedOn { get; set; }
     public string Party { get; set; } = string.Empty;
+    public string TypeName => TypeInfo.ShortName;
 
 
     public DeletedSaleDto()
@@ -25,5 +26,6 @@ public class DeletedSaleDto : SaleDto
         DeletedByName = deletedByName;
         DeletedByID = deletedByID;
         DeletedOn = deletedOn;
+        Party = clientName;
     }
 }

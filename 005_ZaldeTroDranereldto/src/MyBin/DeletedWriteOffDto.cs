@@ -3,7 +3,7 @@ using ZaldeTro.Dranerel.dto.Transactions.Inventory;
 namespace ZaldeTro.Dranerel.dto.MyBin;
 
 /// <summary>
-/// A write-off as held in the bin, built on AdjustmentDto. Neither constructor sets Party.
+/// A write-off as held in the bin, built on AdjustmentDto. The Recycle Bin sets Party.
 /// </summary>
 public class DeletedWriteOffDto : AdjustmentDto
 {
@@ -11,6 +11,7 @@ public class DeletedWriteOffDto : AdjustmentDto
     public int DeletedByID { get; set; }
     public DateTime DeletedOn { get; set; }
     public string Party { get; set; } = string.Empty;
+    public string TypeName => TypeInfo.ShortName;
 
     public DeletedWriteOffDto()
     {

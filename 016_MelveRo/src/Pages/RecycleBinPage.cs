@@ -1,7 +1,10 @@
 using ZaldeTro.Dranerel.dto.MyBin;
 using ZaldeTro.Dranerel.SqlDataAccess.Client.Transactions.Inventory;
+using ZaldeTro.Dranerel.DataAccess.Abstractions.Base;
+using ZaldeTro.Dranerel.DataAccess.Abstractions.Transactions;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.ComponentModel;
 using System.Drawing;
 using System.Runtime.CompilerServices;
@@ -17,7 +20,7 @@ namespace MelveRo.Pages
     /// </summary>
     public class RecycleBinPage : IFensatixPage
     {
-        BindingList<object> items = new BindingList<object>();
+        BindingList<object> items;
         DataGridViewRow? requestedRow;
         private IContainer? components;
         internal TableLayoutPanel TableLayoutPanel3;
@@ -52,6 +55,8 @@ namespace MelveRo.Pages
         public RecycleBinPage()
         {
             InitializeComponent();
+            // One list holds every kind of deleted transaction, bound by the columns' property names.
+            items = new MixedBindingList(dgvBin.Columns.Cast<DataGridViewColumn>().Select(c => c.DataPropertyName));
         }
         private void DgvBin_CellMouseUp(object? sender, DataGridViewCellMouseEventArgs e)
         {
@@ -146,21 +151,25 @@ namespace MelveRo.Pages
             var returnsOut = await bin.GetReturnsOutAsync();
             foreach (var item in returnsOut)
             {
+                item.Party = App.Get<CachedSupplierRepository>().AllById[item.SupplierId].Name;
                 Items.Add(item);
             }
             var writeOffs = await bin.GetWriteOffsAsync();
             foreach (var item in writeOffs)
             {
+                item.Party = App.Get<CachedExpenseRepository>().AllById[item.ExpenseAccountId].Name;
                 Items.Add(item);
             }
             var inventoryTransfers = await bin.GetInventoryTransfersAsync();
             foreach (var item in inventoryTransfers)
             {
+                item.Party = App.Get<CachedBusinessLocationRepository>().AllById[item.ToLocationId].Name;
                 Items.Add(item);
             }
             var purchaseOrders = await bin.GetPurchaseOrdersAsync();
             foreach (var item in purchaseOrders)
             {
+                item.Party = App.Get<CachedSupplierRepository>().AllById[item.SupplierId].Name;
                 Items.Add(item);
             }
             return true;

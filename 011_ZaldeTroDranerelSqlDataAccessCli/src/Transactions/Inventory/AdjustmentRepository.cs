@@ -219,9 +219,8 @@ public sealed class AdjustmentRepository : IAdjustmentRepository, IRepository<Ad
     async Task<FensatixResponse> IRepository<AdjustmentDto>.DeleteAsync(int id)
     {
         AdjustmentDto? adjustment = await RetrieveAsync(id);
-        // Called through this interface there is no deleting user, so id 0 and a null name are
-        // recorded.
-        return adjustment == null ? new FensatixResponse(false, "Adjustment was not found.") : await DeleteAsync(adjustment, 0, null!);
+        // Called through this interface, the current session's user is recorded as the deleter.
+        return adjustment == null ? new FensatixResponse(false, "Adjustment was not found.") : await DeleteAsync(adjustment, ActivitySession.CurrentSession.HostUser.ID, ActivitySession.CurrentSession.HostUser.Name);
     }
 
     /// <summary>

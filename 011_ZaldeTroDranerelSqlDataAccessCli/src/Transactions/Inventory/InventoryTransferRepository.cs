@@ -265,8 +265,8 @@ public sealed class InventoryTransferRepository : IInventoryTransferRepository
         if (item == null)
             return new FensatixResponse(false, "Transfer was not found.");
 
-        // Deletes through the interface record user 0 and a null name.
-        return await DeleteAsync(item, 0, null);
+        // Deletes through the interface record the current session's user.
+        return await DeleteAsync(item, ActivitySession.CurrentSession.HostUser.ID, ActivitySession.CurrentSession.HostUser.Name);
     }
 
     /// <summary>

@@ -234,8 +234,8 @@ public sealed class PurchaseOrderRepository : IPurchaseOrderRepository
         if (item == null)
             return new FensatixResponse(false, "Purchase order was not found.");
 
-        // Interface deletes record user 0 and a null name.
-        return await DeleteAsync(item, 0, null);
+        // Interface deletes record the current session's user.
+        return await DeleteAsync(item, ActivitySession.CurrentSession.HostUser.ID, ActivitySession.CurrentSession.HostUser.Name);
     }
 
     async Task<List<PurchaseOrderDto>> IGetMany<PurchaseOrderDto>.GetManyAsync(

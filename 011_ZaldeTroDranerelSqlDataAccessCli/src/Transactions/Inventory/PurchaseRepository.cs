@@ -253,14 +253,14 @@ public sealed class PurchaseRepository : IPurchaseRepository
     }
 
     /// <summary>
-    /// Interface delete has no user details, so it records deletedById 0 and a null name.
+    /// Interface delete records the current session's user as the deleter.
     /// </summary>
     async Task<FensatixResponse> IRepository<PurchaseDto>.DeleteAsync(int id)
     {
         var original = await RetrieveAsync(id);
 
         return original is not null
-            ? await DeleteAsync(original, 0, null)
+            ? await DeleteAsync(original, ActivitySession.CurrentSession.HostUser.ID, ActivitySession.CurrentSession.HostUser.Name)
             : new FensatixResponse(false, "Purchase was not found.");
     }
 

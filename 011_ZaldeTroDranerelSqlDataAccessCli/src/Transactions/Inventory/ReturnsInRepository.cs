@@ -96,15 +96,14 @@ public sealed class ReturnsInRepository : IReturnsInRepository
     }
 
     /// <summary>
-    /// Deletes through the interface carry no deleting user, so 0 and null are recorded as the
-    /// deleter.
+    /// Deletes through the interface record the current session's user as the deleter.
     /// </summary>
     async Task<FensatixResponse> IRepository<ReturnsInDto>.DeleteAsync(int id)
     {
         var original = await RetrieveAsync(id);
         return original is null
             ? new FensatixResponse(false, "Return-in was not found.")
-            : await DeleteAsync(original, 0, null);
+            : await DeleteAsync(original, ActivitySession.CurrentSession.HostUser.ID, ActivitySession.CurrentSession.HostUser.Name);
     }
 
     /// <summary>

@@ -94,14 +94,14 @@ public sealed class ReturnsOutRepository : IReturnsOutRepository
     }
 
     /// <summary>
-    /// Interface deletes record 0 and null as the deleter.
+    /// Interface deletes record the current session's user as the deleter.
     /// </summary>
     async Task<FensatixResponse> IRepository<ReturnsOutDto>.DeleteAsync(int id)
     {
         var original = await RetrieveAsync(id);
         return original is null
             ? new FensatixResponse(false, "Return-out was not found.")
-            : await DeleteAsync(original, 0, null);
+            : await DeleteAsync(original, ActivitySession.CurrentSession.HostUser.ID, ActivitySession.CurrentSession.HostUser.Name);
     }
 
     async Task<List<ReturnsOutDto>> IGetMany<ReturnsOutDto>.GetManyAsync(

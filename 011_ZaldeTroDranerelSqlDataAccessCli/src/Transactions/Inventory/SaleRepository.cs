@@ -35,7 +35,7 @@ namespace ZaldeTro.Dranerel.SqlDataAccess.Client.Transactions.Inventory
             var original = await RetrieveAsync(id);
             return original is null
                 ? new FensatixResponse(false, "Sale was not found.")
-                : await DeleteAsync(original, 0, null);
+                : await DeleteAsync(original, ActivitySession.CurrentSession.HostUser.ID, ActivitySession.CurrentSession.HostUser.Name);
         }
 
         /// <summary>
