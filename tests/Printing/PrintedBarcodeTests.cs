@@ -130,12 +130,14 @@ public class PrintedBarcodeTests
         return reader.Decode(pages.Pages.Last())?.Text ?? "(no barcode read)";
     }
 
-    /// <summary>Prints each page onto a white 400-dpi bitmap in place of a printer.</summary>
+    /// <summary>Prints each page onto a white 400-dpi bitmap in place of a printer, as a preview does.</summary>
     private sealed class PageImages : PrintController
     {
         private const float Scale = 4;
 
         public List<Bitmap> Pages { get; } = new();
+
+        public override bool IsPreview => true;
 
         public override Graphics OnStartPage(PrintDocument document, PrintPageEventArgs e)
         {
