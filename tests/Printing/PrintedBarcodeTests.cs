@@ -93,7 +93,10 @@ public class PrintedBarcodeTests
         Assert.All(words, w => Assert.True(w.Right < 827 * 0.72, $"{w.Text} ends at {w.Right}"));
     }
 
-    /// <summary>The text of the PDF that the CUPS PDF printer (tests/run.sh) wrote for the print holding the note.</summary>
+    /// <summary>
+    /// The text of the PDF that the CUPS PDF printer (tests/run.sh) wrote for the print holding the note; options go to
+    /// pdftotext, and with -bbox, which lists words one by one, the note has to be a single word.
+    /// </summary>
     private static string PrintedText(string note, string options = "")
     {
         var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
