@@ -204,7 +204,11 @@ namespace ZaldeTro.Dranerel.Base
         public DateTime EndTime
         {
             get => endTime;
-            set => SetProperty(value, ref endTime);
+            set
+            {
+                if (SetProperty(value, ref endTime))
+                    Duration = endTime - startTime;
+            }
         }
         /// <summary>
         /// endTime - startTime
@@ -213,8 +217,8 @@ namespace ZaldeTro.Dranerel.Base
         public TimeSpan Duration
         {
             get => duration;
-            // The setter is private and nothing shown assigns it, so this value is not worked out
-            // from StartTime and EndTime.
+            // The setter is private; the EndTime setter works this value out from StartTime and
+            // EndTime.
             private set => SetProperty(value, ref duration);
         }
 
@@ -339,6 +343,7 @@ namespace ZaldeTro.Dranerel.Base
             // any bound views.
             pendingTransactions.Clear();
             transactionHistory.Clear();
+            NotifyPropertyChanged(string.Empty);
         }
 
         /// <summary>
@@ -438,6 +443,8 @@ namespace ZaldeTro.Dranerel.Base
                     totalBankTransfers -= tx.TotalAmount;
 
             }
+
+            NotifyPropertyChanged(string.Empty);
 
         }
 
