@@ -85,17 +85,21 @@ public abstract class BusinessObject : IBusinessObject, IEquatable<BusinessObjec
 
     public event PropertyChangedEventHandler PropertyChanged;
     /// <summary>
-    /// The cache is static and shared by every instance, and it is not synchronized, so raising
-    /// notifications from several threads at once can corrupt the dictionary.
+    /// The cache is static and shared by every instance, so every access to it is taken
+    /// under a lock on the dictionary.
     /// </summary>
     private static readonly Dictionary<string, PropertyChangedEventArgs> eventArgsCache = [];
 
     protected virtual void NotifyPropertyChanged([CallerMemberName] string propertyName = "")
     {
-        if (!eventArgsCache.TryGetValue(propertyName, out var eventArgs))
+        PropertyChangedEventArgs eventArgs;
+        lock (eventArgsCache)
         {
-            eventArgs = new PropertyChangedEventArgs(propertyName);
-            eventArgsCache[propertyName] = eventArgs;
+            if (!eventArgsCache.TryGetValue(propertyName, out eventArgs))
+            {
+                eventArgs = new PropertyChangedEventArgs(propertyName);
+                eventArgsCache[propertyName] = eventArgs;
+            }
         }
 
         PropertyChanged?.Invoke(this, eventArgs);
