@@ -66,7 +66,10 @@ public static class EncryptionHelper
         var computedHmac = ComputeHmac(encryptedData, hmacKey);
         // The MAC is checked before anything is decrypted, so a wrong hmacKey or altered data
         // never reaches AES.
-        if (!hmac.SequenceEqual(computedHmac))
+        int difference = 0;
+        for (int i = 0; i < HmacSize; i++)
+            difference |= hmac[i] ^ computedHmac[i];
+        if (difference != 0)
         {
             throw new CryptographicException("HMAC validation failed. Data may have been tampered with.");
         }
