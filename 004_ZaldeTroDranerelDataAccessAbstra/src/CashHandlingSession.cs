@@ -724,6 +724,7 @@ public class CashHandlingSession : ActivitySession {
         NotifyTransactionAltered(originalTransaction, newTransaction);
         return feedback;
       }
+      if (feedback is not null && feedback.Status) return feedback;
       return FensatixResponse.Failure;
     }
     return new(false, "Transaction is not of the expected type");
