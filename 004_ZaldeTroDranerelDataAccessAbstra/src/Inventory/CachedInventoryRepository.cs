@@ -79,7 +79,7 @@ public class CachedInventoryRepository : IInventoryRepository
     public ProductAvailability GetAvailabilityAtLocation(IProduct product, int locationId)
     {
         var balance = GetCurrentBalanceAtLocation(product, locationId);
-        if (balance < product.OrderLevel && balance >= product.EmergencyOrderLevel)
+        if (balance < product.OrderLevel && balance >= product.EmergencyOrderLevel && balance > 0)
         {
             return ProductAvailability.IsAtOrder;
         }
