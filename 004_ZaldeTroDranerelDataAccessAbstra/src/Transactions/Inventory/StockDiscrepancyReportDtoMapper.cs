@@ -46,8 +46,8 @@ namespace ZaldeTro.Dranerel.DataAccess.Abstractions.Transactions.Inventory
                     DifferenceInTotalPrice = reportItem.DifferenceInTotalPrice,
                 });
             }
-            // Participants are not written to the embedded stock take, though FromDto reads
-            // ParticipantIds.
+            // Participants are written to the embedded stock take as ParticipantIds, which
+            // FromDto reads.
             StockTakeDocumentDTO stockTakeDocument = new()
             {
                 ID = entity.StockTake.ID,
@@ -66,6 +66,10 @@ namespace ZaldeTro.Dranerel.DataAccess.Abstractions.Transactions.Inventory
                     CountedById = stockItem.CountedBy.ID,
                     ExpiryDate = stockItem.ExpiryDate,
                 });
+            }
+            foreach (var participant in entity.StockTake.Participants)
+            {
+                stockTakeDocument.ParticipantIds.Add(participant.ID);
             }
             dto.StockTake = stockTakeDocument;
             return dto;
