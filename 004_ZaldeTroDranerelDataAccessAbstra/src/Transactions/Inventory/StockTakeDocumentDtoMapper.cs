@@ -24,8 +24,7 @@ namespace ZaldeTro.Dranerel.DataAccess.Abstractions.Transactions.Inventory
         }
 
         /// <summary>
-        /// ParticipantIds is not filled here, so participants are lost on a round trip through this
-        /// mapper.
+        /// Participants are stored by their IDs in ParticipantIds.
         /// </summary>
         public StockTakeDocumentDTO ToDto(StockTakeDocument entity)
         {
@@ -47,6 +46,10 @@ namespace ZaldeTro.Dranerel.DataAccess.Abstractions.Transactions.Inventory
                     CountedById = stockItem.CountedBy.ID,
                     ExpiryDate = stockItem.ExpiryDate,
                 });
+            }
+            foreach (var participant in entity.Participants)
+            {
+                stockTakeDocument.ParticipantIds.Add(participant.ID);
             }
             return stockTakeDocument;
         }
