@@ -66,6 +66,7 @@ public static class CopayerDtoMapper
             OpeningBalance = dto.OpeningBalance,
             Address = dto.Address,
             IsInactive = dto.IsInactive,
+            Created = dto.Created,
             ID = dto.ID
         };
 
