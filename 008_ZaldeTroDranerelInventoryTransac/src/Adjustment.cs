@@ -71,8 +71,10 @@ namespace ZaldeTro.Dranerel.InventoryTransactions
         public Adjustment DeepCopy ()
         {
             Adjustment other = (Adjustment) this.MemberwiseClone ();
+            other.PropertyChanged -= WriteOff_PropertyChanged;
+            other.PropertyChanged += other.WriteOff_PropertyChanged;
             // Assigning through the property raises PropertyChanged on the copy, whose handler
-            // list is the one copied by MemberwiseClone.
+            // list was copied by MemberwiseClone and rebound to the copy above.
             other.ExpenseAccount = ExpenseAccount.ShallowCopy ();
             // Rebuilt items carry only Item, Quantity and discount; unit price and cost are reread
             // from the item, so per-line price edits are not copied.
@@ -83,9 +85,9 @@ namespace ZaldeTro.Dranerel.InventoryTransactions
 
         public override void Cartitems_CollectionChanged (object sender, NotifyCollectionChangedEventArgs e)
         {
-            // Only Add subscribes; removed or replaced items keep their handler, and an item that
+            // Only Add and Replace subscribe; removed or replaced items keep their handler, and an item that
             // is not a CartItem makes the cast throw.
-            if (e.NewItems != null && e.Action == NotifyCollectionChangedAction.Add)
+            if (e.NewItems != null && (e.Action == NotifyCollectionChangedAction.Add || e.Action == NotifyCollectionChangedAction.Replace))
             {
                 foreach (CartItem item in e.NewItems)
                     //Added items
