@@ -223,15 +223,25 @@ namespace ZaldeTro.Dranerel.InventoryTransactions
         private void CartItem_PropertyChanged (object sender, PropertyChangedEventArgs e)
         {
             // Derived totals raise their own notifications so bound views and owning transactions
-            // refresh; UnitPrice affects only LineTotal and UnitCost only TotalCost.
+            // refresh; UnitPrice affects only the price-based totals and UnitCost only TotalCost.
             if (e.PropertyName == nameof (Quantity) || e.PropertyName == nameof (DiscountAmount) || e.PropertyName == nameof (DiscountType))
             {
                 NotifyPropertyChanged (nameof (LineTotal));
                 NotifyPropertyChanged (nameof (TotalCost));
+                NotifyPropertyChanged (nameof (TotalDiscount));
             }
 
             if (e.PropertyName == nameof (UnitPrice))
+            {
                 NotifyPropertyChanged (nameof (LineTotal));
+                NotifyPropertyChanged (nameof (TotalDiscount));
+            }
+
+            if (e.PropertyName == nameof (Quantity) || e.PropertyName == nameof (UnitPrice))
+                NotifyPropertyChanged (nameof (VatAmount));
+
+            if (e.PropertyName == nameof (Quantity) || e.PropertyName == nameof (UnitPrice) || e.PropertyName == nameof (DiscountAmount) || e.PropertyName == nameof (DiscountType))
+                NotifyPropertyChanged (nameof (VatInclusiveTotal));
 
             if (e.PropertyName == nameof (UnitCost))
                 NotifyPropertyChanged (nameof (TotalCost));
