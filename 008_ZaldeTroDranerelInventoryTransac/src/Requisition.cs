@@ -87,6 +87,8 @@ namespace ZaldeTro.Dranerel.InventoryTransactions
             // original's.
             copy.CartItems = new System.Collections.ObjectModel.ObservableCollection<ICartItem>(CartItems
                .Select(x => new CartItem(x.Item, x.Quantity, x.DiscountType, x.DiscountAmount) { UnitPrice = x.UnitPrice }).ToList());
+            copy.PropertyChanged -= SIV_PropertyChanged;
+            copy.PropertyChanged += copy.SIV_PropertyChanged;
 
             return copy;
         }
