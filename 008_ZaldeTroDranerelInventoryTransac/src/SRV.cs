@@ -64,6 +64,8 @@ namespace ZaldeTro.Dranerel.InventoryTransactions
         public SRV DeepCopy()
         {
             var instance = (SRV)MemberwiseClone();
+            instance.PropertyChanged -= SRV_PropertyChanged;
+            instance.PropertyChanged += instance.SRV_PropertyChanged;
 
             instance.CartItems = new System.Collections.ObjectModel.ObservableCollection<ICartItem>(
                 CartItems.Select(x => new CartItem(x.Item, x.Quantity, x.DiscountType, x.DiscountAmount) { UnitPrice = x.UnitPrice, UnitCost = x.UnitCost }).ToList());
