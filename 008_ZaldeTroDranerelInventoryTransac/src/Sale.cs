@@ -128,6 +128,8 @@ namespace ZaldeTro.Dranerel.InventoryTransactions
         public ISale DeepCopy()
         {
             Sale other = (Sale)MemberwiseClone();
+            other.PropertyChanged -= Sale_PropertyChanged;
+            other.PropertyChanged += other.Sale_PropertyChanged;
             other.Customer = Customer.ShallowCopy();
             // Every co-payment field is copied so that the copy keeps the split already applied
             // rather than recalculating it.
@@ -150,7 +152,15 @@ namespace ZaldeTro.Dranerel.InventoryTransactions
                     // keeps its saved prices. Customer must not be null here.
                     if (CopaymentEnabled && Customer.Copayer != null && id == 0)
                     { 
-                        ICopayment copay = await Customer.Copayer.Covers(item.Item);
+                        ICopayment copay;
+                        try
+                        {
+                            copay = await Customer.Copayer.Covers(item.Item);
+                        }
+                        catch (Exception)
+                        {
+                            copay = null;
+                        }
                         if (copay != null)
                         {
                           // The price charged to the customer becomes their share only; the
