@@ -52,12 +52,13 @@ namespace ZaldeTro.Dranerel.MonetaryTransactions
             {
                 if (_total != value)
                 {
+                    decimal difference = value - _total;
                     _total = value;
                     if (AssociatedSale != null)
                     {
-                        // The new value is added to the sale's AmountPaid, not the difference from
-                        // the old total, so setting 40 and then 60 adds 100 in all.
-                        AssociatedSale.AmountPaid += value;
+                        // The difference from the old total is added to the sale's AmountPaid,
+                        // so setting 40 and then 60 adds 60 in all.
+                        AssociatedSale.AmountPaid += difference;
                         // The sale is marked Paid only when its balance is exactly zero; an
                         // overpayment leaves the status unchanged.
                         if (AssociatedSale.Balance == decimal.Zero) AssociatedSale.Status = InvoiceStatus.Paid;
