@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
 using System.Linq;
 using System.Runtime.CompilerServices;
 
@@ -56,7 +57,7 @@ namespace ZaldeTro.Dranerel.Pharmacy
                 {
                     return null;
                 }
-                if(!decimal.TryParse(parts[0], out var num))
+                if(!decimal.TryParse(parts[0], NumberStyles.Number, CultureInfo.InvariantCulture, out var num))
                 {
                     return null;
                 }
@@ -72,14 +73,22 @@ namespace ZaldeTro.Dranerel.Pharmacy
                 switch(positionOfSplit)
                 {
                     case -1: 
-                        // decimal.Parse here throws on input such as "1.2.3", where the dots are
-                        // allowed characters but do not form a number.
-                        return new(decimal.Parse(dosageSeparatedBySpace), "Unit(s)");
+                        // Input such as "1.2.3", where the dots are allowed characters but do
+                        // not form a number, gives null.
+                        if(!decimal.TryParse(dosageSeparatedBySpace, NumberStyles.Number, CultureInfo.InvariantCulture, out var whole))
+                        {
+                            return null;
+                        }
+                        return new(whole, "Unit(s)");
                     case 0:
                         return null;
                     default:
                         string unit = dosageSeparatedBySpace.Substring(positionOfSplit);
-                        return new(decimal.Parse(dosageSeparatedBySpace.Remove(positionOfSplit)), unit);
+                        if(!decimal.TryParse(dosageSeparatedBySpace.Remove(positionOfSplit), NumberStyles.Number, CultureInfo.InvariantCulture, out var part))
+                        {
+                            return null;
+                        }
+                        return new(part, unit);
                 }
 
                 
