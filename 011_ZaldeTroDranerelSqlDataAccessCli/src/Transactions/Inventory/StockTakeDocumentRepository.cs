@@ -125,15 +125,20 @@ public sealed class StockTakeDocumentRepository
     }
 
     /// <summary>
-    /// Runs with no transaction, passing null to the store, so each statement the store issues
-    /// stands on its own and a failure part way leaves earlier changes in place.
+    /// Applying balances is wrapped in a transaction so a partial application is rolled back on failure.
     /// </summary>
     public async Task<FensatixResponse> ApplyStockBalancesToInventoryLocationAsync(int stockTakeId, int locationId)
     {
         await using var c = _connectionFactory.Create();
         await c.OpenAsync();
-        await _store.ApplyStockBalancesToInventoryLocationAsync(stockTakeId, locationId, c, null);
-        return FensatixResponse.Success;
+        await using var t = c.BeginTransaction();
+        try
+        {
+            await _store.ApplyStockBalancesToInventoryLocationAsync(stockTakeId, locationId, c, t);
+            await t.CommitAsync();
+            return FensatixResponse.Success;
+        }
+        catch { await t.RollbackAsync(); throw; }
     }
 
     /// <summary>
