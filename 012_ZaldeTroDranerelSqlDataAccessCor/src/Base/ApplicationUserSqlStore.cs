@@ -137,6 +137,10 @@ public sealed class ApplicationUserSqlStore
             return null;
         }
 
+        q.Parameters.AddWithValue("@email", user.Email ?? (object)DBNull.Value);
+        q.CommandText = "update users set email = @email where person_id = @id";
+        await q.ExecuteNonQueryAsync().ConfigureAwait(false);
+
         // Locations are replaced only after the person row and its account row are both confirmed.
         await ReplaceLocationsAsync(user.ID, locationIds, c, t).ConfigureAwait(false);
         user.LocationIDs.Clear();
@@ -215,7 +219,7 @@ public sealed class ApplicationUserSqlStore
         q.Parameters.AddWithValue("@username", username);
         q.Parameters.AddWithValue("@passcode", hashedPasscode);
         // The username is matched against users.email, which is written from the person's email on
-        // insert. UpdateAsync changes only person.email.
+        // insert. UpdateAsync changes both person.email and users.email.
         q.CommandText = "select person_id from users where email = @username and passcode = @passcode";
 
         var id = await q.ExecuteScalarAsync().ConfigureAwait(false);
