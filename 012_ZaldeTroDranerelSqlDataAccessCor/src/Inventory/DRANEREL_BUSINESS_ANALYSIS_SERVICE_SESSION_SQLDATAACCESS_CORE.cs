@@ -189,7 +189,8 @@ namespace ZaldeTro.Dranerel.SqlDataAccess.Core.Inventory
             command.Parameters.AddWithValue("@cost", service.UnitCost);
             command.Parameters.AddWithValue("@price", service.UnitPrice);
             command.Parameters.AddWithValue("@unit_of_sale", service.UnitOfSale);
-            command.Parameters.AddWithValue("@expiry", service.ExpiryDate);
+            command.Parameters.AddWithValue("@expiry",
+                service.ExpiryDate == DateTime.MinValue ? DBNull.Value : (object)service.ExpiryDate);
             command.Parameters.AddWithValue("@barcode", service.Barcode ?? (object)DBNull.Value);
             command.Parameters.AddWithValue("@description", service.Description ?? (object)DBNull.Value);
             command.Parameters.AddWithValue("@group", service.Group ?? (object)DBNull.Value);
