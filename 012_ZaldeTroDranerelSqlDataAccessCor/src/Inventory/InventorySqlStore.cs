@@ -326,7 +326,7 @@ public sealed class InventorySqlStore
                 inner join person u on r.userass=u.id inner join supplier s on r.suppid=s.id
                 where rl.itmid=@item_id and r.locationid=@location_id
                 union all
-                select t.created, 'Transfer', concat(u.firstname, ' ', u.othernames), l.loc_name, tl.itmid, tl.qty
+                select t.created, 'Transfer', concat(u.firstname, ' ', u.othernames), l.loc_name, tl.itmid, -tl.qty
                 from inventorytransfer t inner join inventorytransferline tl on t.id=tl.txid
                 inner join person u on t.userass=u.id inner join business_location l on t.tolocation=l.id
                 where tl.itmid=@item_id and t.locationid=@location_id
@@ -588,8 +588,8 @@ public sealed class InventorySqlStore
         // A null batch number is sent as DBNull because AddWithValue cannot infer a type from a
         // null reference.
         command.Parameters.AddWithValue("@batch", inventory.BatchNo ?? (object)DBNull.Value);
-        command.Parameters.AddWithValue("@manufactured", inventory.ManufacturingDate);
-        command.Parameters.AddWithValue("@expiry", inventory.ExpiryDate);
+        command.Parameters.AddWithValue("@manufactured", inventory.ManufacturingDate == DateTime.MinValue ? DBNull.Value : (object)inventory.ManufacturingDate);
+        command.Parameters.AddWithValue("@expiry", inventory.ExpiryDate == DateTime.MinValue ? DBNull.Value : (object)inventory.ExpiryDate);
         command.Parameters.AddWithValue("@cost", inventory.UnitCost);
         command.Parameters.AddWithValue("@markup", inventory.MarkUp);
         command.Parameters.AddWithValue("@price", inventory.UnitPrice);
