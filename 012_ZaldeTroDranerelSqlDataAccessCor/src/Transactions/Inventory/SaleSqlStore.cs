@@ -30,8 +30,8 @@ public sealed class SaleSqlStore
             q.Parameters.AddWithValue("@created", x.Created);
 
         q.CommandText = $"""
-            insert into sales(company_id,transactiondate,userass,total,sessionID,amountpaid,custid,duedate,invoicestatus,locationid,note,vattotal{(preserveCreated ? ",created" : "")})
-            output inserted.id,inserted.created values(@company,@date,@user,@total,@session,@paid,@customer,@due,@status,@location,@note,@vat{(preserveCreated ? ",@created" : "")})
+            insert into sales(company_id,transactiondate,userass,total,sessionID,amountpaid,custid,duedate,invoicestatus,locationid,note,vattotal,discount,othercharges{(preserveCreated ? ",created" : "")})
+            output inserted.id,inserted.created values(@company,@date,@user,@total,@session,@paid,@customer,@due,@status,@location,@note,@vat,@discount,@other{(preserveCreated ? ",@created" : "")})
             """;
 
         await using (var r = await q.ExecuteReaderAsync())
@@ -398,7 +398,7 @@ public sealed class SaleSqlStore
     }
 
     /// <summary>
-    /// Validates the sale and updates only the amounts, customer, note and status. It returns null
+    /// Validates the sale and updates only the amounts, customer, note, status and location. It returns null
     /// when no row has this id.
     /// </summary>
     private async Task<int?> UpdateHeaderAsync(SaleDto x, SqlConnection c, SqlTransaction t)
@@ -417,7 +417,7 @@ public sealed class SaleSqlStore
         q.CommandText =
             """
             update sales set custid=@customer,discount=@discount,othercharges=@other,note=@note,total=@total,
-            amountpaid=@paid,invoicestatus=@status,vattotal=@vat where id=@id
+            amountpaid=@paid,invoicestatus=@status,vattotal=@vat,locationid=@location where id=@id
             """;
 
         if (await q.ExecuteNonQueryAsync() == 0)
