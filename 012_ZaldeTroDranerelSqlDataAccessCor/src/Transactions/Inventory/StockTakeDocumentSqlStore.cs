@@ -434,7 +434,7 @@ public sealed class StockTakeDocumentSqlStore
             q.Parameters.AddWithValue("@price", item.SellingPrice);
         }
         // Expiry is always sent, even when prices are left out.
-        q.Parameters.AddWithValue("@expiry", item.ExpiryDate);
+        q.Parameters.AddWithValue("@expiry", item.ExpiryDate == DateTime.MinValue ? DBNull.Value : (object)item.ExpiryDate);
         q.Parameters.AddWithValue("@countedby", item.CountedById);
     }
 }
