@@ -82,7 +82,8 @@ internal static class SqlServerColumnCompatibility
         if (IsNumeric(expected.DataType) && IsNumeric(actual.DataType))
         {
             reasons.Add($"numeric conversion from {RenderType(actual)} to {RenderType(expected)} requires validation");
-            checks.Add($"TRY_CONVERT({RenderType(expected)}, {Quote(expected.Name)}) IS NULL AND {Quote(expected.Name)} IS NOT NULL");
+            checks.Add($"(TRY_CONVERT({RenderType(expected)}, {Quote(expected.Name)}) IS NULL OR {Quote(expected.Name)} <> TRY_CONVERT({RenderType(expected)}, {Quote(expected.Name)})) " +
+                $"AND {Quote(expected.Name)} IS NOT NULL");
             Promote(ref severity, SchemaDifferenceSeverity.DataCheck);
             return;
         }
@@ -109,7 +110,7 @@ internal static class SqlServerColumnCompatibility
     /// <summary>
     /// A MaximumLength of -1 renders as max, e.g. nvarchar(max).
     /// </summary>
-    private static string RenderType(ColumnDefinition column) => DecimalTypes.Contains(column.DataType) ? $"{column.DataType}({column.Precision},{column.Scale})" : StringTypes.Contains(column.DataType) ? $"{column.DataType}({(column.MaximumLength == -1 ? "max" : (object?)column.MaximumLength)})" : column.DataType;
+    private static string RenderType(ColumnDefinition column) => DecimalTypes.Contains(column.DataType) ? $"{column.DataType}({column.Precision ?? (byte)18},{column.Scale ?? 0})" : StringTypes.Contains(column.DataType) ? $"{column.DataType}({(column.MaximumLength == -1 ? "max" : (object?)column.MaximumLength)})" : column.DataType;
     /// <summary>
     /// Doubling a closing bracket escapes it inside the bracketed identifier.
     /// </summary>
