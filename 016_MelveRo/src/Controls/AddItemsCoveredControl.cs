@@ -150,14 +150,14 @@ public class AddItemsCoveredControl : UserControl
 
         Copayment copayItem = null;
 
-        // Every product and service from the filtered queries is added with the same percentage.
-        foreach (var prod in products)
+        // Every product and service still in the picker is added with the same percentage.
+        foreach (var prod in ItemsComboBox.Items.OfType<Product>())
         {
             copayItem = new Copayment(prod, NUDPercent.Value);
             itemsCovered.Add(copayItem);
         }
 
-        foreach (var serv in services)
+        foreach (var serv in ItemsComboBox.Items.OfType<Service>())
         {
             copayItem = new Copayment(serv, NUDPercent.Value);
             itemsCovered.Add(copayItem);
