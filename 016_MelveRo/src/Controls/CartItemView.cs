@@ -102,14 +102,13 @@ namespace MelveRo.Controls
             // hand.
             if (newQuantity < previousQuantityValue)
             {
-                CartItem.Item.QuantityOnHand += CartItem.Quantity - newQuantity;
+                CartItem.Item.QuantityOnHand += previousQuantityValue - newQuantity;
             }
             else if (newQuantity > previousQuantityValue)
             {
-                // An increase is refused only when less than one unit is on hand, however large
-                // the step.
+                // An increase is refused when fewer units are on hand than the size of the step.
                 if (!App.Settings.AllowNegativeInventory &&
-                    CartItem.Item.QuantityOnHand < decimal.One)
+                    CartItem.Item.QuantityOnHand < newQuantity - previousQuantityValue)
                 {
                     MessageBox.Show("Cannot sell more than you have", "Galrirex Says:");
                     // Reverting the box raises ValueChanged again, and the flag makes that pass
@@ -120,7 +119,7 @@ namespace MelveRo.Controls
                     return;
                 }
 
-                CartItem.Item.QuantityOnHand -= newQuantity - CartItem.Quantity;
+                CartItem.Item.QuantityOnHand -= newQuantity - previousQuantityValue;
             }
 
             CartItem.Quantity = newQuantity;
