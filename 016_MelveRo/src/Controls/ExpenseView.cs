@@ -17,6 +17,10 @@ namespace MelveRo.Controls
             set
             {
                 expense = value;
+                if (expense == null)
+                {
+                    return;
+                }
                 SelectedItemLabel.Text = expense.ToString();
 
                 BalanceLabel.Text = expense.CurrentBalance.ToString("N2");
