@@ -46,6 +46,8 @@ namespace MelveRo.Controls
 
                 if (!response.Status)
                     MessageBox.Show(response.Response, "Galrirex Says:");
+                else
+                    TransactionCopy = (InventoryTransfer)transfer.DeepCopy();
                 return;
             }
 
@@ -113,6 +115,7 @@ namespace MelveRo.Controls
                 catch (Exception exception)
                 {
                     MessageBox.Show(exception.Message, "Galrirex Says:");
+                    return;
                 }
             }
 
@@ -213,7 +216,7 @@ namespace MelveRo.Controls
                 {
                     // Each view is rebound by ID to the freshly loaded item and its current
                     // on-hand.
-                    var item = CartControl.Items.Where(x => x.ID.Equals(itemView.Item.ID)).First();
+                    var item = CartControl.Items.Where(x => x.GetType() == itemView.Item.GetType() && x.ID.Equals(itemView.Item.ID)).First();
                     itemView.SetItem(item);
                     itemView.SetActualQuantity(item.QuantityOnHand);
                 }
@@ -229,7 +232,7 @@ namespace MelveRo.Controls
 
                 foreach (var itemView in allItemControls)
                 {
-                    var item = CartControl.Items.Where(x => x.ID.Equals(itemView.Item.ID)).First();
+                    var item = CartControl.Items.Where(x => x.GetType() == itemView.Item.GetType() && x.ID.Equals(itemView.Item.ID)).First();
                     itemView.SetItem(item);
                     itemView.SetActualQuantity(item.QuantityOnHand);
                 }
@@ -263,7 +266,7 @@ namespace MelveRo.Controls
 
             foreach (var itemView in allItemControls)
             {
-                var item = CartControl.Items.Where(x => x.ID.Equals(itemView.Item.ID)).First();
+                var item = CartControl.Items.Where(x => x.GetType() == itemView.Item.GetType() && x.ID.Equals(itemView.Item.ID)).First();
                 itemView.SetItem(item);
                 itemView.SetActualQuantity(item.QuantityOnHand);
             }
