@@ -68,6 +68,8 @@ namespace MelveRo.Controls
 
             // The selection is cleared after reloading, so no earlier choice is carried over.
             Reset_Selection();
+            fromLocation = null;
+            toLocation = null;
         }
     }
 }
