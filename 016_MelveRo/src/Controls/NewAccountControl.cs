@@ -53,6 +53,11 @@ namespace MelveRo.Controls
 
         private async void BTNSave_Click(object sender, EventArgs e)
         {
+            if (!Enum.TryParse<CashAccountType>(CBXType.Text, out _))
+            {
+                MessageBox.Show("Choose an account type", "Helper Says: ");
+                return;
+            }
             if (Account == null)
             {
                 // CBXType must hold a type name here, because Enum.Parse throws on empty or
@@ -73,12 +78,13 @@ namespace MelveRo.Controls
                     } else
                     {
                         MessageBox.Show("Failed, Try Again", "Helper Says: ");
-                        Account = null;
+                        ClearAccount();
                     }
                 }
                 catch (Exception ex)
                 {
                     MessageBox.Show(ex.Message + ": Failed", "Helper Says: ");
+                    ClearAccount();
                 }
             }
             else
@@ -103,6 +109,16 @@ namespace MelveRo.Controls
                     MessageBox.Show(ex.Message + ": Failed", "Helper Says: ");
                 }
             }
+        }
+
+        private void ClearAccount()
+        {
+            TXTName.DataBindings.Clear();
+            TXTDescription.DataBindings.Clear();
+            TXTAccountNumber.DataBindings.Clear();
+            NUDOpeningBalance.DataBindings.Clear();
+            CHKIsinactive.DataBindings.Clear();
+            account = null;
         }
 
         private void BTNCancel_Click(object sender, EventArgs e)
