@@ -174,20 +174,22 @@ namespace MelveRo.Controls
                         MessageBox.Show(ex.Message, "Galrirex Says:");
                     }
                 }
-                else if (decimal.TryParse(AmountTextBox.Text, out decimal amount))
+                else if (decimal.TryParse(AmountTextBox.Text, out decimal amount) && amount > 0)
                 {
                     try
                     {
                         FensatixResponse response = await ZaldeTro.Dranerel.Application.PaymentRouter.PayAsync(Sale, amount, (CashAccount)AccountComboBox.SelectedItem, ExplanationTextBox.Text);
                         MessageBox.Show(response.Response, "Galrirex Says: ");
+                        if (response.Status)
+                        {
+                            Print(Sale);
+                            ParentForm.Close();
+                        }
                     }
                     catch (Exception ex)
                     {
                         MessageBox.Show(ex.Message, "Galrirex Says:");
                     }
-                    // This path closes the form whatever the response or exception, and prints
-                    // nothing.
-                    ParentForm.Close();
                 }
                 else
                 {
