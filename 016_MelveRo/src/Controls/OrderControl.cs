@@ -42,11 +42,21 @@ namespace MelveRo.Controls
             // that already has an ID is altered against TransactionCopy even when EditMode is off.
             if (((BusinessObject)order).ID > 0 && TransactionCopy != null)
             {
-                var result = await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy, order);
-                if (!result.Status)
+                try
                 {
-                    MessageBox.Show(result.Response, "Orvane Says:");
+                    var result = await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy, order);
+                    if (!result.Status)
+                    {
+                        MessageBox.Show(result.Response, "Orvane Says:");
+                        return;
+                    }
                 }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(ex.Message);
+                    return;
+                }
+                TransactionCopy = (InventoryTransaction)order.DeepCopy();
             }
             else
             {
@@ -66,7 +76,7 @@ namespace MelveRo.Controls
                     MessageBox.Show(ex.Message);
                     return;
                 }
-                // The copy is taken only after a successful add. It is the before-state passed to
+                // The copy is taken only after a successful add or alter. It is the before-state passed to
                 // the next AlterTransactionAsync call.
                 TransactionCopy = (InventoryTransaction)order.DeepCopy();
                 EditMode = true;
@@ -85,10 +95,18 @@ namespace MelveRo.Controls
             order.Supplier = SupplierView.Supplier;
             if (EditMode && TransactionCopy != null)
             {
-                var result = await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy, order);
-                if (!result.Status)
+                try
                 {
-                    MessageBox.Show(result.Response, "Orvane Says:");
+                    var result = await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy, order);
+                    if (!result.Status)
+                    {
+                        MessageBox.Show(result.Response, "Orvane Says:");
+                        return;
+                    }
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(ex.Message, "Orvane Says:");
                     return;
                 }
             }
@@ -107,9 +125,10 @@ namespace MelveRo.Controls
                 }
                 catch (Exception ex)
                 {
-                    // An exception is shown here without returning, so Reset and
-                    // NotifyTransactionSaved still run and the cart is cleared.
+                    // An exception is shown here and the cart is kept, so the order
+                    // can be submitted again.
                     MessageBox.Show(ex.Message, "Orvane Says:");
+                    return;
                 }
             }
             Reset();
@@ -165,17 +184,21 @@ namespace MelveRo.Controls
 
         /// <summary>
         /// This brings the item tiles in line with CartControl.Items by comparing counts only.
-        /// Equal counts rebind every tile by ID. More items add tiles for the new ones. Fewer items
-        /// drop tiles whose item is gone. Every rebind uses First(), which throws if a tile's ID no
-        /// longer exists in Items.
+        /// Equal counts rebind every tile by type and ID. More items add tiles for the new ones. Fewer
+        /// items drop tiles whose item is gone. Tiles whose type and ID no longer exist in Items are
+        /// dropped first, so every rebind by First() finds its item.
         /// </summary>
         protected override Task PopulateViewsAsync()
         {
+            foreach (var staleView in allItemControls.Where(x => !CartControl.Items.Any(i => i.GetType() == x.Item.GetType() && i.ID.Equals(x.Item.ID))).ToList())
+            {
+                allItemControls.Remove(staleView);
+            }
             if (allItemControls.Count == CartControl.Items.Count)
             {
                 foreach (var itemView in allItemControls)
                 {
-                    var item = CartControl.Items.Where(x => x.ID.Equals(itemView.Item.ID)).First();
+                    var item = CartControl.Items.Where(x => x.GetType() == itemView.Item.GetType() && x.ID.Equals(itemView.Item.ID)).First();
                     itemView.SetItem(item);
                     itemView.SetActualQuantity(item.QuantityOnHand);
                 }
@@ -184,11 +207,11 @@ namespace MelveRo.Controls
             {
                 var allItemsWithControls = allItemControls.Select(x => x.Item).ToList();
                 // New items are found by reference Contains, while existing tiles are rebound by
-                // ID. A reloaded object with an existing ID will also get a new tile.
+                // type and ID. A reloaded object with an existing ID will also get a new tile.
                 var itemsToAdd = CartControl.Items.Where(x => !allItemsWithControls.Contains(x));
                 foreach (var itemView in allItemControls)
                 {
-                    var item = CartControl.Items.Where(x => x.ID.Equals(itemView.Item.ID)).First();
+                    var item = CartControl.Items.Where(x => x.GetType() == itemView.Item.GetType() && x.ID.Equals(itemView.Item.ID)).First();
                     itemView.SetItem(item);
                     itemView.SetActualQuantity(item.QuantityOnHand);
                 }
@@ -220,7 +243,7 @@ namespace MelveRo.Controls
                 }
                 foreach (var itemView in allItemControls)
                 {
-                    var item = CartControl.Items.Where(x => x.ID.Equals(itemView.Item.ID)).First();
+                    var item = CartControl.Items.Where(x => x.GetType() == itemView.Item.GetType() && x.ID.Equals(itemView.Item.ID)).First();
                     itemView.SetItem(item);
                     itemView.SetActualQuantity(item.QuantityOnHand);
                 }
