@@ -70,7 +70,12 @@ public partial class PurchaseItemView : Button
         QuantityNumericUpDown.BringToFront();
         // The discount controls are not needed when discounts are off, so the view is 150 pixels
         // narrower.
-        if (!App.Settings.EnableDiscount) Width -= 150;
+        if (!App.Settings.EnableDiscount)
+        {
+            Width -= 150;
+            DiscountComboBox.Visible = false;
+            DiscountNumericUpDown.Visible = false;
+        }
         GroupLabel.Visible = false;
     }
 
