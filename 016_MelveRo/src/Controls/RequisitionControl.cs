@@ -68,9 +68,6 @@ public class RequisitionControl : CartControl
             var cartItem = transaction.CartItems.Cast<CartItem>().Where(z => z.Equals(view.CartItem)).FirstOrDefault();
             if (cartItem != null)
                 transaction.CartItems.Remove(cartItem);
-            // The line's quantity goes back to QuantityOnHand whether or not a matching cart line
-            // was still present.
-            view.CartItem.Item.QuantityOnHand += view.CartItem.Quantity;
         }
     }
 
@@ -104,9 +101,18 @@ public class RequisitionControl : CartControl
         // sent as its prior state.
         if (transaction.ID > 0 && TransactionCopy is not null)
         {
-            var response = await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy, transaction);
-            if (!response.Status)
-                MessageBox.Show(response.Response, "Galrirex Says:");
+            try
+            {
+                var response = await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy, transaction);
+                if (!response.Status)
+                    MessageBox.Show(response.Response, "Galrirex Says:");
+                else
+                    TransactionCopy = transaction.DeepCopy();
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
         }
         else
         {
@@ -170,15 +176,22 @@ public class RequisitionControl : CartControl
 
         if (EditMode && TransactionCopy is not null)
         {
-            var response = await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy, transaction);
-            if (response.Status)
+            try
             {
-                Print();
-                Reset();
-                NotifyTransactionSaved();
+                var response = await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy, transaction);
+                if (response.Status)
+                {
+                    Print();
+                    Reset();
+                    NotifyTransactionSaved();
+                }
+                else
+                    MessageBox.Show(response.Response, "Galrirex Says:");
             }
-            else
-                MessageBox.Show(response.Response, "Galrirex Says:");
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, "Galrirex Says:");
+            }
         }
         else
         {
