@@ -37,10 +37,19 @@ public partial class ReturnsInControl : CartControl
 		// is altered against the snapshot instead of being added a second time.
 		if (returnsIn.ID > 0 && TransactionCopy != null)
 		{
-			var result = await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy, returnsIn);
-			if (!result.Status)
+			try
 			{
-				MessageBox.Show(result.Response, "Galrirex Says:");
+				var result = await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy, returnsIn);
+				if (!result.Status)
+				{
+					MessageBox.Show(result.Response, "Galrirex Says:");
+					return;
+				}
+				TransactionCopy = returnsIn.DeepCopy();
+			}
+			catch (Exception ex)
+			{
+				MessageBox.Show(ex.Message);
 			}
 			return;
 		}
@@ -81,17 +90,21 @@ public partial class ReturnsInControl : CartControl
 			return;
 		}
 
-		if (SubmitAsPaid)
+		if (SubmitAsPaid && !(EditMode && TransactionCopy != null))
 		{
 			sale.Customer = CustomerView.Customer;
 			try
 			{
-				// This path adds the live transaction without checking edit mode.
+				// This path adds the live transaction; an already stored one is altered below.
 				var result = await ActivitySession.CurrentSession.AddTransactionAsync(sale);
 				if (result.Status)
 				{
 					Reset();
 					NotifyTransactionSaved();
+				}
+				else
+				{
+					MessageBox.Show(result.Response, "Galrirex Says:");
 				}
 			}
 			catch (Exception ex)
@@ -104,11 +117,22 @@ public partial class ReturnsInControl : CartControl
 		sale.Customer = CustomerView.Customer;
 		if (EditMode && TransactionCopy != null)
 		{
-			var result = await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy, sale);
-			if (result.Status)
+			try
 			{
-				Reset();
-				NotifyTransactionSaved();
+				var result = await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy, sale);
+				if (result.Status)
+				{
+					Reset();
+					NotifyTransactionSaved();
+				}
+				else
+				{
+					MessageBox.Show(result.Response, "Galrirex Says:");
+				}
+			}
+			catch (Exception ex)
+			{
+				MessageBox.Show(ex.Message, "Galrirex Says:");
 			}
 			return;
 		}
@@ -123,6 +147,10 @@ public partial class ReturnsInControl : CartControl
 			{
 				Reset();
 				NotifyTransactionSaved();
+			}
+			else
+			{
+				MessageBox.Show(result.Response, "Galrirex Says:");
 			}
 		}
 		catch (Exception ex)
