@@ -35,10 +35,19 @@ public partial class ReturnsOutControl : CartControl
 		// is altered against the snapshot instead of being added again.
 		if (returnsOut.ID > 0 && TransactionCopy != null)
 		{
-			var result = await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy, returnsOut);
-			if (!result.Status)
+			try
 			{
-				MessageBox.Show(result.Response, "Galrirex Says:");
+				var result = await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy, returnsOut);
+				if (!result.Status)
+				{
+					MessageBox.Show(result.Response, "Galrirex Says:");
+					return;
+				}
+				TransactionCopy = returnsOut.DeepCopy();
+			}
+			catch (Exception ex)
+			{
+				MessageBox.Show(ex.Message);
 			}
 			return;
 		}
@@ -83,10 +92,19 @@ public partial class ReturnsOutControl : CartControl
 		// it.
 		if (EditMode && TransactionCopy != null)
 		{
-			var result = await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy, returnsOut);
-			if (!result.Status)
+			try
 			{
-				MessageBox.Show(result.Response, "Galrirex Says:");
+				var result = await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy, returnsOut);
+				if (!result.Status)
+				{
+					MessageBox.Show(result.Response, "Galrirex Says:");
+					return;
+				}
+				TransactionCopy = returnsOut.DeepCopy();
+			}
+			catch (Exception ex)
+			{
+				MessageBox.Show(ex.Message, "Galrirex Says:");
 			}
 			return;
 		}
@@ -215,12 +233,16 @@ public partial class ReturnsOutControl : CartControl
 	protected override Task PopulateViewsAsync()
 	{
 		// When the counts are equal, the existing views are rebound to fresh item objects instead
-		// of being rebuilt. First throws if an ID no longer appears in Items.
+		// of being rebuilt. Views whose item has gone are dropped first.
+		foreach (var staleView in allItemControls.Where(x => !Items.Contains(x.Item)).ToList())
+		{
+			allItemControls.Remove(staleView);
+		}
 		if (allItemControls.Count == Items.Count)
 		{
 			foreach (var itemView in allItemControls)
 			{
-				ISaleable item = Items.Where(x => x.ID.Equals(itemView.Item.ID)).First();
+				ISaleable item = Items.Where(x => x.GetType() == itemView.Item.GetType() && x.ID.Equals(itemView.Item.ID)).First();
 				itemView.SetItem(item);
 				itemView.SetActualQuantity(item.QuantityOnHand);
 			}
@@ -235,7 +257,7 @@ public partial class ReturnsOutControl : CartControl
 
 			foreach (var itemView in allItemControls)
 			{
-				ISaleable item = Items.Where(x => x.ID.Equals(itemView.Item.ID)).First();
+				ISaleable item = Items.Where(x => x.GetType() == itemView.Item.GetType() && x.ID.Equals(itemView.Item.ID)).First();
 				itemView.SetItem(item);
 				itemView.SetActualQuantity(item.QuantityOnHand);
 			}
@@ -273,7 +295,7 @@ public partial class ReturnsOutControl : CartControl
 
 		foreach (var itemView in allItemControls)
 		{
-			ISaleable item = Items.Where(x => x.ID.Equals(itemView.Item.ID)).First();
+			ISaleable item = Items.Where(x => x.GetType() == itemView.Item.GetType() && x.ID.Equals(itemView.Item.ID)).First();
 			itemView.SetItem(item);
 			itemView.SetActualQuantity(item.QuantityOnHand);
 		}
