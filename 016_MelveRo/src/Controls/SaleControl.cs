@@ -140,10 +140,10 @@ public class SaleControl : CartControl
         if (existingItem != null)
         {
             // Merging into an existing line does not rerun copayer coverage; the line keeps its
-            // earlier split and only inventory items are repriced for the new total quantity.
+            // earlier split and only uncovered inventory items are repriced for the new total quantity.
             existingItem.Quantity += quantity;
 
-            if (existingItem.Item is Inventory existingInventory)
+            if (existingItem.Item is Inventory existingInventory && !existingItem.AppliedCopayerId.HasValue)
                 existingItem.UnitPrice = existingInventory.ResolveUnitPrice(existingItem.Quantity);
 
             // Stock on hand is lowered in memory as items enter the cart, so the stock checks
@@ -277,13 +277,21 @@ public class SaleControl : CartControl
             await ReapplyCoverageAsync(sale);
         }
 
-        // A saved sale with a stored copy is updated against that copy; on failure the message is
-        // shown and nothing else changes.
+        // A saved sale with a stored copy is updated against that copy, which is then refreshed; on
+        // failure the message is shown and nothing else changes.
         if (sale.ID > 0 && TransactionCopy != null)
         {
-            FensatixResponse response = await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy, sale);
-            if (!response.Status)
-                MessageBox.Show(response.Response, "Galrirex Says:");
+            try
+            {
+                FensatixResponse response = await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy, sale);
+                if (!response.Status)
+                    MessageBox.Show(response.Response, "Galrirex Says:");
+                else TransactionCopy = sale.DeepCopy() as Sale;
+            }
+            catch (Exception exception)
+            {
+                MessageBox.Show(exception.Message);
+            }
             return;
         }
 
@@ -411,9 +419,18 @@ public class SaleControl : CartControl
         {
             if (EditMode && TransactionCopy != null)
             {
-                // This branch sits outside the try, so an exception from the alter call is not
+                // This branch sits outside the try below, so an exception from the alter call is
                 // caught here.
-                FensatixResponse response = await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy, (Sale)sale.DeepCopy());
+                FensatixResponse response;
+                try
+                {
+                    response = await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy, (Sale)sale.DeepCopy());
+                }
+                catch (Exception exception)
+                {
+                    MessageBox.Show(exception.Message, "Galrirex Says:");
+                    return;
+                }
 
                 if (response.Status)
                 {
