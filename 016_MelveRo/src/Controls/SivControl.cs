@@ -174,16 +174,26 @@ namespace MelveRo.Controls
 
                 transaction.Destination = cst;
                 // An already saved record is altered against the snapshot taken at its last save.
-                // No new snapshot is taken afterwards, and the method returns whether or not the
-                // change succeeded.
+                // A successful change refreshes the snapshot, and the method returns whether or not
+                // the change succeeded.
                 if (transaction.ID > 0 && TransactionCopy is not null)
                 {
-                    var result = await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy, transaction);
-                    if (!result.Status)
+                    try
                     {
-                        MessageBox.Show(result.Response, "Galrirex Says:");
+                        var result = await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy, transaction);
+                        if (!result.Status)
+                        {
+                            MessageBox.Show(result.Response, "Galrirex Says:");
+                            return;
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        MessageBox.Show(ex.Message);
+                        return;
                     }
 
+                    TransactionCopy = transaction.DeepCopy();
                     return;
                 }
 
@@ -250,16 +260,23 @@ namespace MelveRo.Controls
                 transaction.Destination = cst;
                 if (EditMode && TransactionCopy is not null)
                 {
-                    var result = await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy, transaction);
-                    if (result.Status)
+                    try
                     {
-                        Print();
-                        Reset();
-                        NotifyTransactionSaved();
+                        var result = await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy, transaction);
+                        if (result.Status)
+                        {
+                            Print();
+                            Reset();
+                            NotifyTransactionSaved();
+                        }
+                        else
+                        {
+                            MessageBox.Show(result.Response, "Galrirex Says:");
+                        }
                     }
-                    else
+                    catch (Exception ex)
                     {
-                        MessageBox.Show(result.Response, "Galrirex Says:");
+                        MessageBox.Show(ex.Message, "Galrirex Says:");
                     }
 
                     return;
