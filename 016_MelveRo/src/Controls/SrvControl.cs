@@ -93,10 +93,6 @@ public class SrvControl : CartControl
 
             if (it != null)
                 transaction.CartItems.Remove(it);
-
-            // Removing a view returns its quantity to the item's QuantityOnHand, even when no
-            // matching cart item is found in the transaction.
-            itemView.CartItem.Item.QuantityOnHand += itemView.CartItem.Quantity;
         }
     }
 
@@ -108,11 +104,19 @@ public class SrvControl : CartControl
         // again.
         if (transaction.ID > 0 && TransactionCopy != null) //To be edited
         {
-            var response =
-                await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy,
-                    transaction);
+            try
+            {
+                var response =
+                    await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy,
+                        transaction);
 
-            if (!response.Status) MessageBox.Show(response.Response, @"Tavor Says:");
+                if (!response.Status) MessageBox.Show(response.Response, @"Tavor Says:");
+                else TransactionCopy = transaction.DeepCopy();
+            }
+            catch (Exception exception)
+            {
+                MessageBox.Show(exception.Message);
+            }
             return;
         }
 
@@ -171,21 +175,28 @@ public class SrvControl : CartControl
 
         if (EditMode && TransactionCopy != null)
         {
-            var response =
-                await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy,
-                    transaction);
-            if (response.Status)
-                //print
+            try
             {
-                // Printing happens before Reset, which replaces the transaction, so the voucher
-                // that gets printed is the one that was just altered.
-                Print();
-                Reset();
-                NotifyTransactionSaved();
+                var response =
+                    await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy,
+                        transaction);
+                if (response.Status)
+                    //print
+                {
+                    // Printing happens before Reset, which replaces the transaction, so the voucher
+                    // that gets printed is the one that was just altered.
+                    Print();
+                    Reset();
+                    NotifyTransactionSaved();
+                }
+                else
+                {
+                    MessageBox.Show(response.Response, @"Tavor Says:");
+                }
             }
-            else
+            catch (Exception exception)
             {
-                MessageBox.Show(response.Response, @"Tavor Says:");
+                MessageBox.Show(exception.Message, @"Tavor Says:");
             }
         }
         else
