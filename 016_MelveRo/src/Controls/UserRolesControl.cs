@@ -30,9 +30,9 @@ namespace MelveRo.Controls
             LBXRoles.Items.AddRange(Enum.GetNames(typeof(AvailableRoles)));
 
             User = user;
-            // This must run after User is assigned, because the binding ties the selected Name to
-            // this instance.
-            CBXUsers.DataBindings.Add("SelectedValue", User, "Name");
+            // This must run after User is assigned, because the binding reads the initial selected
+            // Name from this instance.
+            CBXUsers.DataBindings.Add("SelectedValue", User, "Name", false, DataSourceUpdateMode.Never);
         }
 
         private async void BTNSave_Click(object sender, EventArgs e)
@@ -47,7 +47,7 @@ namespace MelveRo.Controls
 
             try
             {
-                await App.Get<IApplicationUserRepository>().ChangeRolesAsync(MelveRo.DataAccess.DtoBridge.ToDto(User), roles);
+                await App.Get<IApplicationUserRepository>().ChangeRolesAsync(MelveRo.DataAccess.DtoBridge.ToDto(CBXUsers.SelectedItem as ApplicationUser ?? User), roles);
                 MessageBox.Show("Success!", "Kelvo Says: ");
                 // The form closes only on success. On failure the message shows and the form stays
                 // open for editing.
