@@ -34,11 +34,20 @@ public class WriteOffControl : CartControl
         // through and adds instead.
         if (writeOff.ID > 0 && TransactionCopy != null)
         {
-            FensatixResponse response =
-                await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy, writeOff);
-            if (!response.Status)
+            try
             {
-                MessageBox.Show(response.Response,"Tellon Says:");
+                FensatixResponse response =
+                    await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy, writeOff);
+                if (!response.Status)
+                {
+                    MessageBox.Show(response.Response,"Tellon Says:");
+                    return;
+                }
+                TransactionCopy = writeOff.DeepCopy();
+            }
+            catch (Exception exception)
+            {
+                MessageBox.Show(exception.Message);
             }
 
             return;
@@ -82,10 +91,18 @@ public class WriteOffControl : CartControl
             writeOff.Explanation = ExpenseView.ExplanationTextBox.Text;
             if (EditMode && TransactionCopy != null)
             {
-                var wresult = await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy, writeOff);
-                if (!wresult.Status)
+                try
                 {
-                    MessageBox.Show(wresult.Response,"Tellon Says:");
+                    var wresult = await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy, writeOff);
+                    if (!wresult.Status)
+                    {
+                        MessageBox.Show(wresult.Response,"Tellon Says:");
+                        return;
+                    }
+                }
+                catch (Exception exception)
+                {
+                    MessageBox.Show(exception.Message,"Tellon Says:");
                     return;
                 }
 
@@ -239,15 +256,19 @@ public class WriteOffControl : CartControl
     /// <summary>
     /// Syncs the item tiles to Items with three cases: same count refreshes, a larger count also
     /// adds tiles for new items, a smaller count removes stale tiles. Each view looks up its item
-    /// by ID with First, so a tile whose ID is absent from Items throws.
+    /// by type and ID with First; views whose item has gone are dropped first.
     /// </summary>
     protected override Task PopulateViewsAsync()
     {
+        foreach (var staleView in allItemControls.Where(x => !Items.Contains(x.Item)).ToList())
+        {
+            allItemControls.Remove(staleView);
+        }
         if (allItemControls.Count == Items.Count)
         {
             foreach (var itemView in allItemControls)
             {
-                ISaleable item = Items.Where(x => x.ID.Equals(itemView.Item.ID)).First();
+                ISaleable item = Items.Where(x => x.GetType() == itemView.Item.GetType() && x.ID.Equals(itemView.Item.ID)).First();
                 itemView.SetItem(item);
                 itemView.SetActualQuantity(item.QuantityOnHand);
             }
@@ -265,7 +286,7 @@ public class WriteOffControl : CartControl
             //we are adding/updating the existing controls
             foreach (var itemView in allItemControls)
             {
-                ISaleable item = Items.Where(x => x.ID.Equals(itemView.Item.ID)).First();
+                ISaleable item = Items.Where(x => x.GetType() == itemView.Item.GetType() && x.ID.Equals(itemView.Item.ID)).First();
 
                 itemView.SetItem(item);
                 itemView.SetActualQuantity(item.QuantityOnHand);
@@ -310,7 +331,7 @@ public class WriteOffControl : CartControl
 
         foreach (var itemView in allItemControls)
         {
-            ISaleable item = Items.Where(x => x.ID.Equals(itemView.Item.ID)).First();
+            ISaleable item = Items.Where(x => x.GetType() == itemView.Item.GetType() && x.ID.Equals(itemView.Item.ID)).First();
             itemView.SetItem(item);
             itemView.SetActualQuantity(item.QuantityOnHand);
         }
