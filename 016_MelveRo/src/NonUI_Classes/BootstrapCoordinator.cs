@@ -82,7 +82,7 @@ internal class BootstrapCoordinator
         {
             return login.Data.RequiresLocationSelection
                 ? FensatixResponse.Success
-                : FensatixResponse.Success;
+                : FensatixResponse.Failure;
         }
 
         // The token is intentionally not persisted here.
@@ -187,6 +187,7 @@ internal class BootstrapCoordinator
             await connection.OpenAsync(ct);
             await using var transaction = connection.BeginTransaction();
             SyncFeedInboxDecision? decision = null;
+            var finished = false;
             try
             {
                 // The inbox claim joins the item's transaction, so it is undone if the apply
@@ -200,6 +201,7 @@ internal class BootstrapCoordinator
                     // three persist or none do.
                     await SyncInboxCursorStore.SaveAsync(connection, transaction, sourceSystem, item.QueueId, ct);
                     await transaction.CommitAsync(ct);
+                    finished = true;
                     // The cache is refreshed only after the commit, so it never reflects
                     // uncommitted rows.
                     if (touchedEntity != null)
@@ -212,21 +214,23 @@ internal class BootstrapCoordinator
                     // Already-applied items only advance the cursor, which lets a rerun pass them.
                     await SyncInboxCursorStore.SaveAsync(connection, transaction, sourceSystem, item.QueueId, ct);
                     await transaction.CommitAsync(ct);
+                    finished = true;
                 }
                 else
                 {
                     // Any other decision halts the whole bootstrap rather than skipping the item.
                     await transaction.RollbackAsync(ct);
+                    finished = true;
                     throw new InvalidOperationException($"Bootstrap feed event {item.EventId} is {decision}; bootstrap cannot continue.");
                 }
             }
             catch (Exception ex)
             {
                 // CancellationToken.None lets the rollback still run when ct caused the failure.
-                await transaction.RollbackAsync(CancellationToken.None);
-                // A failure is recorded only for an item that reached Apply. RecordFailureAsync
+                if (!finished) await transaction.RollbackAsync(CancellationToken.None);
+                // A failure is recorded only for an item that reached Apply and was not committed. RecordFailureAsync
                 // takes no connection, so the rolled-back transaction does not undo it.
-                if (decision == SyncFeedInboxDecision.Apply)
+                if (decision == SyncFeedInboxDecision.Apply && !finished)
                 {
                     await _inboxStore.RecordFailureAsync(
                         sourceSystem,
