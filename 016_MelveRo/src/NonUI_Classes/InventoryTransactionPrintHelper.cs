@@ -305,10 +305,9 @@ namespace MelveRo.NonUI_Classes
                                 graphics.DrawString("Unit of sale", printFont, Brushes.Black, r3, format2);
                                 break;
                             case 3:
-                                // The Expiry header is left out when expired items may be sold.
-                                // The row cells below still write an expiry value in column 3 in
-                                // every case.
-                                if (App.Settings.SellExpiredItem || pageWidth <= 400) continue;
+                                // The Expiry header is always drawn on wide paper, because the
+                                // row cells below write an expiry value in column 3 in every case.
+                                if (pageWidth <= 400) continue;
                                 curXCord += r4.Width;
 
                                 graphics.FillRectangle(Brushes.LightGray, r4);
@@ -853,6 +852,7 @@ namespace MelveRo.NonUI_Classes
         {
             newpage = true;
             mPageNumber = 1;
+            serialno = 1;
         }
         /// <summary>
         /// Initialize print dialog and call either printpreview or print
