@@ -13,6 +13,7 @@ namespace MelveRo.NonUI_Classes
     public static class RecurringTransactionsHelper
     {
         private static System.Windows.Forms.Timer timer;
+        private static DateTime lastRunDate = DateTime.MinValue;
 
         static RecurringTransactionsHelper()
         {
@@ -24,10 +25,11 @@ namespace MelveRo.NonUI_Classes
         
         private static async void Timer_Tick(object sender, EventArgs e)
         {
-            // The timer only fires at 60-second intervals and is not aligned to the clock, so a
-            // tick can miss 12:00 and skip that day, or land twice within the minute and raise the
-            // sales twice.
-            if (DateTime.Now.Hour != 12 || DateTime.Now.Minute != 0) return;
+            // The timer only fires at 60-second intervals and is not aligned to the clock, so the
+            // sales are raised on the first tick within the two minutes from noon, once per day.
+            var now = DateTime.Now;
+            if (now.Hour != 12 || now.Minute > 1 || lastRunDate == now.Date) return;
+            lastRunDate = now.Date;
             var recurringSales = await App.Get<IRecurringSaleRepository>().GetActiveAsync(DtoBridge.CurrentCompanyId);
             foreach (RecurringSaleDto recurringSale in recurringSales)
             {
