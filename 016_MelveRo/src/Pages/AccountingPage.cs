@@ -58,13 +58,18 @@ public class AccountingPage : IFensatixPage
         {
             IsBusy = true;
 
-            await App.Get<CachedCashAccountRepository>().RefreshAsync(App.Settings.CompanyId);
-            await App.Get<CachedExpenseRepository>().RefreshAsync(App.Settings.CompanyId);
-            // Called directly because the selected index has not changed, so no event rebinds the
-            // grid to the refreshed lists.
-            ToolStripComboBox1_SelectedIndexChanged(toolStripComboBox1, new EventArgs());
-
-            IsBusy = false;
+            try
+            {
+                await App.Get<CachedCashAccountRepository>().RefreshAsync(App.Settings.CompanyId);
+                await App.Get<CachedExpenseRepository>().RefreshAsync(App.Settings.CompanyId);
+                // Called directly because the selected index has not changed, so no event rebinds the
+                // grid to the refreshed lists.
+                ToolStripComboBox1_SelectedIndexChanged(toolStripComboBox1, new EventArgs());
+            }
+            finally
+            {
+                IsBusy = false;
+            }
         }
 
         return;
