@@ -80,8 +80,14 @@ public partial class InventoryShelvesPage : IFensatixPage, ISupportPaging
         if (IsBusy) return;
 
         IsBusy = true;
-        await _cachedShelfLocationRepository.RefreshAsync(App.Settings.CompanyId);
-        IsBusy = false;
+        try
+        {
+            await _cachedShelfLocationRepository.RefreshAsync(App.Settings.CompanyId);
+        }
+        finally
+        {
+            IsBusy = false;
+        }
     }
 
     private void GotoNext_Click(object sender, EventArgs e)
