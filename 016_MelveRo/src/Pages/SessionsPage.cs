@@ -144,6 +144,8 @@ public class SessionsPage : IFensatixPage
 			return;
 		}
 		IsBusy = true;
+		try
+		{
 
 		// Rows that ToSessionEntity turns into null are dropped, and the highest ID is listed
 		// first. ToArray gives the grid a fixed snapshot.
@@ -153,7 +155,11 @@ public class SessionsPage : IFensatixPage
 			.OrderByDescending(x => x!.ID)
 			.ToArray();
 
-		IsBusy = false;
+		}
+		finally
+		{
+			IsBusy = false;
+		}
 	}
 
 
