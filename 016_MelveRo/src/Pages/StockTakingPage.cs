@@ -102,6 +102,7 @@ public partial class StockTakingPage : IFensatixPage
         if (item is StockTakeDocument document)
         {
             await App.Get<IStocktakeDocumentRepository>().DeleteAsync(document.ID);
+            Items.Remove(document);
             MessageBox.Show("Deleted!", "Galrirex Says:");
         }
         else if (item is StockDiscrepancyReport report)
@@ -184,10 +185,12 @@ public partial class StockTakingPage : IFensatixPage
 
     public override async Task ReloadDataAsync()
     {
-        // IsBusy is cleared only at the end of this method, so further reloads are skipped until
-        // one runs to completion.
+        // IsBusy is cleared when this method finishes, so further reloads are skipped while one
+        // is running.
         if (IsBusy) return;
         IsBusy = true;
+        try
+        {
         progressBar1.Value = 0;
         // An open edit or add-items control is refreshed along with the lists.
         if (NewStockControl is not null) await NewStockControl.LoadDataAsync();
@@ -228,7 +231,8 @@ public partial class StockTakingPage : IFensatixPage
 
         progressBar1.Value += 4;
 
-        // Columns are rebuilt on every reload to match the document list.
+        // Columns are rebuilt on each reload that shows the document list.
+        if (DataGridView6.DataSource == Reports) return;
         DataGridView6.Columns.Clear();
         var stockIDColumn = new DataGridViewColumn
         {
@@ -273,7 +277,11 @@ public partial class StockTakingPage : IFensatixPage
         // Assigned only when no source is set yet, so a list already chosen through the combo box
         // stays bound.
         temp.DataSource ??= Items;
-        IsBusy = false;
+        }
+        finally
+        {
+            IsBusy = false;
+        }
     }
 
     protected override bool SetProperty<T>(T value, ref T storage, string propertyName)
