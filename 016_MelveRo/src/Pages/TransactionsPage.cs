@@ -126,25 +126,31 @@ namespace MelveRo.Pages
             // While IsBusy is set, ReloadDataAsync returns at once, so a page fetch and a full
             // reload do not overlap.
             IsBusy = true;
-            PageNumber = newPageNumber;
-            // The Progress instance is created on the UI thread. Its callback therefore runs
-            // there, which is what lets it set progressBar1 directly. Reported values must lie
-            // within the bar's Minimum and Maximum, or setting Value throws.
-            var progress = new Progress<int>(value =>
-        {
-            progressBar1.Value = value;
-        });
+            try
+            {
+                PageNumber = newPageNumber;
+                // The Progress instance is created on the UI thread. Its callback therefore runs
+                // there, which is what lets it set progressBar1 directly. Reported values must lie
+                // within the bar's Minimum and Maximum, or setting Value throws.
+                var progress = new Progress<int>(value =>
+            {
+                progressBar1.Value = value;
+            });
 
-            // Always fetches sales, whatever TransactionType is, because only sales are paged.
-            var results = await GetSalesAsync(FromDatePicker.Value, ToDatePicker.Value, PageNumber, PageSize, progress);
+                // Always fetches sales, whatever TransactionType is, because only sales are paged.
+                var results = await GetSalesAsync(FromDatePicker.Value, ToDatePicker.Value, PageNumber, PageSize, progress);
 
-            CurrentPageTextBox.Text = PageNumber.ToString();
+                CurrentPageTextBox.Text = PageNumber.ToString();
 
-            // Only the rows change. Count, total and profit labels keep the whole-range figures
-            // from the last full load.
-            Transactions = results.Transactions;
-            ItemsDgv.DataSource = Transactions;
-            IsBusy = false;
+                // Only the rows change. Count, total and profit labels keep the whole-range figures
+                // from the last full load.
+                Transactions = results.Transactions;
+                ItemsDgv.DataSource = Transactions;
+            }
+            finally
+            {
+                IsBusy = false;
+            }
         }
 
         public override async Task ReloadDataAsync()
@@ -193,6 +199,11 @@ namespace MelveRo.Pages
                 // inside the range check on the next reload.
                 if (TotalPages < 1)
                     TotalPages = 1;
+                if (PageNumber > TotalPages)
+                {
+                    PageNumber = Convert.ToInt32(TotalPages);
+                    results = await GetSalesAsync(fromDate, toDate, PageNumber, PageSize, progress);
+                }
 
                 CurrentPageTextBox.Text = PageNumber.ToString();
                 TotalPagesLabel.Text = "of " + TotalPages.ToString();
@@ -592,31 +603,34 @@ var View = new InventoryTransactionView(inventoryTransaction);
         {
             // Each filter starts from the full Transactions list. Picking a second filter
             // therefore replaces the first instead of narrowing it.
-            ItemsDgv.DataSource = Transactions?.Where(x => x.Party.Equals(PartyCombobox.SelectedItem)).ToList();
+            var filtered = Transactions?.Where(x => x.Party.Equals(PartyCombobox.SelectedItem)).ToList();
+            ItemsDgv.DataSource = filtered;
 
-            CountLabel.Text = Transactions?.Count().ToString();
-            TotalLabel.Text = Transactions?.Sum(x => x.TotalAmount).ToString("N2");
+            CountLabel.Text = filtered?.Count().ToString();
+            TotalLabel.Text = filtered?.Sum(x => x.TotalAmount).ToString("N2");
         }
 
         private void UserComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
             // AssociatedUser is compared with the selected user's ID, not with the user object
             // itself.
-            ItemsDgv.DataSource = Transactions?.Where(x => x.AssociatedUser.Equals((UserComboBox.SelectedItem as ApplicationUser).ID)).ToList();
+            var filtered = Transactions?.Where(x => x.AssociatedUser.Equals((UserComboBox.SelectedItem as ApplicationUser).ID)).ToList();
+            ItemsDgv.DataSource = filtered;
 
-            CountLabel.Text = Transactions?.Count().ToString();
-            TotalLabel.Text = Transactions?.Sum(x => x.TotalAmount).ToString("N2");
+            CountLabel.Text = filtered?.Count().ToString();
+            TotalLabel.Text = filtered?.Sum(x => x.TotalAmount).ToString("N2");
         }
 
         private void ItemComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
             // Matches by the combo's display text against item names. Transactions that are not
             // InventoryTransaction are always excluded.
-            ItemsDgv.DataSource = Transactions?.Where(x => x is InventoryTransaction trans
+            var filtered = Transactions?.Where(x => x is InventoryTransaction trans
                 && trans.CartItems.Any(y => y.Item.Name == ItemComboBox.Text)).ToList();
+            ItemsDgv.DataSource = filtered;
 
-            CountLabel.Text = Transactions?.Count().ToString();
-            TotalLabel.Text = Transactions?.Sum(x => x.TotalAmount).ToString("N2");
+            CountLabel.Text = filtered?.Count().ToString();
+            TotalLabel.Text = filtered?.Sum(x => x.TotalAmount).ToString("N2");
         }
 
         private void ItemsDgv_CellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
@@ -628,10 +642,11 @@ var View = new InventoryTransactionView(inventoryTransaction);
 
         private void LocationToolStripComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
-            ItemsDgv.DataSource = Transactions?.Where(x => x.Location.Equals(LocationToolStripComboBox.SelectedItem)).ToList();
+            var filtered = Transactions?.Where(x => x.Location?.Equals(LocationToolStripComboBox.SelectedItem) ?? false).ToList();
+            ItemsDgv.DataSource = filtered;
 
-            CountLabel.Text = Transactions?.Count().ToString();
-            TotalLabel.Text = Transactions?.Sum(x => x.TotalAmount).ToString("N2");
+            CountLabel.Text = filtered?.Count().ToString();
+            TotalLabel.Text = filtered?.Sum(x => x.TotalAmount).ToString("N2");
         }
 
         private async void GotoNext_Click(object sender, EventArgs e)
@@ -659,25 +674,33 @@ var View = new InventoryTransactionView(inventoryTransaction);
         private async void GotoFirst_Click(object sender, EventArgs e)
         {
             IsBusy = true;
-            PageNumber = 1;
-            var progress = new Progress<int>(value =>
+            try
             {
-                progressBar1.Value = value;
-            });
+                PageNumber = 1;
+                var progress = new Progress<int>(value =>
+                {
+                    progressBar1.Value = value;
+                });
 
-            var results = await GetSalesAsync(FromDatePicker.Value, ToDatePicker.Value, PageNumber, PageSize, progress);
+                var results = await GetSalesAsync(FromDatePicker.Value, ToDatePicker.Value, PageNumber, PageSize, progress);
 
-            var pages = results.NumberOfTransactions / (decimal)PageSize;
-            TotalPages = Math.Ceiling(pages);
-            TotalPagesLabel.Text = "of " + TotalPages.ToString();
-            CurrentPageTextBox.Text = PageNumber.ToString();
+                var pages = results.NumberOfTransactions / (decimal)PageSize;
+                TotalPages = Math.Ceiling(pages);
+                if (TotalPages < 1)
+                    TotalPages = 1;
+                TotalPagesLabel.Text = "of " + TotalPages.ToString();
+                CurrentPageTextBox.Text = PageNumber.ToString();
 
-            Transactions = results.Transactions;
-            ProfitLabel.Text = results.Profit.ToString("N2");
-            CountLabel.Text = results.NumberOfTransactions.ToString();
-            TotalLabel.Text = results.TotalOfTransactions.ToString("N2");
-            ItemsDgv.DataSource = Transactions;
-            IsBusy = false;
+                Transactions = results.Transactions;
+                ProfitLabel.Text = results.Profit.ToString("N2");
+                CountLabel.Text = results.NumberOfTransactions.ToString();
+                TotalLabel.Text = results.TotalOfTransactions.ToString("N2");
+                ItemsDgv.DataSource = Transactions;
+            }
+            finally
+            {
+                IsBusy = false;
+            }
         }
 
         private void ContextMenuStrip1_Opening(object sender, System.ComponentModel.CancelEventArgs e)
