@@ -82,6 +82,7 @@ public class UsersAndSecurityPage : IFensatixPage
     private void EditMenuItem_Click(object sender, EventArgs e)
     {
         // Get the selected row's data bound item
+        if (DGVUsers.SelectedRows.Count == 0) return;
         var selectedUser = (ApplicationUser)DGVUsers.SelectedRows[0].DataBoundItem;
 
         // Create the user control with the selected user
@@ -104,6 +105,7 @@ public class UsersAndSecurityPage : IFensatixPage
 
     private void ReassignRolesToolStripMenuItem_Click(object sender, EventArgs e)
     {
+        if (DGVUsers.SelectedRows.Count == 0) return;
         var userControl = new UserRolesControl((ApplicationUser)DGVUsers.SelectedRows[0].DataBoundItem)
         {
             Location = new Point(0, 0)
@@ -122,7 +124,8 @@ public class UsersAndSecurityPage : IFensatixPage
 
     private async void ResetPasswordToolStripMenuItem_Click(object sender, EventArgs e)
     {
-        // Assumes a row is selected; with FullRowSelect, SelectedRows holds whole rows.
+        // With FullRowSelect, SelectedRows holds whole rows.
+        if (DGVUsers.SelectedRows.Count == 0) return;
         var selectedUser = (ApplicationUser)DGVUsers.SelectedRows[0].DataBoundItem;
 
         // As an async void handler, an exception from the reset call is not returned to a caller;
@@ -138,8 +141,14 @@ public class UsersAndSecurityPage : IFensatixPage
         if (IsBusy) return; //Ensure only one task runs at a time
 
         IsBusy = true;
-        await App.Get<CachedApplicationUserRepository>().RefreshAsync(App.Settings.CompanyId);
-        IsBusy = false;
+        try
+        {
+            await App.Get<CachedApplicationUserRepository>().RefreshAsync(App.Settings.CompanyId);
+        }
+        finally
+        {
+            IsBusy = false;
+        }
     }
 
     protected override bool SetProperty<T>(T value, ref T storage, string propertyName)
