@@ -258,14 +258,11 @@ internal abstract class SyncFeedHandlerBase : ISyncFeedHandler
         where T : class
     {
         var context = SyncFeedApplyScope.Current;
-        // Outside backfill this calls the plain UpdateAsync, which is not handed the scope's
-        // connection or transaction.
-        return context.IsServerBackfill
-            ? (Task<ZaldeTro.Dranerel.Base.FensatixResponse>)((dynamic)repository).UpdateReplayAsync(
-                entity,
-                context.Connection,
-                context.Transaction)
-            : repository.UpdateAsync(entity);
+        // Updates run on the connection and transaction of the current apply scope.
+        return (Task<ZaldeTro.Dranerel.Base.FensatixResponse>)((dynamic)repository).UpdateReplayAsync(
+            entity,
+            context.Connection,
+            context.Transaction);
     }
 
     protected static Task<ZaldeTro.Dranerel.Base.FensatixResponse>
@@ -276,14 +273,11 @@ internal abstract class SyncFeedHandlerBase : ISyncFeedHandler
         where T : class
     {
         var context = SyncFeedApplyScope.Current;
-        // As with updates, a non-backfill delete goes through DeleteAsync without the scope's
-        // connection or transaction.
-        return context.IsServerBackfill
-            ? (Task<ZaldeTro.Dranerel.Base.FensatixResponse>)((dynamic)repository).DeleteReplayAsync(
-                localId,
-                context.Connection,
-                context.Transaction)
-            : repository.DeleteAsync(localId);
+        // As with updates, deletes run on the scope's connection and transaction.
+        return (Task<ZaldeTro.Dranerel.Base.FensatixResponse>)((dynamic)repository).DeleteReplayAsync(
+            localId,
+            context.Connection,
+            context.Transaction);
     }
 
     protected static Task UpsertMappingAsync(
