@@ -86,6 +86,8 @@ namespace ZaldeTro.Dranerel.InventoryTransactions
         public InventoryTransfer DeepCopy ()
         {
             InventoryTransfer other = (InventoryTransfer) this.MemberwiseClone ();
+            other.PropertyChanged -= InventoryTransfer_PropertyChanged;
+            other.PropertyChanged += other.InventoryTransfer_PropertyChanged;
             // Only the items are rebuilt; locations remain shared with the original, and item
             // prices are reread from each Item.
             other.CartItems = new ObservableCollection<ICartItem> (this.CartItems.Select (x => new CartItem (x.Item, x.Quantity, x.DiscountType, x.DiscountAmount)).ToList ());

@@ -84,8 +84,7 @@ namespace ZaldeTro.Dranerel.InventoryTransactions
             this.location = location;
             sessionID=ActivitySession.CurrentSession.ID;
             TransactionDate = DateTime.Now;
-            // Subscribed in the constructor, so instances made by MemberwiseClone carry no
-            // handlers of their own.
+            // Subscribed in the constructor; DeepCopy binds the copy's handler to the copy.
             CartItems.CollectionChanged += Cartitems_CollectionChanged;
             PropertyChanged += Purchase_PropertyChanged;
             
@@ -98,11 +97,13 @@ namespace ZaldeTro.Dranerel.InventoryTransactions
         public Purchase DeepCopy()
         {
             Purchase other = (Purchase)MemberwiseClone();
+            other.PropertyChanged -= Purchase_PropertyChanged;
+            other.PropertyChanged += other.Purchase_PropertyChanged;
             // The supplier is shallow-copied so that edits to the copy's supplier leave this one
             // untouched.
             other.Supplier = Supplier.ShallowCopy();
             // New CartItem objects take item, quantity and discount only; unit price is not
-            // carried across, and the new collection has no CollectionChanged handler.
+            // carried across.
             other.CartItems = new System.Collections.ObjectModel.ObservableCollection<ICartItem>(CartItems.Select(x => new CartItem(x.Item, x.Quantity, x.DiscountType, x.DiscountAmount)).ToList());
             return other;
         }

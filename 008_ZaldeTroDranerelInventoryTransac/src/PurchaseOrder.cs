@@ -87,6 +87,8 @@ namespace ZaldeTro.Dranerel.InventoryTransactions
         public PurchaseOrder DeepCopy()
         {
             PurchaseOrder other = (PurchaseOrder)MemberwiseClone();
+            other.PropertyChanged -= PurchaseOrder_PropertyChanged;
+            other.PropertyChanged += other.PurchaseOrder_PropertyChanged;
             // Shallow-copies the supplier so the copy can be edited on its own.
             other.Supplier = Supplier.ShallowCopy();
             // Rebuilt items keep item, quantity and discount only; unit price is not copied.

@@ -111,6 +111,8 @@ namespace ZaldeTro.Dranerel.InventoryTransactions
         public ReturnsIn DeepCopy()
         {
             ReturnsIn other = (ReturnsIn)MemberwiseClone();
+            other.PropertyChanged -= ReturnsIn_PropertyChanged;
+            other.PropertyChanged += other.ReturnsIn_PropertyChanged;
             // Shallow-copies the customer so edits to the copy stay separate from the original.
             other.Customer = Customer.ShallowCopy();
             // Rebuilt items lose the unit price, so the copy's LineTotal may differ from the

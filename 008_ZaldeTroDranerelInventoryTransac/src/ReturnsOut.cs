@@ -114,9 +114,10 @@ namespace ZaldeTro.Dranerel.InventoryTransactions
         public ReturnsOut DeepCopy()
         {
             ReturnsOut other = (ReturnsOut)MemberwiseClone();
+            other.PropertyChanged -= ReturnsOut_PropertyChanged;
+            other.PropertyChanged += other.ReturnsOut_PropertyChanged;
             other.Supplier = Supplier.ShallowCopy();
-            // The copy's items keep quantity and discount but not unit price, and the copy's
-            // collection has no handlers.
+            // The copy's items keep quantity and discount but not unit price.
             other.CartItems = new System.Collections.ObjectModel.ObservableCollection<ICartItem>(CartItems.Select(x => new CartItem(x.Item, x.Quantity, x.DiscountType, x.DiscountAmount)).ToList());
             return other;
         }

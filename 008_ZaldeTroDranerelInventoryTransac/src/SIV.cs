@@ -66,6 +66,8 @@ namespace ZaldeTro.Dranerel.InventoryTransactions
             // The shallow copy would share the cart collection, so it is replaced with fresh line
             // objects carrying item, quantity, discount and unit price.
             var instance = (SIV)MemberwiseClone();
+            instance.PropertyChanged -= SIV_PropertyChanged;
+            instance.PropertyChanged += instance.SIV_PropertyChanged;
 
             instance.CartItems = new System.Collections.ObjectModel.ObservableCollection<ICartItem>(
                 CartItems.Select(x => new CartItem(x.Item, x.Quantity, x.DiscountType, x.DiscountAmount) { UnitPrice = x.UnitPrice }).ToList());
