@@ -96,6 +96,12 @@ public class SellingTests(Shop shop)
         {
             var cart = await OpenSaleCartAsync();
             Assert.True(await cart.AddAsync(Tile(batch), 3));
+            Assert.Equal(7m, Tile(batch).QuantityOnHand);
+            var quantity = StockScreens.All(cart).OfType<CartItemView>().Single().QuantityNumericUpDown;
+            quantity.Value = 5; // the line's own box moves the tile by the step
+            Assert.Equal(5m, Tile(batch).QuantityOnHand);
+            quantity.Value = 3;
+            Assert.Equal(7m, Tile(batch).QuantityOnHand);
             var sale = (Sale)cart.Current;
             ((CartItem)sale.CartItems[0]).DiscountAmount = 1; // line discount
             await cart.SubmitAsync();
