@@ -46,14 +46,13 @@ namespace ZaldeTro.Dranerel.MonetaryTransactions
                 // notification.
                 if (_total != value)
                 {
+                    decimal difference = value - _total;
                     _total = value;
                     // Without a purchase, the amount is recorded on this transaction only.
                     if (Purchase != null)
                     {
-                        // The new value is added to the purchase's AmountPaid, not the difference
-                        // from the old total, so each change of a non-zero amount adds to it
-                        // again.
-                        Purchase.AmountPaid += value;
+                        // The difference from the old total is added to the purchase's AmountPaid.
+                        Purchase.AmountPaid += difference;
                         // The purchase is marked Paid only when its balance is exactly zero; a
                         // partial or excess payment leaves the status unchanged.
                         if (Purchase.Balance == decimal.Zero) Purchase.Status = InvoiceStatus.Paid;
