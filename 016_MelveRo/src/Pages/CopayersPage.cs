@@ -120,24 +120,30 @@ namespace MelveRo.Pages
             // without refreshing anything.
             if (IsBusy) return;
             IsBusy = true;
+            try
+            {
 
-            var cache = App.Get<CachedCopayerRepository>();
+                var cache = App.Get<CachedCopayerRepository>();
 
-            await cache.RefreshAsync(App.Settings.CompanyId);
+                await cache.RefreshAsync(App.Settings.CompanyId);
 
-            // Clearing the source first makes the grid rebind even when the new list holds the
-            // same objects.
-            CopayersDGV.DataSource = null;
-            CopayersDGV.DataSource = new BindingList<Copayer>(cache.All);
+                // Clearing the source first makes the grid rebind even when the new list holds the
+                // same objects.
+                CopayersDGV.DataSource = null;
+                CopayersDGV.DataSource = new BindingList<Copayer>(cache.All);
 
-            // Totals come from the whole cache, not the rows the search left in the grid. Balances
-            // 50, -20 and 0 give a total of 30.00, one creditor and three copayers.
-            this.TotalBalancelabel.Text = cache.All.Sum(x => x.CurrentBalance).ToString("N2");
-            this.CreditorCountlabel.Text = cache.All.Count(x => x.CurrentBalance > 0).ToString();
-            this.CopayerCountlabel.Text = cache.All.Count.ToString();
+                // Totals come from the whole cache, not the rows the search left in the grid. Balances
+                // 50, -20 and 0 give a total of 30.00, one creditor and three copayers.
+                this.TotalBalancelabel.Text = cache.All.Sum(x => x.CurrentBalance).ToString("N2");
+                this.CreditorCountlabel.Text = cache.All.Count(x => x.CurrentBalance > 0).ToString();
+                this.CopayerCountlabel.Text = cache.All.Count.ToString();
 
 
-            IsBusy=false;
+            }
+            finally
+            {
+                IsBusy=false;
+            }
         }
 
         private void RadioButton1_CheckedChanged(object sender, EventArgs e)

@@ -182,12 +182,18 @@ namespace MelveRo.Pages
             if (!IsBusy)
             {
                 IsBusy = true;
-                await RestoreTransactionsAsync();
-                // With auto-generation off, only the six designer columns are shown, each bound
-                // through its DataPropertyName.
-                dgvBin.AutoGenerateColumns = false;
-                dgvBin.DataSource = Items;
-                IsBusy = false;
+                try
+                {
+                    await RestoreTransactionsAsync();
+                    // With auto-generation off, only the six designer columns are shown, each bound
+                    // through its DataPropertyName.
+                    dgvBin.AutoGenerateColumns = false;
+                    dgvBin.DataSource = Items;
+                }
+                finally
+                {
+                    IsBusy = false;
+                }
             }
         }
 
