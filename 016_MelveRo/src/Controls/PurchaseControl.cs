@@ -42,20 +42,28 @@ namespace MelveRo.Controls
             // based on the purchase ID.
             if (EditMode && TransactionCopy != null)
             {
-                var result = await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy, purchase);
-                if (result.Status)
+                try
                 {
-                    // Unit costs are written back only after the purchase itself is stored. A
-                    // failed save leaves the item costs unchanged.
-                    foreach (ICartItem item in Transaction.CartItems)
+                    var result = await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy, purchase);
+                    if (result.Status)
                     {
-                        item.Item.UnitCost = item.UnitCost;
-                        await UpdateItem(item.Item);
+                        TransactionCopy = (InventoryTransaction)purchase.DeepCopy();
+                        // Unit costs are written back only after the purchase itself is stored. A
+                        // failed save leaves the item costs unchanged.
+                        foreach (ICartItem item in Transaction.CartItems)
+                        {
+                            item.Item.UnitCost = item.UnitCost;
+                            await UpdateItem(item.Item);
+                        }
+                    }
+                    else
+                    {
+                        MessageBox.Show(result.Response, "Orvane Says:");
                     }
                 }
-                else
+                catch (Exception ex)
                 {
-                    MessageBox.Show(result.Response, "Orvane Says:");
+                    MessageBox.Show(ex.Message);
                 }
             }
             else
