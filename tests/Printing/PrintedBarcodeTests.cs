@@ -66,7 +66,12 @@ public class PrintedBarcodeTests
         var product = new ZaldeTro.Dranerel.Inventory.Product("Quinine tablets", 3, "General") { ID = 7 };
         sale.CartItems.Add(new CartItem(new ZaldeTro.Dranerel.Inventory.Inventory(product, 3, till, "Shelf A") { ID = 8, UnitPrice = 2.5m }, 4));
 
-        new InventoryTransactionPrintHelper(sale).PrintDocument1.Print();
+        var printer = new InventoryTransactionPrintHelper(sale);
+        var printerController = printer.PrintDocument1.PrintController;
+        printer.PrintDocument1.PrintController = new PageImages(); // a preview first
+        printer.PrintDocument1.Print();
+        printer.PrintDocument1.PrintController = printerController;
+        printer.PrintDocument1.Print();
 
         Assert.Contains("Quinine tablets", PrintedText(sale.Note));
     }
