@@ -209,7 +209,7 @@ public sealed class SchemaRepairSqlGenerator
             || type.Equals("numeric", StringComparison.OrdinalIgnoreCase))
         {
             // For example, precision 18 and scale 2 give decimal(18,2).
-            return $"{type}({column.Precision},{column.Scale})";
+            return $"{type}({column.Precision ?? (byte)18},{column.Scale ?? 0})";
         }
 
         if (type is "varchar" or "nvarchar" or "char" or "nchar" or "binary" or "varbinary")
