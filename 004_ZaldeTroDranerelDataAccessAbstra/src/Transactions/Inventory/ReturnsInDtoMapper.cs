@@ -38,6 +38,7 @@ namespace ZaldeTro.Dranerel.DataAccess.Abstractions.Transactions.Inventory
             // CustomerId alone.
             ReturnsInDto dto = new ReturnsInDto
             {
+                ID = entity.ID,
                 CustomerId = entity.Customer.ID,
                 CustomerName = entity.Customer.Name,
                 AssociatedUser = entity.AssociatedUser,
