@@ -38,6 +38,13 @@ public class SellingTests(Shop shop)
         public Task<bool> AddAsync(ISaleable item, decimal quantity) => AddCartItem(item, quantity);
 
         public Task SubmitAsync() => Press(SubmitButton, this);
+
+        /// <summary>Clicks Save and waits until the return is stored.</summary>
+        public async Task SaveAsync()
+        {
+            SaveButton.PerformClick();
+            for (int i = 0; i < 600 && !EditMode; i++) await Task.Delay(50);
+        }
     }
 
     /// <summary>Clicks a cart's submit key on a shown window and waits for the cart's saved notice.</summary>
@@ -145,6 +152,29 @@ public class SellingTests(Shop shop)
         Assert.True(paid.Status, paid.Response);
         Assert.Equal(16m, Convert.ToDecimal(await shop.ScalarAsync("select sum(amount) from payment where returnid = @id", ("@id", queued.ID))));
         Assert.DoesNotContain(shop.Session.PendingTransactions, x => x.TypeName == "Returns In" && x.ID == queued.ID);
+    }
+
+    [Fact]
+    public async Task A_return_saved_and_then_submitted_as_paid_is_stored_once()
+    {
+        App.Settings.EnablePaymentByCashier = false; // submit settles the return at once
+        var batch = await StockAsync("J9 Drops " + Guid.NewGuid().ToString("N").Substring(0, 6), 5, 8);
+
+        await UiThread.RunAsync(async () =>
+        {
+            var view = new CustomerView();
+            var cart = new ReturnsCart(view, new ReturnsIn(view.Customer, shop.Session.HostUser.ID, shop.Session.Location));
+            new Form { Width = 1000, Height = 650 }.Controls.Add(cart);
+            cart.FindForm()!.Show();
+            await cart.RefreshData();
+            Assert.True(await cart.AddAsync(Tile(batch), 2));
+            await cart.SaveAsync();
+            await cart.SubmitAsync();
+            cart.FindForm()!.Close();
+        });
+
+        Assert.Equal(1, Convert.ToInt32(await shop.ScalarAsync("select count(*) from returnsinline where itmid = @id", ("@id", batch))));
+        Assert.Equal(7m, Convert.ToDecimal(await shop.ScalarAsync("select currentbalance from inventory_balance_by_location where inventoryid = @id", ("@id", batch))));
     }
 
     [Fact]
