@@ -6,14 +6,14 @@
 set -euo pipefail
 
 ROOT="$(cd "$(dirname "${BASH_SOURCE[0]}")" && pwd)"
-OUT="$ROOT/016_MelveRo/bin/Debug"
+OUT="$ROOT/MelveRo/bin/Debug"
 EXE="$OUT/MelveRo.exe"
 
 # Build when the program is missing or any source of parts 001-016 is newer than it.
 if [ ! -f "$EXE" ] || [ -n "$(find "$ROOT"/0[0-9][0-9]_* "$ROOT"/stubs/{AutoUpdater.NET,Spire.Barcode,System.Runtime.Loader} "$ROOT/compat" "$ROOT/Directory.Build.props" "$ROOT/SqlClient.props" \
         \( -name bin -o -name obj \) -prune -o -type f -newer "$EXE" -print -quit 2>/dev/null)" ]; then
     echo "Building MelveRo..."
-    dotnet build "$ROOT/016_MelveRo/016_MelveRo.csproj" -nologo -v q
+    dotnet build "$ROOT/MelveRo/MelveRo.csproj" -nologo -v q
 fi
 
 # The SQL Server stand-in starts its PostgreSQL cluster and itself; the sync stand-in starts the central
@@ -39,7 +39,7 @@ fi
 # Amounts are drawn in "Impact", which these machines lack: fonts-liberation and the alias in fonts.conf
 # give it a face with digits.
 [ -f /usr/share/fonts/truetype/liberation/LiberationSansNarrow-Bold.ttf ] || { apt-get update && apt-get install -y fonts-liberation; } || echo "fonts-liberation is not installed; amounts show as pictographs" >&2
-export FONTCONFIG_FILE="$ROOT/016_MelveRo/fonts.conf"
+export FONTCONFIG_FILE="$ROOT/MelveRo/fonts.conf"
 
 cd "$OUT"
 export MONO_IOMAP=all

@@ -1,5 +1,5 @@
 // Stands in for the central sync API (the central office's server) that the tills' sync code calls
-// (016_MelveRo Sync/: SyncFeedHttpClient, ApiSyncDispatcher): POST /api/auth/bootstrap,
+// (MelveRo Sync/: SyncFeedHttpClient, ApiSyncDispatcher): POST /api/auth/bootstrap,
 // POST /api/auth/login, POST /api/sync/push and GET /api/sync/feed.
 // The central office's company, settings, locations and users come from a JSON data file of its own
 // (--data <path>); what it accepted since (central ids, pushes, the feed) is kept in a state file
@@ -70,7 +70,7 @@ sealed class Central
     };
 
     /// <summary>
-    /// The rows every till seeds for itself (016_MelveRo/Data/Migrations/0004_seed.sql), by type and
+    /// The rows every till seeds for itself (MelveRo/Data/Migrations/0004_seed.sql), by type and
     /// name: the company has one of each, which each till's copy maps to.
     /// </summary>
     static readonly Dictionary<string, string> BuiltInRows = new()

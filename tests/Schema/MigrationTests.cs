@@ -8,7 +8,7 @@ using ZaldeTro.Dranerel.SqlDataAccess.Core;
 namespace Dranerel.Tests.Schema;
 
 /// <summary>
-/// The migration scripts of 016_MelveRo/Data/Migrations (copied beside the tests) run by the program's
+/// The migration scripts of MelveRo/Data/Migrations (copied beside the tests) run by the program's
 /// own MigrationRunner on the SQL Server stand-in, each test on a database of its own that the runner
 /// creates.
 /// </summary>
