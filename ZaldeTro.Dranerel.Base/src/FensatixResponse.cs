@@ -1,6 +1,6 @@
 namespace ZaldeTro.Dranerel.Base
 {
-    public partial class FensatixResponse
+    public class FensatixResponse
     {
         public bool Status { get; set; }
         public string Response { get; set; }

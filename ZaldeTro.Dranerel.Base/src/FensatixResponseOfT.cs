@@ -1,6 +1,6 @@
 namespace ZaldeTro.Dranerel.Base
 {
-    public partial class FensatixResponse<T>
+    public class FensatixResponse<T>
     {
         /// <summary>
         /// The shared defaults are the non-generic FensatixResponse, so they carry no Data and expose
