@@ -17,14 +17,14 @@ namespace MelveRo.Sync.Feed.Handlers;
 /// </summary>
 internal sealed class BusinessLocationFeedHandler : SyncFeedHandlerBase
 {
-  private readonly CachedApplicationUserRepository aah;
-  private readonly IEntityMappingStore aai;
+  private readonly CachedApplicationUserRepository _cachedUsers;
+  private readonly IEntityMappingStore _entityMap;
 
   public BusinessLocationFeedHandler(IBusinessLocationRepository repo, CachedApplicationUserRepository cachedUsers,
                                      IEntityMappingStore entityMap)
   {
-    aah = cachedUsers;
-    aai = entityMap;
+    _cachedUsers = cachedUsers;
+    _entityMap = entityMap;
   }
 
   public override string EntityType => "businesslocation";
@@ -34,7 +34,7 @@ internal sealed class BusinessLocationFeedHandler : SyncFeedHandlerBase
     // A create whose remote ID is already mapped was applied before, so it is skipped to keep
     // replays from inserting duplicates.
     if (!string.IsNullOrEmpty(item.RemoteEntityId) &&
-        await aai.ExistsByRemoteAsync(EntityType, item.RemoteEntityId, ct))
+        await _entityMap.ExistsByRemoteAsync(EntityType, item.RemoteEntityId, ct))
     {
       AlreadyApplied(EntityType, item.RemoteEntityId);
 
@@ -46,8 +46,8 @@ internal sealed class BusinessLocationFeedHandler : SyncFeedHandlerBase
     // IDs in the payload are remote and must be translated before saving; writing remote values
     // directly would point at the wrong local rows.
     var admin = await ResolveAdminAsync(dto.AdministratorId, ct);
-    var locationId = await ResolveLocationAsync(aai, dto.LocationID, ct);
-    var userId = await ResolveLocalUserassAsync(aai, dto.AssociatedUser, ct);
+    var locationId = await ResolveLocationAsync(_entityMap, dto.LocationID, ct);
+    var userId = await ResolveLocalUserassAsync(_entityMap, dto.AssociatedUser, ct);
 
     // An unresolved administrator or location is stored as 0, so the location is still saved
     // without that link.
@@ -64,7 +64,7 @@ internal sealed class BusinessLocationFeedHandler : SyncFeedHandlerBase
     // for the same remote ID is then recognised as already applied.
     if (dto.ID > 0 && !string.IsNullOrEmpty(item.RemoteEntityId))
     {
-      await UpsertMappingAsync(aai, EntityType, dto.ID, item.RemoteEntityId, ct);
+      await UpsertMappingAsync(_entityMap, EntityType, dto.ID, item.RemoteEntityId, ct);
     }
   }
 
@@ -72,7 +72,7 @@ internal sealed class BusinessLocationFeedHandler : SyncFeedHandlerBase
   {
     // Updates and deletes locate the row only through the mapping; an event for an unmapped remote
     // ID is logged and ignored.
-    var localId = await aai.GetLocalIdAsync(EntityType, item.RemoteEntityId, ct);
+    var localId = await _entityMap.GetLocalIdAsync(EntityType, item.RemoteEntityId, ct);
 
     if (!localId.HasValue)
     {
@@ -84,8 +84,8 @@ internal sealed class BusinessLocationFeedHandler : SyncFeedHandlerBase
     var dto = Deserialize<BusinessLocationDTO>(item);
 
     var admin = await ResolveAdminAsync(dto.AdministratorId, ct);
-    var locationId = await ResolveLocationAsync(aai, dto.LocationID, ct);
-    var userId = await ResolveLocalUserassAsync(aai, dto.AssociatedUser, ct);
+    var locationId = await ResolveLocationAsync(_entityMap, dto.LocationID, ct);
+    var userId = await ResolveLocalUserassAsync(_entityMap, dto.AssociatedUser, ct);
 
     dto.AdministratorId = admin?.ID ?? 0;
     dto.AssociatedUser = userId!.Value;
@@ -108,14 +108,14 @@ internal sealed class BusinessLocationFeedHandler : SyncFeedHandlerBase
       return null;
     }
 
-    var localId = await aai.GetLocalIdAsync("applicationuser", remoteUserId.ToString(), ct);
+    var localId = await _entityMap.GetLocalIdAsync("applicationuser", remoteUserId.ToString(), ct);
 
-    return localId.HasValue ? aah.AllById.GetValueOrDefault(localId.Value) : null;
+    return localId.HasValue ? _cachedUsers.AllById.GetValueOrDefault(localId.Value) : null;
   }
 
   protected override async Task OnDeleteAsync(SyncFeedItem item, int companyId, CancellationToken ct)
   {
-    var localId = await aai.GetLocalIdAsync(EntityType, item.RemoteEntityId, ct);
+    var localId = await _entityMap.GetLocalIdAsync(EntityType, item.RemoteEntityId, ct);
 
     if (!localId.HasValue)
     {
@@ -129,6 +129,6 @@ internal sealed class BusinessLocationFeedHandler : SyncFeedHandlerBase
 
     // The mapping is removed only after the delete succeeds, so a failed delete leaves the remote
     // ID resolvable for a retry.
-    await RemoveMappingAsync(aai, EntityType, localId.Value, ct);
+    await RemoveMappingAsync(_entityMap, EntityType, localId.Value, ct);
   }
 }

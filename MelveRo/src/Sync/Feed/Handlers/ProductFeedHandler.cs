@@ -14,13 +14,13 @@ namespace MelveRo.Sync.Feed.Handlers;
 /// </summary>
 internal sealed class ProductFeedHandler : SyncFeedHandlerBase
 {
-  private readonly ProductRepository aaj;
-  private readonly IEntityMappingStore aak;
+  private readonly ProductRepository _repo;
+  private readonly IEntityMappingStore _entityMap;
 
   public ProductFeedHandler(ProductRepository repo, IEntityMappingStore entityMap)
   {
-    aaj = repo;
-    aak = entityMap;
+    _repo = repo;
+    _entityMap = entityMap;
   }
 
   public override string EntityType => "product";
@@ -30,7 +30,7 @@ internal sealed class ProductFeedHandler : SyncFeedHandlerBase
     // A create whose remote ID already has a mapping was applied before and is skipped, so replays
     // insert no duplicate.
     if (!string.IsNullOrEmpty(item.RemoteEntityId) &&
-        await aak.ExistsByRemoteAsync(EntityType, item.RemoteEntityId, ct))
+        await _entityMap.ExistsByRemoteAsync(EntityType, item.RemoteEntityId, ct))
     {
       AlreadyApplied(EntityType, item.RemoteEntityId);
 
@@ -39,24 +39,24 @@ internal sealed class ProductFeedHandler : SyncFeedHandlerBase
 
     var dto = Deserialize<ProductDTO>(item);
 
-    var userId = await ResolveLocalUserassAsync(aak, dto.AssociatedUser, ct);
+    var userId = await ResolveLocalUserassAsync(_entityMap, dto.AssociatedUser, ct);
 
     dto.AssociatedUser = userId!.Value;
 
-    EnsureReplaySucceeded(await SaveReplayInCurrentTransactionAsync(aaj, dto, companyId), EntityType, item.RemoteEntityId);
+    EnsureReplaySucceeded(await SaveReplayInCurrentTransactionAsync(_repo, dto, companyId), EntityType, item.RemoteEntityId);
 
     // The mapping is recorded only once the save has produced a positive local ID and the event
     // carries a remote ID.
     if (dto.ID > 0 && !string.IsNullOrEmpty(item.RemoteEntityId))
     {
-      await UpsertMappingAsync(aak, EntityType, dto.ID, item.RemoteEntityId, ct);
+      await UpsertMappingAsync(_entityMap, EntityType, dto.ID, item.RemoteEntityId, ct);
     }
   }
 
   protected override async Task OnUpdateAsync(SyncFeedItem item, int companyId, CancellationToken ct)
   {
     // Updates need an existing mapping; an unknown remote ID is logged and the event dropped.
-    var localId = await aak.GetLocalIdAsync(EntityType, item.RemoteEntityId, ct);
+    var localId = await _entityMap.GetLocalIdAsync(EntityType, item.RemoteEntityId, ct);
 
     if (!localId.HasValue)
     {
@@ -67,18 +67,18 @@ internal sealed class ProductFeedHandler : SyncFeedHandlerBase
 
     var dto = Deserialize<ProductDTO>(item);
 
-    var userId = await ResolveLocalUserassAsync(aak, dto.AssociatedUser, ct);
+    var userId = await ResolveLocalUserassAsync(_entityMap, dto.AssociatedUser, ct);
 
     dto.AssociatedUser = userId!.Value;
     // The payload ID is remote, so it is replaced with the mapped local ID before updating.
     dto.ID = localId!.Value;
 
-    EnsureReplaySucceeded(await UpdateReplayInCurrentTransactionAsync(aaj, dto, companyId), EntityType, item.RemoteEntityId);
+    EnsureReplaySucceeded(await UpdateReplayInCurrentTransactionAsync(_repo, dto, companyId), EntityType, item.RemoteEntityId);
   }
 
   protected override async Task OnDeleteAsync(SyncFeedItem item, int companyId, CancellationToken ct)
   {
-    var localId = await aak.GetLocalIdAsync(EntityType, item.RemoteEntityId, ct);
+    var localId = await _entityMap.GetLocalIdAsync(EntityType, item.RemoteEntityId, ct);
 
     if (!localId.HasValue)
     {
@@ -87,11 +87,11 @@ internal sealed class ProductFeedHandler : SyncFeedHandlerBase
       return;
     }
 
-    EnsureReplaySucceeded(await DeleteReplayInCurrentTransactionAsync<ProductDTO>(aaj, localId.Value, companyId), EntityType,
+    EnsureReplaySucceeded(await DeleteReplayInCurrentTransactionAsync<ProductDTO>(_repo, localId.Value, companyId), EntityType,
                           item.RemoteEntityId);
 
     // The mapping goes only after the delete succeeds; on failure it stays so the event can be
     // replayed.
-    await RemoveMappingAsync(aak, EntityType, localId.Value, ct);
+    await RemoveMappingAsync(_entityMap, EntityType, localId.Value, ct);
   }
 }

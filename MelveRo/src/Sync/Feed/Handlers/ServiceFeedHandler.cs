@@ -18,16 +18,16 @@ namespace MelveRo.Sync.Feed.Handlers;
 /// </summary>
 internal sealed class ServiceFeedHandler : SyncFeedHandlerBase
 {
-  private readonly ServiceRepository aal;
-  private readonly CachedBusinessLocationRepository aam;
-  private readonly IEntityMappingStore aan;
+  private readonly ServiceRepository _repo;
+  private readonly CachedBusinessLocationRepository _cachedLocations;
+  private readonly IEntityMappingStore _entityMap;
 
   public ServiceFeedHandler(ServiceRepository repo, CachedBusinessLocationRepository cachedLocations,
                             IEntityMappingStore entityMap)
   {
-    aal = repo;
-    aam = cachedLocations;
-    aan = entityMap;
+    _repo = repo;
+    _cachedLocations = cachedLocations;
+    _entityMap = entityMap;
   }
 
   public override string EntityType => "service";
@@ -37,7 +37,7 @@ internal sealed class ServiceFeedHandler : SyncFeedHandlerBase
     // Skips creates whose remote ID is already mapped, keeping replayed events from inserting
     // duplicates.
     if (!string.IsNullOrEmpty(item.RemoteEntityId) &&
-        await aan.ExistsByRemoteAsync(EntityType, item.RemoteEntityId, ct))
+        await _entityMap.ExistsByRemoteAsync(EntityType, item.RemoteEntityId, ct))
     {
       AlreadyApplied(EntityType, item.RemoteEntityId);
 
@@ -55,26 +55,26 @@ internal sealed class ServiceFeedHandler : SyncFeedHandlerBase
       return;
     }
 
-    var userId = await ResolveLocalUserassAsync(aan, dto.AssociatedUser, ct);
+    var userId = await ResolveLocalUserassAsync(_entityMap, dto.AssociatedUser, ct);
 
     dto.AssociatedUser = userId!.Value;
     dto.LocationId = location.ID;
 
     // The save runs in the current transaction, and EnsureReplaySucceeded is what turns a failed
     // save into a failed event.
-    EnsureReplaySucceeded(await SaveReplayInCurrentTransactionAsync(aal, dto, companyId), EntityType, item.RemoteEntityId);
+    EnsureReplaySucceeded(await SaveReplayInCurrentTransactionAsync(_repo, dto, companyId), EntityType, item.RemoteEntityId);
 
     // Records the remote-to-local mapping only for a successful save with a positive ID and a
     // non-empty remote ID.
     if (dto.ID > 0 && !string.IsNullOrEmpty(item.RemoteEntityId))
     {
-      await UpsertMappingAsync(aan, EntityType, dto.ID, item.RemoteEntityId, ct);
+      await UpsertMappingAsync(_entityMap, EntityType, dto.ID, item.RemoteEntityId, ct);
     }
   }
 
   protected override async Task OnUpdateAsync(SyncFeedItem item, int companyId, CancellationToken ct)
   {
-    var localId = await aan.GetLocalIdAsync(EntityType, item.RemoteEntityId, ct);
+    var localId = await _entityMap.GetLocalIdAsync(EntityType, item.RemoteEntityId, ct);
 
     if (!localId.HasValue)
     {
@@ -94,19 +94,19 @@ internal sealed class ServiceFeedHandler : SyncFeedHandlerBase
       return;
     }
 
-    var userId = await ResolveLocalUserassAsync(aan, dto.AssociatedUser, ct);
+    var userId = await ResolveLocalUserassAsync(_entityMap, dto.AssociatedUser, ct);
 
     dto.AssociatedUser = userId!.Value;
     dto.LocationId = location.ID;
     // Overwrites the remote ID with the mapped local ID so the update targets the right row.
     dto.ID = localId!.Value;
 
-    EnsureReplaySucceeded(await UpdateReplayInCurrentTransactionAsync(aal, dto, companyId), EntityType, item.RemoteEntityId);
+    EnsureReplaySucceeded(await UpdateReplayInCurrentTransactionAsync(_repo, dto, companyId), EntityType, item.RemoteEntityId);
   }
 
   protected override async Task OnDeleteAsync(SyncFeedItem item, int companyId, CancellationToken ct)
   {
-    var localId = await aan.GetLocalIdAsync(EntityType, item.RemoteEntityId, ct);
+    var localId = await _entityMap.GetLocalIdAsync(EntityType, item.RemoteEntityId, ct);
 
     if (!localId.HasValue)
     {
@@ -115,11 +115,11 @@ internal sealed class ServiceFeedHandler : SyncFeedHandlerBase
       return;
     }
 
-    EnsureReplaySucceeded(await DeleteReplayInCurrentTransactionAsync<ServiceDTO>(aal, localId.Value, companyId), EntityType,
+    EnsureReplaySucceeded(await DeleteReplayInCurrentTransactionAsync<ServiceDTO>(_repo, localId.Value, companyId), EntityType,
                           item.RemoteEntityId);
 
     // Removes the mapping only after the delete succeeds.
-    await RemoveMappingAsync(aan, EntityType, localId.Value, ct);
+    await RemoveMappingAsync(_entityMap, EntityType, localId.Value, ct);
   }
 
   /// <summary>
@@ -128,8 +128,8 @@ internal sealed class ServiceFeedHandler : SyncFeedHandlerBase
   /// </summary>
   private async Task<BusinessLocation> ResolveLocationAsync(int remoteLocationId, string eventId, CancellationToken ct)
   {
-    var localId = await aan.GetLocalIdAsync("businesslocation", remoteLocationId.ToString(), ct);
-    var location = localId.HasValue ? aam.AllById.GetValueOrDefault(localId.Value) : null;
+    var localId = await _entityMap.GetLocalIdAsync("businesslocation", remoteLocationId.ToString(), ct);
+    var location = localId.HasValue ? _cachedLocations.AllById.GetValueOrDefault(localId.Value) : null;
 
     if (location is null)
     {
