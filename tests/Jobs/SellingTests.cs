@@ -30,7 +30,7 @@ public class SellingTests(Shop shop)
 
         public Task SubmitAsync() => Press(SubmitButton, this);
 
-        public InventoryTransaction Current => aet;
+        public InventoryTransaction Current => currentTransaction;
     }
 
     internal sealed class ReturnsCart(CustomerView view, ReturnsIn returns) : ReturnsInControl(view, returns)

@@ -10,7 +10,7 @@ namespace MelveRo.Controls
 {
     /// <summary>
     /// Shared cart screen behind the ten transaction carts. It holds the transaction being built in
-    /// aet, shows its lines in Panel1 and the item tiles beside them, and leaves saving and
+    /// currentTransaction, shows its lines in Panel1 and the item tiles beside them, and leaves saving and
     /// submitting to the derived carts, which wire SubmitButton, SaveButton and ClearButton.
     /// </summary>
     public partial class CartControl : IFensatixPage
@@ -20,7 +20,7 @@ namespace MelveRo.Controls
         /// </summary>
         public static List<ISaleable> Items { get; } = new();
 
-        protected InventoryTransaction aet;
+        protected InventoryTransaction currentTransaction;
         protected List<SmallItemView> allItemControls = new();
         protected ISaleable? lastItemAdded;
         private decimal quantity = 1;
@@ -28,7 +28,7 @@ namespace MelveRo.Controls
         /// <summary>Raised after a derived cart has submitted its transaction.</summary>
         public event EventHandler? TransactionSaved;
 
-        protected InventoryTransaction AET { get => aet; set => aet = value; }
+        protected InventoryTransaction CurrentTransaction { get => currentTransaction; set => currentTransaction = value; }
 
         /// <summary>
         /// Setting a transaction (for example one opened for editing) subscribes to it and shows its
@@ -36,13 +36,13 @@ namespace MelveRo.Controls
         /// </summary>
         public InventoryTransaction Transaction
         {
-            get => aet;
+            get => currentTransaction;
             set
             {
-                aet = value;
-                aet.PropertyChanged += Transaction_PropertyChanged;
-                aet.CartItems.CollectionChanged += CartItems_CollectionChanged;
-                foreach (CartItem item in aet.CartItems)
+                currentTransaction = value;
+                currentTransaction.PropertyChanged += Transaction_PropertyChanged;
+                currentTransaction.CartItems.CollectionChanged += CartItems_CollectionChanged;
+                foreach (CartItem item in currentTransaction.CartItems)
                     AddItemView(item);
                 Transaction_PropertyChanged(null, new PropertyChangedEventArgs(null));
             }
@@ -65,9 +65,9 @@ namespace MelveRo.Controls
         public CartControl(InventoryTransaction transaction)
         {
             InitializeComponent();
-            aet = transaction;
-            aet.PropertyChanged += Transaction_PropertyChanged;
-            aet.CartItems.CollectionChanged += CartItems_CollectionChanged;
+            currentTransaction = transaction;
+            currentTransaction.PropertyChanged += Transaction_PropertyChanged;
+            currentTransaction.CartItems.CollectionChanged += CartItems_CollectionChanged;
             QuantityNumericUpDown.DataBindings.Add("Value", this, nameof(Quantity), true, DataSourceUpdateMode.OnPropertyChanged);
             SubmitAsPaidCheckBox.Checked = !App.Settings.EnablePaymentByCashier;
             CartCheckBox.Visible = App.Settings.EnableWholesale;
@@ -134,7 +134,7 @@ namespace MelveRo.Controls
         protected virtual Task<bool> AddCartItem(ISaleable item, decimal quantity)
         {
             lastItemAdded = item;
-            CartItem? existing = aet.CartItems.Cast<CartItem>().FirstOrDefault(x => x.Item.Equals(item));
+            CartItem? existing = currentTransaction.CartItems.Cast<CartItem>().FirstOrDefault(x => x.Item.Equals(item));
             if (existing != null)
             {
                 existing.Quantity += quantity;
@@ -143,7 +143,7 @@ namespace MelveRo.Controls
             {
                 CartItem ct = new CartItem(item, quantity);
                 AddItemView(ct);
-                aet.CartItems.Add(ct);
+                currentTransaction.CartItems.Add(ct);
             }
             Quantity = 1;
             return Task.FromResult(true);
@@ -161,9 +161,9 @@ namespace MelveRo.Controls
             {
                 // Only a line still in the cart gives its stock back; the lines of a submitted
                 // transaction, cleared after Reset replaced it, keep their stock taken.
-                if (aet.CartItems.Cast<CartItem>().FirstOrDefault(x => x.Equals(view.CartItem)) is { } cartItem)
+                if (currentTransaction.CartItems.Cast<CartItem>().FirstOrDefault(x => x.Equals(view.CartItem)) is { } cartItem)
                 {
-                    aet.CartItems.Remove(cartItem);
+                    currentTransaction.CartItems.Remove(cartItem);
                     view.CartItem.Item.QuantityOnHand += view.CartItem.Quantity;
                 }
             }
@@ -171,12 +171,12 @@ namespace MelveRo.Controls
 
         protected virtual void CartItems_CollectionChanged(object? sender, NotifyCollectionChangedEventArgs e)
         {
-            ItemsCountButton.Text = aet.CartItems.Count.ToString();
+            ItemsCountButton.Text = currentTransaction.CartItems.Count.ToString();
         }
 
         protected virtual void Transaction_PropertyChanged(object? sender, PropertyChangedEventArgs e)
         {
-            SubmitButton.Text = aet.TotalAmount.ToString("N2");
+            SubmitButton.Text = currentTransaction.TotalAmount.ToString("N2");
         }
 
         /// <summary>

@@ -27,7 +27,7 @@ namespace MelveRo.Controls
 
         private async void SaveButton_Click(object sender, EventArgs e)
         {
-            if (AET is not InventoryTransfer transfer)
+            if (CurrentTransaction is not InventoryTransfer transfer)
             {
                 return;
             }
@@ -80,7 +80,7 @@ namespace MelveRo.Controls
 
         private async void Save_Transaction(object? sender, EventArgs e)
         {
-            if (AET is not InventoryTransfer transfer)
+            if (CurrentTransaction is not InventoryTransfer transfer)
             {
                 return;
             }
@@ -130,16 +130,16 @@ namespace MelveRo.Controls
             // reads its locations from the pickers.
             LocationsControl.Reset_Selection();
 
-            AET = new InventoryTransfer(LocationsControl.SourceLocation,
+            CurrentTransaction = new InventoryTransfer(LocationsControl.SourceLocation,
                 LocationsControl.DestinationLocation,
                 ActivitySession.CurrentSession.HostUser.ID, ActivitySession.CurrentSession.Location);
             Panel1.Controls.Clear();
             SubmitButton.Text = 0.ToString("N2");
             ItemsCountButton.Text = 0.ToString();
             EditMode = false;
-            // Handlers are attached again because AET is now a different object.
-            AET.PropertyChanged += Transaction_PropertyChanged;
-            AET.CartItems.CollectionChanged += CartItems_CollectionChanged;
+            // Handlers are attached again because CurrentTransaction is now a different object.
+            CurrentTransaction.PropertyChanged += Transaction_PropertyChanged;
+            CurrentTransaction.CartItems.CollectionChanged += CartItems_CollectionChanged;
         }
 
         public override async Task RefreshData()
@@ -175,7 +175,7 @@ namespace MelveRo.Controls
 
             // Inventory items and services share one list, so a match needs the same runtime type
             // as well as the same ID.
-            var ct = AET.CartItems.Cast<CartItem>()
+            var ct = CurrentTransaction.CartItems.Cast<CartItem>()
                 .Where(y => y.Item.GetType() == item.GetType() && y.Item.ID == item.ID).FirstOrDefault();
             if (ct != null)
             {
@@ -190,7 +190,7 @@ namespace MelveRo.Controls
 
             ct = new CartItem(item, quantity, DiscountType.Amount, 0);
             AddItemView(ct);
-            AET.CartItems.Add(ct);
+            CurrentTransaction.CartItems.Add(ct);
             item.QuantityOnHand -= quantity;
             Quantity = 1;
             return true;
@@ -285,11 +285,11 @@ namespace MelveRo.Controls
             var ct = (PurchaseItemView)e.Control;
             if (ct == null) return;
 
-            var cartItem = AET.CartItems.Cast<CartItem>().Where(z => z.Equals(ct.CartItem))
+            var cartItem = CurrentTransaction.CartItems.Cast<CartItem>().Where(z => z.Equals(ct.CartItem))
                 .FirstOrDefault();
             if (cartItem != null)
             {
-                AET.CartItems.Remove(cartItem);
+                CurrentTransaction.CartItems.Remove(cartItem);
             }
 
             // Removing a line returns its quantity to on-hand, which undoes the decrease made in

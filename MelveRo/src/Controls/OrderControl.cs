@@ -14,7 +14,7 @@ using Microsoft.Extensions.DependencyInjection;
 namespace MelveRo.Controls
 {
     /// <summary>
-    /// Cart screen for purchase orders. The shared cart holds a PurchaseOrder in aet, and the
+    /// Cart screen for purchase orders. The shared cart holds a PurchaseOrder in currentTransaction, and the
     /// supplier is copied onto it from the embedded SupplierView right before each save or submit.
     /// </summary>
     public class OrderControl : CartControl
@@ -34,7 +34,7 @@ namespace MelveRo.Controls
             // Save keeps the order open for more editing. A first save stores a deep copy as
             // TransactionCopy and turns on EditMode, so the next save alters the stored order
             // instead of adding a second one.
-            InventoryTransaction transaction = aet;
+            InventoryTransaction transaction = currentTransaction;
             if (transaction is not PurchaseOrder order)
                 return;
             order.Supplier = SupplierView.Supplier;
@@ -90,7 +90,7 @@ namespace MelveRo.Controls
 
         private async void Save_Transaction(object sender, EventArgs e)
         {
-            if (aet is not PurchaseOrder order)
+            if (currentTransaction is not PurchaseOrder order)
                 return;
             order.Supplier = SupplierView.Supplier;
             if (EditMode && TransactionCopy != null)
@@ -114,7 +114,7 @@ namespace MelveRo.Controls
             {
                 try
                 {
-                    // Submit adds a deep copy, because Reset replaces aet straight afterwards and
+                    // Submit adds a deep copy, because Reset replaces currentTransaction straight afterwards and
                     // the cart will start over.
                     var result = await ActivitySession.CurrentSession.AddTransactionAsync((PurchaseOrder)order.DeepCopy());
                     if (!result.Status)
@@ -138,18 +138,18 @@ namespace MelveRo.Controls
         /// <summary>
         /// Reset starts a fresh order for the reset supplier selection, the host user and the
         /// session location, and clears the item panel and totals. The handlers are re-attached
-        /// because aet is a new object, and the old order's handlers would not fire for it.
+        /// because currentTransaction is a new object, and the old order's handlers would not fire for it.
         /// </summary>
         private void Reset()
         {
             SupplierView.Reset_Selection();
-            aet = new PurchaseOrder(SupplierView.Supplier, ActivitySession.CurrentSession.HostUser.ID, ActivitySession.CurrentSession.Location);
+            currentTransaction = new PurchaseOrder(SupplierView.Supplier, ActivitySession.CurrentSession.HostUser.ID, ActivitySession.CurrentSession.Location);
             Panel1.Controls.Clear();
             SubmitButton.Text = 0.ToString("N2");
             ItemsCountButton.Text = 0.ToString();
             EditMode = false;
-            ((BusinessObject)aet).PropertyChanged += Transaction_PropertyChanged;
-            aet.CartItems.CollectionChanged += CartItems_CollectionChanged;
+            ((BusinessObject)currentTransaction).PropertyChanged += Transaction_PropertyChanged;
+            currentTransaction.CartItems.CollectionChanged += CartItems_CollectionChanged;
         }
 
         /// <summary>
@@ -259,9 +259,9 @@ namespace MelveRo.Controls
         public override void Panel1_ControlRemoved(object sender, ControlEventArgs e)
         {
             PurchaseItemView purchaseItemView = (PurchaseItemView)(e.Control);
-            CartItem cartItem = aet.CartItems.Cast<CartItem>().Where(z => z.Equals(purchaseItemView.CartItem)).FirstOrDefault();
+            CartItem cartItem = currentTransaction.CartItems.Cast<CartItem>().Where(z => z.Equals(purchaseItemView.CartItem)).FirstOrDefault();
             if (cartItem != null)
-                aet.CartItems.Remove(cartItem);
+                currentTransaction.CartItems.Remove(cartItem);
         }
     }
 }

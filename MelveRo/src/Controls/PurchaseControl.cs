@@ -34,7 +34,7 @@ namespace MelveRo.Controls
 
         private async void SaveButton_Click(object sender, EventArgs e)
         {
-            InventoryTransaction transaction = aet;
+            InventoryTransaction transaction = currentTransaction;
             if(transaction is not Purchase purchase)
                 return;
             purchase.Supplier = SupplierView.Supplier;
@@ -106,9 +106,9 @@ namespace MelveRo.Controls
             PurchaseItemView purchaseItemView = (PurchaseItemView)(e.Control);
             if (purchaseItemView != null)
             {
-                CartItem cartItem = aet.CartItems.Cast<CartItem>().Where(z => z.Equals(purchaseItemView.CartItem)).FirstOrDefault();
+                CartItem cartItem = currentTransaction.CartItems.Cast<CartItem>().Where(z => z.Equals(purchaseItemView.CartItem)).FirstOrDefault();
                 if (cartItem != null)
-                    aet.CartItems.Remove(cartItem);
+                    currentTransaction.CartItems.Remove(cartItem);
                 // This undoes the quantity-on-hand increase made in AddCartItem. It runs even when
                 // no matching CartItem was found in the order.
                 purchaseItemView.CartItem.Item.QuantityOnHand -= purchaseItemView.CartItem.Quantity;
@@ -149,7 +149,7 @@ namespace MelveRo.Controls
             // A line matches on both item type and ID, because inventory and service items can
             // share an ID. A repeat add increases the existing line instead of adding a second
             // one.
-            CartItem cartItem = aet.CartItems.Cast<CartItem>().Where(y => y.Item.GetType() == item.GetType() && y.Item.ID == item.ID).FirstOrDefault();
+            CartItem cartItem = currentTransaction.CartItems.Cast<CartItem>().Where(y => y.Item.GetType() == item.GetType() && y.Item.ID == item.ID).FirstOrDefault();
             if (cartItem != null)
             {
                 cartItem.Quantity += quantity;
@@ -162,7 +162,7 @@ namespace MelveRo.Controls
             }
             cartItem = new CartItem(item, quantity, ZaldeTro.Dranerel.InventoryTransactions.DiscountType.Amount, 0);
             AddItemView(cartItem);
-            aet.CartItems.Add(cartItem);
+            currentTransaction.CartItems.Add(cartItem);
             item.QuantityOnHand += quantity;
             Quantity = decimal.One;
             return await Task.FromResult(true);
@@ -170,7 +170,7 @@ namespace MelveRo.Controls
 
         private async void Submit_Transaction(object sender, EventArgs e)
         {
-            InventoryTransaction transaction = aet;
+            InventoryTransaction transaction = currentTransaction;
             if (transaction is not Purchase purchase)
                 return;
             purchase.Supplier = SupplierView.Supplier;
@@ -237,7 +237,7 @@ namespace MelveRo.Controls
                 }
                 else
                 {
-                    // The unpaid path adds a deep copy, because Reset replaces aet straight
+                    // The unpaid path adds a deep copy, because Reset replaces currentTransaction straight
                     // afterwards.
                     var result = await ActivitySession.CurrentSession.AddTransactionAsync((Purchase)purchase.DeepCopy());
                     if (result.Status)
@@ -274,19 +274,19 @@ namespace MelveRo.Controls
         }
 
         /// <summary>
-        /// Reset starts a fresh purchase and re-attaches the handlers to the new aet, because the
+        /// Reset starts a fresh purchase and re-attaches the handlers to the new currentTransaction, because the
         /// handlers on the old object no longer apply.
         /// </summary>
         private void Reset()
         {
             SupplierView.Reset_Selection();
-            aet = new Purchase(SupplierView.Supplier, ActivitySession.CurrentSession.HostUser.ID, ActivitySession.CurrentSession.Location);
+            currentTransaction = new Purchase(SupplierView.Supplier, ActivitySession.CurrentSession.HostUser.ID, ActivitySession.CurrentSession.Location);
             Panel1.Controls.Clear();
             SubmitButton.Text = 0.ToString("N2");
             ItemsCountButton.Text = 0.ToString();
             EditMode = false;
-            ((BusinessObject)aet).PropertyChanged += Transaction_PropertyChanged;
-            aet.CartItems.CollectionChanged += CartItems_CollectionChanged;
+            ((BusinessObject)currentTransaction).PropertyChanged += Transaction_PropertyChanged;
+            currentTransaction.CartItems.CollectionChanged += CartItems_CollectionChanged;
         }
 
         /// <summary>

@@ -24,9 +24,9 @@ public partial class ReturnsInControl : CartControl
 
 	private async void SaveButton_Click(object sender, EventArgs e)
 	{
-		// AET is replaced on every Reset, so the cast is repeated on each click rather than
+		// CurrentTransaction is replaced on every Reset, so the cast is repeated on each click rather than
 		// cached.
-		ReturnsIn returnsIn = AET as ReturnsIn;
+		ReturnsIn returnsIn = CurrentTransaction as ReturnsIn;
 		if (returnsIn == null)
 		{
 			return;
@@ -85,7 +85,7 @@ public partial class ReturnsInControl : CartControl
 
 	private async void Save_Transaction(object sender, EventArgs e)
 	{
-		if (AET is not ReturnsIn sale)
+		if (CurrentTransaction is not ReturnsIn sale)
 		{
 			return;
 		}
@@ -166,7 +166,7 @@ public partial class ReturnsInControl : CartControl
 		CustomerView.Reset_Selection();
 		// A fresh transaction drops the old handlers, so both subscriptions below must be attached
 		// again to this instance.
-		AET = new ReturnsIn(CustomerView.Customer, ActivitySession.CurrentSession.HostUser.ID, ActivitySession.CurrentSession.Location);
+		CurrentTransaction = new ReturnsIn(CustomerView.Customer, ActivitySession.CurrentSession.HostUser.ID, ActivitySession.CurrentSession.Location);
 		Panel1.Controls.Clear();
 
 		SubmitButton.Text = 0.ToString("N2");
@@ -174,8 +174,8 @@ public partial class ReturnsInControl : CartControl
 		// With edit mode off, the next submit adds a new record instead of altering the previous
 		// one.
 		EditMode = false;
-		AET.PropertyChanged += Transaction_PropertyChanged;
-		AET.CartItems.CollectionChanged += CartItems_CollectionChanged;
+		CurrentTransaction.PropertyChanged += Transaction_PropertyChanged;
+		CurrentTransaction.CartItems.CollectionChanged += CartItems_CollectionChanged;
 
 	}
 
@@ -194,7 +194,7 @@ public partial class ReturnsInControl : CartControl
 
 		// Lines match on runtime type and ID, so two item kinds that share an ID stay on separate
 		// lines.
-		CartItem? found = AET.CartItems.Cast<CartItem>()
+		CartItem? found = CurrentTransaction.CartItems.Cast<CartItem>()
 			.Where(y => y.Item.GetType() == item.GetType() && y.Item.ID == item.ID)
 			.FirstOrDefault();
 
@@ -210,7 +210,7 @@ public partial class ReturnsInControl : CartControl
 		}
 		found = new CartItem(item, quantity);
 		AddItemView(found);
-		AET.CartItems.Add(found);
+		CurrentTransaction.CartItems.Add(found);
 		item.QuantityOnHand += quantity;
 		Quantity = decimal.One;
 		return true;
@@ -220,10 +220,10 @@ public partial class ReturnsInControl : CartControl
 	{
 		if (e.Control is CartItemView ct)
 		{
-			var found = AET.CartItems.Cast<CartItem>().FirstOrDefault(z => z.Equals(ct.CartItem));
+			var found = CurrentTransaction.CartItems.Cast<CartItem>().FirstOrDefault(z => z.Equals(ct.CartItem));
 			if (found != null)
 			{
-				AET.CartItems.Remove(found);
+				CurrentTransaction.CartItems.Remove(found);
 			}
 			// This undoes the increase made when the line was carted, even when the line was no
 			// longer in the cart collection.

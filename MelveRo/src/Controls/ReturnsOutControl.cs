@@ -25,7 +25,7 @@ public partial class ReturnsOutControl : CartControl
 
 	private async void SaveButton_Click(object sender, EventArgs e)
 	{
-		ReturnsOut returnsOut = AET as ReturnsOut;
+		ReturnsOut returnsOut = CurrentTransaction as ReturnsOut;
 		if (returnsOut == null)
 		{
 			return;
@@ -82,7 +82,7 @@ public partial class ReturnsOutControl : CartControl
 
 	private async void Save_Transaction(object sender, EventArgs e)
 	{
-		if (AET is not ReturnsOut returnsOut)
+		if (CurrentTransaction is not ReturnsOut returnsOut)
 		{
 			return;
 		}
@@ -135,14 +135,14 @@ public partial class ReturnsOutControl : CartControl
 		SupplierView.Reset_Selection();
 		// A fresh transaction drops the old handlers, so both subscriptions below must be attached
 		// again to this instance.
-		AET = new ReturnsOut(SupplierView.Supplier, ActivitySession.CurrentSession.HostUser.ID, ActivitySession.CurrentSession.Location);
+		CurrentTransaction = new ReturnsOut(SupplierView.Supplier, ActivitySession.CurrentSession.HostUser.ID, ActivitySession.CurrentSession.Location);
 		Panel1.Controls.Clear();
 
 		SubmitButton.Text = 0.ToString("N2");
 		ItemsCountButton.Text = 0.ToString();
 		EditMode = false;
-		AET.PropertyChanged += Transaction_PropertyChanged;
-		AET.CartItems.CollectionChanged += CartItems_CollectionChanged;
+		CurrentTransaction.PropertyChanged += Transaction_PropertyChanged;
+		CurrentTransaction.CartItems.CollectionChanged += CartItems_CollectionChanged;
 
 	}
 
@@ -177,7 +177,7 @@ public partial class ReturnsOutControl : CartControl
 
 		lastItemAdded = item;
 
-		CartItem? found = AET.CartItems.Cast<CartItem>()
+		CartItem? found = CurrentTransaction.CartItems.Cast<CartItem>()
 			.Where(y => y.Item.GetType() == item.GetType() && y.Item.ID == item.ID)
 			.FirstOrDefault();
 
@@ -191,7 +191,7 @@ public partial class ReturnsOutControl : CartControl
 		}
 		found = new CartItem(item, quantity);
 		AddItemView(found);
-		AET.CartItems.Add(found);
+		CurrentTransaction.CartItems.Add(found);
 		item.QuantityOnHand -= quantity;
 		Quantity = decimal.One;
 		return true;
@@ -211,10 +211,10 @@ public partial class ReturnsOutControl : CartControl
 	{
 		if (e.Control is PurchaseItemView ct)
 		{
-			var found = AET.CartItems.Cast<CartItem>().FirstOrDefault(z => z.Equals(ct.CartItem));
+			var found = CurrentTransaction.CartItems.Cast<CartItem>().FirstOrDefault(z => z.Equals(ct.CartItem));
 			if (found != null)
 			{
-				AET.CartItems.Remove(found);
+				CurrentTransaction.CartItems.Remove(found);
 			}
 			// Restores the stock that was taken when the line was carted.
 			ct.CartItem.Item.QuantityOnHand += ct.CartItem.Quantity;

@@ -104,7 +104,7 @@ public class SaleControl : CartControl
     {
         // Re-read on every add so a settings change since the cart was built still applies to the
         // next line.
-        if (aet is Sale sale)
+        if (currentTransaction is Sale sale)
             sale.CopaymentEnabled = App.Settings.EnableCopayment;
 
         if (!App.Settings.AllowNegativeInventory)
@@ -135,7 +135,7 @@ public class SaleControl : CartControl
 
         // A match needs the same runtime type as well as the same ID, so an inventory item and a
         // service sharing an ID stay on separate lines.
-        CartItem existingItem = aet.CartItems.Cast<CartItem>().Where(y => y.Item.GetType() == item.GetType() && y.Item.ID == item.ID).FirstOrDefault();
+        CartItem existingItem = currentTransaction.CartItems.Cast<CartItem>().Where(y => y.Item.GetType() == item.GetType() && y.Item.ID == item.ID).FirstOrDefault();
 
         if (existingItem != null)
         {
@@ -163,7 +163,7 @@ public class SaleControl : CartControl
         if (ct.Item is Inventory newInventory)
             ct.UnitPrice = newInventory.ResolveUnitPrice(ct.Quantity);
 
-        InventoryTransaction transaction = aet;
+        InventoryTransaction transaction = currentTransaction;
         // Coverage is priced from BaseUnitPrice, not the quantity-resolved UnitPrice, and the
         // customer pays only CustomerUnitAmount per unit.
         if (transaction is Sale sale2 && sale2.CopaymentEnabled && sale2.Customer.Copayer != null)
@@ -183,7 +183,7 @@ public class SaleControl : CartControl
         // collection change is raised.
         AddItemView(ct);
 
-        aet.CartItems.Add(ct);
+        currentTransaction.CartItems.Add(ct);
 
         item.QuantityOnHand -= quantity;
 
@@ -196,7 +196,7 @@ public class SaleControl : CartControl
 
     private async void CustomerView_CustomerChanged(object sender, EventArgs e)
     {
-        if (aet is Sale sale)
+        if (currentTransaction is Sale sale)
         {
             sale.CopaymentEnabled = App.Settings.EnableCopayment;
             sale.Customer = CustomerView.Customer;
@@ -245,13 +245,13 @@ public class SaleControl : CartControl
 
         // Keeps the submit button's customer/copayer split in step with total changes made outside
         // this control.
-        if (e.PropertyName == "TotalAmount" && aet is Sale)
+        if (e.PropertyName == "TotalAmount" && currentTransaction is Sale)
             UpdateSubmitAmount();
     }
 
     private void UpdateSubmitAmount()
     {
-        if (!(aet is Sale sale))
+        if (!(currentTransaction is Sale sale))
             return;
 
         decimal copayer = sale.GetCopayerCharges();
@@ -265,7 +265,7 @@ public class SaleControl : CartControl
 
     private async void SaveButton_Click(object sender, EventArgs e)
     {
-        InventoryTransaction transaction = aet;
+        InventoryTransaction transaction = currentTransaction;
         if (transaction is not Sale sale)
             return;
 
@@ -324,7 +324,7 @@ public class SaleControl : CartControl
 
     private void Print()
     {
-        InventoryTransactionPrintHelper cp = new(aet);
+        InventoryTransactionPrintHelper cp = new(currentTransaction);
         // Any SalesPrintOption other than these three values prints nothing.
         if (App.Settings.SalesPrintOption == "Print 1")
             cp.Print(sizingOption: 1);
@@ -372,7 +372,7 @@ public class SaleControl : CartControl
 
     private async void Submit_Transaction(object sender, EventArgs e)
     {
-        if (!(aet is Sale sale))
+        if (!(currentTransaction is Sale sale))
             return;
 
         if (SubmitAsPaid)
@@ -455,7 +455,7 @@ public class SaleControl : CartControl
                 if (response.Status)
                 {
                     // The ID assigned to the submitted copy is copied back onto the live sale
-                    // before printing, because Print reads aet, which is still this sale at that
+                    // before printing, because Print reads currentTransaction, which is still this sale at that
                     // point.
                     sale.ID = saleCopy.ID;
                     Print();
@@ -480,7 +480,7 @@ public class SaleControl : CartControl
 
         // A new Sale replaces the old one, so the handlers are attached to it below; otherwise
         // total and cart changes would stop updating this control.
-        aet = new Sale(CustomerView.Customer, ActivitySession.CurrentSession.HostUser.ID, ActivitySession.CurrentSession.Location)
+        currentTransaction = new Sale(CustomerView.Customer, ActivitySession.CurrentSession.HostUser.ID, ActivitySession.CurrentSession.Location)
         {
             CopaymentEnabled = App.Settings.EnableCopayment
         };
@@ -492,8 +492,8 @@ public class SaleControl : CartControl
         ItemsCountButton.Text = (0).ToString();
         EditMode = false;
 
-        aet.PropertyChanged += Transaction_PropertyChanged;
-        aet.CartItems.CollectionChanged += CartItems_CollectionChanged;
+        currentTransaction.PropertyChanged += Transaction_PropertyChanged;
+        currentTransaction.CartItems.CollectionChanged += CartItems_CollectionChanged;
     }
 
     public override async Task RefreshData()

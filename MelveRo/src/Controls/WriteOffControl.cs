@@ -26,7 +26,7 @@ public class WriteOffControl : CartControl
     /// </summary>
     private async void SaveButton_Click(object? sender, EventArgs e)
     {
-        if (aet is not Adjustment writeOff)
+        if (currentTransaction is not Adjustment writeOff)
             return;
         writeOff.ExpenseAccount = ExpenseView.Expense;
         writeOff.Explanation = ExpenseView.ExplanationTextBox.Text;
@@ -85,7 +85,7 @@ public class WriteOffControl : CartControl
     /// </summary>
     private async void Save_Transaction(object? sender, EventArgs e)
     {
-        if (aet is Adjustment writeOff)
+        if (currentTransaction is Adjustment writeOff)
         {
             writeOff.ExpenseAccount = ExpenseView.Expense;
             writeOff.Explanation = ExpenseView.ExplanationTextBox.Text;
@@ -139,15 +139,15 @@ public class WriteOffControl : CartControl
     {
         ExpenseView.Reset_Selection();
         
-        aet = new Adjustment(ExpenseView.Expense, ActivitySession.CurrentSession.HostUser.ID, ActivitySession.CurrentSession.Location);
+        currentTransaction = new Adjustment(ExpenseView.Expense, ActivitySession.CurrentSession.HostUser.ID, ActivitySession.CurrentSession.Location);
         Panel1.Controls.Clear();
         SubmitButton.Text = 0.ToString("N2");
         ItemsCountButton.Text = 0.ToString();
         EditMode = false;
         // Handlers are attached to the new Adjustment because the old one is replaced, not reused.
-        aet.PropertyChanged += Transaction_PropertyChanged;
+        currentTransaction.PropertyChanged += Transaction_PropertyChanged;
 
-        aet.CartItems.CollectionChanged += CartItems_CollectionChanged;
+        currentTransaction.CartItems.CollectionChanged += CartItems_CollectionChanged;
     }
 
     /// <summary>
@@ -191,7 +191,7 @@ public class WriteOffControl : CartControl
 
         // Method is attempting to add an item to cart
         // First, we check if we have the item already in the cart
-        CartItem? itemToAdd = aet.CartItems.Cast<CartItem>().Where(y =>
+        CartItem? itemToAdd = currentTransaction.CartItems.Cast<CartItem>().Where(y =>
             y.Item.GetType() == item.GetType() && y.Item.ID == item.ID).FirstOrDefault();
 
         if (itemToAdd is not null)
@@ -208,7 +208,7 @@ public class WriteOffControl : CartControl
 
         AddItemView(itemToAdd);
 
-        aet.CartItems.Add(itemToAdd);
+        currentTransaction.CartItems.Add(itemToAdd);
 
         item.QuantityOnHand -= quantity;
         Quantity = 1;
@@ -229,10 +229,10 @@ public class WriteOffControl : CartControl
     {
         if (e.Control is PurchaseItemView ct)
         {
-            var itemToRemove = aet.CartItems.Cast<CartItem>().Where(z => z.Equals(ct.CartItem)).FirstOrDefault();
+            var itemToRemove = currentTransaction.CartItems.Cast<CartItem>().Where(z => z.Equals(ct.CartItem)).FirstOrDefault();
             if (itemToRemove != null)
             {
-                aet.CartItems.Remove(itemToRemove);
+                currentTransaction.CartItems.Remove(itemToRemove);
             }
 
             ct.CartItem.Item.QuantityOnHand += ct.CartItem.Quantity;
