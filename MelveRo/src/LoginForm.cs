@@ -71,12 +71,12 @@ public class LoginForm : Form, INotifyPropertyChanged
         var intProgress = new Progress<int>(value => progressBar1.Value = value);
         var textProgress = new Progress<string>(value => label1.Text = value);
 
-        var botnStatus = await App.Get<SqlBootstrapRepository>()
+        var bootstrapStatus = await App.Get<SqlBootstrapRepository>()
             .GetBootstrapStatus();
 
         // Bootstrap runs only when it has never started or the last run failed. Any other status
         // goes straight to the normal login.
-        if (botnStatus == LocalBootstrapStatus.NotStarted || botnStatus == LocalBootstrapStatus.Failed)
+        if (bootstrapStatus == LocalBootstrapStatus.NotStarted || bootstrapStatus == LocalBootstrapStatus.Failed)
         {
             var coord = App.Get<BootstrapCoordinator>();
             FensatixResponse<BootstrapLoginResponse> result;

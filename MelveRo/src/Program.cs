@@ -78,7 +78,7 @@ namespace MelveRo
             var encrypt = bool.TryParse(configuration["LocalConnectionString:Encrypt"], out var enc) && enc;
             var trustServerCertificate = bool.TryParse(configuration["LocalConnectionString:TrustServerCertificate"], out var tsc) && tsc;
 
-            var scsb = new Microsoft.Data.SqlClient.SqlConnectionStringBuilder
+            var connectionStringBuilder = new Microsoft.Data.SqlClient.SqlConnectionStringBuilder
             {
                 DataSource = server,
                 InitialCatalog = db,
@@ -89,8 +89,8 @@ namespace MelveRo
 
             if (!trustedConnection)
             {
-                scsb.UserID = configuration["LocalConnectionString:UserId"] ?? "";
-                scsb.Password = configuration["LocalConnectionString:Password"] ?? "";
+                connectionStringBuilder.UserID = configuration["LocalConnectionString:UserId"] ?? "";
+                connectionStringBuilder.Password = configuration["LocalConnectionString:Password"] ?? "";
             }
 
             var deviceId = Sync.DeviceIdentityProvider.ResolveOrCreate(configuration["SyncApi:SourceClientId"]);
@@ -135,7 +135,7 @@ namespace MelveRo
 
             var updateManifest = configuration["Update:ManifestUrl"] ?? string.Empty;
 
-            return (scsb.ConnectionString, syncCfg, outboxOpts, feedOpts, updateManifest);
+            return (connectionStringBuilder.ConnectionString, syncCfg, outboxOpts, feedOpts, updateManifest);
         }
 
         // A missing or unreadable appsettings.json reaches this constructor as an exception.

@@ -10,9 +10,9 @@ namespace ZaldeTro.Dranerel.Bin
     /// </summary>
     public class DeletedPurchase : Purchase, IDeletedBusinessTransaction
     {
-        public DeletedPurchase(Supplier spplier,int createdBy, BusinessLocation location, 
+        public DeletedPurchase(Supplier supplier,int createdBy, BusinessLocation location, 
             string deletedByName, int deletedByID, DateTime deletedOn) :
-            base(spplier, createdBy, location)
+            base(supplier, createdBy, location)
         {
             // Assigned only after the base constructor has finished.
             this.DeletedByName = deletedByName;

@@ -11,9 +11,9 @@ namespace ZaldeTro.Dranerel.Bin
     /// </summary>
     public class DeletedPurchaseOrder : PurchaseOrder, IDeletedBusinessTransaction
     {
-        public DeletedPurchaseOrder(Supplier spplier,int createdBy, BusinessLocation location,
+        public DeletedPurchaseOrder(Supplier supplier,int createdBy, BusinessLocation location,
             string deletedByName, int deletedByID, DateTime deletedOn) :
-            base(spplier, createdBy, location)
+            base(supplier, createdBy, location)
         {
             // Assigned only once the base constructor has run.
             this.DeletedByName = deletedByName;

@@ -11,9 +11,9 @@ namespace ZaldeTro.Dranerel.Bin
     /// </summary>
     public class DeletedReturnsOut : ReturnsOut, IDeletedBusinessTransaction
     {
-        public DeletedReturnsOut(Supplier spplier,int createdBy, BusinessLocation location, 
+        public DeletedReturnsOut(Supplier supplier,int createdBy, BusinessLocation location, 
             string deletedByName, int deletedByID, DateTime deletedOn) :
-            base(spplier, createdBy, location)
+            base(supplier, createdBy, location)
         {
             // Assigned only after the base constructor has finished.
             this.DeletedByName = deletedByName;

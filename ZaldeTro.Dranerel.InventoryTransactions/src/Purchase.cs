@@ -76,10 +76,10 @@ namespace ZaldeTro.Dranerel.InventoryTransactions
 
         public override INamedBusinessObject Party => supplier;
 
-        public Purchase(ISupplier spplier, int createdBy, IBusinessLocation location)
+        public Purchase(ISupplier supplier, int createdBy, IBusinessLocation location)
         {
             typeInfo = new TransactionTypeInfo("Purchase Invoice", "Purchase","PUR");
-            supplier = spplier;
+            this.supplier = supplier;
             associatedUser = createdBy;
             this.location = location;
             sessionID=ActivitySession.CurrentSession.ID;

@@ -42,10 +42,10 @@ namespace ZaldeTro.Dranerel.InventoryTransactions
 
         public override string TransactionStatus => Status.ToString();
 
-        public PurchaseOrder( ISupplier spplier, int createdBy, IBusinessLocation location)
+        public PurchaseOrder( ISupplier supplier, int createdBy, IBusinessLocation location)
         {
             typeInfo = new TransactionTypeInfo("Purchase Order", "Order","LPO");
-            _supplier = spplier;
+            _supplier = supplier;
             associatedUser = createdBy;
             this.location = location;
             sessionID = ActivitySession.CurrentSession.ID;

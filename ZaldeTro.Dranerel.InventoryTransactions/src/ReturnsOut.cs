@@ -75,10 +75,10 @@ namespace ZaldeTro.Dranerel.InventoryTransactions
 
         public override string TransactionStatus => Status.ToString();
 
-        public ReturnsOut(ISupplier spplier, int createdBy, IBusinessLocation location)
+        public ReturnsOut(ISupplier supplier, int createdBy, IBusinessLocation location)
         {
             typeInfo = new TransactionTypeInfo("Returns Out", "Returns Out","RTO");
-            supplier = spplier;
+            this.supplier = supplier;
             associatedUser = createdBy;
             this.location = location;
             sessionID = ActivitySession.CurrentSession.ID;

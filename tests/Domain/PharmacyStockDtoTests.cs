@@ -220,7 +220,7 @@ public class PharmacyStockDtoTests
         var account = new CashAccount("Bank A", 1, "0012", "Main bank") { ID = 4, AccountType = CashAccountType.CashAtBank };
 
         var clientBack = ClientDtoMapper.FromDto(ClientDtoMapper.ToDto(client, "Ada"), 1)!;
-        var accountBack = CashAccounDtoMapper.FromDto(CashAccounDtoMapper.ToDto(account, "Ada"), 1)!;
+        var accountBack = CashAccountDtoMapper.FromDto(CashAccountDtoMapper.ToDto(account, "Ada"), 1)!;
 
         Assert.Equal((11, "Grace Hopper", 5000m, "Accra"), (clientBack.ID, clientBack.Name, clientBack.CreditLimit, clientBack.City));
         Assert.Equal((4, CashAccountType.CashAtBank, "0012"), (accountBack.ID, accountBack.AccountType, accountBack.AccountNumber));

@@ -85,18 +85,18 @@ public partial class ReturnsInControl : CartControl
 
 	private async void Save_Transaction(object sender, EventArgs e)
 	{
-		if (CurrentTransaction is not ReturnsIn sale)
+		if (CurrentTransaction is not ReturnsIn returnsIn)
 		{
 			return;
 		}
 
 		if (SubmitAsPaid && !(EditMode && TransactionCopy != null))
 		{
-			sale.Customer = CustomerView.Customer;
+			returnsIn.Customer = CustomerView.Customer;
 			try
 			{
 				// This path adds the live transaction; an already stored one is altered below.
-				var result = await ActivitySession.CurrentSession.AddTransactionAsync(sale);
+				var result = await ActivitySession.CurrentSession.AddTransactionAsync(returnsIn);
 				if (result.Status)
 				{
 					Reset();
@@ -114,12 +114,12 @@ public partial class ReturnsInControl : CartControl
 			return;
 		}
 
-		sale.Customer = CustomerView.Customer;
+		returnsIn.Customer = CustomerView.Customer;
 		if (EditMode && TransactionCopy != null)
 		{
 			try
 			{
-				var result = await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy, sale);
+				var result = await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy, returnsIn);
 				if (result.Status)
 				{
 					Reset();
@@ -141,7 +141,7 @@ public partial class ReturnsInControl : CartControl
 		{
 			// A deep copy is submitted so the stored transaction is not the object the cart goes
 			// on editing.
-			var result = await ActivitySession.CurrentSession.AddTransactionAsync(sale.DeepCopy());
+			var result = await ActivitySession.CurrentSession.AddTransactionAsync(returnsIn.DeepCopy());
 
 			if (result.Status)
 			{

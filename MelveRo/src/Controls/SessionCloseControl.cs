@@ -35,7 +35,7 @@ public class SessionCloseControl: UserControl
   private readonly List<TicketSummaryLine> summaries = new();
 
 
-  public SessionCloseControl(ActivitySession sessn)
+  public SessionCloseControl(ActivitySession session)
   {
     PrintDocument1 = new System.Drawing.Printing.PrintDocument();
     InitializeComponent();
@@ -61,13 +61,13 @@ public class SessionCloseControl: UserControl
     Button3.Click += Button3_Click;
 
     // Session must be set before any box is ticked, because the handlers read it.
-    Session = sessn;
+    Session = session;
     // These totals are worked out once here. Later changes to the session do not show on the
     // ticket.
-    totPayments = sessn.TotalCashPayments + sessn.TotalBankPayments;
-    totReceipts = sessn.TotalCashReceipts + sessn.TotalBankReceipts;
-    totExpenses = sessn.BankExpenses + sessn.CashExpenses;
-    principalDetails = principalDetails.Append($"Principal: {sessn.HostUser.Name}").ToArray();
+    totPayments = session.TotalCashPayments + session.TotalBankPayments;
+    totReceipts = session.TotalCashReceipts + session.TotalBankReceipts;
+    totExpenses = session.BankExpenses + session.CashExpenses;
+    principalDetails = principalDetails.Append($"Principal: {session.HostUser.Name}").ToArray();
     principalDetails = principalDetails.Append($"Session ID: {Session.ID}").ToArray();
     // The ticket time is fixed when the control is built, not when the page is printed.
     principalDetails = principalDetails.Append("Ticket Time: " + DateTime.Now).ToArray();

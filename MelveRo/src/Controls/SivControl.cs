@@ -65,10 +65,10 @@ namespace MelveRo.Controls
         {
             if (sender is ComboBox comboBox && comboBox.SelectedIndex > -1)
             {
-                if (comboBox.Items[comboBox.SelectedIndex] is BusinessLocation cst)
+                if (comboBox.Items[comboBox.SelectedIndex] is BusinessLocation destination)
                 {
 
-                    transaction.Destination = cst;
+                    transaction.Destination = destination;
                 }
                 else
                 {
@@ -164,15 +164,15 @@ namespace MelveRo.Controls
 
         private async void SaveButton_Click(object? sender, EventArgs e)
         {
-            if (Cbx.SelectedItem is BusinessLocation cst)
+            if (Cbx.SelectedItem is BusinessLocation destination)
             {
-                if (cst.ID == ActivitySession.CurrentSession.Location.ID)
+                if (destination.ID == ActivitySession.CurrentSession.Location.ID)
                 {
                     MessageBox.Show("Cannot issue to the selected location");
                     return;
                 }
 
-                transaction.Destination = cst;
+                transaction.Destination = destination;
                 // An already saved record is altered against the snapshot taken at its last save.
                 // A successful change refreshes the snapshot, and the method returns whether or not
                 // the change succeeded.
@@ -249,15 +249,15 @@ namespace MelveRo.Controls
 
         private async void Submit_Transaction(object? sender, EventArgs e)
         {
-            if (Cbx.SelectedItem is BusinessLocation cst)
+            if (Cbx.SelectedItem is BusinessLocation destination)
             {
-                if (cst.ID == ActivitySession.CurrentSession.Location.ID)
+                if (destination.ID == ActivitySession.CurrentSession.Location.ID)
                 {
                     MessageBox.Show("Cannot issue to the selected location");
                     return;
                 }
 
-                transaction.Destination = cst;
+                transaction.Destination = destination;
                 if (EditMode && TransactionCopy is not null)
                 {
                     try

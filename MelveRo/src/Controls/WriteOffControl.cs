@@ -93,10 +93,10 @@ public class WriteOffControl : CartControl
             {
                 try
                 {
-                    var wresult = await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy, writeOff);
-                    if (!wresult.Status)
+                    var result = await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy, writeOff);
+                    if (!result.Status)
                     {
-                        MessageBox.Show(wresult.Response,"Tellon Says:");
+                        MessageBox.Show(result.Response,"Tellon Says:");
                         return;
                     }
                 }

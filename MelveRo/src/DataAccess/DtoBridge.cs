@@ -145,7 +145,7 @@ internal static class DtoBridge
     internal static ServiceDTO ToDto(this Service x) => ZaldeTro.Dranerel.DtoMapper.Inventory.ServiceDtoMapper.ToDto(x, CurrentUserName);
     internal static InventoryDTO ToDto(this Inventory x) => ZaldeTro.Dranerel.DtoMapper.Inventory.InventoryDtoMapper.ToDto(x, CurrentUserName);
 
-    internal static CashAccountDTO ToDto(this CashAccount x) => ZaldeTro.Dranerel.DtoMapper.Transactions.CashAccounDtoMapper.ToDto(x, CurrentUserName);
+    internal static CashAccountDTO ToDto(this CashAccount x) => ZaldeTro.Dranerel.DtoMapper.Transactions.CashAccountDtoMapper.ToDto(x, CurrentUserName);
 
     internal static ClientDTO ToDto(this Client x) => ZaldeTro.Dranerel.DtoMapper.Transactions.ClientDtoMapper.ToDto(x, CurrentUserName);
     internal static CopayerDTO ToDto(this Copayer x) => ZaldeTro.Dranerel.DtoMapper.Transactions.CopayerDtoMapper.ToDto(x, CurrentUserName);

@@ -63,11 +63,11 @@ namespace MelveRo.NonUI_Classes
                 amountPaid = sale.AmountPaid;
             }
 
-            else if (Transaction is Purchase ssale)
+            else if (Transaction is Purchase purchase)
             {
-                partyAddress = ssale.Supplier.Address;
-                partyPhone = ssale.Supplier.Phone;
-                amountPaid = ssale.AmountPaid;
+                partyAddress = purchase.Supplier.Address;
+                partyPhone = purchase.Supplier.Phone;
+                amountPaid = purchase.AmountPaid;
             }
             else if (Transaction is ReturnsIn saleReturn)
             {
@@ -99,9 +99,9 @@ namespace MelveRo.NonUI_Classes
             if (e.Graphics == null) return;
             Graphics graphics = e.Graphics;
             Font printFont = new("arial", 8);
-            Font bigCobdensed = new("Microsoft YaHei", 12, FontStyle.Bold);
+            Font companyNameFont = new("Microsoft YaHei", 12, FontStyle.Bold);
             Font midCondensed = new("Microsoft Sans Serif", 9, FontStyle.Bold);
-            Font midCondensedNonBold = new("Microsoft Sans Serif", 12, FontStyle.Bold);
+            Font largeBoldFont = new("Microsoft Sans Serif", 12, FontStyle.Bold);
             Font largebold = new("Rockwell Extra Bold", 16, FontStyle.Bold);
             int pageWidth = PrintDocument1.DefaultPageSettings.PaperSize.Width;
             Margins margins;
@@ -145,13 +145,13 @@ namespace MelveRo.NonUI_Classes
             void returnValue(string text5, Font font)
             {
                 RectangleF rect = new(margins.Left, reference, usablewidth, 0);
-                SizeF siz2 = graphics.MeasureString(text5, font, (int)rect.Width, centerFormat);
-                rect.Height = siz2.Height;
+                SizeF textSize = graphics.MeasureString(text5, font, (int)rect.Width, centerFormat);
+                rect.Height = textSize.Height;
                 graphics.DrawString(text5, font, Brushes.Black, rect, centerFormat);
 
                 // The height is rounded to whole pixels, so the small rounding error adds up over
                 // many lines.
-                reference += Convert.ToInt32(siz2.Height);
+                reference += Convert.ToInt32(textSize.Height);
             }
 
             // Only the first page gets the company header, the party details and the note. Later
@@ -175,7 +175,7 @@ namespace MelveRo.NonUI_Classes
 
                 if (!string.IsNullOrWhiteSpace(App.Settings.CompanyName))
                 {
-                    returnValue(App.Settings.CompanyName, bigCobdensed);
+                    returnValue(App.Settings.CompanyName, companyNameFont);
                 }
 
                 if (!string.IsNullOrWhiteSpace(App.Settings.CompanyAddress))
@@ -190,7 +190,7 @@ namespace MelveRo.NonUI_Classes
                 }
                 if (!string.IsNullOrWhiteSpace(Transaction.TypeName))
                 {
-                    returnValue(Transaction.TypeName, midCondensedNonBold);
+                    returnValue(Transaction.TypeName, largeBoldFont);
                 }
                 if (!string.IsNullOrWhiteSpace(Transaction.TransactionStatus))
                 {
@@ -376,7 +376,7 @@ namespace MelveRo.NonUI_Classes
             for (int i = (serialno - 1); i < Transaction.CartItems.Count; i++)
             {
                 int xCord = margins.Left + 10;
-                float heigtht = 20F;
+                float rowHeight = 20F;
                 if (pageWidth > 400)
                 {
                     for (int j = 0; j < 7; j++)
@@ -395,7 +395,7 @@ namespace MelveRo.NonUI_Classes
                         // First pass only measures every cell so that all cells in the row share
                         // the tallest wrapped height. For example, a name that wraps to two lines
                         // makes the whole row about two lines tall instead of 20.
-                        heigtht = Math.Max(heigtht, graphics.MeasureString(text1, printFont, columnwidths[j], format2).Height);
+                        rowHeight = Math.Max(rowHeight, graphics.MeasureString(text1, printFont, columnwidths[j], format2).Height);
                     }
                 }
                 else
@@ -410,7 +410,7 @@ namespace MelveRo.NonUI_Classes
                             3 => Transaction is Purchase ? Transaction.CartItems[i].TotalCost.ToString("N2") : Transaction.CartItems[i].LineTotal.ToString("N2"),
                             _ => "",
                         };
-                        heigtht = Math.Max(heigtht, graphics.MeasureString(text1, printFont, columnwidths[j], format2).Height);
+                        rowHeight = Math.Max(rowHeight, graphics.MeasureString(text1, printFont, columnwidths[j], format2).Height);
                     }
                 }
                 
@@ -433,7 +433,7 @@ namespace MelveRo.NonUI_Classes
                             6 => Transaction is Purchase ? Transaction.CartItems[i].TotalCost.ToString("N2") : Transaction.CartItems[i].LineTotal.ToString("N2"),
                             _ => "",
                         };
-                        Rectangle rect = new(xCord, reference, columnwidths[j], (int)heigtht);
+                        Rectangle rect = new(xCord, reference, columnwidths[j], (int)rowHeight);
                         graphics.DrawRectangle(Pens.Black, rect);
                         graphics.DrawString(text1, printFont, Brushes.Black, rect, format2);
                         xCord += columnwidths[j];
@@ -451,7 +451,7 @@ namespace MelveRo.NonUI_Classes
                             3 => Transaction is Purchase ? Transaction.CartItems[i].TotalCost.ToString("N2") : Transaction.CartItems[i].LineTotal.ToString("N2"),
                             _ => "",
                         };
-                        Rectangle rect = new(xCord, reference, columnwidths[j], (int)heigtht);
+                        Rectangle rect = new(xCord, reference, columnwidths[j], (int)rowHeight);
                         graphics.DrawRectangle(Pens.Black, rect);
                         graphics.DrawString(text1, printFont, Brushes.Black, rect, format2);
                         xCord += columnwidths[j];
@@ -459,11 +459,11 @@ namespace MelveRo.NonUI_Classes
                 }
 
                 serialno += 1;
-                reference += (int)heigtht;
+                reference += (int)rowHeight;
                 // Breaks the page when another row of this height would pass the bottom margin.
                 // The row just drawn is already counted in serialno, so the next page continues
                 // after it without repeating it.
-                if((reference + heigtht) > e.MarginBounds.Bottom)
+                if((reference + rowHeight) > e.MarginBounds.Bottom)
                 {
                     e.HasMorePages = true;
                     newpage = true;
@@ -543,9 +543,9 @@ namespace MelveRo.NonUI_Classes
                 {
                     // Centred on the full paper width rather than the margins, so the left and
                     // right margins do not shift it.
-                    graphics.DrawString(totals[i], midCondensedNonBold, Brushes.Black, (PrintDocument1.DefaultPageSettings.PaperSize.Width - graphics.MeasureString(totals[i], midCondensedNonBold).Width) / 2, reference);
+                    graphics.DrawString(totals[i], largeBoldFont, Brushes.Black, (PrintDocument1.DefaultPageSettings.PaperSize.Width - graphics.MeasureString(totals[i], largeBoldFont).Width) / 2, reference);
 
-                    reference += Convert.ToInt32(graphics.MeasureString(totals[i], midCondensedNonBold).Height);
+                    reference += Convert.ToInt32(graphics.MeasureString(totals[i], largeBoldFont).Height);
                 }
             } 
 
@@ -586,10 +586,10 @@ namespace MelveRo.NonUI_Classes
             Graphics graphics = e.Graphics;
 
             Font printFont = new("calibri", 8);
-            Font boldChord = new("calibri", 8, FontStyle.Bold);
+            Font boldFont = new("calibri", 8, FontStyle.Bold);
             Font henceforthLogo = new("Showcard Gothic", 10, FontStyle.Regular);
             Font midCondensed = new("Microsoft Sans Serif", 9, FontStyle.Regular);
-            Font midCondensedNonBold = new("Microsoft Sans Serif", 12, FontStyle.Bold);
+            Font largeBoldFont = new("Microsoft Sans Serif", 12, FontStyle.Bold);
             Font largebold = new("Rockwell Extra Bold", 16, FontStyle.Bold);
 
             Margins margins = new(30, 30, 30, 30);
@@ -640,9 +640,9 @@ namespace MelveRo.NonUI_Classes
 
                     reference += 20;
                     int tempReference = reference;
-                    graphics.DrawString("BILL TO", boldChord, Brushes.Black, 20 + margins.Left, reference);
-                    graphics.DrawLine(new Pen(Brushes.Black), new Point(20 + margins.Left, reference + Convert.ToInt32(graphics.MeasureString("BILL TO", boldChord).Height)), new Point(220 + margins.Left, reference + Convert.ToInt32(graphics.MeasureString("BILL TO", boldChord).Height)));
-                    reference += Convert.ToInt32(graphics.MeasureString("BILL TO", boldChord).Height);
+                    graphics.DrawString("BILL TO", boldFont, Brushes.Black, 20 + margins.Left, reference);
+                    graphics.DrawLine(new Pen(Brushes.Black), new Point(20 + margins.Left, reference + Convert.ToInt32(graphics.MeasureString("BILL TO", boldFont).Height)), new Point(220 + margins.Left, reference + Convert.ToInt32(graphics.MeasureString("BILL TO", boldFont).Height)));
+                    reference += Convert.ToInt32(graphics.MeasureString("BILL TO", boldFont).Height);
                     
                     for (int i = 0; i < partyDetails.Length; i++)
                     {
@@ -655,9 +655,9 @@ namespace MelveRo.NonUI_Classes
                     // same height, in a column that begins 50 units right of centre.
                     reference = tempReference;
 
-                    graphics.DrawString("INVOICE DETAILS", boldChord, Brushes.Black, (usablewidth / 2) + 50, reference);
-                    graphics.DrawLine(new Pen(Brushes.Black), new Point((usablewidth / 2) + 50, reference + Convert.ToInt32(graphics.MeasureString("INVOICE DETAILS", boldChord).Height)), new Point((usablewidth / 2) + 200, reference + Convert.ToInt32(graphics.MeasureString("INVOICE DETAILS", boldChord).Height)));
-                    reference += Convert.ToInt32(graphics.MeasureString("INVOICE DETAILS", boldChord).Height);
+                    graphics.DrawString("INVOICE DETAILS", boldFont, Brushes.Black, (usablewidth / 2) + 50, reference);
+                    graphics.DrawLine(new Pen(Brushes.Black), new Point((usablewidth / 2) + 50, reference + Convert.ToInt32(graphics.MeasureString("INVOICE DETAILS", boldFont).Height)), new Point((usablewidth / 2) + 200, reference + Convert.ToInt32(graphics.MeasureString("INVOICE DETAILS", boldFont).Height)));
+                    reference += Convert.ToInt32(graphics.MeasureString("INVOICE DETAILS", boldFont).Height);
 
                     for (int i = 0; i < invoiceDetails.Length; i++)
                     {
@@ -802,9 +802,9 @@ namespace MelveRo.NonUI_Classes
                 {
                     if (!string.IsNullOrWhiteSpace(totals[i]) && totals[i] != 0.ToString("N2"))
                     {
-                        graphics.DrawString(totals[i], boldChord, Brushes.Black, usablewidth - graphics.MeasureString(totals[i], boldChord).Width, reference);
+                        graphics.DrawString(totals[i], boldFont, Brushes.Black, usablewidth - graphics.MeasureString(totals[i], boldFont).Width, reference);
 
-                        reference += Convert.ToInt32(graphics.MeasureString(totals[i], boldChord).Height);
+                        reference += Convert.ToInt32(graphics.MeasureString(totals[i], boldFont).Height);
                     }
                 }
 
@@ -812,8 +812,8 @@ namespace MelveRo.NonUI_Classes
                 // left.
                 reference = tempPosition;
 
-                graphics.DrawString("PAYMENT INFO", boldChord, Brushes.Black, margins.Left + 3, reference);
-                reference += Convert.ToInt32(graphics.MeasureString("PAYMENT INFO", boldChord).Height);
+                graphics.DrawString("PAYMENT INFO", boldFont, Brushes.Black, margins.Left + 3, reference);
+                reference += Convert.ToInt32(graphics.MeasureString("PAYMENT INFO", boldFont).Height);
                 for (int i = 0; i < paymentInfo.Length; i++)
                 {
                     if (!string.IsNullOrWhiteSpace(paymentInfo[i]) && paymentInfo[i] != 0.ToString("N2"))
@@ -826,8 +826,8 @@ namespace MelveRo.NonUI_Classes
                 }
 
                 reference += 10;
-                graphics.DrawString("SERVICES", boldChord, Brushes.Black, margins.Left + 3, reference);
-                reference += Convert.ToInt32(graphics.MeasureString("SERVICES", boldChord).Height);
+                graphics.DrawString("SERVICES", boldFont, Brushes.Black, margins.Left + 3, reference);
+                reference += Convert.ToInt32(graphics.MeasureString("SERVICES", boldFont).Height);
 
                 for (int i = 0; i < services.Length; i++)
                 {

@@ -77,7 +77,7 @@ namespace MelveRo.NonUI_Classes
 
             Font normalFont = new Font("arial", 8);
             Font moreBigFont = new Font("Microsoft YaHei", 12, FontStyle.Bold);
-            Font boldCompnayFont = new Font("Microsoft Sans Serif", 9, FontStyle.Bold);
+            Font boldCompanyFont = new Font("Microsoft Sans Serif", 9, FontStyle.Bold);
             Font boldAddressFont = new Font("Microsoft Sans Serif", 12, FontStyle.Bold);
             Font boldTransactionStatusFont = new Font("Rockwell Extra Bold", 16, FontStyle.Bold);
             Font boldTotalFont = new Font("Impact", 24, FontStyle.Bold);
@@ -141,15 +141,15 @@ namespace MelveRo.NonUI_Classes
 
                 if (!String.IsNullOrWhiteSpace(App.Settings.CompanyAddress))
                 {
-                    e.Graphics?.DrawString(App.Settings.CompanyAddress, boldCompnayFont, Brushes.Black, ((PrintDocument1.DefaultPageSettings.PaperSize.Width - TextRenderer.MeasureText(App.Settings.CompanyAddress, boldCompnayFont).Width) / 2), yCurrentPos);
-                    yCurrentPos += TextRenderer.MeasureText(App.Settings.CompanyAddress, boldCompnayFont).Height;
+                    e.Graphics?.DrawString(App.Settings.CompanyAddress, boldCompanyFont, Brushes.Black, ((PrintDocument1.DefaultPageSettings.PaperSize.Width - TextRenderer.MeasureText(App.Settings.CompanyAddress, boldCompanyFont).Width) / 2), yCurrentPos);
+                    yCurrentPos += TextRenderer.MeasureText(App.Settings.CompanyAddress, boldCompanyFont).Height;
 
                 }
 
                 if (!String.IsNullOrWhiteSpace(App.Settings.CompanyPhone))
                 {
-                    e.Graphics?.DrawString(App.Settings.CompanyPhone, boldCompnayFont, Brushes.Black, ((PrintDocument1.DefaultPageSettings.PaperSize.Width - TextRenderer.MeasureText(App.Settings.CompanyPhone, boldCompnayFont).Width) / 2), yCurrentPos);
-                    yCurrentPos += TextRenderer.MeasureText(App.Settings.CompanyPhone, boldCompnayFont).Height;
+                    e.Graphics?.DrawString(App.Settings.CompanyPhone, boldCompanyFont, Brushes.Black, ((PrintDocument1.DefaultPageSettings.PaperSize.Width - TextRenderer.MeasureText(App.Settings.CompanyPhone, boldCompanyFont).Width) / 2), yCurrentPos);
+                    yCurrentPos += TextRenderer.MeasureText(App.Settings.CompanyPhone, boldCompanyFont).Height;
                 }
 
                 if (!String.IsNullOrWhiteSpace(Transaction.TypeName))
@@ -237,12 +237,12 @@ namespace MelveRo.NonUI_Classes
         /// A positive count prints that many copies straight away with no dialog. Zero or a
         /// negative count opens the print dialog instead, and prints only if it is confirmed.
         /// </summary>
-        public void Print(short copss = 0)
+        public void Print(short copies = 0)
         {
 
-            if (copss > 0)
+            if (copies > 0)
             {
-                PrintDocument1.PrinterSettings.Copies = copss;
+                PrintDocument1.PrinterSettings.Copies = copies;
                 PrintDocument1.Print();
 
             }

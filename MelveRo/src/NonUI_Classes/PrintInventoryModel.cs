@@ -393,11 +393,11 @@ public class PrintInventoryModel
     /// A positive count prints that many copies straight to the default printer with no dialog;
     /// zero or less shows the print dialog instead.
     /// </summary>
-    public void Print(short copss)
+    public void Print(short copies)
     {
-        if (copss > 0)
+        if (copies > 0)
         {
-            PrintDocument1.PrinterSettings.Copies = copss;
+            PrintDocument1.PrinterSettings.Copies = copies;
             PrintDocument1.Print();
 
         }

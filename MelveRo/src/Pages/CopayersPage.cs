@@ -414,7 +414,7 @@ namespace MelveRo.Pages
             this.label3 = new Label();
             this.TotalBalancelabel = new Label();
             this.textBox4 = new TextBox();
-            this.hederlabel = new Label();
+            this.HeaderLabel = new Label();
             this.Label5 = new Label();
             this.Label4 = new Label();
             this.SelectedCopayerNameLabel = new Label();
@@ -637,16 +637,16 @@ namespace MelveRo.Pages
             this.textBox4.TabIndex = 74;
             this.textBox4.Visible = false;
             // 
-            // hederlabel
+            // HeaderLabel
             // 
-            this.hederlabel.Font = new System.Drawing.Font("Gadugi", 20F, System.Drawing.FontStyle.Bold);
-            this.hederlabel.ForeColor = System.Drawing.Color.White;
-            this.hederlabel.Location = new System.Drawing.Point(25, 81);
-            this.hederlabel.Margin = new Padding(5, 0, 5, 0);
-            this.hederlabel.Name = "hederlabel";
-            this.hederlabel.Size = new System.Drawing.Size(206, 61);
-            this.hederlabel.TabIndex = 81;
-            this.hederlabel.Text = "Copayers";
+            this.HeaderLabel.Font = new System.Drawing.Font("Gadugi", 20F, System.Drawing.FontStyle.Bold);
+            this.HeaderLabel.ForeColor = System.Drawing.Color.White;
+            this.HeaderLabel.Location = new System.Drawing.Point(25, 81);
+            this.HeaderLabel.Margin = new Padding(5, 0, 5, 0);
+            this.HeaderLabel.Name = "HeaderLabel";
+            this.HeaderLabel.Size = new System.Drawing.Size(206, 61);
+            this.HeaderLabel.TabIndex = 81;
+            this.HeaderLabel.Text = "Copayers";
             // 
             // Label5
             // 
@@ -882,7 +882,7 @@ namespace MelveRo.Pages
             this.Controls.Add(this.CreditorCountlabel);
             this.Controls.Add(this.label3);
             this.Controls.Add(this.TotalBalancelabel);
-            this.Controls.Add(this.hederlabel);
+            this.Controls.Add(this.HeaderLabel);
             this.Controls.Add(this.Label5);
             this.Controls.Add(this.Label4);
             this.Controls.Add(this.SelectedCopayerNameLabel);
@@ -929,7 +929,7 @@ namespace MelveRo.Pages
         internal Label label3;
         internal Label TotalBalancelabel;
         private TextBox textBox4;
-        internal Label hederlabel;
+        internal Label HeaderLabel;
         private RadioButton radioButton1;
         internal ToolStripMenuItem EditMenuItem;
         internal ToolStripMenuItem MarkPaidMenuItem1;

@@ -67,7 +67,7 @@ namespace MelveRo.Pages
             this.FromDateTimePicker = new System.Windows.Forms.DateTimePicker();
             this.ToDateTimePicker = new System.Windows.Forms.DateTimePicker();
             this.LoadHistoryButton = new System.Windows.Forms.Button();
-            this.hederlabel = new System.Windows.Forms.Label();
+            this.HeaderLabel = new System.Windows.Forms.Label();
             this.toolStrip1 = new System.Windows.Forms.ToolStrip();
             this.toolStripButton2 = new System.Windows.Forms.ToolStripButton();
             this.toolStripButton3 = new System.Windows.Forms.ToolStripButton();
@@ -608,16 +608,16 @@ namespace MelveRo.Pages
             this.LoadHistoryButton.UseVisualStyleBackColor = true;
             this.LoadHistoryButton.Click += new System.EventHandler(this.LoadHistoryButton_Click);
             // 
-            // hederlabel
+            // HeaderLabel
             // 
-            this.hederlabel.Font = new System.Drawing.Font("Gadugi", 20F, System.Drawing.FontStyle.Bold);
-            this.hederlabel.ForeColor = System.Drawing.Color.White;
-            this.hederlabel.Location = new System.Drawing.Point(25, 72);
-            this.hederlabel.Margin = new System.Windows.Forms.Padding(5, 0, 5, 0);
-            this.hederlabel.Name = "hederlabel";
-            this.hederlabel.Size = new System.Drawing.Size(206, 61);
-            this.hederlabel.TabIndex = 50;
-            this.hederlabel.Text = "Customers";
+            this.HeaderLabel.Font = new System.Drawing.Font("Gadugi", 20F, System.Drawing.FontStyle.Bold);
+            this.HeaderLabel.ForeColor = System.Drawing.Color.White;
+            this.HeaderLabel.Location = new System.Drawing.Point(25, 72);
+            this.HeaderLabel.Margin = new System.Windows.Forms.Padding(5, 0, 5, 0);
+            this.HeaderLabel.Name = "HeaderLabel";
+            this.HeaderLabel.Size = new System.Drawing.Size(206, 61);
+            this.HeaderLabel.TabIndex = 50;
+            this.HeaderLabel.Text = "Customers";
             // 
             // toolStrip1
             // 
@@ -889,7 +889,7 @@ namespace MelveRo.Pages
             this.Controls.Add(this.SelectedCustomerNameLabel);
             this.Controls.Add(this.SelectedBalanceLabel);
             this.Controls.Add(this.TableLayoutPanel1);
-            this.Controls.Add(this.hederlabel);
+            this.Controls.Add(this.HeaderLabel);
             this.Margin = new System.Windows.Forms.Padding(3, 4, 3, 4);
             this.Name = "CustomersPage";
             this.Size = new System.Drawing.Size(933, 691);
@@ -936,7 +936,7 @@ namespace MelveRo.Pages
         internal System.Windows.Forms.ToolStripMenuItem ViewMenuItem;
         internal System.Windows.Forms.ContextMenuStrip TransactionsMenuStrip;
         internal System.Windows.Forms.ToolStripMenuItem ReprintMenuItem1;
-        internal System.Windows.Forms.Label hederlabel;
+        internal System.Windows.Forms.Label HeaderLabel;
         private System.Windows.Forms.ToolStrip toolStrip1;
         private System.Windows.Forms.ToolStripButton toolStripButton3;
         private System.Windows.Forms.ToolStripButton toolStripButton2;

@@ -26,7 +26,7 @@ namespace MelveRo.Pages
             DefaultPrintOptionComboBox = new System.Windows.Forms.ComboBox();
             GroupBox4 = new System.Windows.Forms.GroupBox();
             EnableCashierTransferCheckBox = new System.Windows.Forms.CheckBox();
-            EnableCahierPaymentCheckBox = new System.Windows.Forms.CheckBox();
+            EnableCashierPaymentCheckBox = new System.Windows.Forms.CheckBox();
             AllowUsersToViewHistoryCheckBox = new System.Windows.Forms.CheckBox();
             AllowUsersToviewOwnTotalsCheckBox = new System.Windows.Forms.CheckBox();
             GroupBox2 = new System.Windows.Forms.GroupBox();
@@ -171,7 +171,7 @@ namespace MelveRo.Pages
             // GroupBox4
             // 
             GroupBox4.Controls.Add(EnableCashierTransferCheckBox);
-            GroupBox4.Controls.Add(EnableCahierPaymentCheckBox);
+            GroupBox4.Controls.Add(EnableCashierPaymentCheckBox);
             GroupBox4.Controls.Add(AllowUsersToViewHistoryCheckBox);
             GroupBox4.Controls.Add(AllowUsersToviewOwnTotalsCheckBox);
             GroupBox4.Location = new System.Drawing.Point(287, 47);
@@ -194,16 +194,16 @@ namespace MelveRo.Pages
             EnableCashierTransferCheckBox.Text = "Enable Transfer by Cashier";
             EnableCashierTransferCheckBox.UseVisualStyleBackColor = true;
             // 
-            // EnableCahierPaymentCheckBox
+            // EnableCashierPaymentCheckBox
             // 
-            EnableCahierPaymentCheckBox.AutoSize = true;
-            EnableCahierPaymentCheckBox.Location = new System.Drawing.Point(31, 96);
-            EnableCahierPaymentCheckBox.Margin = new System.Windows.Forms.Padding(4, 3, 4, 3);
-            EnableCahierPaymentCheckBox.Name = "EnableCahierPaymentCheckBox";
-            EnableCahierPaymentCheckBox.Size = new System.Drawing.Size(169, 19);
-            EnableCahierPaymentCheckBox.TabIndex = 4;
-            EnableCahierPaymentCheckBox.Text = "Enable Payment by Cashier";
-            EnableCahierPaymentCheckBox.UseVisualStyleBackColor = true;
+            EnableCashierPaymentCheckBox.AutoSize = true;
+            EnableCashierPaymentCheckBox.Location = new System.Drawing.Point(31, 96);
+            EnableCashierPaymentCheckBox.Margin = new System.Windows.Forms.Padding(4, 3, 4, 3);
+            EnableCashierPaymentCheckBox.Name = "EnableCashierPaymentCheckBox";
+            EnableCashierPaymentCheckBox.Size = new System.Drawing.Size(169, 19);
+            EnableCashierPaymentCheckBox.TabIndex = 4;
+            EnableCashierPaymentCheckBox.Text = "Enable Payment by Cashier";
+            EnableCashierPaymentCheckBox.UseVisualStyleBackColor = true;
             // 
             // AllowUsersToViewHistoryCheckBox
             // 
@@ -590,7 +590,7 @@ namespace MelveRo.Pages
         internal System.Windows.Forms.ComboBox DefaultPrintOptionComboBox;
         internal System.Windows.Forms.GroupBox GroupBox4;
         internal System.Windows.Forms.CheckBox EnableCashierTransferCheckBox;
-        internal System.Windows.Forms.CheckBox EnableCahierPaymentCheckBox;
+        internal System.Windows.Forms.CheckBox EnableCashierPaymentCheckBox;
         internal System.Windows.Forms.CheckBox AllowUsersToViewHistoryCheckBox;
         internal System.Windows.Forms.CheckBox AllowUsersToviewOwnTotalsCheckBox;
         internal System.Windows.Forms.GroupBox GroupBox2;

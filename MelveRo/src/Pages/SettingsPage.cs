@@ -36,7 +36,7 @@ namespace MelveRo.Pages
             UpdateProductDetailsOnPurchaseCheckBox.DataBindings.Add("Checked", App.Settings, "UpdateProductDetailsOnPurchase");
             AllowUsersToviewOwnTotalsCheckBox.DataBindings.Add("Checked", App.Settings, "AllowUsersToViewOwnTotals");
             AllowUsersToViewHistoryCheckBox.DataBindings.Add("Checked", App.Settings, "AllowUsersToViewHistory");
-            EnableCahierPaymentCheckBox.DataBindings.Add("Checked", App.Settings, "EnablePaymentByCashier");
+            EnableCashierPaymentCheckBox.DataBindings.Add("Checked", App.Settings, "EnablePaymentByCashier");
             EnableCashierTransferCheckBox.DataBindings.Add("Checked", App.Settings, "EnableInterAccountTransferByCashier");
             HideCustomerHxCheckBox.DataBindings.Add("Checked", App.Settings, "HideCustomerHistory");
             // The print boxes bind through Text and use DropDownList style, so a stored value must
@@ -77,7 +77,7 @@ namespace MelveRo.Pages
                 UpdateProductDetailsOnPurchaseCheckBox.Enabled = false;
                 AllowUsersToviewOwnTotalsCheckBox.Enabled = false;
                 AllowUsersToViewHistoryCheckBox.Enabled = false;
-                EnableCahierPaymentCheckBox.Enabled = false;
+                EnableCashierPaymentCheckBox.Enabled = false;
                 EnableCashierTransferCheckBox.Enabled = false;
                 AllowedShortageTextBox.Enabled = false;
                 CloseWithShortageCheckBox.Enabled = false;

@@ -24,7 +24,7 @@ public class UsersAndSecurityPage : IFensatixPage
     private ToolStripButton toolStripButton6;
     internal ContextMenuStrip ContextMenuStrip1;
     internal ToolStripMenuItem ViewMenuItem;
-    internal ToolStripMenuItem PrintHistoryMenutem1;
+    internal ToolStripMenuItem PrintHistoryMenuItem;
     internal ToolStripMenuItem EditMenuItem;
     internal ToolStripMenuItem DeleteMenuItem;
     private ToolStripMenuItem exportHistoryToolStripMenuItem;
@@ -186,7 +186,7 @@ public class UsersAndSecurityPage : IFensatixPage
         InactiveColumn = new DataGridViewTextBoxColumn();
         ContextMenuStrip1 = new ContextMenuStrip(components);
         ViewMenuItem = new ToolStripMenuItem();
-        PrintHistoryMenutem1 = new ToolStripMenuItem();
+        PrintHistoryMenuItem = new ToolStripMenuItem();
         EditMenuItem = new ToolStripMenuItem();
         DeleteMenuItem = new ToolStripMenuItem();
         exportHistoryToolStripMenuItem = new ToolStripMenuItem();
@@ -241,9 +241,9 @@ public class UsersAndSecurityPage : IFensatixPage
         //
         ViewMenuItem.Text = "View";
         //
-        // PrintHistoryMenutem1
+        // PrintHistoryMenuItem
         //
-        PrintHistoryMenutem1.Text = "Print History";
+        PrintHistoryMenuItem.Text = "Print History";
         //
         // EditMenuItem
         //
@@ -272,7 +272,7 @@ public class UsersAndSecurityPage : IFensatixPage
         //
         ContextMenuStrip1.Items.AddRange(new ToolStripItem[] {
                                                                 ViewMenuItem,
-                                                                PrintHistoryMenutem1,
+                                                                PrintHistoryMenuItem,
                                                                 EditMenuItem,
                                                                 DeleteMenuItem,
                                                                 exportHistoryToolStripMenuItem,

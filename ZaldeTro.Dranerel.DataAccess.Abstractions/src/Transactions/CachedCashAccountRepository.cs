@@ -52,7 +52,7 @@ namespace ZaldeTro.Dranerel.DataAccess.Abstractions.Transactions
 
             foreach (var dto in dtoList)
             {
-                var b = CashAccounDtoMapper.FromDto(dto, dto.AssociatedUser);
+                var b = CashAccountDtoMapper.FromDto(dto, dto.AssociatedUser);
                 if (b is not null)
                     processed.Add(b);
             }

@@ -3,7 +3,7 @@ using ZaldeTro.Dranerel.Transactions;
 
 namespace ZaldeTro.Dranerel.DtoMapper.Transactions;
 
-public static class CashAccounDtoMapper
+public static class CashAccountDtoMapper
 {
     public static CashAccountDTO? ToDto(CashAccount? entity, string? associatedUserName)
     {
