@@ -79,7 +79,7 @@ namespace MelveRo
             SettingsMenuItem = new ToolStripMenuItem();
             toolStrip1 = new ToolStrip();
             LocationLabel = new ToolStripLabel();
-            LocationToolStripLabel = new ToolStripComboBox();
+            LocationToolStripComboBox = new ToolStripComboBox();
             toolStripSeparator6 = new ToolStripSeparator();
             UserToolStripLabel = new ToolStripLabel();
             timer1 = new System.Windows.Forms.Timer(components);
@@ -433,7 +433,7 @@ namespace MelveRo
             //
             // toolStrip1
             //
-            toolStrip1.Items.AddRange(new ToolStripItem[] { LocationLabel, LocationToolStripLabel, toolStripSeparator6, UserToolStripLabel });
+            toolStrip1.Items.AddRange(new ToolStripItem[] { LocationLabel, LocationToolStripComboBox, toolStripSeparator6, UserToolStripLabel });
             toolStrip1.Location = new Point(0, 24);
             toolStrip1.Name = "toolStrip1";
             toolStrip1.Size = new Size(1184, 25);
@@ -446,12 +446,12 @@ namespace MelveRo
             LocationLabel.Size = new Size(56, 22);
             LocationLabel.Text = "Location:";
             //
-            // LocationToolStripLabel
+            // LocationToolStripComboBox
             //
-            LocationToolStripLabel.DropDownStyle = ComboBoxStyle.DropDownList;
-            LocationToolStripLabel.Name = "LocationToolStripLabel";
-            LocationToolStripLabel.Size = new Size(200, 25);
-            LocationToolStripLabel.ToolTipText = "Switch the session to another location";
+            LocationToolStripComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
+            LocationToolStripComboBox.Name = "LocationToolStripComboBox";
+            LocationToolStripComboBox.Size = new Size(200, 25);
+            LocationToolStripComboBox.ToolTipText = "Switch the session to another location";
             //
             // toolStripSeparator6
             //
@@ -545,7 +545,7 @@ namespace MelveRo
         private ToolStripSeparator toolStripSeparator6;
         private ToolStrip toolStrip1;
         private ToolStripLabel LocationLabel;
-        internal ToolStripComboBox LocationToolStripLabel;
+        internal ToolStripComboBox LocationToolStripComboBox;
         private ToolStripLabel UserToolStripLabel;
         internal System.Windows.Forms.Timer timer1;
     }

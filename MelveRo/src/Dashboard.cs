@@ -45,7 +45,7 @@ namespace MelveRo
         {
             // MyApplicationContext.ShowDashboard selects the session's location before showing
             // the window, so only later changes of the selection switch the session.
-            LocationToolStripLabel.SelectedIndexChanged += LocationToolStripLabel_SelectedIndexChanged;
+            LocationToolStripComboBox.SelectedIndexChanged += LocationToolStripLabel_SelectedIndexChanged;
             ShowSessionUser();
         }
 
@@ -251,8 +251,8 @@ namespace MelveRo
         /// </summary>
         private async void LocationToolStripLabel_SelectedIndexChanged(object? sender, EventArgs e)
         {
-            if (LocationToolStripLabel.SelectedIndex == MyApplicationContext.indexOfSelectedLocation
-                || LocationToolStripLabel.SelectedItem is not IBusinessLocation location)
+            if (LocationToolStripComboBox.SelectedIndex == MyApplicationContext.indexOfSelectedLocation
+                || LocationToolStripComboBox.SelectedItem is not IBusinessLocation location)
                 return;
 
             var user = ActivitySession.CurrentSession.HostUser;
@@ -260,7 +260,7 @@ namespace MelveRo
             {
                 MessageBox.Show(location.IsInactive ? "Selected Location is Inactive, Cannot Proceed" : "You are not assigned to this location",
                     "Galrirex Says:");
-                LocationToolStripLabel.SelectedIndex = MyApplicationContext.indexOfSelectedLocation;
+                LocationToolStripComboBox.SelectedIndex = MyApplicationContext.indexOfSelectedLocation;
                 return;
             }
 
@@ -273,7 +273,7 @@ namespace MelveRo
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message, "Galrirex Says:");
-                LocationToolStripLabel.SelectedIndex = MyApplicationContext.indexOfSelectedLocation;
+                LocationToolStripComboBox.SelectedIndex = MyApplicationContext.indexOfSelectedLocation;
                 return;
             }
             finally
@@ -281,7 +281,7 @@ namespace MelveRo
                 UseWaitCursor = false;
             }
 
-            MyApplicationContext.indexOfSelectedLocation = LocationToolStripLabel.SelectedIndex;
+            MyApplicationContext.indexOfSelectedLocation = LocationToolStripComboBox.SelectedIndex;
 
             foreach (var page in Controls.OfType<IFensatixPage>().ToList())
                 Controls.Remove(page);

@@ -208,10 +208,10 @@ namespace MelveRo
         {
             Dashboard = new Dashboard();
 
-            Dashboard.LocationToolStripLabel.Items.AddRange(allLocations.ToArray()!);
-            Dashboard.LocationToolStripLabel.SelectedIndex = Dashboard.LocationToolStripLabel.Items.IndexOf(selectedLocation);
+            Dashboard.LocationToolStripComboBox.Items.AddRange(allLocations.ToArray()!);
+            Dashboard.LocationToolStripComboBox.SelectedIndex = Dashboard.LocationToolStripComboBox.Items.IndexOf(selectedLocation);
 
-            indexOfSelectedLocation = Dashboard.LocationToolStripLabel.SelectedIndex;
+            indexOfSelectedLocation = Dashboard.LocationToolStripComboBox.SelectedIndex;
 
             Dashboard.Closed += Program.applicationContext.OnFormClosed;
             Program.applicationContext._formCount++;

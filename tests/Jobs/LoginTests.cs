@@ -13,7 +13,7 @@ public class LoginTests(Shop shop)
     {
         Assert.Equal(SyncServerFixture.User, shop.Session.HostUser.Email);
         Assert.Equal("Main Store", shop.Session.Location.Name);
-        Assert.Contains(shop.Session.Location, MyApplicationContext.Dashboard!.LocationToolStripLabel.Items.Cast<object>());
+        Assert.Contains(shop.Session.Location, MyApplicationContext.Dashboard!.LocationToolStripComboBox.Items.Cast<object>());
     }
 
     [Fact]

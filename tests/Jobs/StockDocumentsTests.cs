@@ -133,10 +133,10 @@ public class StockDocumentsTests(Shop shop)
             await page.ReloadDataAsync();
             await page.ReloadDataAsync();
             Assert.False(page.IsBusy);
-            StcControl NewCount()
+            StockCountControl NewCount()
             {
                 page.Controls.OfType<ToolStrip>().SelectMany(x => x.Items.Cast<ToolStripItem>()).Single(x => x.Name == "NewStockDocToolStripButton").PerformClick();
-                return StockScreens.All(MyApplicationContext.Dashboard!).OfType<StcControl>().Single();
+                return StockScreens.All(MyApplicationContext.Dashboard!).OfType<StockCountControl>().Single();
             }
             await MyApplicationContext.Dashboard!.NavigateToPageAsync(page);
             var first = NewCount();
@@ -156,7 +156,7 @@ public class StockDocumentsTests(Shop shop)
             await MyApplicationContext.Dashboard!.NavigateToPageAsync(page);
             page.Controls.OfType<ToolStrip>().SelectMany(x => x.Items.Cast<ToolStripItem>()).Single(x => x.Name == "NewStockDocToolStripButton").PerformClick();
             await Task.Delay(50);
-            var counting = StockScreens.All(MyApplicationContext.Dashboard).OfType<StcControl>().Single();
+            var counting = StockScreens.All(MyApplicationContext.Dashboard).OfType<StockCountControl>().Single();
             await counting.LoadDataAsync();
             counting.Document.Items.Single(x => x.InventoryItem.ID == batch.ID).Quantity = 8;
             var saved = await StockScreens.ClickForMessageAsync(StockScreens.Find<Button>(counting, "SaveButton"));

@@ -20,7 +20,7 @@ namespace MelveRo.Controls
             this.RemoveButton = new System.Windows.Forms.Button();
             this.DiscountNumericUpDown = new System.Windows.Forms.NumericUpDown();
             this.LineTotalLabel = new System.Windows.Forms.Label();
-            this.PriceLabel = new System.Windows.Forms.TextBox();
+            this.PriceTextBox = new System.Windows.Forms.TextBox();
             this.DiscountComboBox = new System.Windows.Forms.ComboBox();
             this.QuantityNumericUpDown = new System.Windows.Forms.NumericUpDown();
             this.NameLabel = new System.Windows.Forms.Label();
@@ -82,15 +82,15 @@ namespace MelveRo.Controls
             this.LineTotalLabel.TabIndex = 5;
             this.LineTotalLabel.TextAlign = System.Drawing.ContentAlignment.TopRight;
             // 
-            // PriceLabel
+            // PriceTextBox
             // 
-            this.PriceLabel.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
-            this.PriceLabel.AutoSize = true;
-            this.PriceLabel.Font = new System.Drawing.Font("Microsoft Sans Serif", 8F, ((System.Drawing.FontStyle)((System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic))), System.Drawing.GraphicsUnit.Point);
-            this.PriceLabel.Location = new System.Drawing.Point(6, 87);
-            this.PriceLabel.Name = "PriceLabel";
-            this.PriceLabel.Size = new System.Drawing.Size(64, 13);
-            this.PriceLabel.TabIndex = 4;
+            this.PriceTextBox.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+            this.PriceTextBox.AutoSize = true;
+            this.PriceTextBox.Font = new System.Drawing.Font("Microsoft Sans Serif", 8F, ((System.Drawing.FontStyle)((System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic))), System.Drawing.GraphicsUnit.Point);
+            this.PriceTextBox.Location = new System.Drawing.Point(6, 87);
+            this.PriceTextBox.Name = "PriceTextBox";
+            this.PriceTextBox.Size = new System.Drawing.Size(64, 13);
+            this.PriceTextBox.TabIndex = 4;
             // 
             // DiscountComboBox
             // 
@@ -145,7 +145,7 @@ namespace MelveRo.Controls
             this.Controls.Add(this.RemoveButton);
             this.Controls.Add(this.DiscountNumericUpDown);
             this.Controls.Add(this.LineTotalLabel);
-            this.Controls.Add(this.PriceLabel);
+            this.Controls.Add(this.PriceTextBox);
             this.Controls.Add(this.DiscountComboBox);
             this.Controls.Add(this.QuantityNumericUpDown);
             this.Controls.Add(this.NameLabel);
@@ -165,7 +165,7 @@ namespace MelveRo.Controls
         internal System.Windows.Forms.Button RemoveButton;
         internal System.Windows.Forms.NumericUpDown DiscountNumericUpDown;
         internal System.Windows.Forms.Label LineTotalLabel;
-        internal System.Windows.Forms.TextBox PriceLabel;
+        internal System.Windows.Forms.TextBox PriceTextBox;
         internal System.Windows.Forms.ComboBox DiscountComboBox;
         internal System.Windows.Forms.NumericUpDown QuantityNumericUpDown;
         internal System.Windows.Forms.Label NameLabel;

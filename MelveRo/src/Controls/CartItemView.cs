@@ -43,8 +43,8 @@ namespace MelveRo.Controls
 
             this.NameLabel.MouseClick += CartItemView_MouseClick;
             this.LineTotalLabel.MouseClick += CartItemView_MouseClick;
-            this.PriceLabel.MouseClick += CartItemView_MouseClick;
-            this.PriceLabel.Validated += PriceLabel_Validated;
+            this.PriceTextBox.MouseClick += CartItemView_MouseClick;
+            this.PriceTextBox.Validated += PriceTextBox_Validated;
             this.DescriptionLabel.MouseClick += CartItemView_MouseClick;
             this.GroupLabel.MouseClick += CartItemView_MouseClick;
             this.QuantityNumericUpDown.ValueChanged += QuantityNumericUpDown_ValueChanged;
@@ -149,8 +149,8 @@ namespace MelveRo.Controls
                 || CartItem.CopayerUnitAmount > 0;
 
             // Under copayment the base price is shown and cannot be edited.
-            PriceLabel.ReadOnly = hasCopayment;
-            PriceLabel.Text = (hasCopayment ? CartItem.BaseUnitPrice : CartItem.UnitPrice).ToString("N2");
+            PriceTextBox.ReadOnly = hasCopayment;
+            PriceTextBox.Text = (hasCopayment ? CartItem.BaseUnitPrice : CartItem.UnitPrice).ToString("N2");
             // Adds the copayer's share back, e.g. LineTotal 30, copayer 4 per unit, quantity 3
             // gives 42.
             var customerLineTotal = hasCopayment
@@ -159,10 +159,10 @@ namespace MelveRo.Controls
             LineTotalLabel.Text = customerLineTotal.ToString("N2");
         }
 
-        private void PriceLabel_Validated(object sender, EventArgs e)
+        private void PriceTextBox_Validated(object sender, EventArgs e)
         {
             // Unparseable text is ignored, and the refresh below puts back the cart item's price.
-            if (!PriceLabel.ReadOnly && decimal.TryParse(PriceLabel.Text, out decimal editedUnitPrice))
+            if (!PriceTextBox.ReadOnly && decimal.TryParse(PriceTextBox.Text, out decimal editedUnitPrice))
             {
                 CartItem.UnitPrice = editedUnitPrice;
             }

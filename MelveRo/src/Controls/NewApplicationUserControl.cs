@@ -112,7 +112,7 @@ namespace MelveRo.Controls
                     if (result.Status)
                     {
                         await App.Get<ZaldeTro.Dranerel.DataAccess.Abstractions.Base.CachedApplicationUserRepository>().RefreshAsync(DataAccess.DtoBridge.CurrentCompanyId);
-                        UserRolesControl orc = new UserRolesControl(newuser)
+                        UserRolesControl rolesControl = new UserRolesControl(newuser)
                         {
                             Location = new System.Drawing.Point(0, 0)
                         };
@@ -121,11 +121,11 @@ namespace MelveRo.Controls
                         // height.
                         Form form = new Form()
                         {
-                            Height = orc.Height + 25,
-                            Width = orc.Width,
+                            Height = rolesControl.Height + 25,
+                            Width = rolesControl.Width,
                             Text = "Set User Roles"
                         };
-                        form.Controls.Add(orc);
+                        form.Controls.Add(rolesControl);
                         form.Show();
                         // The roles window has no owner, so it stays open after this form closes.
                         this.ParentForm.Close();

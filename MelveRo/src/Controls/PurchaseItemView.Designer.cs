@@ -33,7 +33,7 @@ namespace MelveRo.Controls
             RemoveButton = new Button();
             DiscountNumericUpDown = new NumericUpDown();
             LineTotalLabel = new Label();
-            PriceLabel = new TextBox();
+            PriceTextBox = new TextBox();
             DiscountComboBox = new ComboBox();
             QuantityNumericUpDown = new NumericUpDown();
             NameLabel = new Label();
@@ -95,15 +95,15 @@ namespace MelveRo.Controls
             LineTotalLabel.TabIndex = 5;
             LineTotalLabel.TextAlign = ContentAlignment.TopRight;
             // 
-            // PriceLabel
+            // PriceTextBox
             // 
-            PriceLabel.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
-            PriceLabel.AutoSize = true;
-            PriceLabel.Font = new Font("Microsoft Sans Serif", 8.0F, FontStyle.Bold | FontStyle.Italic, GraphicsUnit.Point);
-            PriceLabel.Location = new Point(6, 87);
-            PriceLabel.Name = "PriceLabel";
-            PriceLabel.Size = new Size(64, 13);
-            PriceLabel.TabIndex = 4;
+            PriceTextBox.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
+            PriceTextBox.AutoSize = true;
+            PriceTextBox.Font = new Font("Microsoft Sans Serif", 8.0F, FontStyle.Bold | FontStyle.Italic, GraphicsUnit.Point);
+            PriceTextBox.Location = new Point(6, 87);
+            PriceTextBox.Name = "PriceTextBox";
+            PriceTextBox.Size = new Size(64, 13);
+            PriceTextBox.TabIndex = 4;
             // 
             // DiscountComboBox
             // 
@@ -155,7 +155,7 @@ namespace MelveRo.Controls
             Controls.Add(RemoveButton);
             Controls.Add(DiscountNumericUpDown);
             Controls.Add(LineTotalLabel);
-            Controls.Add(PriceLabel);
+            Controls.Add(PriceTextBox);
             Controls.Add(DiscountComboBox);
             Controls.Add(QuantityNumericUpDown);
             Controls.Add(NameLabel);
@@ -175,7 +175,7 @@ namespace MelveRo.Controls
         internal Button RemoveButton;
         internal NumericUpDown DiscountNumericUpDown;
         internal Label LineTotalLabel;
-        internal TextBox PriceLabel;
+        internal TextBox PriceTextBox;
         internal ComboBox DiscountComboBox;
         internal NumericUpDown QuantityNumericUpDown;
         internal Label NameLabel;

@@ -29,13 +29,13 @@ public partial class PurchaseItemView : Button
         LineTotalLabel.DataBindings.Add("Text", CartItem, "TotalCost", true,
             DataSourceUpdateMode.OnPropertyChanged, 0, "N2");
         DiscountComboBox.SelectedText = "Amount";
-        PriceLabel.DataBindings.Add("Text", CartItem, "UnitCost");
+        PriceTextBox.DataBindings.Add("Text", CartItem, "UnitCost");
         DescriptionLabel.Text = CartItem.Item.Description ?? string.Empty;
         GroupLabel.Text = CartItem.Item.Group ?? string.Empty;
 
         NameLabel.MouseClick += CartItemView_MouseClick;
         LineTotalLabel.MouseClick += CartItemView_MouseClick;
-        PriceLabel.MouseClick += CartItemView_MouseClick;
+        PriceTextBox.MouseClick += CartItemView_MouseClick;
         DescriptionLabel.MouseClick += CartItemView_MouseClick;
         GroupLabel.MouseClick += CartItemView_MouseClick;
         QuantityNumericUpDown.ValueChanged += QuantityNumericUpDown_ValueChanged;

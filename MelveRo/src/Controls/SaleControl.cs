@@ -324,14 +324,14 @@ public class SaleControl : CartControl
 
     private void Print()
     {
-        InventoryTransactionPrintHelper cp = new(currentTransaction);
+        InventoryTransactionPrintHelper printHelper = new(currentTransaction);
         // Any SalesPrintOption other than these three values prints nothing.
         if (App.Settings.SalesPrintOption == "Print 1")
-            cp.Print(sizingOption: 1);
+            printHelper.Print(sizingOption: 1);
         else if (App.Settings.SalesPrintOption == "Print 2")
-            cp.Print(sizingOption: 2);
+            printHelper.Print(sizingOption: 2);
         else if (App.Settings.SalesPrintOption == "Custom")
-            cp.Print();
+            printHelper.Print();
     }
 
    

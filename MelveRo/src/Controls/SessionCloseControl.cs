@@ -181,12 +181,12 @@ public class SessionCloseControl: UserControl
 
     stRowPointY += 100;
 
-    Pen aPen = new(Color.Black, 3);
-    e.Graphics?.DrawLine(aPen, 20, stRowPointY, 150, stRowPointY);
+    Pen linePen = new(Color.Black, 3);
+    e.Graphics?.DrawLine(linePen, 20, stRowPointY, 150, stRowPointY);
     stRowPointY += 20;
 
-    Font sFoter = new("Microsoft Sans Serif", 8);
-    e.Graphics?.DrawString("end of page", sFoter, Brushes.Black, 10, stRowPointY);
+    Font footerFont = new("Microsoft Sans Serif", 8);
+    e.Graphics?.DrawString("end of page", footerFont, Brushes.Black, 10, stRowPointY);
 
   }
 
@@ -374,25 +374,25 @@ public class SessionCloseControl: UserControl
   /// </summary>
   private  void button4_Click(object sender, EventArgs e)
   {
-    var newLod = new NewCashTransferControl();
-    newLod.Dock = DockStyle.Fill;
+    var lodgementControl = new NewCashTransferControl();
+    lodgementControl.Dock = DockStyle.Fill;
 
-    var newLodFrm = new Form();
-    newLodFrm.Height = newLod.Height + 25; // adding title bar height
-    newLodFrm.Width = newLod.Width;
-    newLodFrm.Text = "New Cash Lodgement";
-    newLodFrm.StartPosition = FormStartPosition.CenterParent; // position form to center of the parent
+    var lodgementForm = new Form();
+    lodgementForm.Height = lodgementControl.Height + 25; // adding title bar height
+    lodgementForm.Width = lodgementControl.Width;
+    lodgementForm.Text = "New Cash Lodgement";
+    lodgementForm.StartPosition = FormStartPosition.CenterParent; // position form to center of the parent
 
 
-    Form pform = newLodFrm;
+    Form pform = lodgementForm;
     // When the lodgement control is removed from its form, the form closes itself.
-    newLodFrm.ControlRemoved += (b, d) =>
+    lodgementForm.ControlRemoved += (b, d) =>
       {
         pform.Close();
       };
 
-    newLodFrm.Controls.Add(newLod);
-    newLodFrm.Show();
+    lodgementForm.Controls.Add(lodgementControl);
+    lodgementForm.Show();
   }
 
   private IContainer components;

@@ -254,13 +254,13 @@ namespace MelveRo.Pages
         {
             if (textBox4.Text.Contains(":"))
             {
-                var indx = textBox4.Text.IndexOf(':');
+                var colonIndex = textBox4.Text.IndexOf(':');
                 // The type is the text before the first colon, trimmed and lowercased, so "Sale:
                 // 42" gives "sale" and id 42. A second colon makes the id unparsable.
-                var trType = textBox4.Text[..indx].Trim().ToLower();
+                var trType = textBox4.Text[..colonIndex].Trim().ToLower();
 
                 // If the id is not an integer, the grid is left as it was rather than cleared.
-                if (!int.TryParse(s: textBox4.Text[(indx + 1)..].Trim(), out int id))
+                if (!int.TryParse(s: textBox4.Text[(colonIndex + 1)..].Trim(), out int id))
                 {
                     return;
                 }
@@ -480,15 +480,15 @@ namespace MelveRo.Pages
                     Dock = DockStyle.Fill
                 };
 
-                Form wind = new()
+                Form viewerForm = new()
                 {
                     Height = invTr.Height + 32, Width = invTr.Width + 10,
                     StartPosition = FormStartPosition.CenterParent
                 };
 
 
-                wind.Controls.Add(value: invTr);
-                wind.Show();
+                viewerForm.Controls.Add(value: invTr);
+                viewerForm.Show();
             }
 
             else if (transaction.TypeName == "Returns In")
@@ -511,14 +511,14 @@ namespace MelveRo.Pages
                     Dock = DockStyle.Fill
                 };
 
-                Form wind = new()
+                Form viewerForm = new()
                 {
                     Size = new Size(width: invTr.Width + 10, height: invTr.Height + 32),
                     StartPosition = FormStartPosition.CenterParent
                 };
-                wind.Controls.Add(value: invTr);
+                viewerForm.Controls.Add(value: invTr);
 
-                wind.Show();
+                viewerForm.Show();
             }
 
             else if (transaction.TypeName == nameof(Receipt))
@@ -541,14 +541,14 @@ namespace MelveRo.Pages
                     Dock = DockStyle.Fill
                 };
 
-                Form wind = new()
+                Form viewerForm = new()
                 {
                     Height = invTr.Height + 32, Width = invTr.Width + 10,
                     StartPosition = FormStartPosition.CenterParent
                 };
 
-                wind.Controls.Add(value: invTr);
-                wind.Show();
+                viewerForm.Controls.Add(value: invTr);
+                viewerForm.Show();
             }
             else if (transaction.TypeName == "Refund")
             {
@@ -567,14 +567,14 @@ namespace MelveRo.Pages
 
                 MonetaryTransactionView invTr = new(transaction: itemEntity) { Dock = DockStyle.Fill };
 
-                Form wind = new()
+                Form viewerForm = new()
                 {
                     Height = invTr.Height + 32, Width = invTr.Width + 10,
                     StartPosition = FormStartPosition.CenterParent
                 };
 
-                wind.Controls.Add(value: invTr);
-                wind.Show();
+                viewerForm.Controls.Add(value: invTr);
+                viewerForm.Show();
             }
         }
 
@@ -864,7 +864,7 @@ namespace MelveRo.Pages
 
         private async void MarkPaidMenuItem1_Click(object sender, EventArgs e)
         {
-            var catcashaccountrepo = App.Get<CachedCashAccountRepository>();
+            var cashAccounts = App.Get<CachedCashAccountRepository>();
             int succeeded = 0;
             int failed = 0;
             for (int i = 0; i < TransactionDGV.SelectedRows.Count; i++)
@@ -888,7 +888,7 @@ namespace MelveRo.Pages
                     // payment.
                     if ((await ZaldeTro.Dranerel.Application.PaymentRouter
                             .PayAsync(transaction: itemEntity, amount: itemEntity.Balance,
-                                      cashAccount: catcashaccountrepo.Default, "")
+                                      cashAccount: cashAccounts.Default, "")
                          .ConfigureAwait(continueOnCapturedContext: true))
                         .Status)
                     {
@@ -912,7 +912,7 @@ namespace MelveRo.Pages
                     if ((await ZaldeTro.Dranerel.Application.PaymentRouter
                             .PayAsync(transaction: itemEntity, amount: itemEntity.Balance,
                                       customer: itemEntity.Customer,
-                                      cashAccount: catcashaccountrepo.Default, "")
+                                      cashAccount: cashAccounts.Default, "")
                          .ConfigureAwait(continueOnCapturedContext: true))
                         .Status)
                     {

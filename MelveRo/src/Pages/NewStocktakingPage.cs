@@ -9,11 +9,11 @@ namespace MelveRo.Pages
     /// </summary>
     public class NewStocktakingPage : IFensatixPage
     {
-        private readonly StcControl counting;
+        private readonly StockCountControl counting;
 
         public NewStocktakingPage(StockTakeDocument doc)
         {
-            counting = new StcControl(doc) { Dock = DockStyle.Fill };
+            counting = new StockCountControl(doc) { Dock = DockStyle.Fill };
             Controls.Add(counting);
             Name = "NewStocktakingPage";
         }

@@ -195,14 +195,14 @@ namespace MelveRo.Pages
                 {
                     Dock = DockStyle.Fill
                 };
-                using Form betaForm2 = new Form();
-                betaForm2.Height = c.Height + 25;
-                betaForm2.Width = c.Width;
-                betaForm2.Text = "New Receipt";
-                betaForm2.StartPosition = FormStartPosition.CenterScreen;
-                betaForm2.TopMost = true;
-                betaForm2.Controls.Add(c);
-                betaForm2.ShowDialog();
+                using Form blankReceiptForm = new Form();
+                blankReceiptForm.Height = c.Height + 25;
+                blankReceiptForm.Width = c.Width;
+                blankReceiptForm.Text = "New Receipt";
+                blankReceiptForm.StartPosition = FormStartPosition.CenterScreen;
+                blankReceiptForm.TopMost = true;
+                blankReceiptForm.Controls.Add(c);
+                blankReceiptForm.ShowDialog();
             }
             else
             {
@@ -221,7 +221,7 @@ namespace MelveRo.Pages
                     int id = int.Parse(parts[3]);
                     Sale sale;
                     NewReceiptControl receiptControl;
-                    Form betaForm;
+                    Form receiptForm;
                     if (parts[2].ToUpper() == "INV")
                     {
                         sale = DataAccess.DtoBridge.ToEntity(await App.Get<ISaleRepository>().RetrieveAsync(id));
@@ -238,13 +238,13 @@ namespace MelveRo.Pages
                         {
                             Dock = DockStyle.Fill
                         };
-                        betaForm = new Form();
-                        betaForm.Height = receiptControl.Height + 25;
-                        betaForm.Width = receiptControl.Width;
-                        betaForm.Text = "New Receipt";
-                        betaForm.StartPosition = FormStartPosition.CenterScreen;
-                        betaForm.TopMost = true;
-                        using Form form2 = betaForm;
+                        receiptForm = new Form();
+                        receiptForm.Height = receiptControl.Height + 25;
+                        receiptForm.Width = receiptControl.Width;
+                        receiptForm.Text = "New Receipt";
+                        receiptForm.StartPosition = FormStartPosition.CenterScreen;
+                        receiptForm.TopMost = true;
+                        using Form form2 = receiptForm;
                         // The receipt control removes itself when it finishes, and this closes its
                         // host form. ShowDialog blocks until then, so the box is cleared only
                         // after the receipt form has closed.
@@ -322,14 +322,14 @@ namespace MelveRo.Pages
                             {
                                 Dock = DockStyle.Fill
                             };
-                            Form potato = new Form();
-                            potato.Height = supplierPaymentControl.Height + 25;
-                            potato.Width = supplierPaymentControl.Width;
-                            potato.Text = "New Supplier Payment";
-                            potato.StartPosition = FormStartPosition.CenterScreen;
-                            potato.TopMost = true;
-                            potato.Controls.Add(supplierPaymentControl);
-                            potato.Show();
+                            Form supplierPaymentForm = new Form();
+                            supplierPaymentForm.Height = supplierPaymentControl.Height + 25;
+                            supplierPaymentForm.Width = supplierPaymentControl.Width;
+                            supplierPaymentForm.Text = "New Supplier Payment";
+                            supplierPaymentForm.StartPosition = FormStartPosition.CenterScreen;
+                            supplierPaymentForm.TopMost = true;
+                            supplierPaymentForm.Controls.Add(supplierPaymentControl);
+                            supplierPaymentForm.Show();
                             TextBox1.ResetText();
                             return;
                         }
@@ -368,14 +368,14 @@ namespace MelveRo.Pages
                 {
                     Dock = DockStyle.Fill
                 };
-                using var betaForm2 = new Form();
-                betaForm2.Height = c.Height + 25;
-                betaForm2.Width = c.Width;
-                betaForm2.Text = "New Receipt";
+                using var blankReceiptForm = new Form();
+                blankReceiptForm.Height = c.Height + 25;
+                blankReceiptForm.Width = c.Width;
+                blankReceiptForm.Text = "New Receipt";
 
 
-                betaForm2.TopMost = true;
-                Form form2 = betaForm2;
+                blankReceiptForm.TopMost = true;
+                Form form2 = blankReceiptForm;
                 form2.ControlRemoved += delegate { form2.Close(); };
                 form2.Controls.Add(c);
                 form2.ShowDialog();

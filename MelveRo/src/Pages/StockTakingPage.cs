@@ -21,7 +21,7 @@ public partial class StockTakingPage : IFensatixPage
     /// <summary>
     /// Holds the last edit or add-items control so reloads and list switches can refresh it.
     /// </summary>
-    private StcControl NewStockControl;
+    private StockCountControl NewStockControl;
 
     /// <summary>
     /// Both lists are cleared and refilled rather than replaced, so the grid binding and the
@@ -71,23 +71,23 @@ public partial class StockTakingPage : IFensatixPage
 
         if (item is StockTakeDocument document)
         {
-            StockViewControl stcV = new(document)
+            StockViewControl stockView = new(document)
             {
                 Dock = DockStyle.Fill
             };
             // Column 1 holds at most one detail control; the previous one is removed before the
             // new one takes its place.
             TableLayoutPanel1.Controls.Remove(TableLayoutPanel1.GetControlFromPosition(column: 1, row: 0));
-            TableLayoutPanel1.Controls.Add(stcV, column: 1, row: 0);
+            TableLayoutPanel1.Controls.Add(stockView, column: 1, row: 0);
         }
         else if (item is StockDiscrepancyReport report)
         {
-            StockReportControl srp = new(report)
+            StockReportControl reportControl = new(report)
             {
                 Dock = DockStyle.Fill
             };
             TableLayoutPanel1.Controls.Remove(TableLayoutPanel1.GetControlFromPosition(column: 1, row: 0));
-            TableLayoutPanel1.Controls.Add(srp, column: 1, row: 0);
+            TableLayoutPanel1.Controls.Add(reportControl, column: 1, row: 0);
         }
     }
 
@@ -118,7 +118,7 @@ public partial class StockTakingPage : IFensatixPage
         if (item is StockTakeDocument document)
         {
             // Opens the selected document for editing in the right-hand column.
-            NewStockControl = new StcControl(document, true)
+            NewStockControl = new StockCountControl(document, true)
             {
                 Dock = DockStyle.Fill
             };
@@ -143,7 +143,7 @@ public partial class StockTakingPage : IFensatixPage
         if (item is StockTakeDocument document)
         {
             // Opens the selected document in add-items mode.
-            NewStockControl = new StcControl(document)
+            NewStockControl = new StockCountControl(document)
             {
                 Dock = DockStyle.Fill,
                 AddingItems = true
@@ -201,11 +201,11 @@ public partial class StockTakingPage : IFensatixPage
 
         // The full DateTime range fetches every document for the company; a null result counts as
         // empty.
-        var xd = (await App.Get<IStocktakeDocumentRepository>()
+        var documentDtos = (await App.Get<IStocktakeDocumentRepository>()
             .GetManyAsync(DateTime.MinValue, DateTime.MaxValue, App.Settings.CompanyId))
             ?? new List<global::ZaldeTro.Dranerel.dto.Stocktaking.StockTakeDocumentDTO>();
 
-        foreach (var d in xd
+        foreach (var d in documentDtos
             .Select(d => DtoBridge.ToEntity(d))) documents.Add(d);
 
         var src = documents;

@@ -13,7 +13,7 @@ namespace MelveRo.Controls
     /// counted quantities are updated; with AddingItems the inventory items the document lacks are
     /// listed, and those counted are added to it.
     /// </summary>
-    public partial class StcControl : IFensatixPage
+    public partial class StockCountControl : IFensatixPage
     {
         public StockTakeDocument Document { get; }
 
@@ -23,7 +23,7 @@ namespace MelveRo.Controls
 
         private readonly BindingList<IStockItem> shownItems = new();
 
-        public StcControl(StockTakeDocument doc, bool editMode = false)
+        public StockCountControl(StockTakeDocument doc, bool editMode = false)
         {
             InitializeComponent();
             Document = doc;

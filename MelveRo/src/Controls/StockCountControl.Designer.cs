@@ -1,6 +1,6 @@
 namespace MelveRo.Controls
 {
-    partial class StcControl
+    partial class StockCountControl
     {
         private System.ComponentModel.IContainer components = null;
 
@@ -121,11 +121,11 @@ namespace MelveRo.Controls
             this.QuantityColumn.HeaderText = "Counted";
             this.QuantityColumn.Name = "QuantityColumn";
             // 
-            // StcControl
+            // StockCountControl
             // 
             this.Controls.Add(this.ItemsDgv);
             this.Controls.Add(this.TopPanel);
-            this.Name = "StcControl";
+            this.Name = "StockCountControl";
             this.Size = new System.Drawing.Size(800, 600);
             this.TopPanel.ResumeLayout(false);
             this.TopPanel.PerformLayout();
