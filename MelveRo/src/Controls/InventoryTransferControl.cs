@@ -47,7 +47,7 @@ namespace MelveRo.Controls
                 if (!response.Status)
                     MessageBox.Show(response.Response, "Galrirex Says:");
                 else
-                    TransactionCopy = (InventoryTransfer)transfer.DeepCopy();
+                    TransactionCopy = transfer.DeepCopy();
                 return;
             }
 
@@ -69,7 +69,7 @@ namespace MelveRo.Controls
 
             // The snapshot taken after a successful add lets the next Save or Submit alter this
             // record instead of inserting another one.
-            TransactionCopy = (InventoryTransfer)transfer.DeepCopy();
+            TransactionCopy = transfer.DeepCopy();
             EditMode = true;
         }
 

@@ -34,13 +34,12 @@ namespace MelveRo.Controls
             // Save keeps the order open for more editing. A first save stores a deep copy as
             // TransactionCopy and turns on EditMode, so the next save alters the stored order
             // instead of adding a second one.
-            InventoryTransaction transaction = currentTransaction;
-            if (transaction is not PurchaseOrder order)
+            if (currentTransaction is not PurchaseOrder order)
                 return;
             order.Supplier = SupplierView.Supplier;
             // This branch tests the order's ID, while Save_Transaction tests EditMode. An order
             // that already has an ID is altered against TransactionCopy even when EditMode is off.
-            if (((BusinessObject)order).ID > 0 && TransactionCopy != null)
+            if (order.ID > 0 && TransactionCopy != null)
             {
                 try
                 {
@@ -56,7 +55,7 @@ namespace MelveRo.Controls
                     MessageBox.Show(ex.Message);
                     return;
                 }
-                TransactionCopy = (InventoryTransaction)order.DeepCopy();
+                TransactionCopy = order.DeepCopy();
             }
             else
             {
@@ -78,7 +77,7 @@ namespace MelveRo.Controls
                 }
                 // The copy is taken only after a successful add or alter. It is the before-state passed to
                 // the next AlterTransactionAsync call.
-                TransactionCopy = (InventoryTransaction)order.DeepCopy();
+                TransactionCopy = order.DeepCopy();
                 EditMode = true;
             }
         }
@@ -116,7 +115,7 @@ namespace MelveRo.Controls
                 {
                     // Submit adds a deep copy, because Reset replaces currentTransaction straight afterwards and
                     // the cart will start over.
-                    var result = await ActivitySession.CurrentSession.AddTransactionAsync((PurchaseOrder)order.DeepCopy());
+                    var result = await ActivitySession.CurrentSession.AddTransactionAsync(order.DeepCopy());
                     if (!result.Status)
                     {
                         MessageBox.Show(result.Response, "Orvane Says:");
@@ -148,7 +147,7 @@ namespace MelveRo.Controls
             SubmitButton.Text = 0.ToString("N2");
             ItemsCountButton.Text = 0.ToString();
             EditMode = false;
-            ((BusinessObject)currentTransaction).PropertyChanged += Transaction_PropertyChanged;
+            currentTransaction.PropertyChanged += Transaction_PropertyChanged;
             currentTransaction.CartItems.CollectionChanged += CartItems_CollectionChanged;
         }
 

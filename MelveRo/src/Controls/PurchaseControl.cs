@@ -34,8 +34,7 @@ namespace MelveRo.Controls
 
         private async void SaveButton_Click(object sender, EventArgs e)
         {
-            InventoryTransaction transaction = currentTransaction;
-            if(transaction is not Purchase purchase)
+            if(currentTransaction is not Purchase purchase)
                 return;
             purchase.Supplier = SupplierView.Supplier;
             // Unlike OrderControl, an alter happens here only while EditMode is on. It is not
@@ -47,7 +46,7 @@ namespace MelveRo.Controls
                     var result = await ActivitySession.CurrentSession.AlterTransactionAsync(TransactionCopy, purchase);
                     if (result.Status)
                     {
-                        TransactionCopy = (InventoryTransaction)purchase.DeepCopy();
+                        TransactionCopy = purchase.DeepCopy();
                         // Unit costs are written back only after the purchase itself is stored. A
                         // failed save leaves the item costs unchanged.
                         foreach (ICartItem item in Transaction.CartItems)
@@ -91,7 +90,7 @@ namespace MelveRo.Controls
                 }
                 // The copy is taken only after the add and the item updates succeed. An exception
                 // from either step returns before EditMode is set.
-                TransactionCopy = (InventoryTransaction)purchase.DeepCopy();
+                TransactionCopy = purchase.DeepCopy();
                 EditMode = true;
             }
         }
@@ -170,8 +169,7 @@ namespace MelveRo.Controls
 
         private async void Submit_Transaction(object sender, EventArgs e)
         {
-            InventoryTransaction transaction = currentTransaction;
-            if (transaction is not Purchase purchase)
+            if (currentTransaction is not Purchase purchase)
                 return;
             purchase.Supplier = SupplierView.Supplier;
             // With SubmitAsPaid set, a successful store opens the payment window, and GoToPayment
@@ -239,7 +237,7 @@ namespace MelveRo.Controls
                 {
                     // The unpaid path adds a deep copy, because Reset replaces currentTransaction straight
                     // afterwards.
-                    var result = await ActivitySession.CurrentSession.AddTransactionAsync((Purchase)purchase.DeepCopy());
+                    var result = await ActivitySession.CurrentSession.AddTransactionAsync(purchase.DeepCopy());
                     if (result.Status)
                     {
                         foreach (ICartItem item in Transaction.CartItems)
@@ -285,7 +283,7 @@ namespace MelveRo.Controls
             SubmitButton.Text = 0.ToString("N2");
             ItemsCountButton.Text = 0.ToString();
             EditMode = false;
-            ((BusinessObject)currentTransaction).PropertyChanged += Transaction_PropertyChanged;
+            currentTransaction.PropertyChanged += Transaction_PropertyChanged;
             currentTransaction.CartItems.CollectionChanged += CartItems_CollectionChanged;
         }
 

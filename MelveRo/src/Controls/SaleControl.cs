@@ -163,10 +163,9 @@ public class SaleControl : CartControl
         if (ct.Item is Inventory newInventory)
             ct.UnitPrice = newInventory.ResolveUnitPrice(ct.Quantity);
 
-        InventoryTransaction transaction = currentTransaction;
         // Coverage is priced from BaseUnitPrice, not the quantity-resolved UnitPrice, and the
         // customer pays only CustomerUnitAmount per unit.
-        if (transaction is Sale sale2 && sale2.CopaymentEnabled && sale2.Customer.Copayer != null)
+        if (currentTransaction is Sale sale2 && sale2.CopaymentEnabled && sale2.Customer.Copayer != null)
         {
             ICopayment coverage = await sale2.Customer.Copayer.Covers(ct.Item);
             if (coverage != null)
@@ -265,8 +264,7 @@ public class SaleControl : CartControl
 
     private async void SaveButton_Click(object sender, EventArgs e)
     {
-        InventoryTransaction transaction = currentTransaction;
-        if (transaction is not Sale sale)
+        if (currentTransaction is not Sale sale)
             return;
 
         // Coverage is reapplied only before the first save, since the copayment setting may have

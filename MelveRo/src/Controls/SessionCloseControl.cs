@@ -384,11 +384,10 @@ public class SessionCloseControl: UserControl
     lodgementForm.StartPosition = FormStartPosition.CenterParent; // position form to center of the parent
 
 
-    Form pform = lodgementForm;
     // When the lodgement control is removed from its form, the form closes itself.
     lodgementForm.ControlRemoved += (b, d) =>
       {
-        pform.Close();
+        lodgementForm.Close();
       };
 
     lodgementForm.Controls.Add(lodgementControl);

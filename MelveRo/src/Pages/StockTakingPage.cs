@@ -208,11 +208,9 @@ public partial class StockTakingPage : IFensatixPage
         foreach (var d in documentDtos
             .Select(d => DtoBridge.ToEntity(d))) documents.Add(d);
 
-        var src = documents;
-
         progressBar1.Value += 30;
         Items.Clear();
-        foreach (var stock in src) Items.Add(stock);
+        foreach (var stock in documents) Items.Add(stock);
 
         progressBar1.Value += 5;
         List<StockDiscrepancyReport> reports = [];
@@ -223,11 +221,9 @@ public partial class StockTakingPage : IFensatixPage
         foreach (var s in (reps ?? Array.Empty<global::ZaldeTro.Dranerel.dto.Stocktaking.StockDiscrepancyReportDTO>())
             .Select(d => DtoBridge.ToEntity(d))) reports.Add(s);
 
-        var reportsx = reports;
-
         progressBar1.Value += 30;
         Reports.Clear();
-        foreach (var rep in reportsx) Reports.Add(rep);
+        foreach (var rep in reports) Reports.Add(rep);
 
         progressBar1.Value += 4;
 
@@ -370,11 +366,9 @@ public partial class StockTakingPage : IFensatixPage
             foreach (var r in (reps ?? Array.Empty<global::ZaldeTro.Dranerel.dto.Stocktaking.StockDiscrepancyReportDTO>())
                 .Select(d => DtoBridge.ToEntity(d))) reports.Add(r);
 
-            var repsx = reports;
-
             Reports.Clear();
 
-            foreach (var report in repsx) Reports.Add(report);
+            foreach (var report in reports) Reports.Add(report);
 
             DataGridView6.Columns.Clear();
             var reportIDColumn = new DataGridViewColumn
