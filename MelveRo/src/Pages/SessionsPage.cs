@@ -146,15 +146,13 @@ public class SessionsPage : IFensatixPage
 		IsBusy = true;
 		try
 		{
-
-		// Rows that ToSessionEntity turns into null are dropped, and the highest ID is listed
-		// first. ToArray gives the grid a fixed snapshot.
-		DGVOpenSessions.DataSource = (await App.Get<IActivitySessionRepository>().GetAllSessionsAsync(DtoBridge.CurrentCompanyId))
-			.Select(SessionBootstrapper.ToSessionEntity)
-			.Where(x => x is not null)
-			.OrderByDescending(x => x!.ID)
-			.ToArray();
-
+			// Rows that ToSessionEntity turns into null are dropped, and the highest ID is listed
+			// first. ToArray gives the grid a fixed snapshot.
+			DGVOpenSessions.DataSource = (await App.Get<IActivitySessionRepository>().GetAllSessionsAsync(DtoBridge.CurrentCompanyId))
+				.Select(SessionBootstrapper.ToSessionEntity)
+				.Where(x => x is not null)
+				.OrderByDescending(x => x!.ID)
+				.ToArray();
 		}
 		finally
 		{

@@ -191,88 +191,86 @@ public partial class StockTakingPage : IFensatixPage
         IsBusy = true;
         try
         {
-        progressBar1.Value = 0;
-        // An open edit or add-items control is refreshed along with the lists.
-        if (NewStockControl is not null) await NewStockControl.LoadDataAsync();
-        // The five steps add 30+30+5+30+4 = 99, and ProgressBar.Value throws past Maximum (100 by
-        // default), so any added step must keep the total within range.
-        progressBar1.Value += 30;
-        List<StockTakeDocument> documents = [];
+            progressBar1.Value = 0;
+            // An open edit or add-items control is refreshed along with the lists.
+            if (NewStockControl is not null) await NewStockControl.LoadDataAsync();
+            // The five steps add 30+30+5+30+4 = 99, and ProgressBar.Value throws past Maximum (100 by
+            // default), so any added step must keep the total within range.
+            progressBar1.Value += 30;
+            List<StockTakeDocument> documents = [];
 
-        // The full DateTime range fetches every document for the company; a null result counts as
-        // empty.
-        var documentDtos = (await App.Get<IStocktakeDocumentRepository>()
-            .GetManyAsync(DateTime.MinValue, DateTime.MaxValue, App.Settings.CompanyId))
-            ?? new List<global::ZaldeTro.Dranerel.dto.Stocktaking.StockTakeDocumentDTO>();
+            // The full DateTime range fetches every document for the company; a null result counts as
+            // empty.
+            var documentDtos = (await App.Get<IStocktakeDocumentRepository>()
+                .GetManyAsync(DateTime.MinValue, DateTime.MaxValue, App.Settings.CompanyId))
+                ?? new List<global::ZaldeTro.Dranerel.dto.Stocktaking.StockTakeDocumentDTO>();
 
-        foreach (var d in documentDtos
-            .Select(d => DtoBridge.ToEntity(d))) documents.Add(d);
+            foreach (var d in documentDtos
+                .Select(d => DtoBridge.ToEntity(d))) documents.Add(d);
 
-        progressBar1.Value += 30;
-        Items.Clear();
-        foreach (var stock in documents) Items.Add(stock);
+            progressBar1.Value += 30;
+            Items.Clear();
+            foreach (var stock in documents) Items.Add(stock);
 
-        progressBar1.Value += 5;
-        List<StockDiscrepancyReport> reports = [];
+            progressBar1.Value += 5;
+            List<StockDiscrepancyReport> reports = [];
 
 
-        // A null result counts as an empty list.
-        var reps = await App.Get<IStockDiscrepancyReportRepository>().RefreshAsync(App.Settings.CompanyId);
-        foreach (var s in (reps ?? Array.Empty<global::ZaldeTro.Dranerel.dto.Stocktaking.StockDiscrepancyReportDTO>())
-            .Select(d => DtoBridge.ToEntity(d))) reports.Add(s);
+            // A null result counts as an empty list.
+            var reps = await App.Get<IStockDiscrepancyReportRepository>().RefreshAsync(App.Settings.CompanyId);
+            foreach (var s in (reps ?? Array.Empty<global::ZaldeTro.Dranerel.dto.Stocktaking.StockDiscrepancyReportDTO>())
+                .Select(d => DtoBridge.ToEntity(d))) reports.Add(s);
 
-        progressBar1.Value += 30;
-        Reports.Clear();
-        foreach (var rep in reports) Reports.Add(rep);
+            progressBar1.Value += 30;
+            Reports.Clear();
+            foreach (var rep in reports) Reports.Add(rep);
 
-        progressBar1.Value += 4;
+            progressBar1.Value += 4;
 
-        // Columns are rebuilt on each reload that shows the document list.
-        if (DataGridView6.DataSource == Reports) return;
-        DataGridView6.Columns.Clear();
-        var stockIDColumn = new DataGridViewColumn
-        {
-            CellTemplate = new DataGridViewTextBoxCell(),
-            Name = "StockIDColumn",
-            HeaderText = "ID",
-            DataPropertyName = "ID"
-        };
+            // Columns are rebuilt on each reload that shows the document list.
+            if (DataGridView6.DataSource == Reports) return;
+            DataGridView6.Columns.Clear();
+            var stockIDColumn = new DataGridViewColumn
+            {
+                CellTemplate = new DataGridViewTextBoxCell(),
+                Name = "StockIDColumn",
+                HeaderText = "ID",
+                DataPropertyName = "ID"
+            };
 
-        var stockDateColumn = new DataGridViewColumn
-        {
-            CellTemplate = new DataGridViewTextBoxCell(),
-            Name = "StockDateColumn",
-            HeaderText = "Stock Date",
-            DataPropertyName = "StockDate"
-        };
+            var stockDateColumn = new DataGridViewColumn
+            {
+                CellTemplate = new DataGridViewTextBoxCell(),
+                Name = "StockDateColumn",
+                HeaderText = "Stock Date",
+                DataPropertyName = "StockDate"
+            };
 
-        var stockTotalCostColumn = new DataGridViewColumn
-        {
-            CellTemplate = new DataGridViewTextBoxCell(),
-            Name = "StockTotalCostColumn",
-            HeaderText = "Total Cost",
-            DataPropertyName = "TotalValueAtCost"
-        };
+            var stockTotalCostColumn = new DataGridViewColumn
+            {
+                CellTemplate = new DataGridViewTextBoxCell(),
+                Name = "StockTotalCostColumn",
+                HeaderText = "Total Cost",
+                DataPropertyName = "TotalValueAtCost"
+            };
 
-        var stockTotalPriceColumn = new DataGridViewColumn
-        {
-            CellTemplate = new DataGridViewTextBoxCell(),
-            Name = "StockTotalPriceColumn",
-            HeaderText = "Total Price ",
-            DataPropertyName = "TotalValueAtSale"
-        };
+            var stockTotalPriceColumn = new DataGridViewColumn
+            {
+                CellTemplate = new DataGridViewTextBoxCell(),
+                Name = "StockTotalPriceColumn",
+                HeaderText = "Total Price ",
+                DataPropertyName = "TotalValueAtSale"
+            };
 
-        // N2 shows two decimals with group separators, for example 1234.5 as "1,234.50" under an
-        // en-US culture.
-        stockTotalCostColumn.DefaultCellStyle.Format = "N2";
-        stockTotalPriceColumn.DefaultCellStyle.Format = "N2";
+            // N2 shows two decimals with group separators, for example 1234.5 as "1,234.50" under an
+            // en-US culture.
+            stockTotalCostColumn.DefaultCellStyle.Format = "N2";
+            stockTotalPriceColumn.DefaultCellStyle.Format = "N2";
 
-        DataGridView6.Columns.AddRange(stockIDColumn, stockDateColumn, stockTotalCostColumn, stockTotalPriceColumn);
-        var temp = DataGridView6;
-
-        // Assigned only when no source is set yet, so a list already chosen through the combo box
-        // stays bound.
-        temp.DataSource ??= Items;
+            DataGridView6.Columns.AddRange(stockIDColumn, stockDateColumn, stockTotalCostColumn, stockTotalPriceColumn);
+            // Assigned only when no source is set yet, so a list already chosen through the combo box
+            // stays bound.
+            DataGridView6.DataSource ??= Items;
         }
         finally
         {
