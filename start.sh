@@ -9,8 +9,8 @@ ROOT="$(cd "$(dirname "${BASH_SOURCE[0]}")" && pwd)"
 OUT="$ROOT/MelveRo/bin/Debug"
 EXE="$OUT/MelveRo.exe"
 
-# Build when the program is missing or any source of parts 001-016 is newer than it.
-if [ ! -f "$EXE" ] || [ -n "$(find "$ROOT"/0[0-9][0-9]_* "$ROOT"/stubs/{AutoUpdater.NET,Spire.Barcode,System.Runtime.Loader} "$ROOT/compat" "$ROOT/Directory.Build.props" "$ROOT/SqlClient.props" \
+# Build when the program is missing or any source of the program or its libraries is newer than it.
+if [ ! -f "$EXE" ] || [ -n "$(find "$ROOT"/ZaldeTro.Dranerel.* "$ROOT/Fensatix.Schema" "$ROOT/MelveRo" "$ROOT"/stubs/{AutoUpdater.NET,Spire.Barcode,System.Runtime.Loader} "$ROOT/compat" "$ROOT/Directory.Build.props" "$ROOT/SqlClient.props" \
         \( -name bin -o -name obj \) -prune -o -type f -newer "$EXE" -print -quit 2>/dev/null)" ]; then
     echo "Building MelveRo..."
     dotnet build "$ROOT/MelveRo/MelveRo.csproj" -nologo -v q

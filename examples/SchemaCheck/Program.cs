@@ -1,4 +1,4 @@
-// Example for Fensatix.Schema (part 015): inspects the database the program made, compares it with a
+// Example for Fensatix.Schema: inspects the database the program made, compares it with a
 // snapshot, and prints the differences and the planned repair.
 //   mono SchemaCheck.exe "<connection string>" snapshot.json
 // The first run, with no snapshot file yet, saves the database's schema as the snapshot; change the

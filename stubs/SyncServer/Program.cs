@@ -114,7 +114,7 @@ sealed class Central
                 && !(Node(u, "IsInactive")?.GetValueKind() == JsonValueKind.True));
     }
 
-    /// <summary>SHA-512 over the UTF-8 bytes as 128 upper-case hex digits (Security.GetHashString in part 002).</summary>
+    /// <summary>SHA-512 over the UTF-8 bytes as 128 upper-case hex digits (Security.GetHashString in ZaldeTro.Dranerel.Base).</summary>
     static string HashString(string text) => Convert.ToHexString(SHA512.HashData(Encoding.UTF8.GetBytes(text)));
 
     /// <summary>The user as the tills' ApplicationUserDTO: no password hash, the office's company id.</summary>

@@ -9,7 +9,7 @@ using ZaldeTro.Dranerel.SqlDataAccess.Client.Base;
 
 namespace Dranerel.Tests.Jobs;
 
-/// <summary>J5 users and security, J6 settings.</summary>
+/// <summary>Users and security, and settings.</summary>
 [Collection("Shop")]
 public class AccessTests(Shop shop)
 {
@@ -23,7 +23,7 @@ public class AccessTests(Shop shop)
     }
 
     [Fact]
-    public async Task J5_a_new_user_gets_roles_and_locations_shows_on_the_page_and_changes_their_password()
+    public async Task a_new_user_gets_roles_and_locations_shows_on_the_page_and_changes_their_password()
     {
         var users = shop.Get<IApplicationUserRepository>();
         var user = await NewUserAsync("First#1");
@@ -59,7 +59,7 @@ public class AccessTests(Shop shop)
     }
 
     [Fact]
-    public async Task J5_the_new_user_form_saves_after_a_refused_name()
+    public async Task the_new_user_form_saves_after_a_refused_name()
     {
         var email = KStock.Unique("form").Replace(" ", "") + "@shop.test";
         await UiThread.RunAsync(async () =>
@@ -80,7 +80,7 @@ public class AccessTests(Shop shop)
     }
 
     [Fact]
-    public async Task J5_a_user_opens_for_editing_with_their_locations_ticked()
+    public async Task a_user_opens_for_editing_with_their_locations_ticked()
     {
         var user = await NewUserAsync("Edit#1");
         var users = shop.Get<CachedApplicationUserRepository>();
@@ -91,7 +91,7 @@ public class AccessTests(Shop shop)
     }
 
     [Fact]
-    public async Task J5_an_edited_user_shows_on_the_users_page_at_once()
+    public async Task an_edited_user_shows_on_the_users_page_at_once()
     {
         var user = await NewUserAsync("Edit#2");
         await UiThread.RunAsync(async () =>
@@ -113,7 +113,7 @@ public class AccessTests(Shop shop)
     }
 
     [Fact]
-    public async Task J6_the_settings_are_locked_for_the_logged_in_user_without_an_admin_role()
+    public async Task the_settings_are_locked_for_the_logged_in_user_without_an_admin_role()
     {
         var clerk = ((ApplicationUser)shop.Session.HostUser).ShallowCopy();
         clerk.SetUserRoles(new[] { "Sales", "Cashier" });
@@ -139,7 +139,7 @@ public class AccessTests(Shop shop)
     }
 
     [Fact]
-    public async Task J6_settings_changed_on_the_page_are_saved_and_read_back_at_the_next_login()
+    public async Task settings_changed_on_the_page_are_saved_and_read_back_at_the_next_login()
     {
         var repository = shop.Get<FensatixSettingsRepository>();
         var before = DtoBridge.ToDto(App.Settings);

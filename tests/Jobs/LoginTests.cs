@@ -4,7 +4,7 @@ using ZaldeTro.Dranerel.DataAccess.Abstractions.Base;
 
 namespace Dranerel.Tests.Jobs;
 
-/// <summary>J3: a user logs in at a location, the activity session opens and the Dashboard shows.</summary>
+/// <summary>A user logs in at a location, the activity session opens and the Dashboard shows.</summary>
 [Collection("Shop")]
 public class LoginTests(Shop shop)
 {

@@ -17,7 +17,7 @@ using ZaldeTro.Dranerel.Transactions;
 namespace Dranerel.Tests.Jobs;
 
 /// <summary>
-/// J8 the payment page, J10 expenses, J11 cash transfers, J12 cash accounts, J13 cashier sessions:
+/// The payment page, expenses, cash transfers, cash accounts and cashier sessions:
 /// the calls the dialogs make behind their buttons (each button ends in a message box).
 /// </summary>
 [Collection("Shop")]
@@ -30,7 +30,7 @@ public class MoneyTests(Shop shop)
     /// <summary>An unpaid invoice of one line, as the sale cart submits it for the cashier.</summary>
     private async Task<Sale> InvoiceAsync(decimal quantity, decimal price)
     {
-        var batch = await SellingTests.StockAsync(Unique("J8 Item"), 10, price);
+        var batch = await SellingTests.StockAsync(Unique("Item"), 10, price);
         var inventory = App.Get<CachedInventoryRepository>();
         await inventory.RefreshAsync(DtoBridge.CurrentCompanyId);
         var sale = new Sale(App.Get<CachedClientRepository>().Default, shop.Session.HostUser.ID, shop.Session.Location);
@@ -45,7 +45,7 @@ public class MoneyTests(Shop shop)
         var invoice = await InvoiceAsync(2, 6);
         // Another account listed first: the store's list has no order, and a balance update moves Cash last.
         var accounts = App.Get<CachedCashAccountRepository>();
-        Assert.True((await accounts.SaveAndAdoptAsync(new CashAccount(Unique("J8 Bank"), shop.Session.HostUser.ID), DtoBridge.CurrentCompanyId)).Status);
+        Assert.True((await accounts.SaveAndAdoptAsync(new CashAccount(Unique("Bank"), shop.Session.HostUser.ID), DtoBridge.CurrentCompanyId)).Status);
         await shop.ScalarAsync("update cashacct set currentbalance = currentbalance where acctname = 'Cash'");
         await accounts.RefreshAsync(DtoBridge.CurrentCompanyId);
         var till = accounts.Default;
@@ -250,7 +250,7 @@ public class MoneyTests(Shop shop)
         var accounts = App.Get<CachedCashAccountRepository>();
         var till = accounts.Default;
         // NewAccountControl's save, then AccountingPage's reload.
-        var bank = new CashAccount(Unique("J12 Bank"), shop.Session.HostUser.ID) { AccountType = CashAccountType.CashAtBank, OpeningBalance = 100 };
+        var bank = new CashAccount(Unique("Bank"), shop.Session.HostUser.ID) { AccountType = CashAccountType.CashAtBank, OpeningBalance = 100 };
         Assert.True((await accounts.SaveAndAdoptAsync(bank, DtoBridge.CurrentCompanyId)).Status);
         await accounts.RefreshAsync(DtoBridge.CurrentCompanyId);
         bank = accounts.AllById[bank.ID];

@@ -60,12 +60,12 @@ internal static class KStock
     }
 }
 
-/// <summary>J24 customers, J25 copayers, J26 suppliers and expenses as parties.</summary>
+/// <summary>Customers, copayers, and suppliers and expenses as parties.</summary>
 [Collection("Shop")]
 public class PartiesTests(Shop shop)
 {
     [Fact]
-    public async Task J24_a_customer_is_added_listed_edited_and_deleted()
+    public async Task a_customer_is_added_listed_edited_and_deleted()
     {
         var name = KStock.Unique("Ama");
         var customer = await KStock.CustomerAsync(name);
@@ -92,7 +92,7 @@ public class PartiesTests(Shop shop)
     }
 
     [Fact]
-    public async Task J24_a_customers_pending_sale_shows_in_history_opens_in_the_viewer_and_in_the_cart_for_editing()
+    public async Task a_customers_pending_sale_shows_in_history_opens_in_the_viewer_and_in_the_cart_for_editing()
     {
         var customer = await KStock.CustomerAsync(KStock.Unique("Kwame"));
         var sale = await KStock.PendingSaleAsync(customer);
@@ -145,7 +145,7 @@ public class PartiesTests(Shop shop)
     }
 
     [Fact]
-    public async Task J24_J14_a_sale_in_a_customers_history_is_made_recurring()
+    public async Task a_sale_in_a_customers_history_is_made_recurring()
     {
         var customer = await KStock.CustomerAsync(KStock.Unique("Efua"));
         var sale = await KStock.PendingSaleAsync(customer);
@@ -166,7 +166,7 @@ public class PartiesTests(Shop shop)
     }
 
     [Fact]
-    public async Task J24_a_customer_added_shows_at_once_and_a_later_sale_is_in_the_history_by_type_and_search()
+    public async Task a_customer_added_shows_at_once_and_a_later_sale_is_in_the_history_by_type_and_search()
     {
         var name = KStock.Unique("Abena");
         await UiThread.RunAsync(async () =>
@@ -192,7 +192,7 @@ public class PartiesTests(Shop shop)
     }
 
     [Fact]
-    public async Task J25_a_copayer_is_added_given_items_covered_and_a_payment_lowers_its_balance()
+    public async Task a_copayer_is_added_given_items_covered_and_a_payment_lowers_its_balance()
     {
         var companyId = DtoBridge.CurrentCompanyId;
         var copayers = shop.Get<CachedCopayerRepository>();
@@ -246,7 +246,7 @@ public class PartiesTests(Shop shop)
     }
 
     [Fact]
-    public async Task J26_a_new_supplier_and_a_new_expense_are_picked_in_their_views()
+    public async Task a_new_supplier_and_a_new_expense_are_picked_in_their_views()
     {
         var supplier = new Supplier(KStock.Unique("Acme"), shop.Session.HostUser.ID);
         Assert.True((await shop.Get<CachedSupplierRepository>().SaveAndAdoptAsync(supplier, DtoBridge.CurrentCompanyId)).Status);

@@ -12,7 +12,7 @@ using ZaldeTro.Dranerel.Transactions;
 
 namespace Dranerel.Tests.Jobs;
 
-/// <summary>J27 the transactions page, J28 the recycle bin.</summary>
+/// <summary>The transactions page and the recycle bin.</summary>
 [Collection("Shop")]
 public class RecordsTests(Shop shop)
 {
@@ -23,7 +23,7 @@ public class RecordsTests(Shop shop)
     });
 
     [Fact]
-    public async Task J27_J28_a_sale_is_listed_viewed_deleted_into_the_bin_restored_and_deleted_for_good()
+    public async Task a_sale_is_listed_viewed_deleted_into_the_bin_restored_and_deleted_for_good()
     {
         var sale = await KStock.PendingSaleAsync(await KStock.CustomerAsync(KStock.Unique("Esi")));
         var page = await UiThread.Run(() => new TransactionsPage { TransactionType = typeof(Sale) });
@@ -61,7 +61,7 @@ public class RecordsTests(Shop shop)
     }
 
     [Fact]
-    public async Task J28_the_bin_shows_each_kind_of_deleted_transaction_with_its_type_party_amount_and_deleter()
+    public async Task the_bin_shows_each_kind_of_deleted_transaction_with_its_type_party_amount_and_deleter()
     {
         var session = shop.Session;
         var customer = await KStock.CustomerAsync(KStock.Unique("Abena"));
@@ -99,7 +99,7 @@ public class RecordsTests(Shop shop)
     }
 
     [Fact]
-    public async Task J28_a_sale_after_a_restore_does_not_take_the_id_of_a_sale_deleted_for_good()
+    public async Task a_sale_after_a_restore_does_not_take_the_id_of_a_sale_deleted_for_good()
     {
         var customer = await KStock.CustomerAsync(KStock.Unique("Kwesi"));
         var restored = await KStock.PendingSaleAsync(customer);

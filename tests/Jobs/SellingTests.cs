@@ -19,7 +19,7 @@ using ZaldeTro.Dranerel.Transactions;
 
 namespace Dranerel.Tests.Jobs;
 
-/// <summary>J7 sales, J9 customer returns and J14 recurring sales, through the cart screens.</summary>
+/// <summary>Sales, customer returns and recurring sales, through the cart screens.</summary>
 [Collection("Shop")]
 public class SellingTests(Shop shop)
 {
@@ -97,7 +97,7 @@ public class SellingTests(Shop shop)
     {
         App.Settings.SalesPrintOption = "Do not Print";
         App.Settings.EnablePaymentByCashier = true; // submit leaves the invoice for the cashier
-        var batch = await StockAsync("J7 Tablets " + Guid.NewGuid().ToString("N").Substring(0, 6), 10, 5);
+        var batch = await StockAsync("Tablets " + Guid.NewGuid().ToString("N").Substring(0, 6), 10, 5);
 
         int saleId = await UiThread.RunAsync(async () =>
         {
@@ -128,7 +128,7 @@ public class SellingTests(Shop shop)
     public async Task A_customer_return_raises_stock_and_its_refund_settles_it()
     {
         App.Settings.EnablePaymentByCashier = true; // the return waits for the cashier's refund
-        var batch = await StockAsync("J9 Syrup " + Guid.NewGuid().ToString("N").Substring(0, 6), 5, 8);
+        var batch = await StockAsync("Syrup " + Guid.NewGuid().ToString("N").Substring(0, 6), 5, 8);
 
         await UiThread.RunAsync(async () =>
         {
@@ -158,7 +158,7 @@ public class SellingTests(Shop shop)
     public async Task A_return_saved_and_then_submitted_as_paid_is_stored_once()
     {
         App.Settings.EnablePaymentByCashier = false; // submit settles the return at once
-        var batch = await StockAsync("J9 Drops " + Guid.NewGuid().ToString("N").Substring(0, 6), 5, 8);
+        var batch = await StockAsync("Drops " + Guid.NewGuid().ToString("N").Substring(0, 6), 5, 8);
 
         await UiThread.RunAsync(async () =>
         {
@@ -180,7 +180,7 @@ public class SellingTests(Shop shop)
     [Fact]
     public async Task A_recurring_sale_is_raised_again_with_its_lines_and_stock()
     {
-        var batch = await StockAsync("J14 Refill " + Guid.NewGuid().ToString("N").Substring(0, 6), 10, 4);
+        var batch = await StockAsync("Refill " + Guid.NewGuid().ToString("N").Substring(0, 6), 10, 4);
         var session = shop.Session;
         var inventory = App.Get<CachedInventoryRepository>();
         await inventory.RefreshAsync(DtoBridge.CurrentCompanyId);

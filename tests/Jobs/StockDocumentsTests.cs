@@ -8,7 +8,7 @@ using ZaldeTro.Dranerel.InventoryTransactions;
 
 namespace Dranerel.Tests.Jobs;
 
-/// <summary>J17, J18, J20, J21, J22: purchase orders, returns out, transfers, requisitions, SIV and SRV, stock taking.</summary>
+/// <summary>Purchase orders, returns out, transfers, requisitions, SIV and SRV, stock taking.</summary>
 [Collection("Shop")]
 public class StockDocumentsTests(Shop shop)
 {

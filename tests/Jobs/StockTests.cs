@@ -138,7 +138,7 @@ internal static class StockScreens
     }
 }
 
-/// <summary>J15, J16, J19, J23: products and batches; purchases and supplier payment; write-offs; shelves, expiry.</summary>
+/// <summary>Products and batches; purchases and supplier payment; write-offs; shelves, expiry.</summary>
 [Collection("Shop")]
 public class StockTests(Shop shop)
 {
@@ -195,7 +195,7 @@ public class StockTests(Shop shop)
         Assert.Equal(expenseBefore + 12m, Convert.ToDecimal(await shop.ScalarAsync("select currentbalance from expenseitems where id=@e", ("@e", expense))));
         Assert.Equal("Soiled", await shop.ScalarAsync("select top 1 w.explanation from writeoff w inner join writeoffline l on l.txid=w.id where l.itmid=@i", ("@i", batch.ID)));
 
-        // The header and its line are stored together (the insert used to keep its reader open).
+        // The header and its line are stored together.
         Assert.Equal(3m, Convert.ToDecimal(await shop.ScalarAsync("select top 1 qty from writeoffline where itmid=@i", ("@i", batch.ID))));
         Assert.Equal(expense, Convert.ToInt32(await shop.ScalarAsync("select top 1 w.expenseid from writeoff w inner join writeoffline l on l.txid=w.id where l.itmid=@i", ("@i", batch.ID))));
     }

@@ -15,7 +15,7 @@ using ZXing;
 namespace Dranerel.Tests.Printing;
 
 /// <summary>
-/// J29: a printed sale receipt or invoice carries a barcode that a reader decodes back to the code
+/// A printed sale receipt or invoice carries a barcode that a reader decodes back to the code
 /// the program printed ("FENSATIX-installation-prefix-id", the text PaymentPage's scanner box
 /// takes). The pages are printed through the program's print helper onto 400-dpi page images.
 /// Its item lines print too, read back from what the PDF printer wrote.

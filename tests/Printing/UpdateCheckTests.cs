@@ -11,7 +11,7 @@ using MelveRo.NonUI_Classes;
 namespace Dranerel.Tests.Printing;
 
 /// <summary>
-/// J30: the start-up update check (UpdateChecker over the AutoUpdater.NET stand-in) against a
+/// The start-up update check (UpdateChecker over the AutoUpdater.NET stand-in) against a
 /// manifest served over https from this machine, as Update:ManifestUrl would name it.
 /// </summary>
 [Collection(PrintingCollection.Name)]

@@ -6,7 +6,7 @@ using Dranerel.Tests.Jobs;
 
 namespace Dranerel.Tests.Start;
 
-/// <summary>J4: the Dashboard's menu opens every page, cart screen and dialog after a login.</summary>
+/// <summary>The Dashboard's menu opens every page, cart screen and dialog after a login.</summary>
 [Collection("Shop")]
 public class DashboardTests(Shop shop)
 {

@@ -5,7 +5,7 @@ using MelveRo.NonUI_Classes;
 namespace Dranerel.Tests.Start;
 
 /// <summary>
-/// J1: the start reads the installed appsettings.json and, over it, the site's override file; a
+/// The start reads the installed appsettings.json and, over it, the site's override file; a
 /// settings file it cannot read stops the start with the reason (FailStartup puts it in its box).
 /// </summary>
 public class StartTests : IDisposable

@@ -1,7 +1,7 @@
 using Fensatix.Schema;
 using Microsoft.Data.SqlClient;
 
-namespace Dranerel.Tests.Schema015;
+namespace Dranerel.Tests.FensatixSchema;
 
 /// <summary>
 /// A small canonical schema (company, item, print_options) and a drifted copy of it: item.name is

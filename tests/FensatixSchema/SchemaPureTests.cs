@@ -1,7 +1,7 @@
 using Fensatix.Schema;
-using static Dranerel.Tests.Schema015.SchemaSamples;
+using static Dranerel.Tests.FensatixSchema.SchemaSamples;
 
-namespace Dranerel.Tests.Schema015;
+namespace Dranerel.Tests.FensatixSchema;
 
 /// <summary>Fensatix.Schema jobs that need no database: compare, fingerprint, plan, generate, integrity.</summary>
 public class SchemaPureTests

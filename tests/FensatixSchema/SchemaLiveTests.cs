@@ -2,9 +2,9 @@ using CmamDashboard.Data;
 using Fensatix.Schema;
 using Microsoft.Data.SqlClient;
 using ZaldeTro.Dranerel.SqlDataAccess.Core;
-using static Dranerel.Tests.Schema015.SchemaSamples;
+using static Dranerel.Tests.FensatixSchema.SchemaSamples;
 
-namespace Dranerel.Tests.Schema015;
+namespace Dranerel.Tests.FensatixSchema;
 
 /// <summary>Fensatix.Schema jobs against a live database on the SQL Server stand-in.</summary>
 public class SchemaLiveTests
