@@ -216,7 +216,7 @@ namespace MelveRo.Controls
                 {
                     // Each view is rebound by ID to the freshly loaded item and its current
                     // on-hand.
-                    var item = CartControl.Items.Where(x => x.GetType() == itemView.Item.GetType() && x.ID.Equals(itemView.Item.ID)).First();
+                    var item = CartControl.Items.First(x => x.Equals(itemView.Item));
                     itemView.SetItem(item);
                     itemView.SetActualQuantity(item.QuantityOnHand);
                 }
@@ -232,7 +232,7 @@ namespace MelveRo.Controls
 
                 foreach (var itemView in allItemControls)
                 {
-                    var item = CartControl.Items.Where(x => x.GetType() == itemView.Item.GetType() && x.ID.Equals(itemView.Item.ID)).First();
+                    var item = CartControl.Items.First(x => x.Equals(itemView.Item));
                     itemView.SetItem(item);
                     itemView.SetActualQuantity(item.QuantityOnHand);
                 }
@@ -266,7 +266,7 @@ namespace MelveRo.Controls
 
             foreach (var itemView in allItemControls)
             {
-                var item = CartControl.Items.Where(x => x.GetType() == itemView.Item.GetType() && x.ID.Equals(itemView.Item.ID)).First();
+                var item = CartControl.Items.First(x => x.Equals(itemView.Item));
                 itemView.SetItem(item);
                 itemView.SetActualQuantity(item.QuantityOnHand);
             }

@@ -183,21 +183,18 @@ namespace MelveRo.Controls
 
         /// <summary>
         /// This brings the item tiles in line with CartControl.Items by comparing counts only.
-        /// Equal counts rebind every tile by type and ID. More items add tiles for the new ones. Fewer
-        /// items drop tiles whose item is gone. Tiles whose type and ID no longer exist in Items are
-        /// dropped first, so every rebind by First() finds its item.
+        /// Tiles whose type and ID no longer exist in Items are dropped first, so every rebind by
+        /// First() finds its item. Every tile is then rebound by type and ID, and more items add tiles
+        /// for the new ones.
         /// </summary>
         protected override Task PopulateViewsAsync()
         {
-            foreach (var staleView in allItemControls.Where(x => !CartControl.Items.Any(i => i.GetType() == x.Item.GetType() && i.ID.Equals(x.Item.ID))).ToList())
-            {
-                allItemControls.Remove(staleView);
-            }
+            allItemControls.RemoveAll(x => !CartControl.Items.Contains(x.Item));
             if (allItemControls.Count == CartControl.Items.Count)
             {
                 foreach (var itemView in allItemControls)
                 {
-                    var item = CartControl.Items.Where(x => x.GetType() == itemView.Item.GetType() && x.ID.Equals(itemView.Item.ID)).First();
+                    var item = CartControl.Items.First(x => x.Equals(itemView.Item));
                     itemView.SetItem(item);
                     itemView.SetActualQuantity(item.QuantityOnHand);
                 }
@@ -210,7 +207,7 @@ namespace MelveRo.Controls
                 var itemsToAdd = CartControl.Items.Where(x => !allItemsWithControls.Contains(x));
                 foreach (var itemView in allItemControls)
                 {
-                    var item = CartControl.Items.Where(x => x.GetType() == itemView.Item.GetType() && x.ID.Equals(itemView.Item.ID)).First();
+                    var item = CartControl.Items.First(x => x.Equals(itemView.Item));
                     itemView.SetItem(item);
                     itemView.SetActualQuantity(item.QuantityOnHand);
                 }
@@ -235,14 +232,9 @@ namespace MelveRo.Controls
             }
             else
             {
-                var itemsToRemove = allItemControls.Where(x => !CartControl.Items.Contains(x.Item)).ToList();
-                foreach (var item in itemsToRemove)
-                {
-                    allItemControls.Remove(item);
-                }
                 foreach (var itemView in allItemControls)
                 {
-                    var item = CartControl.Items.Where(x => x.GetType() == itemView.Item.GetType() && x.ID.Equals(itemView.Item.ID)).First();
+                    var item = CartControl.Items.First(x => x.Equals(itemView.Item));
                     itemView.SetItem(item);
                     itemView.SetActualQuantity(item.QuantityOnHand);
                 }

@@ -234,15 +234,12 @@ public partial class ReturnsOutControl : CartControl
 	{
 		// When the counts are equal, the existing views are rebound to fresh item objects instead
 		// of being rebuilt. Views whose item has gone are dropped first.
-		foreach (var staleView in allItemControls.Where(x => !Items.Contains(x.Item)).ToList())
-		{
-			allItemControls.Remove(staleView);
-		}
+		allItemControls.RemoveAll(x => !Items.Contains(x.Item));
 		if (allItemControls.Count == Items.Count)
 		{
 			foreach (var itemView in allItemControls)
 			{
-				ISaleable item = Items.Where(x => x.GetType() == itemView.Item.GetType() && x.ID.Equals(itemView.Item.ID)).First();
+				ISaleable item = Items.First(x => x.Equals(itemView.Item));
 				itemView.SetItem(item);
 				itemView.SetActualQuantity(item.QuantityOnHand);
 			}
@@ -257,7 +254,7 @@ public partial class ReturnsOutControl : CartControl
 
 			foreach (var itemView in allItemControls)
 			{
-				ISaleable item = Items.Where(x => x.GetType() == itemView.Item.GetType() && x.ID.Equals(itemView.Item.ID)).First();
+				ISaleable item = Items.First(x => x.Equals(itemView.Item));
 				itemView.SetItem(item);
 				itemView.SetActualQuantity(item.QuantityOnHand);
 			}
@@ -286,16 +283,9 @@ public partial class ReturnsOutControl : CartControl
 			return Task.CompletedTask;
 		}
 
-		// When there are fewer items, views whose item has gone are dropped before the rest are
-		// rebound.
-		foreach (var itemView in allItemControls.Where(x => !Items.Contains(x.Item)).ToList())
-		{
-			allItemControls.Remove(itemView);
-		}
-
 		foreach (var itemView in allItemControls)
 		{
-			ISaleable item = Items.Where(x => x.GetType() == itemView.Item.GetType() && x.ID.Equals(itemView.Item.ID)).First();
+			ISaleable item = Items.First(x => x.Equals(itemView.Item));
 			itemView.SetItem(item);
 			itemView.SetActualQuantity(item.QuantityOnHand);
 		}

@@ -254,21 +254,17 @@ public class WriteOffControl : CartControl
     }
 
     /// <summary>
-    /// Syncs the item tiles to Items with three cases: same count refreshes, a larger count also
-    /// adds tiles for new items, a smaller count removes stale tiles. Each view looks up its item
-    /// by type and ID with First; views whose item has gone are dropped first.
+    /// Syncs the item tiles to Items: views whose item has gone are dropped first, then every view
+    /// is rebound to its item by type and ID, and a larger count also adds tiles for new items.
     /// </summary>
     protected override Task PopulateViewsAsync()
     {
-        foreach (var staleView in allItemControls.Where(x => !Items.Contains(x.Item)).ToList())
-        {
-            allItemControls.Remove(staleView);
-        }
+        allItemControls.RemoveAll(x => !Items.Contains(x.Item));
         if (allItemControls.Count == Items.Count)
         {
             foreach (var itemView in allItemControls)
             {
-                ISaleable item = Items.Where(x => x.GetType() == itemView.Item.GetType() && x.ID.Equals(itemView.Item.ID)).First();
+                ISaleable item = Items.First(x => x.Equals(itemView.Item));
                 itemView.SetItem(item);
                 itemView.SetActualQuantity(item.QuantityOnHand);
             }
@@ -286,7 +282,7 @@ public class WriteOffControl : CartControl
             //we are adding/updating the existing controls
             foreach (var itemView in allItemControls)
             {
-                ISaleable item = Items.Where(x => x.GetType() == itemView.Item.GetType() && x.ID.Equals(itemView.Item.ID)).First();
+                ISaleable item = Items.First(x => x.Equals(itemView.Item));
 
                 itemView.SetItem(item);
                 itemView.SetActualQuantity(item.QuantityOnHand);
@@ -322,16 +318,9 @@ public class WriteOffControl : CartControl
             return Task.CompletedTask;
         }
 
-        // Tiles whose item object is no longer in Items are dropped before the rest are refreshed.
-        var toBeRemoved = allItemControls.Where(x => !Items.Contains(x.Item)).ToList();
-        foreach (var x in toBeRemoved)
-        {
-            allItemControls.Remove(x);
-        }
-
         foreach (var itemView in allItemControls)
         {
-            ISaleable item = Items.Where(x => x.GetType() == itemView.Item.GetType() && x.ID.Equals(itemView.Item.ID)).First();
+            ISaleable item = Items.First(x => x.Equals(itemView.Item));
             itemView.SetItem(item);
             itemView.SetActualQuantity(item.QuantityOnHand);
         }
