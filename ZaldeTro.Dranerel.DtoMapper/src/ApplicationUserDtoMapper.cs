@@ -25,7 +25,10 @@ public static class ApplicationUserDtoMapper
             OtherNames = applicationUser.OtherNames,
             Phone = applicationUser.Phone,
             AssociatedUser = applicationUser.AssociatedUser,
-            CompanyId = applicationUser.CompanyId
+            CompanyId = applicationUser.CompanyId,
+            LocationIDs = applicationUser.LocationIDs.ToList(),
+            // The roles the program offers, as IsInRole reports them.
+            Role = Enum.GetNames(typeof(AvailableRoles)).Where(applicationUser.IsInRole).ToArray()
         };
     }
     

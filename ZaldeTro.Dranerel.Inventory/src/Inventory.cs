@@ -93,9 +93,9 @@ public class Inventory : BusinessObject, ISaleable, IVatable
 
 		public bool CutQuantityOnHand(decimal quantityToRemove)
 		{
-			// Strictly greater: removing the entire remaining quantity fails and leaves the
+			// Removing up to the entire remaining quantity succeeds; more fails and leaves the
 			// balance unchanged.
-			if (quantityOnHand > quantityToRemove)
+			if (quantityOnHand >= quantityToRemove)
 			{
 				QuantityOnHand = QuantityOnHand - quantityToRemove;
 				return true;

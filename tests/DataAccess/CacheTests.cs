@@ -2,6 +2,8 @@ using ZaldeTro.Dranerel.Base;
 using ZaldeTro.Dranerel.DataAccess.Abstractions.Base;
 using ZaldeTro.Dranerel.DataAccess.Abstractions.Inventory;
 using ZaldeTro.Dranerel.DataAccess.Abstractions.Pharmacy;
+using ZaldeTro.Dranerel.DataAccess.Abstractions.Transactions.Inventory;
+using ZaldeTro.Dranerel.InventoryTransactions;
 using ZaldeTro.Dranerel.Inventory;
 using ZaldeTro.Dranerel.Pharmacy;
 using ZaldeTro.Dranerel.SqlDataAccess.Client.Inventory;
@@ -136,8 +138,8 @@ public class CacheTests
         Assert.Equal(cost, cache.InventoryValueAtCost);
         Assert.Equal(sale, cache.InventoryValueAtSale);
         Assert.Equal((sale - cost) / cost * 100, cache.AverageMarkup);
-        // An inactive row stays while its product is active; R is inactive on both counts.
-        Assert.Equal(new[] { 1, 2, 3 }, Ids(cache.ActiveInventory));
+        // Only active rows of active products: Q's row is inactive, R is inactive on both counts.
+        Assert.Equal(new[] { 1, 2 }, Ids(cache.ActiveInventory));
         // In stock and expiring within three months, from every location, soonest (or expired) first.
         Assert.Equal(new[] { 4, 5, 1 }, Ids(cache.Expiry));
 
@@ -145,6 +147,18 @@ public class CacheTests
         Assert.Equal(cost, cache.InventoryValueAtCost);
         cache.MarkDirty();
         Assert.Equal(cost - 24, cache.InventoryValueAtCost);
+    }
+
+    [Fact]
+    public void An_issue_voucher_keeps_its_id_and_creation_time_through_its_dto()
+    {
+        var siv = new SIV(branch, 1, hq) { ID = 8, Created = new DateTime(2026, 3, 4, 5, 6, 7) };
+        siv.CartItems.Add(new CartItem(a, 2));
+        var mapper = new SivDtoMapper(locations, inventory, null!);
+
+        var back = mapper.FromDto(mapper.ToDto(siv));
+
+        Assert.Equal((8, siv.Created, 2m), (back.ID, back.Created, back.CartItems[0].Quantity));
     }
 
     [Fact]

@@ -309,6 +309,8 @@ public class MoneyAndStockTests
         Assert.True(stock.CutQuantityOnHand(6m));
         Assert.False(stock.CutQuantityOnHand(4m));
         Assert.Equal(2m, stock.QuantityOnHand);
+        Assert.True(stock.CutQuantityOnHand(2m)); // the last units
+        Assert.Equal(0m, stock.QuantityOnHand);
     }
 
     [Fact]

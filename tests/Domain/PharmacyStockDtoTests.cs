@@ -196,13 +196,12 @@ public class PharmacyStockDtoTests
         var admin = Make.User(5, "Lin");
         var location = new BusinessLocation("Depot", admin, 1, 0) { ID = 12, IsStore = true, City = "Lagos" };
         var user = new ApplicationUser("Ada", "ada@example.test", "Lovelace") { ID = 3, CompanyId = 9 };
+        user.LocationIDs.AddRange([12, 12]);
+        user.SetUserRoles(["Admin"]);
         var company = new CompanyInfo("Guild", "Corner Pharmacy", "1 Road", "555", "Thanks", "logo.png");
 
         var locationBack = BusinessLocationDtoMapper.FromDto(BusinessLocationDtoMapper.ToDto(location), admin, 1)!;
-        var userDto = ApplicationUserDtoMapper.ToDto(user)!;
-        userDto.LocationIDs = new List<int> { 12, 12 };
-        userDto.Role = new[] { "Admin" };
-        var userBack = ApplicationUserDtoMapper.FromDto(userDto)!;
+        var userBack = ApplicationUserDtoMapper.FromDto(ApplicationUserDtoMapper.ToDto(user))!;
         var companyBack = CompanyInfoDtoMapper.FromDto(CompanyInfoDtoMapper.ToDto(company))!;
 
         Assert.Equal((12, "Depot", true, "Lagos"), (locationBack.ID, locationBack.Name, locationBack.IsStore, locationBack.City));

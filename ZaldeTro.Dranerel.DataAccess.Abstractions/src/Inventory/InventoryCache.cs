@@ -93,15 +93,15 @@ namespace ZaldeTro.Dranerel.DataAccess.Abstractions.Inventory
         {
             get
             {
-                // Keeps an item when the item or its product is active, so an inactive item with
-                // an active product is still listed; only the current session location counts.
+                // Keeps an item only when both the item and its product are active; only the
+                // current session location counts.
                 if (isDirty && activeInventoryDirty)
                 {
                     activeInventoryValue = new BindingList<Dranerel.Inventory.Inventory>(
                         new List<Dranerel.Inventory.Inventory>(
                             cachedInventoryRepository.All
                                 .Where(x =>
-                                    (x.IsInactive == false ||     // x is active
+                                    (x.IsInactive == false &&     // x is active
                                     x.Product.IsInactive == false) &&     // x.product is active
                                     x.Location.Equals(ActivitySession.CurrentSession.Location) // x is in user's current location
                                 )

@@ -73,6 +73,7 @@ namespace ZaldeTro.Dranerel.DataAccess.Abstractions.Transactions.Inventory
 
         public ReturnsIn FromDto(ReturnsInDto returnsInDto)
         {
+            if (returnsInDto == null) return null;
             // An unknown customer or location ID throws from the AllById indexer rather than
             // giving null.
             ReturnsIn returnsIn = new ReturnsIn(cachedClientRepository.AllById[returnsInDto.CustomerId], returnsInDto.AssociatedUser, cachedBusinessLocationRepository.AllById[returnsInDto.LocationId])
@@ -86,6 +87,7 @@ namespace ZaldeTro.Dranerel.DataAccess.Abstractions.Transactions.Inventory
                 AmountPaid = returnsInDto.AmountPaid,
                 OtherCharges = returnsInDto.OtherCharges,
                 Discount = returnsInDto.Discount,
+                TotalAmount = returnsInDto.TotalAmount,
                 Status = (RefundStatus)returnsInDto.Status,
                 Saved = true,
             };

@@ -28,14 +28,14 @@ namespace ZaldeTro.Dranerel.DataAccess.Abstractions.Transactions.Inventory
         }
 
         /// <summary>
-        /// ToDto does not copy ID or Created, so only FromDto carries identity and creation time
-        /// across.
+        /// ID and Created are copied both ways, so a voucher keeps its identity and creation time.
         /// </summary>
         public SivDto ToDto(SIV siv)
         {
             SivDto sivDto = new()
             {
                 ID = siv.ID,
+                Created = siv.Created,
                 DestinationID = siv.Destination.ID,
                 AssociatedUser = siv.AssociatedUser,
                 LocationId = siv.Location.ID,
