@@ -152,6 +152,15 @@ public class SellingTests(Shop shop)
         Assert.True(paid.Status, paid.Response);
         Assert.Equal(16m, Convert.ToDecimal(await shop.ScalarAsync("select sum(amount) from payment where returnid = @id", ("@id", queued.ID))));
         Assert.DoesNotContain(shop.Session.PendingTransactions, x => x.TypeName == "Returns In" && x.ID == queued.ID);
+
+        // The refund deleted, then the same delete retried: the second changes no balance.
+        var payments = (ZaldeTro.Dranerel.SqlDataAccess.Client.Transactions.Monetary.CustomerPaymentRepository)App.Get<ZaldeTro.Dranerel.DataAccess.Abstractions.Transactions.Monetary.ICustomerPaymentRepository>();
+        var refund = (await payments.RetrieveAsync(Convert.ToInt32(await shop.ScalarAsync("select id from payment where returnid = @id", ("@id", queued.ID)))))!;
+        Assert.True((await payments.DeleteAsync(refund, shop.Session.HostUser.ID, "wrong till")).Status);
+        Task<object?> Balances() => shop.ScalarAsync("select concat(a.currentbalance, '/', r.amountpaid) from cashacct a, returnsin r where a.id = @a and r.id = @r", ("@a", account.ID), ("@r", queued.ID));
+        var balances = await Balances();
+        Assert.False((await payments.DeleteAsync(refund, shop.Session.HostUser.ID, "wrong till")).Status);
+        Assert.Equal(balances, await Balances());
     }
 
     [Fact]

@@ -68,7 +68,11 @@ namespace ZaldeTro.Dranerel.SqlDataAccess.Client.Transactions.Monetary
             await using var transaction = connection.BeginTransaction();
             try
             {
-                await _store.DeleteWithReversalAsync(payment, systemUserId, reason, connection, transaction);
+                if (!await _store.DeleteWithReversalAsync(payment, systemUserId, reason, connection, transaction))
+                {
+                    await transaction.RollbackAsync();
+                    return new FensatixResponse(false, "Customer payment was not deleted.");
+                }
                 await OutboxSync.EnqueueDeleteAsync(
                     "customerpayment",
                     payment.ID,

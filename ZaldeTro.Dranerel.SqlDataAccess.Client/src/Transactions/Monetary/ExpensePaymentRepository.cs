@@ -76,7 +76,11 @@ public sealed class ExpensePaymentRepository : IExpensePaymentRepository, IRepos
         await using SqlTransaction t = c.BeginTransaction();
         try
         {
-            await _store.DeleteWithReversalAsync(p, by, name, c, t);
+            if (!await _store.DeleteWithReversalAsync(p, by, name, c, t))
+            {
+                await t.RollbackAsync();
+                return new FensatixResponse(false, "Expense payment was not deleted.");
+            }
             await OutboxSync.EnqueueDeleteAsync("expensepayment", p.ID, p.SessionId,
                 new { p, by, name }, c, t);
             await t.CommitAsync();

@@ -98,7 +98,11 @@ namespace ZaldeTro.Dranerel.SqlDataAccess.Client.Transactions.Monetary
             await using var transaction = connection.BeginTransaction();
             try
             {
-                await _store.DeleteWithReversalAsync(receipt, deletedById, deletedByName, connection, transaction);
+                if (!await _store.DeleteWithReversalAsync(receipt, deletedById, deletedByName, connection, transaction))
+                {
+                    await transaction.RollbackAsync();
+                    return new FensatixResponse(false, "Receipt was not deleted.");
+                }
                 await Sync.OutboxSync.EnqueueDeleteAsync(
                     "receipt",
                     receipt.ID,

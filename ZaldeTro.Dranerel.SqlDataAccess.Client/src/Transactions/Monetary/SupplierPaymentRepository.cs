@@ -168,7 +168,11 @@ public sealed class SupplierPaymentRepository : ISupplierPaymentRepository, IRep
         {
             // Deleting and reversing the balance effects happen together, so the invoice balance
             // is never left reflecting a payment that no longer exists.
-            await _store.DeleteWithReversalAsync(payment, deletedById, deletedByName, connection, transaction);
+            if (!await _store.DeleteWithReversalAsync(payment, deletedById, deletedByName, connection, transaction))
+            {
+                await transaction.RollbackAsync();
+                return new FensatixResponse(false, "Supplier payment was not deleted.");
+            }
             await OutboxSync.EnqueueDeleteAsync(
                 "supplierpayment",
                 payment.ID,

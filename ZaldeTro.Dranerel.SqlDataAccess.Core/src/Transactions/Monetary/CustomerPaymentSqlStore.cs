@@ -41,9 +41,11 @@ public sealed class CustomerPaymentSqlStore
         command.Parameters.AddWithValue("@acctid",payment.AccountId);
         command.CommandText="update cashacct set currentbalance=isnull(currentbalance,0)-@amount where id=@acctid";await command.ExecuteNonQueryAsync();
     }
-    public async Task DeleteWithReversalAsync(CustomerPaymentDto payment,int deletedById,string? deletedByName,SqlConnection connection,SqlTransaction transaction)
+    public async Task<bool> DeleteWithReversalAsync(CustomerPaymentDto payment,int deletedById,string? deletedByName,SqlConnection connection,SqlTransaction transaction)
     {
         await using var command=connection.CreateCommand();command.Transaction=transaction;command.Parameters.AddWithValue("@id",payment.ID);command.Parameters.AddWithValue("@amount",payment.TotalAmount);
+        // A payment already deleted, or one with no customer, is not reversed again.
+        command.CommandText="select count(*) from payment where id=@id and custid is not null";if(Convert.ToInt32(await command.ExecuteScalarAsync())==0){return false;}
         if(payment.AssociatedReturnsInId!=0)
         {
             // Reversal subtracts this payment from what the refund has received and resets its
@@ -62,10 +64,8 @@ public sealed class CustomerPaymentSqlStore
             select id,acctid,explanation,custid,returnid,amount,created,userass,sessionid,locationid,transactiondate,@deletedbyname,@deletedbyid from payment where id=@id
             """;
         await command.ExecuteNonQueryAsync();
-        // Only rows with a customer are deleted, matching every read and replay here; the balance
-        // and cash reversals above run even when no row matches, so a missing or customerless id
-        // still shifts both balances.
-        command.CommandText="delete from payment where id=@id and custid is not null";await command.ExecuteNonQueryAsync();
+        // Only rows with a customer are deleted, matching every read and replay here.
+        command.CommandText="delete from payment where id=@id and custid is not null";await command.ExecuteNonQueryAsync();return true;
     }
     public async Task<int?> UpdateReplayAsync(CustomerPaymentDto payment,SqlConnection connection,SqlTransaction transaction)
     {

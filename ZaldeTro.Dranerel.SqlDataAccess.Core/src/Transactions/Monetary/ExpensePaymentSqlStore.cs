@@ -89,11 +89,13 @@ public sealed class ExpensePaymentSqlStore
     /// Copies the row to backupschema.payment with who deleted it, reverses its balance effects,
     /// then deletes it.
     /// </summary>
-    public async Task DeleteWithReversalAsync(ExpensePaymentDto payment,int deletedById,string? deletedByName,SqlConnection connection,SqlTransaction transaction)
+    public async Task<bool> DeleteWithReversalAsync(ExpensePaymentDto payment,int deletedById,string? deletedByName,SqlConnection connection,SqlTransaction transaction)
     {
         await using var command=connection.CreateCommand();
         command.Transaction=transaction;
         command.Parameters.AddWithValue("@id",payment.ID);command.Parameters.AddWithValue("@deletedbyid",deletedById);command.Parameters.AddWithValue("@deletedbyname",(object?)deletedByName??DBNull.Value);
+        // A payment already deleted is not reversed again.
+        command.CommandText="select count(*) from payment where id=@id and expenseid is not null";if(Convert.ToInt32(await command.ExecuteScalarAsync())==0){return false;}
         command.CommandText="""
             insert into backupschema.payment(id,acctid,explanation,expenseid,amount,created,userass,sessionid,locationid,transactiondate,deletedbyname,deletedbyid)
             select id,acctid,explanation,expenseid,amount,created,userass,sessionid,locationid,transactiondate,@deletedbyname,@deletedbyid from payment where id=@id
@@ -106,6 +108,7 @@ public sealed class ExpensePaymentSqlStore
         // the row that was copied.
         command.CommandText="delete from payment where id=@id and expenseid is not null";
         await command.ExecuteNonQueryAsync();
+        return true;
     }
 
     public async Task<ExpensePaymentDto?> RetrieveAsync(int id,SqlConnection connection)

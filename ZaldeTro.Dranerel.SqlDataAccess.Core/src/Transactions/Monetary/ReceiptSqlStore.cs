@@ -129,7 +129,7 @@ public sealed class ReceiptSqlStore
     /// the backup table, then deletes it. All steps share the caller's transaction, so a failure
     /// part way through can be rolled back as one unit.
     /// </summary>
-    public async Task DeleteWithReversalAsync(
+    public async Task<bool> DeleteWithReversalAsync(
         ReceiptDto receipt,
         int deletedById,
         string? deletedByName,
@@ -139,6 +139,8 @@ public sealed class ReceiptSqlStore
         ArgumentNullException.ThrowIfNull(receipt);
         ArgumentNullException.ThrowIfNull(connection);
         ArgumentNullException.ThrowIfNull(transaction);
+        // A receipt already deleted is not reversed again.
+        if (await GetCompanyIdAsync(receipt.ID, connection, transaction) is null) return false;
 
         await using var command = connection.CreateCommand();
         command.Transaction = transaction;
@@ -186,6 +188,7 @@ public sealed class ReceiptSqlStore
 
         command.CommandText = "delete from receipt where id = @id";
         await command.ExecuteNonQueryAsync();
+        return true;
     }
 
     public async Task<int?> GetCompanyIdAsync(int receiptId, SqlConnection connection, SqlTransaction transaction)

@@ -144,13 +144,15 @@ public sealed class SupplierPaymentSqlStore
     /// SupplierId, AccountId and TotalAmount, not the stored row, so the DTO must match the
     /// database.
     /// </summary>
-    public async Task DeleteWithReversalAsync(
+    public async Task<bool> DeleteWithReversalAsync(
         SupplierPaymentDto payment, int deletedById, string? deletedByName,
         SqlConnection connection, SqlTransaction transaction)
     {
         ArgumentNullException.ThrowIfNull(payment);
         ArgumentNullException.ThrowIfNull(connection);
         ArgumentNullException.ThrowIfNull(transaction);
+        // A payment already deleted is not reversed again.
+        if (await GetCompanyIdAsync(payment.ID, connection, transaction) is null) return false;
 
         await using var command = connection.CreateCommand();
         command.Transaction = transaction;
@@ -183,6 +185,7 @@ public sealed class SupplierPaymentSqlStore
 
         command.CommandText = "delete from payment where id = @id";
         await command.ExecuteNonQueryAsync();
+        return true;
     }
 
     public async Task<int?> GetCompanyIdAsync(int paymentId, SqlConnection connection, SqlTransaction transaction)
