@@ -123,11 +123,11 @@ public sealed class CompanyBootstrapEngine
             .Select(x => x.QualifiedName).Distinct(StringComparer.OrdinalIgnoreCase)
             .OrderBy(x => x, StringComparer.OrdinalIgnoreCase).ToArray();
         // Each table's update is guarded by COL_LENGTH so the script still runs when a listed
-        // table or its company_id column is missing. The update has no WHERE clause: every row,
-        // including rows owned by other IDs, is reassigned to the supplied ID.
+        // table or its company_id column is missing. Only rows with no company are assigned;
+        // rows owned by other IDs keep their owner.
         var backfill = string.Join(Environment.NewLine + Environment.NewLine, tables.Select(table =>
             $"IF COL_LENGTH(N'{table.Replace("'", "''")}', N'company_id') IS NOT NULL{Environment.NewLine}" +
-            $"    UPDATE {QuoteQualified(table)} SET company_id = @company_id;"));
+            $"    UPDATE {QuoteQualified(table)} SET company_id = @company_id WHERE company_id IS NULL;"));
         var defaults = new[] { "dbo.company_policy", "dbo.inventory_settings", "dbo.user_limits",
             "dbo.print_options", "dbo.window_settings" };
         // Seeding is idempotent: a defaults row is inserted only when the table exists and holds

@@ -184,12 +184,14 @@ public class SchemaLiveTests
         var before = await engine.AssessAsync(connection, Canonical, live, 1);
         Assert.False(before.SuppliedCompanyIdAlreadyExists);
         Assert.Equal((1L, 1L), (before.Tables.Single(x => x.Table == "dbo.item").Rows, before.Tables.Single(x => x.Table == "dbo.item").NullCompanyRows));
+        // A row that another company already owns keeps its owner.
+        await LiveDatabase.ScalarAsync(connection, "SET IDENTITY_INSERT dbo.company ON; INSERT INTO dbo.company (id, company_name) VALUES (2, N'Hilltop Chemist'); SET IDENTITY_INSERT dbo.company OFF; INSERT INTO dbo.item (name, company_id) VALUES (N'Gauze', 2);");
 
         var audit = await new CompanyBootstrapExecutor().ExecuteAsync(connection, Pharmacy, engine.GenerateCommand(Pharmacy, Canonical, live));
         Assert.True(audit.Succeeded, audit.Error);
         var after = await engine.AssessAsync(connection, Canonical, live, 1);
         Assert.Equal((true, "Riverside Pharmacy"), (after.SuppliedCompanyIdAlreadyExists, after.ExistingCompanyName));
-        Assert.Equal([1], after.Tables.Single(x => x.Table == "dbo.item").ExistingCompanyIds);
+        Assert.Equal([1, 2], after.Tables.Single(x => x.Table == "dbo.item").ExistingCompanyIds.OrderBy(x => x));
         Assert.Equal(1, Convert.ToInt32(await LiveDatabase.ScalarAsync(connection, "SELECT COUNT(*) FROM dbo.print_options WHERE company_id = 1")));
 
         // The same ID under another name is refused and nothing changes.

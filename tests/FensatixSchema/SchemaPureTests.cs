@@ -199,7 +199,7 @@ public class SchemaPureTests
 
         var command = new CompanyBootstrapEngine().GenerateCommand(Pharmacy, Canonical, Drifted);
         Assert.Equal(new[] { "dbo.item", "dbo.print_options" }, command.UpdatedTables);
-        Assert.Contains("UPDATE [dbo].[item] SET company_id = @company_id;", command.Sql);
+        Assert.Contains("UPDATE [dbo].[item] SET company_id = @company_id WHERE company_id IS NULL;", command.Sql);
         Assert.Equal(1, command.Parameters["@company_id"]);
         Assert.Throws<ArgumentException>(() => new CompanyBootstrapEngine().GenerateCommand(Pharmacy with { Id = -1 }, Canonical, Drifted));
     }
