@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using MelveRo;
 using MelveRo.Controls;
 using MelveRo.DataAccess;
@@ -125,6 +126,33 @@ public class MoneyTests(Shop shop)
         Assert.Equal((queued.ID, listed.ID), printed);
     }
 
+    [Fact]
+    public async Task Mark_as_paid_settles_each_selected_queued_bill_and_mark_all_every_listed_one()
+    {
+        var sales = new[] { await InvoiceAsync(1, 3), await InvoiceAsync(1, 4), await InvoiceAsync(1, 5), await InvoiceAsync(1, 6) };
+        await UiThread.RunAsync(async () =>
+        {
+            var page = await PaymentPageAsync();
+            // The queue grid lists only this test's bills (the shared session's queue holds other tests' too).
+            void List(params Sale[] listed) => page.QueueDGV.DataSource = new BindingList<MinimalBusinessTransaction>(shop.Session.Queue.Where(x => x.TypeName == "Sale" && listed.Any(s => s.ID == x.ID)).ToList());
+            async Task Click(ToolStripItem item)
+            {
+                var before = Application.OpenForms.Cast<Form>().ToList();
+                SynchronizationContext.Current!.Post(_ => item.PerformClick(), null);
+                await StockScreens.MessageAsync(before);
+            }
+            List(sales[0], sales[1]);
+            page.QueueDGV.SelectAll();
+            await Click(page.MarkPaidMenuItem1);
+            List(sales[2], sales[3]);
+            Select(page.QueueDGV, sales[3].ID);
+            await Click(page.MarkAllPaidMenuItem1);
+            page.ParentForm!.Close();
+        });
+        foreach (var sale in sales)
+            Assert.Equal((int)InvoiceStatus.Paid, Convert.ToInt32(await shop.ScalarAsync("select invoicestatus from sales where id = @id", ("@id", sale.ID))));
+    }
+
     private static void Select(DataGridView grid, int saleId)
     {
         grid.ClearSelection();
@@ -184,6 +212,40 @@ public class MoneyTests(Shop shop)
         Assert.Equal(1, Convert.ToInt32(await shop.ScalarAsync("select invoicestatus from sales where id = @id", ("@id", sale.ID))));
         Assert.Equal(8m, Convert.ToDecimal(await shop.ScalarAsync("select amountpaid from sales where id = @id", ("@id", sale.ID))));
         Assert.Equal(credits + 12m, shop.Session.TotalCredits);
+    }
+
+    [Fact]
+    public async Task A_vat_invoice_paid_in_full_can_be_stored_again()
+    {
+        var batch = await SellingTests.StockAsync(Unique("Tonic"), 10, 100);
+        var inventory = App.Get<CachedInventoryRepository>();
+        await inventory.RefreshAsync(DtoBridge.CurrentCompanyId);
+        var stock = inventory.AllById[batch];
+        stock.Vatable = true;
+        stock.VatRate = 0.16m;
+        var sale = new Sale(App.Get<CachedClientRepository>().Default, shop.Session.HostUser.ID, shop.Session.Location);
+        sale.CartItems.Add(new CartItem(stock, 1));
+        Assert.True((await shop.Session.AddTransactionAsync(sale)).Status);
+        Assert.True((await PaymentRouter.PayAsync(sale, sale.Balance, App.Get<CachedCashAccountRepository>().Default, "")).Status);
+
+        var sales = (ZaldeTro.Dranerel.SqlDataAccess.Client.Transactions.Inventory.SaleRepository)App.Get<ISaleRepository>();
+        var stored = (await sales.RetrieveAsync(sale.ID))!;
+        Assert.Equal(120m, stored.AmountPaid); // 100 and its VAT of 20 (16, rounded to the next ten)
+
+        var saved = await sales.UpdateAsync(stored, stored);
+        Assert.True(saved.Status, saved.Response);
+    }
+
+    [Fact]
+    public async Task A_sale_put_on_credit_is_queued_for_sync_in_its_credited_state()
+    {
+        var sale = await InvoiceAsync(2, 5);
+
+        // What the session's AddCreditTransactionAsync sends for a sale.
+        Assert.True((await App.Get<ISaleRepository>().MarkAsCreditAsync(DtoBridge.ToDto(sale), shop.Session.ID)).Status);
+
+        var payload = (string)(await shop.ScalarAsync("select top 1 payload_json from sync_outbox where entity_type = 'sale' and local_entity_id = @id order by id desc", ("@id", sale.ID)))!;
+        Assert.Equal((int)InvoiceStatus.Credit, System.Text.Json.JsonDocument.Parse(payload).RootElement.GetProperty("after").GetProperty("Status").GetInt32());
     }
 
     [Fact]
@@ -276,6 +338,17 @@ public class MoneyTests(Shop shop)
         Assert.Equal(new[] { "Transfer In" }, rows);
         Assert.Equal(2m, pages);
         Assert.Equal(new[] { "Opening Balance" }, second);
+
+        // The closing ticket's "Bank to Cash Transfers" line shows the session's bank transfers.
+        var line = await UiThread.Run(() =>
+        {
+            using var close = new SessionCloseControl(shop.Session);
+            close.TotalBankTransfersCheckBox.Checked = true;
+            var totals = (List<TicketSummaryLine>)typeof(SessionCloseControl).GetField("totals", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!.GetValue(close)!;
+            return totals.Single(x => x.LineName == "TotalBankTransfers").LineValue;
+        });
+        Assert.NotEqual(shop.Session.TotalCashTransfer, shop.Session.TotalBankTransfer);
+        Assert.Equal(shop.Session.TotalBankTransfer, line);
     }
 
     [Fact]

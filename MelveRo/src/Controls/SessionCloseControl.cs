@@ -262,7 +262,7 @@ public class SessionCloseControl: UserControl
   {
     if(TotalBankTransfersCheckBox.Checked)
     {
-      totals.Add(new TicketSummaryLine("TotalBankTransfers", "Bank to Cash Transfers:", Session.TotalCashTransfer));
+      totals.Add(new TicketSummaryLine("TotalBankTransfers", "Bank to Cash Transfers:", Session.TotalBankTransfer));
       return;
     }
 

@@ -351,6 +351,7 @@ namespace MelveRo.Pages
         /// </summary>
         private async void PaymentMenuItem1_Click(object? sender, EventArgs e)
         {
+            if (QueueDGV.SelectedRows.Count == 0) return;
             if (!(QueueDGV.SelectedRows[0].DataBoundItem is MinimalBusinessTransaction item)) return;
 
             if (item.TypeName == "Sale")
@@ -463,24 +464,28 @@ namespace MelveRo.Pages
 
         private async void ViewMenuItem_Click(object? sender, EventArgs e)
         {
+            if (QueueDGV.SelectedRows.Count == 0) return;
             if (!(QueueDGV.SelectedRows[0].DataBoundItem is MinimalBusinessTransaction item)) return;
             await billingPage.ViewTransactionAsync(item);
         }
 
         private async void ToolStripMenuItem2_Click(object? sender, EventArgs e)
         {
+            if (HistoryDGV.SelectedRows.Count == 0) return;
             if (!(HistoryDGV.SelectedRows[0].DataBoundItem is MinimalBusinessTransaction item)) return;
             await billingPage.ViewTransactionAsync(item);
         }
 
         private async void ReprintMenuItem1_Click(object? sender, EventArgs e)
         {
+            if (QueueDGV.SelectedRows.Count == 0) return;
             if (!(QueueDGV.SelectedRows[0].DataBoundItem is MinimalBusinessTransaction item)) return;
             await billingPage.ReprintTransactionAsync(item);
         }
 
         private async void ToolStripMenuItem3_Click(object? sender, EventArgs e)
         {
+            if (HistoryDGV.SelectedRows.Count == 0) return;
             if (!(HistoryDGV.SelectedRows[0].DataBoundItem is MinimalBusinessTransaction item)) return;
             await billingPage.ReprintTransactionAsync(item);
         }
@@ -495,9 +500,11 @@ namespace MelveRo.Pages
             int succeeded = 0;
             int failed = 0;
 
-            for (int i = 0; i < QueueDGV.SelectedRows.Count; i++)
+            // Taken before paying: a settled item leaves the queue, and its row leaves the grid.
+            var selected = QueueDGV.SelectedRows.Cast<DataGridViewRow>().Select(x => x.DataBoundItem).ToList();
+            for (int i = 0; i < selected.Count; i++)
             {
-                if (!(QueueDGV.SelectedRows[0].DataBoundItem is MinimalBusinessTransaction item)) return;
+                if (!(selected[i] is MinimalBusinessTransaction item)) return;
                 if (item.TypeName == "Sale")
                 {
                     var transaction = await minimalBusinessTransactionExtension.ToSaleTransactionAsync(item);
@@ -567,9 +574,10 @@ namespace MelveRo.Pages
             CachedCashAccountRepository cashAccountApiRepository = App.Get<CachedCashAccountRepository>();
             int succeeded = 0;
             int failed = 0;
-            for (int i2 = 0; i2 < QueueDGV.Rows.Count; i2++)
+            var queued = QueueDGV.Rows.Cast<DataGridViewRow>().Select(x => x.DataBoundItem).ToList();
+            for (int i2 = 0; i2 < queued.Count; i2++)
             {
-                if (!(QueueDGV.SelectedRows[0].DataBoundItem is MinimalBusinessTransaction item)) return;
+                if (!(queued[i2] is MinimalBusinessTransaction item)) return;
                 if (item.TypeName == "Sale")
                 {
                     var transaction = await minimalBusinessTransactionExtension.ToSaleTransactionAsync(item);

@@ -267,10 +267,9 @@ namespace ZaldeTro.Dranerel.SqlDataAccess.Client.Transactions.Inventory
                     return new FensatixResponse(false, "Sale was not updated.");
                 }
 
-                // Both before and after carry the same unchanged caller object, so this payload
-                // does not hold the credited state.
+                // After is the sale as stored once credited, so the payload holds the credited state.
                 await Sync.OutboxSync.EnqueueUpdateAsync("sale", x.ID, x.SessionId,
-                    new { before = x, after = x }, c, t);
+                    new { before = x, after = await _store.RetrieveAsync(x.ID, c, t) }, c, t);
 
                 await t.CommitAsync();
                 return FensatixResponse.Success;

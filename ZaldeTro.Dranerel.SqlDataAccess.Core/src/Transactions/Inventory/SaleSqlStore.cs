@@ -780,8 +780,8 @@ public sealed class SaleSqlStore
 
         if (x.CartItems.Count == 0) throw new ArgumentException("There is no Item to Submit", nameof(x));
 
-        // TotalAmount excludes VAT (see Map), so the amount paid is capped at the pre-VAT total.
-        if (x.AmountPaid > x.TotalAmount) throw new ArgumentException("Amount paid is more than invoice total!", nameof(x));
+        // TotalAmount excludes VAT (see Map), so the amount paid is capped at the total plus VAT.
+        if (x.AmountPaid > x.TotalAmount + x.VatAmount) throw new ArgumentException("Amount paid is more than invoice total!", nameof(x));
 
         if (x.CartItems.Any(l => l.Quantity <= 0)) throw new ArgumentException("Sale quantities must be greater than zero.", nameof(x));
 
