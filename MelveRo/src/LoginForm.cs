@@ -141,8 +141,8 @@ public class LoginForm : Form, INotifyPropertyChanged
 
             ApplicationUser user;
             // The first attempt checks credentials without a location. Later attempts require a
-            // location picked in the combo box. A failed lookup resets the flag below, so the next
-            // click again takes this path.
+            // location picked in the combo box. A failed lookup or a failed later step resets the
+            // flag below, so the next click again takes this path.
             if (firstLoginAttempt)
             {
                 intProgress.Report(10);
@@ -191,10 +191,11 @@ public class LoginForm : Form, INotifyPropertyChanged
                 if (user == null)
                     return;
 
-                // The default thread principal can be set only once per process. A second call
-                // throws, and the catch below shows that exception's message.
+                // The default thread principal can be set only once per process; on a retry after
+                // a failed attempt the user becomes this thread's principal instead.
                 user.SetIdentity(new ZaldeTro.Dranerel.Base.Identity(user.Name, "Custom", true));
-                AppDomain.CurrentDomain.SetThreadPrincipal(user);
+                try { AppDomain.CurrentDomain.SetThreadPrincipal(user); }
+                catch (System.Security.Policy.PolicyException) { Thread.CurrentPrincipal = user; }
                 textProgress.Report("caching basic info...");
                 await (App.Get<CachedApplicationUserRepository>()
                        ).RefreshAsync(user.CompanyId);
@@ -234,6 +235,7 @@ public class LoginForm : Form, INotifyPropertyChanged
                 else 
                 {
                     MessageBox.Show(response.Response, "Galrirex Says: ");
+                    firstLoginAttempt = true;
                 }
             }
             else
@@ -244,9 +246,10 @@ public class LoginForm : Form, INotifyPropertyChanged
         }
         catch (Exception ex)
         {
-            // Every exception ends here as a message box. The finally block clears IsBusy, which
-            // hides the progress bar.
+            // Every exception ends here as a message box, and the next click verifies the user
+            // again. The finally block clears IsBusy, which hides the progress bar.
             MessageBox.Show(ex.Message); ;
+            firstLoginAttempt = true;
         }
         finally { this.IsBusy=false; }
     }

@@ -115,6 +115,15 @@ public class PartiesTests(Shop shop)
                 CustomerView = { Customer = entity.Customer }, Transaction = (Sale)entity.DeepCopy(), TransactionCopy = entity, EditMode = true,
             };
             Assert.Equal(2m, Assert.Single(cart.Transaction.CartItems).Quantity);
+
+            // Mark as Paid on a listed sale that is gone meanwhile (deleted at another till) counts it as failed.
+            var row = page.TransactionDGV.Rows.Cast<DataGridViewRow>().Single(r => r.DataBoundItem == item);
+            page.TransactionDGV.CurrentCell = row.Cells[0];
+            row.Selected = true;
+            await shop.ScalarAsync("delete from salesline where txid = @id; delete from sales where id = @id", ("@id", sale.ID));
+            var before = Application.OpenForms.Cast<Form>().ToList();
+            page.BeginInvoke(new Action(() => Click(page, "MarkPaidMenuItem1_Click")));
+            Assert.Contains("0 Succeeded, 1 Failed!", await StockScreens.MessageAsync(before));
             form.Close();
         });
     }

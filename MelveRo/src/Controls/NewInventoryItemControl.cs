@@ -108,7 +108,9 @@ public partial class NewInventoryItemControl : UserControl
             AllowUserToAddRows = false,
             AllowUserToDeleteRows = false,
             BackgroundColor = Color.AliceBlue,
-            RowHeadersVisible = false
+            RowHeadersVisible = false,
+            // A click on any cell selects its row, so Remove Break has a selected row to remove.
+            SelectionMode = DataGridViewSelectionMode.FullRowSelect
         };
 
         PriceBreakGrid.Columns.Add(new DataGridViewTextBoxColumn
@@ -314,29 +316,36 @@ public partial class NewInventoryItemControl : UserControl
         }
         else
         {
-            var result = await App.Get
-            <CachedInventoryRepository>().UpdateAsync(InventoryItem.ToDto());
-            if (result.Status)
+            try
             {
-                // First() throws InvalidOperationException when the cached expense list is empty.
-                // That happens after the inventory update has already succeeded.
-                var adj = new Adjustment(App.Get
-                <CachedExpenseRepository>().All.First(),
-                    ((IBusinessObject)ActivitySession.CurrentSession.HostUser).ID,
-                    ActivitySession.CurrentSession.Location) { };
+                var result = await App.Get
+                <CachedInventoryRepository>().UpdateAsync(InventoryItem.ToDto());
+                if (result.Status)
+                {
+                    // First() throws InvalidOperationException when the cached expense list is empty,
+                    // after the inventory update has already succeeded; the catch below shows it.
+                    var adj = new Adjustment(App.Get
+                    <CachedExpenseRepository>().All.First(),
+                        ((IBusinessObject)ActivitySession.CurrentSession.HostUser).ID,
+                        ActivitySession.CurrentSession.Location) { };
 
-                // The cart line carries only the quantity written off, not the new total. A save
-                // where the quantity did not change still posts a zero-quantity line.
-                adj.CartItems.Add(new CartItem(InventoryItem, startingQuantity - InventoryItem.QuantityOnHand, DiscountType.Amount, decimal.Zero));
-                var otherResult = await App.Get
-                <IAdjustmentRepository>().SaveAndAdoptAsync(adj, DtoBridge.CurrentCompanyId);
+                    // The cart line carries only the quantity written off, not the new total. A save
+                    // where the quantity did not change still posts a zero-quantity line.
+                    adj.CartItems.Add(new CartItem(InventoryItem, startingQuantity - InventoryItem.QuantityOnHand, DiscountType.Amount, decimal.Zero));
+                    var otherResult = await App.Get
+                    <IAdjustmentRepository>().SaveAndAdoptAsync(adj, DtoBridge.CurrentCompanyId);
 
-                if (otherResult.Status) { startingQuantity = InventoryItem.QuantityOnHand; MessageBox.Show("Success!", "Galrirex Says: "); }
-                else MessageBox.Show(otherResult.Response, "Galrirex Says: ");
+                    if (otherResult.Status) { startingQuantity = InventoryItem.QuantityOnHand; MessageBox.Show("Success!", "Galrirex Says: "); }
+                    else MessageBox.Show(otherResult.Response, "Galrirex Says: ");
+                }
+                else
+                {
+                    MessageBox.Show("Failed, Try Again", "Galrirex Says: ");
+                }
             }
-            else
+            catch (Exception ex)
             {
-                MessageBox.Show("Failed, Try Again", "Galrirex Says: ");
+                MessageBox.Show(ex.Message + ": Failed", "Galrirex Says: ");
             }
         }
     }

@@ -450,6 +450,7 @@ namespace MelveRo.Pages
 
         private async void ViewMenuItem_Click(object sender, EventArgs e)
         {
+            if (TransactionDGV.SelectedRows.Count == 0) return;
             var t = TransactionDGV.SelectedRows[index: 0].DataBoundItem;
             if (t is not TransactionHistoryItem transaction)
             {
@@ -586,6 +587,7 @@ namespace MelveRo.Pages
 
         private async void ReprintMenuItem1_Click(object sender, EventArgs e)
         {
+            if (TransactionDGV.SelectedRows.Count == 0) return;
             var t = TransactionDGV.SelectedRows[index: 0].DataBoundItem;
             if (t is not TransactionHistoryItem transaction)
             {
@@ -669,6 +671,7 @@ namespace MelveRo.Pages
 
         private async void EditMenuItem_Click(object sender, EventArgs e)
         {
+            if (TransactionDGV.SelectedRows.Count == 0) return;
             var t = TransactionDGV.SelectedRows[index: 0].DataBoundItem;
             if (t is not TransactionHistoryItem transaction)
             {
@@ -884,6 +887,8 @@ namespace MelveRo.Pages
                             .ISaleRepository>()
                         .RetrieveAsync(id: transaction.ID)
                         .ConfigureAwait(continueOnCapturedContext: true));
+                    // A sale that cannot be retrieved counts as failed.
+                    if (itemEntity == null) { failed++; continue; }
                     // Pays the whole outstanding Balance into the default cash account in one
                     // payment.
                     if ((await ZaldeTro.Dranerel.Application.PaymentRouter
@@ -907,6 +912,7 @@ namespace MelveRo.Pages
                             .IReturnsInRepository>()
                         .RetrieveAsync(id: transaction.ID)
                         .ConfigureAwait(continueOnCapturedContext: true));
+                    if (itemEntity == null) { failed++; continue; }
 
                     // For returns, the customer is also passed with the payment.
                     if ((await ZaldeTro.Dranerel.Application.PaymentRouter
